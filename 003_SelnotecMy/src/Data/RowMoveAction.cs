@@ -1,0 +1,14 @@
+namespace Selnotec.My.Data
+{
+    /// <summary>
+    /// The direction in which a row is moved.
+    /// </summary>
+    public enum RowMoveAction : long
+    {
+        /// <summary>
+        /// Implicit values 0 and 1; order matters.
+        /// </summary>
+        Increase,
+        Decrease
+    }
+}

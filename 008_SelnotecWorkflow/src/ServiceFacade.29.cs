@@ -1,0 +1,54 @@
+#region Using Directives
+using Selnotec.Security;
+using Selnotec.Workflow.Directories;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Security;
+
+using System;
+using System.Data.Common;
+using System.Globalization;
+using System.Web;
+using System.Web.Configuration;
+using System.Web.Hosting;
+
+using PD = Selnotec.Workflow.Processes.Design;
+#endregion
+
+#pragma warning disable 1591
+
+namespace Selnotec.Workflow {
+  public partial class ServiceFacade {
+    /// <summary>
+    /// Removes a participant profile and echoes the caller's clientMutationId, or null when none
+    /// was sent. Fails with ArgumentException when input.id is absent.
+    /// </summary>
+    private object RemoveProcessParticipantProfile(WorkflowUserIdentity viewer, dynamic payload) {
+      int profileId;
+      int processId;
+
+      if (HasProperty(payload.args, "input.id")) {
+        int id = 19; // ParticipantProfile GID
+        // The global ID is split into relative parts; index 0 is the profile number and index 1
+        // the process number, so both must be present.
+        string[] relativeIDs = FromGlobalIdToRelativeId((WorkflowSchemaTypes)id, (string)payload.args.input.id);
+        // Parsing uses the invariant culture so the numbers read the same on every server locale.
+        profileId = int.Parse(relativeIDs[0], CultureInfo.InvariantCulture);
+        processId = int.Parse(relativeIDs[1], CultureInfo.InvariantCulture);
+      }
+      else {
+        throw new ArgumentException("A process participant profile ID is required.");
+      }
+
+      string clientMutationId = (HasProperty(payload.args, "input.clientMutationId")) ? (string)payload.args.input.clientMutationId : null;
+
+      ProcessParticipantsManager manager = new ProcessParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
+      manager.RemoveProcessParticipantProfile(viewer, profileId, processId, settings);
+
+      return new {
+        clientMutationId = clientMutationId,
+      };
+    }
+  }
+}

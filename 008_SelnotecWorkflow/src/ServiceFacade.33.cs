@@ -1,0 +1,100 @@
+using System.Dynamic;
+using System.Web;
+using System.Runtime.Serialization.Json;
+using System.Xml.Serialization;
+using System.ServiceModel;
+using System.Data.SqlClient;
+using System.Configuration;
+using System.Web.Configuration;
+using System.Management;
+using System.Xml.Xsl;
+
+using Selnotec.My;
+using Selnotec.My.Data;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Engine.Data;
+using Selnotec.Workflow.Directories;
+using Selnotec.Workflow.Utilities;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Security;
+using Selnotec.Security;
+using Selnotec.Security.Data;
+using Selnotec.Security.Data.Provider.SqlSrv;
+using Selnotec.Workflow.WebFormApi.V4.Bpa;
+using Selnotec.Workflow.WebFormApi.V4.Configuration.Entities;
+using Selnotec.Workflow.WebFormApi.V4.Configuration.Entities.UserProfile;
+using Selnotec.Workflow.WebFormApi.V4.Tasks;
+using Selnotec.Workflow.WebFormApi.V4.Tasks.Events;
+using Selnotec.Workflow.WebFormApi.V4.RuntimeStatus;
+using Selnotec.Workflow.WebFormApi.Login;
+using Selnotec.Workflow.WebFormApi.Provisioning;
+using Selnotec.Workflow.WebFormApi.Provisioning.PhaseActions;
+using Selnotec.Workflow.WebFormApi.Provisioning.ExternalQueries;
+using Selnotec.Workflow.WebFormApi.Specialized.WFWebDashboard;
+using Selnotec.Workflow.WebFormApi.Specialized.CustomRapidUpdate;
+using Selnotec.Workflow.WebFormApi.Specialized.Checklist;
+using Selnotec.Workflow.WebFormApi.Specialized.Workload;
+using Selnotec.Workflow.WebFormApi.CredentialProvider;
+using Selnotec.Workflow.Reports.Scheduler.Data;
+using DalviVio;
+using DalviVio.My;
+
+using BpmXmlGenerator = Selnotec.Workflow.Processes.Design.BpmXmlGenerator;
+using BpmXmlEntry = Selnotec.Workflow.Processes.Design.BpmXmlEntry;
+using User = Selnotec.Workflow.WebFormApi.V4.Configuration.Entities.UserProfile.User;
+using Adw.O365;
+
+namespace Selnotec.Workflow
+{
+    public partial class ServiceFacade
+    {
+        #region Privates
+
+        /// <summary>
+        /// Runs the pending scheduled synchronization actions for the acting identity, which may be
+        /// a delegator rather than the viewer. The anonymous result is built after the work
+        /// completes, so a failure in the run surfaces as an exception and no response is produced.
+        /// </summary>
+        private dynamic RunScheduledSynchronizationActions(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            // Optional field: a missing input.clientMutationId yields null and is echoed back
+            // unchanged.
+            var clientMutationId =
+                HasProperty(payload.args, "input.clientMutationId")
+                ? (string)payload.args.input.clientMutationId
+                : null;
+
+            WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out bool isUnauthorized);
+
+            // Checked before any action runs, so a refused delegation never triggers
+            // synchronization work.
+            if (isUnauthorized)
+            {
+                throw new System.UnauthorizedAccessException("The current user is not authorized to perform this operation on behalf of the specified user.");
+            }
+
+            var manager = new WorkflowsManager(settings);
+            // Acts on the resolved identity, not the viewer, so in delegation mode the delegator's
+            // actions are the ones completed.
+            manager.CompleteSynchronizationActionsWithTimeLimit(identity);
+
+            // Read from the request rather than from the identity, so the response repeats what
+            // the caller sent, or null if absent.
+            var onBehalfOf =
+                HasProperty(payload.args, "input.onBehalfOf")
+                ? (string)payload.args.input.onBehalfOf
+                : null;
+
+            // Viewer is filled only in delegation mode, with the username of the resolved
+            // identity.
+            return new
+            {
+                ClientMutationId = clientMutationId,
+                OnBehalfOf = onBehalfOf,
+                Viewer = identity.IsDelegationMode ? identity.Username : null
+            };
+        }
+        #endregion Privates
+    }
+}

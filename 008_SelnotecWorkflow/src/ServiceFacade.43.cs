@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Text.RegularExpressions;
+
+using Selnotec.Web.UI;
+using Selnotec.Security;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
+using DalviVio.My;
+using Selnotec.Workflow.Security;
+using Selnotec.Workflow.Directories;
+
+namespace Selnotec.Workflow
+{
+	public partial class ServiceFacade
+	{
+		/// <summary>
+		/// Legacy entry point that checks request access, then returns either quick-approval
+		/// parameters or interactive parameters with their file data as one list page.
+		/// </summary>
+		[Obsolete("GetActionParameters is deprecated. Use GetActivityQuickApprovalParameters to get an activity's quick approval parameters. Use StartInteractiveAction and then GetActionInteractiveParameters to get an action's interactive parameters.")]
+		private dynamic GetActionParameters(WorkflowUserIdentity viewer, dynamic payload)
+		{
+			if (!HasProperty(payload.args, "actionId"))
+			{
+				throw new ArgumentException("An action ID is required.");
+			}
+			string[] array = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.Action, (string)payload.args.actionId);
+			int num = int.Parse(array[0], CultureInfo.InvariantCulture);
+			int num2 = int.Parse(array[1], CultureInfo.InvariantCulture);
+			bool isDelegated;
+			WorkflowUserIdentity workflowUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+			// The request number is the first part of the global action ID.
+			if (!viewer.HasViewerRequestAccess(num, workflowUserIdentity))
+			{
+				throw new UnauthorizedAccessException("Unauthorized access to the request.");
+			}
+			WorkflowsManager workflowsManager = new WorkflowsManager(this.settings, null);
+			DataRow action = workflowsManager.GetAction(num, num2);
+			int num3 = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_PROCESS", -1);
+			int num4 = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_ACTIVITY", -1);
+			bool flag = HasProperty(payload.args, "filter.isQuickApproval");
+			bool isQuickApproval = flag && (bool)payload.args.filter.isQuickApproval;
+			DataSet dataSet = null;
+			EnumerableRowCollection<DataRow> enumerableRowCollection = null;
+			int num5;
+			if (flag && isQuickApproval)
+			{
+				// A closed action has no quick-approval parameters, so null is returned.
+				if (Selnotec.My.Data.DataAccess.GetStringFieldValue(action, "ID_STATE", string.Empty) == "closed")
+				{
+					return null;
+				}
+				ProcessesManager processesManager = new ProcessesManager(this.settings, null);
+				dataSet = processesManager.GetActivityQuickApprovalParameters(num3, num4, workflowUserIdentity);
+				if (dataSet == null)
+				{
+					return null;
+				}
+				num5 = dataSet.Tables["WFACTIVITY_PARAM"].Rows.Count;
+			}
+			else
+			{
+				// Any failure while starting the action or reading its context or file data yields
+				// null rather than an exception.
+				try
+				{
+					// The interactive action is started before its context is read.
+					workflowsManager.StartInteractiveAction(action, workflowUserIdentity);
+					dataSet = workflowsManager.GetActionContext(action, workflowUserIdentity);
+					enumerableRowCollection = dataSet.Tables[0].AsEnumerable();
+					if (flag)
+					{
+						// When a filter was supplied but quick approval was not requested,
+						// parameters used for quick-approval keywords, results, return field names
+						// and comments are left out of the interactive list.
+						Regex regex = new Regex("^Q\\d_KEYWORDS_\\d$|^Q\\d_RESULT_\\d$|^Q\\d_RETURN_FIELDNAME$|^COMMENT_FIELDNAME$");
+						enumerableRowCollection = from p in enumerableRowCollection
+							where !regex.IsMatch(p.Field<string>("NAME"))
+							select p;
+					}
+					num5 = enumerableRowCollection.Count<DataRow>();
+					// From here dataSet holds the file data tables, while the parameter rows come
+					// from the context read above.
+					dataSet = workflowsManager.GetActionFileDataParameters(num, num2, num3, num4);
+				}
+				catch
+				{
+					return null;
+				}
+			}
+			// No parameters yields an empty list page instead of null.
+			if (num5 == 0)
+			{
+				return this.GetEmptyListPage();
+			}
+			List<object> list = new List<object>();
+			int num6 = 0;
+			int num7 = 0;
+			if (flag && isQuickApproval)
+			{
+				foreach (DataRow dataRow in dataSet.Tables[0].Rows)
+				{
+					dynamic actionParametersQuickApprovalResponse = this.GetActionParametersQuickApprovalResponse(dataRow, num, num2);
+					list.Add(actionParametersQuickApprovalResponse);
+					num6++;
+				}
+			}
+			else
+			{
+				DataRow[] array2 = null;
+				foreach (DataRow row in enumerableRowCollection)
+				{
+					if (row["fileName"] != DBNull.Value)
+					{
+						// Quotes in the parameter name are doubled so the name stays a valid
+						// string literal in the DataTable.Select filter.
+						array2 = dataSet.Tables["WFACTIVITY_INST_RELDATA"].Select("PARAM='" + row["NAME"]?.ToString().Replace("'", "''") + "'");
+					}
+					dynamic actionParametersResponse = this.GetActionParametersResponse(row, num, num2, workflowUserIdentity, (array2 == null || array2.Length == 0) ? null : array2[0], payload);
+					list.Add(actionParametersResponse);
+					// Reset so a row without a file name never reuses the file data matched for
+					// the previous row.
+					array2 = null;
+					num6++;
+				}
+			}
+			return this.GetListPage(num5, num6, num7, list);
+		}
+	}
+}

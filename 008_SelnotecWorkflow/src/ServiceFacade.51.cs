@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Data;
+using System.Web.SessionState;
+using System.Security.Principal;
+
+using Selnotec.Workflow.Services;
+using Selnotec.Workflow.Security;
+using Selnotec.Workflow.Processes.Runtime;
+
+using Selnotec.My;
+using Selnotec.My.Data;
+using Selnotec.My.Net.Mail;
+using Selnotec.My.Services;
+using Selnotec.My.Configuration;
+using Selnotec.My.Collections;
+
+using Selnotec.Workflow.Processes.Design;
+
+#pragma warning disable 219, 612, 649, 1591
+namespace Selnotec.Workflow
+{
+	public partial class ServiceFacade
+	{
+        #region Applications
+
+        private object GetApplicationParameters(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            // The application number is read before the access check runs, so bad args can throw
+            // for any caller.
+            int applicationNumber = GetApplicationNumber(payload.args);
+
+            ApplicationsManager applicationmanager = new ApplicationsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
+
+            // check if the login user can access this function.
+            if (!viewer.IsAdministrator && !viewer.IsProcessFolderManager)
+            {
+                // Callers who are neither administrators nor process-folder managers get null
+                // instead of an empty page.
+                return null;
+            }
+
+            // Get the list of keyed column names that map to the list of field names.
+            Hashtable fields = new Hashtable
+            {
+                { "NAME", "NAME" },
+                { "DESCRIPTION", "DESCRIPTION" },
+                { "DATATYPE", "ID_DATATYPE" },
+                { "DIRECTION", "DIRECTION" }
+            };
+
+            // Only NAME, DESCRIPTION, DATATYPE and DIRECTION can be sorted on; DATATYPE maps to
+            // the ID_DATATYPE column. With no sort given, rows are sorted by NAME ascending.
+            KeyedList sortCriteria = GetSortColumns(payload, "NAME", "ASC", fields);
+            DataSet ds = applicationmanager.GetParameters(applicationNumber, null, sortCriteria, null);
+
+            int pageSize;
+            int pageStart;
+            int versionNumber;
+            GetPageInfo(payload, out pageStart, out pageSize, out versionNumber);
+
+            int numberOfResults = ds.Tables[0].Rows.Count;
+
+            if (numberOfResults == 0)
+            {
+                return GetEmptyListPage();
+            }
+
+            List<Object> resultset = new List<Object>();
+            int resultsAdded = 0;
+
+            // Rows are read through DefaultView, so they come out in the order that sortCriteria
+            // asked the query for.
+            foreach (DataRowView row in ds.Tables[0].DefaultView)
+            {
+                resultset.Add(GetApplicationParametersResponse(row));
+                resultsAdded++;
+            }
+
+            // Every row is added, so resultsAdded always equals numberOfResults. pageStart and
+            // pageSize are not applied to the rows here.
+            return GetListPage(numberOfResults, resultsAdded, versionNumber, resultset);
+        }
+
+        private static object GetApplicationParametersResponse(DataRowView row)
+        {
+            // Each parameter's public ID is built from ID_APPLICATION and NUM_PARAM, the same pair
+            // that GetParameterNumbers reads back as parts[0] and parts[1].
+            return new
+            {
+                id = RelativeIdToGlobalId(WorkflowSchemaTypes.ApplicationParameter, row["ID_APPLICATION"], row["NUM_PARAM"]),
+                name = DataAccess.GetStringFieldValue(row["NAME"]),
+                description = DataAccess.GetStringFieldValue(row["DESCRIPTION"]),
+                datatype = DataAccess.GetStringFieldValue(row["ID_DATATYPE"]),
+                direction = DataAccess.GetStringFieldValue(row["DIRECTION"]),
+                is_required = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["REQUIRED"])),
+                is_default = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["DEFAULT"]))
+            };
+        }
+
+        private static void GetParameterNumbers(dynamic payload, out int applicationNumber, out int parameterNumber)
+        {
+            // Both outputs start at -1 because out parameters must be assigned before the throw
+            // below.
+            applicationNumber = -1;
+            parameterNumber = -1;
+
+            if (ServiceFacade.HasProperty(payload, "id"))
+            {
+                int id = (int)WorkflowSchemaTypes.ApplicationParameter;
+                string[] parts = FromGlobalIdToRelativeId((WorkflowSchemaTypes)id, (string)payload.id);
+                // InvariantCulture parses the ID parts the same way on every server locale. A part
+                // that isn't numeric throws FormatException.
+                applicationNumber = int.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+                parameterNumber = int.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                return;
+            }
+
+            throw new ArgumentException("An application parameter ID is required.");
+        }
+
+        #endregion
+	}
+}

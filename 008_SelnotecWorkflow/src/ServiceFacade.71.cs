@@ -1,0 +1,63 @@
+using System;
+
+using Selnotec.Workflow.Engine;
+
+using Selnotec.Workflow.Security;
+
+namespace Selnotec.Workflow
+{
+    public partial class ServiceFacade
+    {
+        #region Requests/CancelRequest
+
+        private object CancelRequest(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            // Retreiving cancel request properties:
+            var input = payload.args.input;
+            int requestId = GetRequestNumberFromField(input);
+            var clientMutationId = HasProperty(input, "clientMutationId")
+                                    ? (string)input.clientMutationId
+                                    : null;
+            bool notifyParticipant = HasProperty(input, "notifyParticipant")
+                                    && (bool)input.notifyParticipant;
+            bool isSuperUserMode = HasProperty(input, "isSuperUserMode")
+                                    && (bool)input.isSuperUserMode;
+
+            WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer,
+                                                        payload,
+                                                        out bool assimilateData);
+
+            if (!viewer.HasViewerRequestAccess(requestId, userId))
+            {
+                throw new UnauthorizedAccessException(
+                    "Unauthorized access to the request."
+                );
+            }
+
+            var wfMgr = new WorkflowsManager(settings);
+            wfMgr.CancelRequest(
+                requestId,
+                userId,
+                isSuperUserMode,
+                notifyParticipant,
+                false,
+                "CANCEL"
+            );
+
+
+            return new
+            {
+                clientMutationId = clientMutationId,
+                input = ToGlobalId(WorkflowSchemaTypes.Request, requestId),
+                requestNumber = requestId,
+                onBehalfOf = HasProperty(input, "onBehalfOf")
+                                ? (string)input.onBehalfOf
+                                : null,
+                delegator = userId.IsDelegationMode
+                                ? userId.Username
+                                : null,
+            };
+        }
+        #endregion
+    }
+}

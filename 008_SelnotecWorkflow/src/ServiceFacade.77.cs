@@ -1,0 +1,116 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using Selnotec.Exceptions;
+using Selnotec.My;
+using Selnotec.My.Collections;
+using Selnotec.My.Data;
+using Selnotec.My.Threading;
+using Selnotec.Security;
+using Selnotec.Workflow.Directories;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Hosting;
+using Selnotec.Workflow.Notification;
+using Selnotec.Workflow.Processes.Build;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Security;
+using Selnotec.Workflow.Security.Content;
+using Selnotec.Web.UI.Security;
+using LocalResourcesBusiness = DalviVio.My.Resources.Selnotec.Workflow.Resources.BusinessConnector;
+
+namespace Selnotec.Workflow
+{
+    public partial class ServiceFacade
+    {
+
+        #region methods.get
+
+        /// <summary>
+        /// Returns a process participant's details. Throws ArgumentException when no id is given,
+        /// InvalidOperationException when no row matches, and UnauthorizedAccessException when the
+        /// caller is not allowed to see the participant.
+        /// </summary>
+        private object GetParticipant(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            if (!HasProperty(payload.args, "id"))
+                throw new ArgumentException("A participant ID is required.");
+
+            int pid = FromParticipantGlobalIdToNumericId((string)payload.args.id);
+            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool response);
+            ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
+
+            DataSet dtUser;
+            int[] authorizedParticipants;
+
+            // non global scope so we just need to make that the user has permissions to access this participant and the participant exists
+            dtUser = mgr.GetParticipant(pid);
+            if (dtUser.Tables[0].Rows.Count <= 0)
+                throw new InvalidOperationException("The participant does not exist.");
+
+            // Unlike the global lookup, only administrators skip the authorization check here, not
+            // process folder managers.
+            if (security.IsAdministrator)
+                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+
+            // The caller is authorized only if the one requested id comes back. A null or empty
+            // result means access is denied.
+            authorizedParticipants = security.GetAuthorizedParticipants(new int[] { pid }, false);
+            if (authorizedParticipants == null || authorizedParticipants.Length == 0)
+                throw new UnauthorizedAccessException("Unauthorized access to the participant.");
+
+            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+        }
+
+        /// <summary>
+        /// Looks up a participant restricted to global scope, by id or by name. When both are given
+        /// the id wins, because the name branch is only reached when no id is present.
+        /// </summary>
+        private object GetGlobalParticipant(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            bool idProvided = HasProperty(payload.args, "id");
+            bool nameProvided = HasProperty(payload.args, "name");
+            int pid = -1;
+            string name = null;
+            
+            if (idProvided)
+            {
+                pid = FromGlobalIdToNumericId(WorkflowSchemaTypes.Participant, (string)payload.args.id);
+            }
+            else if (nameProvided)
+            {
+                name = (string)payload.args.name;
+            }
+
+            else
+                throw new ArgumentException("A participant ID or name is required.");
+
+            FilterCriteriaCollection criteria = new FilterCriteriaCollection();
+            // Without this filter, a non-global participant with the same id or name would also
+            // match.
+            criteria.Add(new FilterCriteria("GLOBAL_SCOPE", "Y", ComparisonOperators.Equal));
+            criteria.Add(nameProvided ? new FilterCriteria("NAME", name, ComparisonOperators.Equal) : new FilterCriteria("ID_PARTICIPANT", pid, ComparisonOperators.Equal));
+
+            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool response);
+            ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
+            // A name may match several rows. Only the first row of the default view is used.
+            DataSet dtUser = mgr.GetParticipants(0, 0, GetParticipantTableColumns(), (KeyedList)null, criteria);
+            if (dtUser.Tables[0].Rows.Count <= 0)
+                throw new InvalidOperationException("The global participant does not exist.");
+
+            if (security.IsAdministrator || security.IsProcessFolderManager)
+                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+
+            // When the lookup was by name, pid is still -1 at this point. It is read from the
+            // found row so the authorization check uses the real id.
+            pid = dtUser.Tables[0].DefaultView[0].GetInt32FieldValue("ID_PARTICIPANT", -1);
+            int[] authorizedParticipants = security.GetAuthorizedParticipants(new int[] { pid }, false);
+            if (authorizedParticipants == null || authorizedParticipants.Length == 0)
+                throw new UnauthorizedAccessException("Unauthorized access to the global participant.");
+
+            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,52 @@
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Security;
+using System;
+
+namespace Selnotec.Workflow
+{
+    public partial class ServiceFacade
+    {
+        private object CanAssignUserToAction(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            int processNumericId, activityNumericId;
+            this.GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
+
+            if (!this.HasProperty(payload.args, "assigneeId"))
+            {
+                throw new ArgumentException("An assignee ID is required.");
+            }
+
+            WorkflowUserIdentity assignee = new WorkflowUserIdentity(
+                FromGlobalIdToNumericId(
+                WorkflowSchemaTypes.User,
+                (string)payload.args.assigneeId
+                ),
+                this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString
+                );
+
+            bool superUserMode =
+                this.HasProperty(payload.args, "input.isSuperUserMode") &&
+                (bool)payload.args.input.isSuperUserMode;
+
+            bool isGuest;
+            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isGuest);
+            return performer
+                .CanAssignUserToAction(
+                    processNumericId,
+                    activityNumericId,
+                    assignee,
+                    superUserMode
+                    );
+        }
+
+        private object CanCancelAction(WorkflowUserIdentity viewer, dynamic payload)
+        {
+            int processNumericId, activityNumericId;
+            this.GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
+            bool isGuest;
+            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isGuest);
+            return viewer.HasViewerRequestAccess(processNumericId, performer)
+                && performer.CanCancelAction(processNumericId, activityNumericId);
+        }
+    }
+}

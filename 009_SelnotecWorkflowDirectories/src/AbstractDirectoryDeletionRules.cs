@@ -1,0 +1,9 @@
+namespace Selnotec.Workflow.Directories
+{
+    public abstract class AbstractDirectoryDeletionRules
+    {
+        protected AbstractDirectoryDeletionRules()
+        {
+        }
+    }
+}

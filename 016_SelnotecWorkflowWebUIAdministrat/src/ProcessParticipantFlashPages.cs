@@ -1,0 +1,449 @@
+using Selnotec.My;
+using Selnotec.My.Convertion;
+using Selnotec.My.Text;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
+using System;
+using System.Collections;
+using System.Configuration;
+using System.Data;
+namespace Selnotec.Workflow.Web.UI.Administration
+{
+	public class ProcessParticipantFlashPages
+	{
+		public static void Save(PageController pageController)
+		{
+			string text = null;
+			string ascOrDesc = null;
+			string nameWithoutPattern = null;
+			string encodedName = null;
+			string participantName = null;
+			string toBeSelected = null;
+			string p_participantType = null;
+			string p_participantRole = null;
+			string p_dataSourceQuery = null;
+			string commentPermissions = null;
+			string delRequest = null;
+			string multiDelRequest = null;
+			int folderId = 0;
+			int processIdentifier = 0;
+			int participantVersion = 1;
+			int participantIdentifier = 0;
+			int num = 0;
+			int absolutePage = 0;
+			bool viewGraphics = false;
+			bool globalParticipant = false;
+			bool rollbackTokenAction = false;
+			bool p_cancelRequest = false;
+			bool p_viewStatistics = false;
+			bool updateRequest = false;
+			bool p_submitChanges = false;
+			bool p_deleteParticipant = false;
+			bool close = false;
+			bool isOpenedFromCanvasFlash = false;
+			bool isCurrentUserSupervisor = false;
+			ProcessParticipantsManager processesParticipantMgr = null;
+			DataSet dataSet = null;
+			DataRow dataRow = null;
+			DataRow dataRow2 = null;
+			IEnumerator enumerator = null;
+			ProcessWorkflowsManager processesWorkflowMgr = null;
+			WorkflowsManager workflowsMgr = null;
+			// The token is checked before any parameter is read or any data is changed.
+			if (!pageController.IsDalviVioCsrfTokenValid())
+			{
+				pageController.WriteErrorMessage("Security CSRF Detection", "The DalviVio CSRF token is missing or invalid!");
+			}
+			else
+			{
+				string dalviVioCsrfToken = pageController.GetDalviVioCsrfToken();
+				// A value of -1 marks an id that was not supplied.
+				folderId = pageController.GetInt32HttpParameter("ID_FOLDER", -1);
+				processIdentifier = pageController.GetInt32HttpParameter("ID_PROCESS", -1);
+				participantVersion = pageController.GetInt32HttpParameter("VERSION", 1);
+				participantIdentifier = pageController.GetInt32HttpParameter("ID_PARTICIPANT", -1);
+				participantName = pageController.GetHttpParameter("NAME", string.Empty);
+				p_participantType = pageController.GetHttpParameter("PARTICIPANT_NAME", string.Empty);
+				toBeSelected = pageController.GetHttpParameter("VIEW", string.Empty);
+				encodedName = pageController.GetHttpParameter("DESCRIPTION", string.Empty);
+				nameWithoutPattern = pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty);
+				p_participantRole = pageController.GetHttpParameter("ID_PARTICIPANT_ROLE", string.Empty);
+				viewGraphics = (pageController.GetHttpParameter("VIEW_GRAPHICS", "N") == "Y");
+				globalParticipant = (pageController.GetHttpParameter("GLOBAL_SCOPE") == "Y");
+				// The supervisor-only rights are forced off for any other role, whatever the
+				// request sends. Comment permissions default to "RW" only for supervisors.
+				rollbackTokenAction = (pageController.GetHttpParameter("REASSIGN_ACTION") == "Y" && p_participantRole == "SUPERVISOR");
+				p_cancelRequest = (pageController.GetHttpParameter("CANCEL_REQUEST") == "Y" && p_participantRole == "SUPERVISOR");
+				p_viewStatistics = (pageController.GetHttpParameter("VIEW_STATISTICS") == "Y" && p_participantRole == "SUPERVISOR");
+				commentPermissions = pageController.GetHttpParameter("COMMENTS_PERMISSIONS", (p_participantRole == "SUPERVISOR") ? "RW" : string.Empty);
+				p_dataSourceQuery = pageController.GetHttpParameter("DATASOURCE_QUERY", string.Empty, true);
+				multiDelRequest = pageController.GetHttpParameter("MULTI_DEL_REQUEST", "N");
+				delRequest = pageController.GetHttpParameter("DEL_REQUEST", string.Empty);
+				absolutePage = pageController.GetInt32HttpParameter("ABSOLUTE_PAGE", 1);
+				text = pageController.GetHttpParameter("SORTBY", "NAME");
+				ascOrDesc = pageController.GetHttpParameter("ORDER", "ASC");
+				close = (pageController.GetHttpParameter("CLOSE", "N") == "Y");
+				isOpenedFromCanvasFlash = (pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH");
+				// Access requires an administrator, or a process folder manager who is a member of
+				// this folder's managers.
+				if (!pageController.CurrentUserIdentity.IsAdministrator && (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folderId)))
+				{
+					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+				}
+				else
+				{
+					processesParticipantMgr = new ProcessParticipantsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
+					processesWorkflowMgr = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
+					workflowsMgr = new WorkflowsManager(pageController.WorkflowProperties);
+					processesParticipantMgr.IsProcessReadOnly(processIdentifier);
+					// The canvas identifies a participant by name rather than by id, so the id is
+					// looked up within this process and overrides ID_PARTICIPANT.
+					if (isOpenedFromCanvasFlash && !string.IsNullOrEmpty(p_participantType))
+					{
+						participantIdentifier = processesParticipantMgr.GetProcessParticipantIdentifier(processIdentifier, p_participantType);
+					}
+					// A multi-delete takes precedence over a single delete or an update, because
+					// the branches below are tested in this order. A request can carry both an
+					// ID_PARTICIPANT and MULTI_DEL_REQUEST.
+					p_submitChanges = (multiDelRequest == "Y");
+					p_deleteParticipant = (delRequest == "Y");
+					// An identifier of -1 means no participant was resolved, so nothing is
+					// updated. The update flag is also read later to decide which opener callback
+					// runs in canvas mode.
+					updateRequest = (participantIdentifier != -1 && !p_deleteParticipant);
+					// This is true only when the app setting is "Y", the participant has global
+					// scope and the user is not an administrator. In that case the shared name,
+					// description and type are left untouched below, and only the per-process
+					// settings change.
+					isCurrentUserSupervisor = (ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" & globalParticipant && !pageController.CurrentUserIdentity.IsAdministrator);
+					pageController.BuildHtmlHeader(pageController.GetLabel("ProcessParticipantPageTitle"), false, false, true, "HTML 5", false, true, true, "");
+					if (p_submitChanges)
+					{
+						// Entries that are not integers, including an empty selection, are skipped
+						// silently. If nothing valid is selected, only the reorder and refresh
+						// run.
+						enumerator = pageController.GetHttpParameter("SELECTION", string.Empty).Split(Convert.ToChar(",")).GetEnumerator();
+						try
+						{
+							while (enumerator.MoveNext())
+							{
+								if (!ConvertHelper.IsInt32(enumerator.Current))
+								{
+									continue;
+								}
+								num = Convert.ToInt32(enumerator.Current);
+								// A global participant is shared between processes, so it is only
+								// detached from this process. A local participant is deleted
+								// outright.
+								if (processesParticipantMgr.IsGlobalParticipant(num))
+								{
+									if (!processesParticipantMgr.ProcessParticipantExists(num, processIdentifier))
+									{
+										// The first failing entry stops the loop. Entries deleted
+										// before it stay deleted, and the reorder and XPDL refresh
+										// below are skipped.
+										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletion"), pageController.GetLabel("ErrorDescriptionDeleted"));
+										return;
+									}
+									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(num, processIdentifier))
+									{
+										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionDeletionNotAllowed"));
+										return;
+									}
+									processesParticipantMgr.DeleteParticipantFromProcess(num, processIdentifier, pageController.CurrentUserIdentity);
+								}
+								else
+								{
+									if (!processesParticipantMgr.ProcessParticipantExists(num))
+									{
+										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletion"), pageController.GetLabel("ErrorDescriptionDeleted"));
+										return;
+									}
+									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(num, processIdentifier))
+									{
+										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionDeletionNotAllowed"));
+										return;
+									}
+									processesParticipantMgr.DeleteParticipant(num, processIdentifier, pageController.CurrentUserIdentity);
+								}
+							}
+							// Reordering runs once after all deletions, so the remaining
+							// participants get a consecutive order before the XPDL is regenerated.
+							processesParticipantMgr.ReOrderProcessParticipants(processIdentifier);
+							processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
+						}
+						catch (Exception exception3)
+						{
+							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleErrorDuringDeletion"), pageController.GetLabel("ErrorDescriptionErrorDuringDeletion"), exception3);
+							return;
+						}
+					}
+					else if (p_deleteParticipant)
+					{
+						if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(participantIdentifier, processIdentifier))
+						{
+							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionDeletionNotAllowed"));
+							return;
+						}
+						else
+						{
+							try
+							{
+								if (globalParticipant)
+								{
+									processesParticipantMgr.DeleteParticipantFromProcess(participantIdentifier, processIdentifier, pageController.CurrentUserIdentity);
+								}
+								else
+								{
+									processesParticipantMgr.DeleteParticipant(participantIdentifier, processIdentifier, pageController.CurrentUserIdentity);
+								}
+								processesParticipantMgr.ReOrderProcessParticipants(processIdentifier);
+								if (!isOpenedFromCanvasFlash)
+								{
+									processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
+								}
+								else if (!string.IsNullOrEmpty(p_participantType))
+								{
+									// When the delete comes from the canvas with a participant
+									// name, the method returns after the header with no body or
+									// script. The canvas is left to handle the removal itself.
+									return;
+								}
+							}
+							catch (Exception exception)
+							{
+								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("ErrorDescriptionSQLError"), exception);
+								return;
+							}
+						}
+					}
+					else if (updateRequest)
+					{
+						// The name is encoded before the existence and uniqueness checks, so those
+						// checks compare the stored form of the name.
+						participantName = ((!string.IsNullOrEmpty(participantName)) ? Helper.EncodeName(participantName, true, null, pageController.AdministrationRestrictNamesToAnsi) : string.Empty);
+						try
+						{
+							// For a global participant the check uses both the name and the id.
+							// For a local participant it uses the id only.
+							if (updateRequest && ((globalParticipant && !processesParticipantMgr.ProcessParticipantExists(participantName, participantIdentifier)) || (!globalParticipant && !processesParticipantMgr.ProcessParticipantExists(participantIdentifier))))
+							{
+								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueRecord"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorParticipantValueStillUsed")));
+								return;
+							}
+							// Name uniqueness within the process is enforced only for local
+							// participants.
+							if (!processesParticipantMgr.IsProcessParticipantUnique(participantIdentifier, participantName, processIdentifier) && !globalParticipant)
+							{
+								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueInRange"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorTitleNotUniqueParticipantName")));
+								return;
+							}
+							if (!string.IsNullOrEmpty(p_dataSourceQuery) && !workflowsMgr.IsProcessSupervisorScopeQueryValid(p_dataSourceQuery))
+							{
+								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("SupervisorScopeQueryTestJavaScriptAlertInvalidDataSourceQuery"));
+								return;
+							}
+							// For a read-only process, only the comment permissions may change,
+							// and the participant is saved only when that value actually differs.
+							if (!processesParticipantMgr.IsProcessReadOnly(processIdentifier))
+							{
+								if (pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty) == "ROLE")
+								{
+									// The requested tables and the final argument differ by
+									// participant type. The mapping table is loaded only for ROLE
+									// and HUMAN, and it is needed by the mapping deletion below.
+									dataSet = processesParticipantMgr.GetParticipant(participantIdentifier, processIdentifier, null, new string[5]
+									{
+										"WFPROCESS_PARTICIPANT",
+										"WFPARTICIPANT_MAPTO",
+										"WFPROCESS",
+										"WFACTIVITY",
+										"WFPROCESS_RELDATA_RESTRICT"
+									}, "COORDINATORS");
+								}
+								else if (pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty) == "HUMAN")
+								{
+									dataSet = processesParticipantMgr.GetParticipant(participantIdentifier, processIdentifier, null, new string[5]
+									{
+										"WFPROCESS_PARTICIPANT",
+										"WFPARTICIPANT_MAPTO",
+										"WFPROCESS",
+										"WFACTIVITY",
+										"WFPROCESS_RELDATA_RESTRICT"
+									}, "GROUP_DIR");
+								}
+								else
+								{
+									dataSet = processesParticipantMgr.GetParticipant(participantIdentifier, processIdentifier, null, new string[4]
+									{
+										"WFPROCESS_PARTICIPANT",
+										"WFPROCESS",
+										"WFACTIVITY",
+										"WFPROCESS_RELDATA_RESTRICT"
+									}, null);
+								}
+								// Index 0 assumes the participant rows were returned. If they were
+								// not, the exception is caught below and reported as an SQL error.
+								dataRow = dataSet.Tables["WFPARTICIPANT"].Rows[0];
+								dataRow2 = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
+								// A restricted manager editing a global participant leaves the
+								// shared fields unchanged.
+								if (!isCurrentUserSupervisor)
+								{
+									dataRow["NAME"] = participantName;
+									dataRow["DESCRIPTION"] = encodedName;
+									dataRow["ID_PARTICIPANT_TYPE"] = nameWithoutPattern;
+								}
+								dataRow2["ID_PARTICIPANT_ROLE"] = p_participantRole;
+								dataRow2["VIEW_GRAPHICS"] = (viewGraphics ? "Y" : "N");
+								dataRow2["REASSIGN_ACTION"] = (rollbackTokenAction ? "Y" : "N");
+								dataRow2["CANCEL_REQUEST"] = (p_cancelRequest ? "Y" : "N");
+								dataRow2["VIEW_STATISTICS"] = (p_viewStatistics ? "Y" : "N");
+								// Bit flags for the supervisor rights: reassign = 1, cancel = 2,
+								// statistics = 4. For example, reassign plus statistics is stored
+								// as 5. This value must stay consistent with the three Y/N columns
+								// set just above.
+								dataRow2["SUPERVISOR_ACCESSRIGHTS"] = ((rollbackTokenAction ? 1 : 0) + (p_cancelRequest ? 2 : 0) + (p_viewStatistics ? 4 : 0));
+								dataRow2["DATASOURCE_QUERY"] = p_dataSourceQuery;
+								dataRow2["COMMENTS_PERMISSIONS"] = commentPermissions;
+								// Existing mappings are marked for deletion when a role already
+								// has coordinators, or a human participant already has groups or
+								// directories.
+								if ((pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty) == "ROLE" && processesParticipantMgr.CountCoordinatorsFromParticipant(participantIdentifier) > 0) || (pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty) == "HUMAN" && (processesParticipantMgr.CountGroupsFromParticipant(participantIdentifier) > 0 || processesParticipantMgr.CountDirectoriesFromParticipant(participantIdentifier) > 0)))
+								{
+									foreach (DataRow row in dataSet.Tables["WFPARTICIPANT_MAPTO"].Rows)
+									{
+										row.Delete();
+									}
+								}
+								// When the assignment type may no longer be kept, every activity
+								// of this participant is reset to automatic human assignment and
+								// its process or data assignment is cleared.
+								if (processesParticipantMgr.IsUpdateAssignTypeAllowed(participantIdentifier, processIdentifier, nameWithoutPattern) && dataSet.Tables["WFACTIVITY"].Rows.Count > 0)
+								{
+									foreach (DataRow row2 in dataSet.Tables["WFACTIVITY"].Rows)
+									{
+										row2["ID_ASSIGN_TYPE"] = "PUSH_AUTO_HUMAN";
+										row2["ID_PROCESS_ASSIGN"] = null;
+										row2["ID_RELDATA_ASSIGN"] = null;
+									}
+								}
+								// Data restrictions are removed when the participant becomes a
+								// supervisor.
+								if (p_participantRole == "SUPERVISOR" && dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows.Count > 0)
+								{
+									foreach (DataRow row3 in dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows)
+									{
+										row3.Delete();
+									}
+								}
+								processesParticipantMgr.UpdateParticipant(participantIdentifier, dataSet, pageController.CurrentUserIdentity, false);
+								if (!isOpenedFromCanvasFlash)
+								{
+									processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
+								}
+								dataSet.Dispose();
+							}
+							else
+							{
+								dataSet = processesParticipantMgr.GetParticipant(participantIdentifier, processIdentifier, null, new string[2]
+								{
+									"WFPROCESS_PARTICIPANT",
+									"WFPROCESS"
+								}, null);
+								dataRow2 = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
+								if (dataRow2["COMMENTS_PERMISSIONS"].ToString() != commentPermissions)
+								{
+									dataRow2["COMMENTS_PERMISSIONS"] = commentPermissions;
+									processesParticipantMgr.UpdateParticipant(participantIdentifier, dataSet, pageController.CurrentUserIdentity, false);
+									if (!isOpenedFromCanvasFlash)
+									{
+										processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
+									}
+								}
+								dataSet.Dispose();
+							}
+						}
+						catch (Exception exception2)
+						{
+							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("ErrorDescriptionSQLError"), exception2);
+							// The dataset may still be null if the failure happened before it was
+							// loaded.
+							if (dataSet != null)
+							{
+								dataSet.Dispose();
+							}
+							return;
+						}
+					}
+					pageController.Write("<body>");
+					pageController.Write("<form style=\"margin:0px\" method=\"post\" id=\"FORM_REDIR\" action=\"" + pageController.ScriptPath + "\">", false);
+					// After a multi-delete the form posts back to the list. Otherwise it posts
+					// back to the participant form.
+					pageController.RegisterHiddenField("QUERY", p_submitChanges ? "PROCESS_PARTICIPANT_LIST" : "PROCESS_PARTICIPANT_FORM");
+					pageController.RegisterHiddenField("ID_PARTICIPANT", participantIdentifier);
+					pageController.RegisterHiddenField("ID_FOLDER", folderId);
+					pageController.RegisterHiddenField("ID_PROCESS", processIdentifier);
+					pageController.RegisterHiddenField("VERSION", participantVersion);
+					pageController.RegisterHiddenField("SORTBY", text);
+					pageController.RegisterHiddenField("ORDER", ascOrDesc);
+					pageController.RegisterHiddenField("ABSOLUTE_PAGE", absolutePage);
+					pageController.RegisterHiddenField("VIEW", toBeSelected);
+					pageController.RegisterHiddenField("WINDOW_OPENER", isOpenedFromCanvasFlash ? "CANVAS_FLASH" : string.Empty);
+					pageController.RegisterHiddenField("FILTER_STATUS", pageController.GetHttpParameter("FILTER_STATUS"));
+					pageController.RegisterHiddenField("FILTER_FIELD", pageController.GetHttpParameter("FILTER_FIELD"));
+					pageController.RegisterHiddenField("PROCESS_FILTER_FIELD", pageController.GetHttpParameter("PROCESS_FILTER_FIELD"));
+					pageController.RegisterHiddenField("FILTER_VALUE", pageController.GetHttpParameter("FILTER_VALUE"));
+					pageController.RegisterHiddenField("PROCESS_FILTER_VALUE", pageController.GetHttpParameter("PROCESS_FILTER_VALUE"));
+					pageController.RegisterHiddenField("FULL_SCREEN", pageController.GetHttpParameter("FULL_SCREEN"));
+					// The token is carried into the resubmitted form so the next request passes
+					// the check at the top.
+					pageController.RegisterHiddenField("WFGEN_CSRF_TOKEN", dalviVioCsrfToken);
+					pageController.Write("</form>");
+					pageController.Write("<script type=\"text/javascript\">");
+					if (isOpenedFromCanvasFlash)
+					{
+						if (updateRequest)
+						{
+							pageController.Write("if(typeof(window.opener)!='undefined'){");
+							pageController.Write("  if(typeof(window.opener.updateParticipant)!='undefined'){");
+							// The values are hex-encoded so that quotes or markup in names cannot
+							// break the generated JavaScript string literals.
+							pageController.Write("    window.opener.updateParticipant('" + StringsHelper.FormatUnicodeStringToHexa(participantName) + "', '" + StringsHelper.FormatUnicodeStringToHexa(encodedName) + "', '" + StringsHelper.FormatUnicodeStringToHexa(p_participantRole) + "', '" + StringsHelper.FormatUnicodeStringToHexa(nameWithoutPattern) + "', " + (close ? "'true'" : "'false'") + ");");
+							pageController.Write("  }");
+							pageController.Write("}");
+						}
+						else if (p_deleteParticipant)
+						{
+							pageController.Write("if(typeof(window.opener)!='undefined'){");
+							pageController.Write("  if(typeof(window.opener.removeParticipantFromDalviVio)!='undefined'){");
+							pageController.Write("    window.opener.removeParticipantFromDalviVio('" + StringsHelper.FormatUnicodeStringToHexa(participantName) + "', 'true');");
+							pageController.Write("  }");
+							pageController.Write("}");
+						}
+					}
+					else if (!p_submitChanges)
+					{
+						// Outside canvas mode the opener is refreshed after a single delete or an
+						// update. After a multi-delete the list reloads through the form instead.
+						pageController.Write("window.opener.refreshPage();");
+					}
+					// A delete or an explicit close shuts the window. Otherwise the hidden form is
+					// posted to reload the page.
+					if (p_deleteParticipant | close)
+					{
+						pageController.Write("self.close();");
+					}
+					else
+					{
+						pageController.Write("document.getElementById('FORM_REDIR').submit();");
+					}
+					pageController.Write("</script>");
+					pageController.Write("</body>");
+					pageController.Write("</html>");
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Selnotec.Workflow.Web.UI.Portal
+{
+	/// <summary>
+	/// Marked serializable so the exception can cross application domain or remoting boundaries.
+	/// </summary>
+	[Serializable]
+	public class PortalException : Exception
+	{
+		/// <summary>
+		/// The message passes straight to the base exception.
+		/// </summary>
+		public PortalException(string errorMessage) : base(errorMessage)
+		{
+		}
+	}
+}
