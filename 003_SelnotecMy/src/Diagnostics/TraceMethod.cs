@@ -66,10 +66,10 @@ namespace Selnotec.My.Diagnostics
         /// </summary>
         /// <param name="traceSource">The .NET trace configuration, used to publish the method trace events.</param>
         /// <param name="methodName">The method name.</param>
-        /// <param name="methodParameters">A list of arguments to specify when entering the method. If it is null, the arguments are not included in the trace event.</param>
+        /// <param name="parameters">A list of arguments to specify when entering the method. If it is null, the arguments are not included in the trace event.</param>
         /// <param name="classInstanceId">The class instance identifier that contains the traced method.</param>
         /// <param name="classInstanceCreatedAt">The class instance creation date, used to measure its execution time.</param>
-        public TraceMethod(TraceSource traceSource, string methodName, List<KeyValuePair<string, object>> methodParameters,
+        public TraceMethod(TraceSource traceSource, string methodName, List<KeyValuePair<string, object>> parameters,
             string classInstanceId, DateTime classInstanceCreatedAt)
         {
             this.traceSource = traceSource;
@@ -77,7 +77,7 @@ namespace Selnotec.My.Diagnostics
             this.classInstanceCreatedAt = classInstanceCreatedAt;
 
             MethodName = methodName;
-            MethodParameters = methodParameters;
+            MethodParameters = parameters;
             // The "N" format gives 32 hex digits with no dashes, which keeps the "mid" field short
             // and free of characters needing escaping.
             Id = Guid.NewGuid().ToString("N");
