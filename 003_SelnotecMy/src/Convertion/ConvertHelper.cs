@@ -81,6 +81,25 @@ namespace Selnotec.My.Convertion {
 			return defaultValue;
 		}
 
+		/// <summary>
+		/// Reads a value of any type from text (an enumeration by name or number, any other type through its
+		/// type converter); null or unreadable text gives the default.
+		/// </summary>
+		public static T Parse<T>(string value, T defaultValue) {
+			if (value == null) {
+				return defaultValue;
+			}
+
+			try {
+				if (typeof(T).IsEnum) {
+					return (T)Enum.Parse(typeof(T), value, true);
+				}
+				return (T)System.ComponentModel.TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(value);
+			} catch (Exception) {
+				return defaultValue;
+			}
+		}
+
 		public static DayOfWeek[] ConvertDaysOfWeek(string[] daysOfWeek) {
 			// A single empty entry, as from splitting an empty setting, is treated like no days.
 			if (daysOfWeek == null || daysOfWeek.Length == 0 || (daysOfWeek.Length == 1 && daysOfWeek[0] == String.Empty)) {
