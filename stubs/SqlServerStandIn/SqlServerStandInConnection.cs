@@ -63,9 +63,13 @@ namespace SqlServerStandIn
 			get { return SqlServerStandInFactory.Instance; }
 		}
 
+		/// <summary>Opens MariaDB with SQL Server's ways: backslash is a plain character in literals,
+		/// and AVG of a decimal(18,0) keeps 6 decimals.</summary>
 		public override void Open()
 		{
 			Inner.Open();
+			using (MySqlCommand command = new MySqlCommand("SET SESSION sql_mode = CONCAT(@@sql_mode, ',NO_BACKSLASH_ESCAPES'), div_precision_increment = 6", Inner))
+				command.ExecuteNonQuery();
 		}
 
 		public override void Close()
