@@ -10,7 +10,7 @@ using Selnotec.My.IO;
 using Selnotec.My.Convertion;
 using System.IO;
 using DalviVio.My;
-using HtmlAgilityPack = DalviVio.My.HtmlAgilityPack;
+using HtmlAgilityPack;
 
 namespace Selnotec.Workflow.Applications.MergeForm
 {
