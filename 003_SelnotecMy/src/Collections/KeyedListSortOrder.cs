@@ -9,16 +9,23 @@ namespace Selnotec.My.Collections
         /// Sort by keys in ascending order.
         /// </summary>
         KeyAscending,
+        Ascending = KeyAscending,
 
         /// <summary>
         /// Sort by keys in descending order.
         /// </summary>
         KeyDescending,
+        Descending = KeyDescending,
 
         /// <summary>
         /// Sort by values in ascending order.
         /// </summary>
         ValueAscending,
+        ByValue = ValueAscending,
+        ByValues = ValueAscending,
+        Value = ValueAscending,
+        ByStoredValue = ValueAscending,
+        Text_Asc = ValueAscending,
 
         /// <summary>
         /// Sort by values in descending order.

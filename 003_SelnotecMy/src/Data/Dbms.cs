@@ -9,7 +9,9 @@ namespace Selnotec.My.Data
         /// Values are implicit from zero, so reordering changes stored or compared numbers.
         /// </summary>
         SqlServer,
+        SQLServer = SqlServer,
         Oracle,
-        MsAccess
+        MsAccess,
+        Access = MsAccess
     }
 }

@@ -9,6 +9,13 @@ namespace Selnotec.My.Data
         /// Implicit values 0 and 1; order matters.
         /// </summary>
         Increase,
-        Decrease
+        MoveDown = Increase,
+        RowDown = Increase,
+        IncreaseDisplayOrder = Increase,
+        Decrease,
+        MoveUp = Decrease,
+        Up = Decrease,
+        RowUp = Decrease,
+        DecreaseDisplayOrder = Decrease
     }
 }
