@@ -25,6 +25,14 @@ namespace Selnotec.My.Data
             return row != null && row.DataView.Table.Columns.Contains(column) ? row[column] : null;
         }
 
+        /// <summary>
+        /// The value of the column in the first row of the DataSet's first table.
+        /// </summary>
+        private static object GetValue(DataSet rows, string column)
+        {
+            return rows.Tables.Count > 0 && rows.Tables[0].Rows.Count > 0 ? GetValue(rows.Tables[0].Rows[0], column) : null;
+        }
+
         private static bool IsNull(object value)
         {
             return value == null || value is DBNull;
@@ -33,6 +41,11 @@ namespace Selnotec.My.Data
         public static object GetFieldValue(object value)
         {
             return IsNull(value) ? null : value;
+        }
+
+        public static object GetFieldValue(object value, object defaultValue)
+        {
+            return GetFieldValue(value) ?? defaultValue;
         }
 
         public static object GetFieldValue(DataRow row, string column, object defaultValue)
@@ -75,6 +88,11 @@ namespace Selnotec.My.Data
             return GetStringFieldValue(GetValue(row, column), null);
         }
 
+        public static string GetStringFieldValue(DataSet rows, string column, string defaultValue)
+        {
+            return GetStringFieldValue(GetValue(rows, column), defaultValue);
+        }
+
         public static string GetStringFieldValue(DataRowView row, string column, string defaultValue)
         {
             return GetStringFieldValue(GetValue(row, column), defaultValue);
@@ -106,6 +124,11 @@ namespace Selnotec.My.Data
         public static int GetInt32FieldValue(DataRow row, string column)
         {
             return GetInt32FieldValue(GetValue(row, column), -1);
+        }
+
+        public static int GetInt32FieldValue(DataSet rows, string column, int defaultValue)
+        {
+            return GetInt32FieldValue(GetValue(rows, column), defaultValue);
         }
 
         public static int GetInt32FieldValue(DataRowView row, string column, int defaultValue)
