@@ -70,3 +70,8 @@ INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, DESCRIPTION, ID_APP_TYPE, ASSEM
 	(13, 'ADOBESIGNCHECK', 'Checks and downloads signed documents (Adobe Sign)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.AdobeSign.AdobeSign', 'CheckAndDownload', 13, 'Y'),
 	(14, 'DOCAPOSTESEND', 'Sends documents to sign (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'Send', 14, 'Y'),
 	(15, 'DOCAPOSTECHECK', 'Checks and downloads signed documents (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'CheckAndDownload', 15, 'Y');
+
+-- Sign-in (Selnotec.Security.Http.AuthenticationModule, "WFG" mode): the administrator's password
+-- "Selnotec-admin1" in the form the user pages store it under ApplicationSecurityPasswordManagementMode
+-- "V5" (CryptographyHelper.MD5Encrypt).
+UPDATE USERS SET PASSWORD = 'mEWrnOkhCdLRPtb3TA0I0Q==', SALT = NULL, CONN_ATTEMPTS = 0 WHERE ID_USER = 1;

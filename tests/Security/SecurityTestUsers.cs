@@ -4,7 +4,7 @@ using Selnotec.My.Data;
 namespace Selnotec.Tests.Security {
 	/// <summary>Adds and removes the users the security tests sign in with.</summary>
 	internal static class SecurityTestUsers {
-		public const string AdministratorUsername = "wfgen_admin";
+		public const string AdministratorUsername = "admin";
 
 		public static DataAccess NewDataAccess() {
 			return new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString);
