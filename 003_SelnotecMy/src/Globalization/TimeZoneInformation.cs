@@ -134,10 +134,13 @@ namespace Selnotec.My.Globalization
                 structure.Bias = -(int)this.systemTimeZone.BaseUtcOffset.TotalMinutes;
                 structure.StandardName = this.systemTimeZone.StandardName;
                 structure.DaylightName = this.systemTimeZone.DaylightName;
-                DateTime now = DateTime.UtcNow;
+                int year = DateTime.UtcNow.Year;
                 foreach (TimeZoneInfo.AdjustmentRule rule in this.systemTimeZone.GetAdjustmentRules())
                 {
-                    if (rule.DateStart <= now && rule.DateEnd >= now && rule.DaylightDelta != TimeSpan.Zero)
+                    // Some systems give one rule per daylight saving period (and rules without daylight
+                    // saving in between), others one rule for many years: either way the rule of this year
+                    // with daylight saving is taken.
+                    if (rule.DateStart.Year <= year && rule.DateEnd.Year >= year && rule.DaylightDelta != TimeSpan.Zero)
                     {
                         structure.DaylightBias = -(int)rule.DaylightDelta.TotalMinutes;
                         structure.DaylightDate = ToSystemTime(rule.DaylightTransitionStart);

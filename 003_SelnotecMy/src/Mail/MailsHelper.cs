@@ -130,6 +130,8 @@ namespace Selnotec.My.Mail {
 			AddAddresses(message.Bcc, bcc);
 			if (!string.IsNullOrEmpty(replyTo)) {
 				message.ReplyToList.Add(replyTo);
+				// Mono's mail writer leaves the reply-to list out; the header itself is written.
+				message.Headers["Reply-To"] = replyTo;
 			}
 			if (!string.IsNullOrEmpty(threadIndex)) {
 				message.Headers[ThreadIndexHeader] = threadIndex;
