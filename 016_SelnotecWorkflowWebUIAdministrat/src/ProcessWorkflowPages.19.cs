@@ -14,6 +14,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     using Selnotec.Web.UI;
     using Selnotec.Workflow.Processes.Design;
     using Microsoft.Security.Application;
+    using Encoder = Microsoft.Security.Application.Encoder;
 
     public partial class ProcessWorkflowPages
     {

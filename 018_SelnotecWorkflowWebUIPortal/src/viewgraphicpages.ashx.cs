@@ -6,6 +6,7 @@ using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
 using Microsoft.Security.Application;
+using Encoder = Microsoft.Security.Application.Encoder;
 using System;
 using System.Data;
 using System.Text;
