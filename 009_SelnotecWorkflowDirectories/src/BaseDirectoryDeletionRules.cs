@@ -1,5 +1,4 @@
 using Selnotec.My.Data;
-using Selnotec.Security.MyDirectories;
 
 namespace Selnotec.Workflow.Directories
 {

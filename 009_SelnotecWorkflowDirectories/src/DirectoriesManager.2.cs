@@ -414,7 +414,7 @@ namespace Selnotec.Workflow.Directories
                 var deletionRules = new WorkflowDirectoryDeletionRules(this);
                 // Any result other than Success is reported as one generic rule failure, so the
                 // specific rule that failed is not passed on.
-                if (TryToDeleteGroup(id, deletionRules) != BusinessDeletionResult.Success)
+                if (TryToDeleteGroup(id, deletionRules) != DirectoryDeletionLevels.Delete)
                     throw new System.Exception("The group could not be deleted because one or more deletion rules are not met.");
             }
             finally

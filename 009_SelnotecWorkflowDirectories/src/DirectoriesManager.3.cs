@@ -61,24 +61,24 @@ namespace Selnotec.Workflow.Directories
           }
         }
 
-        sqlColumns = this.innerDataAccess.BuildSelectStatement(additionnalSqlColumns);
+        sqlColumns = this.InnerDataAccess.BuildSelectStatement(additionnalSqlColumns);
       }
 
       string groupQuery = "SELECT " + sqlColumns + " FROM GROUPS,DIRECTORY WHERE GROUPS.ID_GROUP=@ID_GROUP AND GROUPS.ID_DIRECTORY=DIRECTORY.ID_DIRECTORY";
       sqlParameters.Add("@ID_GROUP", groupId);
-      DataSet dataSet = this.innerDataAccess.ExecuteQuery(groupQuery, sqlParameters, "GROUPS");
+      DataSet dataSet = this.InnerDataAccess.ExecuteQuery(groupQuery, sqlParameters, "GROUPS");
 
       if (includeRelations)
       {
         groupQuery = "SELECT USERS_GROUPS.ID_USER, USERS_GROUPS.ID_GROUP FROM USERS_GROUPS WHERE USERS_GROUPS.ID_GROUP=@ID_GROUP";
 
-        this.innerDataAccess.FillTableFromQuery(groupQuery, sqlParameters, dataSet, "USERS_GROUPS");
+        this.InnerDataAccess.FillTableFromQuery(groupQuery, sqlParameters, dataSet, "USERS_GROUPS");
       }
 
       if (includeUsers)
       {
         groupQuery = "SELECT USERS.ID_USER, USERS.USERNAME FROM USERS_GROUPS INNER JOIN USERS ON USERS_GROUPS.ID_USER = USERS.ID_USER WHERE USERS_GROUPS.ID_GROUP=@ID_GROUP";
-        this.innerDataAccess.FillTableFromQuery(groupQuery, sqlParameters, dataSet, "USERS");
+        this.InnerDataAccess.FillTableFromQuery(groupQuery, sqlParameters, dataSet, "USERS");
       }
 
       return dataSet;
@@ -117,7 +117,7 @@ namespace Selnotec.Workflow.Directories
       string groupQuery = "SELECT DISTINCT GROUPS.ID_GROUP, GROUPS.GROUPNAME, GROUPS.DESCRIPTION, GROUPS.OBJECTSID FROM GROUPS, WFPARTICIPANT_MAPTO " +
                           "WHERE GROUPS.ID_GROUP=WFPARTICIPANT_MAPTO.ID_GROUP   AND WFPARTICIPANT_MAPTO.MAPTO='GROUPS'   AND GROUPS.ID_DIRECTORY=@ID_DIRECTORY";
 
-      return this.innerDataAccess.ExecuteQuery(groupQuery, sql_params, "GROUPS");
+      return this.InnerDataAccess.ExecuteQuery(groupQuery, sql_params, "GROUPS");
     }
 
     /// <summary>
@@ -175,7 +175,7 @@ namespace Selnotec.Workflow.Directories
           }
         }
 
-        sqlColumns = this.innerDataAccess.BuildSelectStatement(additionnalSqlColumns);
+        sqlColumns = this.InnerDataAccess.BuildSelectStatement(additionnalSqlColumns);
       }
 
       string groupsQuery = "SELECT " + sqlColumns + " FROM GROUPS,DIRECTORY" + (addUserConstraint ? ",USERS_GROUPS" : "") + " WHERE DIRECTORY.ID_DIRECTORY=GROUPS.ID_DIRECTORY" + (addUserConstraint ? " AND USERS_GROUPS.ID_GROUP=GROUPS.ID_GROUP" : "");
@@ -239,7 +239,7 @@ namespace Selnotec.Workflow.Directories
           filterCriteriaCollection.Remove("GROUP_IDS");
         }
         if (!addReplaceUserConstraint)
-          groupsQuery += this.innerDataAccess.BuildFilterCriterias(sqlParameters, filterCriteriaCollection, "AND");
+          groupsQuery += this.InnerDataAccess.BuildFilterCriterias(sqlParameters, filterCriteriaCollection, "AND");
       }
       if (groupIds != null)
       {
@@ -249,9 +249,9 @@ namespace Selnotec.Workflow.Directories
       }
 
       if (sortColumns != null)
-        groupsQuery += this.innerDataAccess.BuildOrderByStatement(sortColumns);
+        groupsQuery += this.InnerDataAccess.BuildOrderByStatement(sortColumns);
 
-      this.innerDataAccess.FillTableFromQuery(groupsQuery, sqlParameters, dataSet, tableIdentifier, pageNumber, pageSize);
+      this.InnerDataAccess.FillTableFromQuery(groupsQuery, sqlParameters, dataSet, tableIdentifier, pageNumber, pageSize);
     }
     /// <summary>
     /// Retrieves the users and their relationships which apply to the specified virtual group definition.
@@ -269,14 +269,14 @@ namespace Selnotec.Workflow.Directories
       // in order to simplify UpdateDataSet calculations
       string groupQuery = " SELECT DISTINCT USERS.ID_USER AS ID_USER, " + groupId.ToString() + " AS ID_GROUP FROM USERS " +
                           "WHERE USERS.ID_DIRECTORY=@ID_DIRECTORY AND USERS.ARCHIVE!='Y' AND " +
-                          DataAccess.EscapeNationalLiterals(dataSourceQuery, this.innerDataAccess.ProviderDbms) +
+                          DataAccess.EscapeNationalLiterals(dataSourceQuery, this.InnerDataAccess.ProviderDbms) +
                           (userId.HasValue ? " AND USERS.ID_USER=@ID_USER" : "");
 
       sqlParameters.Add("@ID_DIRECTORY", directoryId);
       if (userId.HasValue)
         sqlParameters.Add("@ID_USER", userId.Value);
 
-      return this.innerDataAccess.ExecuteQuery(groupQuery, sqlParameters, "USERS_GROUPS");
+      return this.InnerDataAccess.ExecuteQuery(groupQuery, sqlParameters, "USERS_GROUPS");
     }
 
     /// <summary>
@@ -292,17 +292,17 @@ namespace Selnotec.Workflow.Directories
 
       try
       {
-        this.innerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP", sqlParameters);
+        this.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP", sqlParameters);
 
         using (DataSet dataSet = this.GetVirtualGroupRelationships(directoryId, groupId, null, dataSourceQuery))
         {
           string groupRelationshipsUpdateQuery = "SELECT USERS_GROUPS.* FROM USERS_GROUPS WHERE USERS_GROUPS.ID_GROUP=@ID_GROUP";
-          DbDataAdapter groupRelationshipsAdapter = this.innerDataAccess.CreateAdapter(groupRelationshipsUpdateQuery, sqlParameters, true);
+          DbDataAdapter groupRelationshipsAdapter = this.InnerDataAccess.CreateAdapter(groupRelationshipsUpdateQuery, sqlParameters, true);
 
           foreach (DataRow row in dataSet.Tables["USERS_GROUPS"].Rows)
             row.SetAdded();
 
-          this.innerDataAccess.ExecuteUpdates(groupRelationshipsAdapter, dataSet, "USERS_GROUPS");
+          this.InnerDataAccess.ExecuteUpdates(groupRelationshipsAdapter, dataSet, "USERS_GROUPS");
         }
       }
       catch (Exception ex)
@@ -325,7 +325,7 @@ namespace Selnotec.Workflow.Directories
 
       try
       {
-        bool isMemberOf = DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar("SELECT COUNT(*) FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP AND ID_USER=@ID_USER", sqlParameters), 0) > 0;
+        bool isMemberOf = DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar("SELECT COUNT(*) FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP AND ID_USER=@ID_USER", sqlParameters), 0) > 0;
 
         using (DataSet dataSet = this.GetVirtualGroupRelationships(directoryId, groupId, userId, dataSourceQuery))
         {
@@ -334,7 +334,7 @@ namespace Selnotec.Workflow.Directories
             if (isMemberOf)
               return null;
 
-            this.innerDataAccess.ExecuteNonQuery("INSERT INTO USERS_GROUPS (ID_USER, ID_GROUP) VALUES (@ID_USER, @ID_GROUP)", sqlParameters);
+            this.InnerDataAccess.ExecuteNonQuery("INSERT INTO USERS_GROUPS (ID_USER, ID_GROUP) VALUES (@ID_USER, @ID_GROUP)", sqlParameters);
 
             return "ADD";
           }
@@ -342,7 +342,7 @@ namespace Selnotec.Workflow.Directories
           {
             if (isMemberOf)
             {
-              this.innerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP AND ID_USER=@ID_USER", sqlParameters);
+              this.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP AND ID_USER=@ID_USER", sqlParameters);
               return "DELETE";
             }
 
@@ -361,7 +361,7 @@ namespace Selnotec.Workflow.Directories
     {
       string totalQuery = "SELECT COUNT(USERS_GROUPS.ID_USER) FROM USERS_GROUPS WHERE USERS_GROUPS.ID_GROUP = @ID_GROUP";
       Hashtable selectparams = new Hashtable() { { "@ID_GROUP", groupId } };
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(totalQuery, selectparams), 0);
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(totalQuery, selectparams), 0);
     }
 
     /// <summary>
@@ -373,15 +373,15 @@ namespace Selnotec.Workflow.Directories
       KeyedList adapters = new KeyedList();
 
       string groupQuery = "SELECT GROUPS.* FROM GROUPS WHERE GROUPS.ID_GROUP=@ID_GROUP";
-      adapters.Add("GROUPS", this.innerDataAccess.CreateAdapter(groupQuery, true));
+      adapters.Add("GROUPS", this.InnerDataAccess.CreateAdapter(groupQuery, true));
       if (updatedData.Tables.Contains("USERS_GROUPS"))
       {
         groupQuery = "SELECT USERS_GROUPS.* FROM USERS_GROUPS WHERE USERS_GROUPS.ID_GROUP=@ID_GROUP";
-        adapters.Add("USERS_GROUPS", this.innerDataAccess.CreateAdapter(groupQuery, true));
+        adapters.Add("USERS_GROUPS", this.InnerDataAccess.CreateAdapter(groupQuery, true));
       }
 
 
-      this.innerDataAccess.ExecuteUpdates(adapters, updatedData, false);
+      this.InnerDataAccess.ExecuteUpdates(adapters, updatedData, false);
 
       // Once the updates have been commited, update the virtual group
       foreach (DataRow row in updatedData.Tables["GROUPS"].Rows)
@@ -406,21 +406,21 @@ namespace Selnotec.Workflow.Directories
     {
       KeyedList adapters = null;
 
-      bool transactionCreated = !this.innerDataAccess.IsActiveTransaction;
+      bool transactionCreated = !this.InnerDataAccess.IsActiveTransaction;
       if (transactionCreated)
-        this.innerDataAccess.BeginTransaction();
+        this.InnerDataAccess.BeginTransaction();
       try
       {
         adapters = new KeyedList();
         string groupQuery = "SELECT GROUPS.* FROM GROUPS WHERE GROUPS.ID_GROUP=@ID_GROUP";
-        adapters.Add("GROUPS", this.innerDataAccess.CreateAdapter(groupQuery, true));
+        adapters.Add("GROUPS", this.InnerDataAccess.CreateAdapter(groupQuery, true));
         if (updatedData.Tables.Contains("USERS_GROUPS"))
         {
           groupQuery = "SELECT USERS_GROUPS.* FROM USERS_GROUPS WHERE USERS_GROUPS.ID_GROUP=@ID_GROUP";
-          adapters.Add("USERS_GROUPS", this.innerDataAccess.CreateAdapter(groupQuery, true));
+          adapters.Add("USERS_GROUPS", this.InnerDataAccess.CreateAdapter(groupQuery, true));
         }
 
-        this.innerDataAccess.ExecuteUpdates(adapters, updatedData, false);
+        this.InnerDataAccess.ExecuteUpdates(adapters, updatedData, false);
 
         // Once the updates have been commited, update the virtual group
         foreach (DataRow row in updatedData.Tables["GROUPS"].Rows)
@@ -438,17 +438,17 @@ namespace Selnotec.Workflow.Directories
           {
             if (transactionCreated)
             {
-              this.innerDataAccess.RollbackTransaction();
+              this.InnerDataAccess.RollbackTransaction();
               return false;
             }
           }
 
-        if (transactionCreated) this.innerDataAccess.CommitTransaction();
+        if (transactionCreated) this.InnerDataAccess.CommitTransaction();
         return true;
       }
       catch
       {
-        if (transactionCreated) this.innerDataAccess.RollbackTransaction();
+        if (transactionCreated) this.InnerDataAccess.RollbackTransaction();
         throw;
       }
       finally
@@ -472,10 +472,10 @@ namespace Selnotec.Workflow.Directories
 
       string selectQuery = "SELECT COUNT(GROUPS.ID_GROUP) FROM GROUPS" + (addUserConstraint ? ",USERS_GROUPS" : "");
 
-      selectQuery += this.innerDataAccess.BuildFilterCriterias(sqlParameters, filterCriteriaCollection, " WHERE ");
+      selectQuery += this.InnerDataAccess.BuildFilterCriterias(sqlParameters, filterCriteriaCollection, " WHERE ");
       selectQuery += addUserConstraint ? " AND USERS_GROUPS.ID_GROUP=GROUPS.ID_GROUP" : "";
 
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(selectQuery, sqlParameters), 0);
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(selectQuery, sqlParameters), 0);
     }
 
     /// <summary>
@@ -488,14 +488,14 @@ namespace Selnotec.Workflow.Directories
     {
       string selectQuery = "SELECT COUNT(GROUPS.ID_GROUP) FROM GROUPS WHERE GROUPS.GROUPNAME = @GROUPNAME AND GROUPS.ID_DIRECTORY = @ID_DIRECTORY";
       Hashtable selectparams = new Hashtable() { { "@GROUPNAME", groupName }, { "@ID_DIRECTORY", directoryId } };
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(selectQuery, selectparams), 0) != 0;
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(selectQuery, selectparams), 0) != 0;
     }
 
     public bool GroupExists(string groupName, int groupId, int directoryId)
     {
       string selectQuery = "SELECT COUNT(GROUPS.ID_GROUP) FROM GROUPS WHERE GROUPS.GROUPNAME=@GROUPNAME AND GROUPS.ID_GROUP <> @ID_GROUP AND GROUPS.ID_DIRECTORY = @ID_DIRECTORY";
       Hashtable selectparams = new Hashtable() { { "@GROUPNAME", groupName }, { "@ID_GROUP", groupId }, { "@ID_DIRECTORY", directoryId } };
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(selectQuery, selectparams), 0) == 0;
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(selectQuery, selectparams), 0) == 0;
     }
 
     /// <summary>
@@ -505,7 +505,7 @@ namespace Selnotec.Workflow.Directories
     public int GetNewGroupIdentifier()
     {
       string selectQuery = "SELECT MAX(GROUPS.ID_GROUP) FROM GROUPS";
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(selectQuery), 0) + 1;
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(selectQuery), 0) + 1;
     }
 
     /// <summary>
@@ -515,13 +515,13 @@ namespace Selnotec.Workflow.Directories
     private void DeleteGroup(int groupId)
     {
       string groupQuery = "DELETE FROM GROUPS WHERE GROUPS.ID_GROUP=@ID_GROUP";
-      DbDataAdapter adapter = this.innerDataAccess.CreateDeleteAdapter(groupQuery);
+      DbDataAdapter adapter = this.InnerDataAccess.CreateDeleteAdapter(groupQuery);
 
       DataSet dataSet = this.GetGroup(groupId, new string[] { "ID_GROUP" }, false);
       if (dataSet.Tables["GROUPS"].Rows.Count > 0)
         dataSet.Tables["GROUPS"].Rows[0].Delete();
 
-      this.innerDataAccess.ExecuteUpdates(adapter, dataSet, "GROUPS");
+      this.InnerDataAccess.ExecuteUpdates(adapter, dataSet, "GROUPS");
 
       dataSet.Dispose();
       adapter.Dispose();
@@ -546,9 +546,9 @@ namespace Selnotec.Workflow.Directories
       Hashtable sqlParameters = new Hashtable { { "@ID_USER", userId } };
 
       if (removeVirtualGroups)
-        this.innerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE USERS_GROUPS.ID_USER=@ID_USER", sqlParameters);
+        this.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE USERS_GROUPS.ID_USER=@ID_USER", sqlParameters);
       else
-        this.innerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE USERS_GROUPS.ID_USER=@ID_USER AND USERS_GROUPS.ID_GROUP IN (SELECT GROUPS.ID_GROUP FROM GROUPS WHERE GROUPS.DATASOURCE_QUERY IS NULL)", sqlParameters);
+        this.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE USERS_GROUPS.ID_USER=@ID_USER AND USERS_GROUPS.ID_GROUP IN (SELECT GROUPS.ID_GROUP FROM GROUPS WHERE GROUPS.DATASOURCE_QUERY IS NULL)", sqlParameters);
     }
 
 
@@ -563,11 +563,11 @@ namespace Selnotec.Workflow.Directories
       dataSourceQuery = this.PrepareVirtualGroupQuery(dataSourceQuery, parameters, directoryId);
 
       string groupQuery = " SELECT COUNT(DISTINCT USERS.ID_USER) FROM USERS WHERE USERS.ID_DIRECTORY = @ID_DIRECTORY AND USERS.ARCHIVE != 'Y' AND " +
-                          DataAccess.EscapeNationalLiterals(dataSourceQuery, this.innerDataAccess.ProviderDbms);
+                          DataAccess.EscapeNationalLiterals(dataSourceQuery, this.InnerDataAccess.ProviderDbms);
 
       parameters.Add("@ID_DIRECTORY", directoryId);
 
-      return DataAccess.GetInt32FieldValue(this.innerDataAccess.ExecuteScalar(groupQuery, parameters), 0);
+      return DataAccess.GetInt32FieldValue(this.InnerDataAccess.ExecuteScalar(groupQuery, parameters), 0);
     }
 
     /// <summary>
@@ -593,7 +593,7 @@ namespace Selnotec.Workflow.Directories
       if (userProperties == null || userProperties.Count == 0)
         throw new Exception("User fields are not specified.");
 
-      bool transactionCreated = !this.innerDataAccess.IsActiveTransaction;
+      bool transactionCreated = !this.InnerDataAccess.IsActiveTransaction;
 
       if (userId > 0)
       {
@@ -657,17 +657,17 @@ namespace Selnotec.Workflow.Directories
         try
         {
           if (transactionCreated)
-            this.innerDataAccess.BeginTransaction();
+            this.InnerDataAccess.BeginTransaction();
 
           this.UpdateUser(userDs);
 
           if (transactionCreated)
-            this.innerDataAccess.CommitTransaction();
+            this.InnerDataAccess.CommitTransaction();
         }
         catch
         {
           if (transactionCreated)
-            this.innerDataAccess.RollbackTransaction();
+            this.InnerDataAccess.RollbackTransaction();
 
           throw;
         }
@@ -690,7 +690,7 @@ namespace Selnotec.Workflow.Directories
     public void AddGroupsToUser(string username, int userId, string groupsDefinition, bool ignoreMissingAssociations)
     {
       DataSet userDs = null;
-      bool transactionCreated = !this.innerDataAccess.IsActiveTransaction;
+      bool transactionCreated = !this.InnerDataAccess.IsActiveTransaction;
 
       if (userId > 0)
       {
@@ -755,17 +755,17 @@ namespace Selnotec.Workflow.Directories
         try
         {
           if (transactionCreated)
-            this.innerDataAccess.BeginTransaction();
+            this.InnerDataAccess.BeginTransaction();
 
           this.UpdateUser(userDs);
 
           if (transactionCreated)
-            this.innerDataAccess.CommitTransaction();
+            this.InnerDataAccess.CommitTransaction();
         }
         catch
         {
           if (transactionCreated)
-            this.innerDataAccess.RollbackTransaction();
+            this.InnerDataAccess.RollbackTransaction();
 
           throw;
         }
@@ -786,7 +786,7 @@ namespace Selnotec.Workflow.Directories
     public void RemoveGroupsFromUser(int userId, Hashtable userProperties, bool ignoreMissingAssociations)
     {
       DataSet userDs = null;
-      bool transactionCreated = !this.innerDataAccess.IsActiveTransaction;
+      bool transactionCreated = !this.InnerDataAccess.IsActiveTransaction;
 
       if (userProperties == null || userProperties.Count == 0)
         throw new Exception("User fields are not specified.");
@@ -843,17 +843,17 @@ namespace Selnotec.Workflow.Directories
         try
         {
           if (transactionCreated)
-            this.innerDataAccess.BeginTransaction();
+            this.InnerDataAccess.BeginTransaction();
 
           this.UpdateUser(userDs);
 
           if (transactionCreated)
-            this.innerDataAccess.CommitTransaction();
+            this.InnerDataAccess.CommitTransaction();
         }
         catch
         {
           if (transactionCreated)
-            this.innerDataAccess.RollbackTransaction();
+            this.InnerDataAccess.RollbackTransaction();
 
           throw;
         }

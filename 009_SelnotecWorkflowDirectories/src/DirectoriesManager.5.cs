@@ -426,9 +426,9 @@ namespace Selnotec.Workflow.Directories
 
                 int userId = Convert.ToInt32(dataSet.Tables["USERS"].Rows[0]["ID_USER"]);
 
-                DirectoriesManager.WorkflowDeleteActions deleteAction = rules.GetUserDeleteAction(userId);
+                DirectoryDeletionLevels deleteAction = rules.GetUserDeleteAction(userId);
 
-                if (deleteAction == DirectoriesManager.WorkflowDeleteActions.Delete)
+                if (deleteAction == DirectoryDeletionLevels.Delete)
                 {
                     this.DeleteUser(userId);
                 }

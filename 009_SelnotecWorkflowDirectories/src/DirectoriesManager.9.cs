@@ -2,7 +2,6 @@ using System;
 using System.Data;
 
 using Selnotec.My.Data;
-using AuthenticationScheme = Selnotec.Security.AuthenticationScheme;
 
 namespace Selnotec.Workflow.Directories
 {
@@ -576,6 +575,81 @@ namespace Selnotec.Workflow.Directories
             /// </summary>
             public const string True = "Y";
             public const string False = "N";
+        }
+
+        /// <summary>Names of the tables of the DataSets this class returns.</summary>
+        public const string TABLE_USERS = "USERS";
+        public const string TABLE_DIRECTORIES = "DIRECTORIES";
+        public const string TABLE_PROFILES = "PROFILES";
+
+        /// <summary>Names of the DataSet tables returned for directories.</summary>
+        public static class TableName
+        {
+            public const string DIRECTORIES = "DIRECTORIES";
+        }
+
+        /// <summary>Columns of the DIRECTORY table, and the computed columns the directory queries add.</summary>
+        public static class ColumnName
+        {
+            public const string ALL = "*";
+            public const string NB_USERS = "NB_USERS";
+            public const string NB_GROUPS = "NB_GROUPS";
+            public const string DIRECTORY_ID = "ID_DIRECTORY";
+            public const string DIRECTORY_NAME = "DIRNAME";
+            public const string DESCRIPTION = "DESCRIPTION";
+            public const string DISPLAY_ORDER = "DISP_ORDER";
+            public const string READ_ONLY = "READONLY";
+            public const string AUTH = "AUTH";
+            public const string DEFAULT_DIR = "DEFAULTDIR";
+            public const string BUILT_IN = "BUILTIN";
+            public const string TYPE = "TYPE";
+            public const string TEXT_SEPARATOR = "TEXT_SEPARATOR";
+            public const string ADS_PATH = "ADS_PATH";
+            public const string LDAP_PATH = "LDAP_PATH";
+            public const string FILE_PATH = "FILE_PATH";
+            public const string LDAP_QUERY_USERS = "LDAP_QUERY_USERS";
+            public const string LDAP_QUERY_GROUPS = "LDAP_QUERY_GROUPS";
+            public const string DOMAIN_NAME = "DOMAIN_NAME";
+            public const string DIRECTORY_USERNAME = "DIR_USERNAME";
+            public const string DIRECTORY_PASSWORD = "DIR_PASSWORD";
+            public const string SYNC_USERS = "SYNC_USERS";
+            public const string SYNC_GROUPS = "SYNC_GROUPS";
+            public const string SYNC_SUBTREE = "SYNC_SUBTREE";
+            public const string SYNC_FIELD_USER = "SYNC_FIELD_USER";
+            public const string SYNC_FIELD_GROUP = "SYNC_FIELD_GROUP";
+            public const string PREFIX_USERNAME = "PREFIX_USERNAME";
+            public const string PREFIX_GROUPNAME = "PREFIX_GROUPNAME";
+            public const string MODE_USER = "MODE_USER";
+            public const string MODE_GROUP = "MODE_GROUP";
+            public const string SYNC_AUTO = "SYNC_AUTO";
+            public const string FREQUENCY = "FREQUENCY";
+            public const string NEW_USER_ACTIVE = "NEW_USER_ACTIVE";
+            public const string NEW_USER_SELFACTIVATION = "NEW_USER_SELFACTIVATION";
+            public const string USER_DELETION_MODE = "USER_DELETION_MODE";
+            public const string FIELDS_MAPPING_USERS = "FIELDS_MAPPING_USERS";
+            public const string FIELDS_MAPPING_GROUPS = "FIELDS_MAPPING_GROUPS";
+            public const string TOKEN = "TOKEN";
+        }
+
+        /// <summary>Sort directions of the sort lists.</summary>
+        public static class SortOrder
+        {
+            public const string ASCENDING = "ASC";
+        }
+
+        /// <summary>QUERY values of the directory screens.</summary>
+        public static class QueryKey
+        {
+            public const string DIRECTORY_LIST = "DIRECTORY_LIST";
+            public const string DIRECTORY_FORM = "DIRECTORY_FORM";
+            public const string DIRECTORY_SAVE = "DIRECTORY_SAVE";
+        }
+
+        /// <summary>Values of the DIRECTORY.TYPE column.</summary>
+        public static class DirectoryType
+        {
+            public const string AZURE_SCIM_V2 = LiteralConstants.DirectoryConnectorScim;
+            public const string SELF_PROVISIONING = LiteralConstants.DirectoryConnectorSelfProvisioning;
         }
     }
 }

@@ -10,7 +10,6 @@ using System.IO;
 using System.Reflection;
 using Selnotec.My.Data;
 using Selnotec.My.Collections;
-using Selnotec.Security.Cryptography;
 
 namespace Selnotec.Workflow.Directories
 {
@@ -553,11 +552,11 @@ namespace Selnotec.Workflow.Directories
             }
             else
             {                
-                var filterCriteria = new FilterCriteriaCollection();
+                var groupFilterCriteria = new FilterCriteriaCollection();
                 string[] columns = { "ID_GROUP" };
-                var criteria = new FilterCriteria("GROUPNAME", groupName, ComparisonOperators.Equal);
-                filterCriteria.Add(criteria);
-                groupDs = GetGroups(0, 0, columns, null, filterCriteria);
+                var groupCriteria = new FilterCriteria("GROUPNAME", groupName, ComparisonOperators.Equal);
+                groupFilterCriteria.Add(groupCriteria);
+                groupDs = GetGroups(0, 0, columns, null, groupFilterCriteria);
 
                 // A bare name must be unique across directories. Two or more matches throw rather
                 // than pick one.

@@ -1,4 +1,5 @@
 using System;
+using Selnotec.Workflow.Directories;
 
 namespace Selnotec.Directories
 {
