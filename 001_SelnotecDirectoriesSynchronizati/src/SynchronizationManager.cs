@@ -146,6 +146,8 @@ namespace Selnotec.Directories.Synchronization
 		{
 			Manual,
 			Automatic,
+			External,
+			Advanced,
 		}
 
 		public enum ObjectTypes
@@ -209,7 +211,7 @@ namespace Selnotec.Directories.Synchronization
 			if (Thread.CurrentThread.CurrentCulture.Name != "en-US")
 			{
 				string resourceFileName = string.Format("{0}.{1}.resx", "Selnotec.Directories.Synchronization", Thread.CurrentThread.CurrentCulture.Name);
-				useGlobalResources = File.Exists(defaultProperties.ApplicationGlobalResourcesPath + "\\" + resourceFileName);
+				useGlobalResources = File.Exists(defaultProperties.ApplicationGlobalResourcesPath + "/" + resourceFileName);
 			}
 
 			// Timezone ids are cached so that GetTimezoneProperty can validate the imported
@@ -526,7 +528,7 @@ namespace Selnotec.Directories.Synchronization
 			}
 			else
 			{
-				remotePath = Page.Server.MapPath("~") + "\\bin";
+				remotePath = Page.Server.MapPath("~") + "/bin";
 				localPath = ConfigurationManager.AppSettings["ApplicationSerialNumber"];
 			}
 
@@ -1621,7 +1623,7 @@ namespace Selnotec.Directories.Synchronization
 									// or whether the deletion is rejected.
 									switch (this.myDirectoriesManager.TryToDeleteUser(delUserId, this.workflowDirectoryDeletionRules, this.userDeletionMode != "ARCHIVE"))
 									{
-										case DirectoryDeletionLevels.DeletionIsPossible:
+										case DirectoryDeletionLevels.Delete:
 											// RejectChanges leaves the row Unchanged, so the
 											// adapter does not touch it. The deletion is only
 											// recorded in LOCAL_USERS_ARCHIVED, and the row is
@@ -1636,7 +1638,7 @@ namespace Selnotec.Directories.Synchronization
 											objectsCounter++;
 											continue;
 
-										case DirectoryDeletionLevels.ShouldArchive:
+										case DirectoryDeletionLevels.Archive:
 											DataRow drUser2 = this.users.Tables[LocalDeletedAndArchivedUsersTableName].NewRow();
 											drUser2["USERNAME"] = deleteUsername;
 											drUser2["DELETION_TYPE"] = "ARCHIVE";
@@ -1646,7 +1648,7 @@ namespace Selnotec.Directories.Synchronization
 											objectsCounter++;
 											continue;
 
-										case DirectoryDeletionLevels.ShouldDisable:
+										case DirectoryDeletionLevels.Disable:
 											DataRow drUser3 = this.users.Tables[LocalDeletedAndArchivedUsersTableName].NewRow();
 											drUser3["USERNAME"] = deleteUsername;
 											drUser3["DELETION_TYPE"] = "DISABLE";
@@ -1688,7 +1690,7 @@ namespace Selnotec.Directories.Synchronization
 								int delGroupId = DataAccess.GetInt32FieldValue(localRow["ID_GROUP", DataRowVersion.Original], -1);
 								string deleteGroupName = DataAccess.GetStringFieldValue(localRow["GROUPNAME", DataRowVersion.Original]);
 
-								if (myDirectoriesManager.TryToDeleteGroup(delGroupId, this.workflowDirectoryDeletionRules) == DirectoryDeletionLevels.DeletionIsPossible)
+								if (myDirectoriesManager.TryToDeleteGroup(delGroupId, this.workflowDirectoryDeletionRules) == DirectoryDeletionLevels.Delete)
 								{
 									//On prépare la log qui notifie du cas
 									localRow.RejectChanges();
@@ -2008,7 +2010,7 @@ namespace Selnotec.Directories.Synchronization
 			if (objAdded + objModified + objDeleted > 0)
 			{
 				// On met à jour les données
-				this.WriteLog(this.GetLabel("SynchronizationUpdateDatabase"), objectType);
+				this.WriteLog(this.GetLabel("SynchronizationUpdatedatabase"), objectType);
 				switch (objectType)
 				{
 					case ObjectTypes.Users:
@@ -2022,7 +2024,7 @@ namespace Selnotec.Directories.Synchronization
 						break;
 				}
 
-				this.WriteLog(this.GetLabel("SynchronizationUpdateDatabaseCompleted"), objectType);
+				this.WriteLog(this.GetLabel("SynchronizationUpdatedatabaseCompleted"), objectType);
 			}
 
 			switch (objectType)
@@ -2806,9 +2808,9 @@ namespace Selnotec.Directories.Synchronization
 		{
 			//On vérifie que le dossier des ressources serveur est bien spécifié
 			if (culture.Equals("en-US"))
-				return this.defaultProperties.ApplicationGlobalResourcesPath + "\\Selnotec.Directories.Synchronization.resx";
+				return this.defaultProperties.ApplicationGlobalResourcesPath + "/Selnotec.Directories.Synchronization.resx";
 
-			return this.defaultProperties.ApplicationGlobalResourcesPath + "\\Selnotec.Directories.Synchronization." + culture + ".resx";
+			return this.defaultProperties.ApplicationGlobalResourcesPath + "/Selnotec.Directories.Synchronization." + culture + ".resx";
 		}
 
 		private bool CanActivateStandardUser()
@@ -2825,7 +2827,7 @@ namespace Selnotec.Directories.Synchronization
 			}
 			else
 			{
-				remotePath = Page.Server.MapPath("~") + "\\bin";
+				remotePath = Page.Server.MapPath("~") + "/bin";
 			}
 
 			// Checking if the license allows the user activation
@@ -3082,7 +3084,7 @@ namespace Selnotec.Directories.Synchronization
 
 			// One OIDC log per directory per UTC day, e.g. "20240503_000000_<dir>.log".
 			string logFileFullPath = this.defaultProperties.DirectorySynchronizationLogFilePath
-				+ "\\" + System.DateTime.UtcNow.ToString("yyyyMMdd")
+				+ "/" + System.DateTime.UtcNow.ToString("yyyyMMdd")
 				+ "_000000_" + this.directoryName + ".log";
 
 			SynchronizationRowLog log = new SynchronizationRowLog

@@ -54,8 +54,8 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
 
             foreach (string argument in args)
             {
-                // Switches are matched case-insensitively; the lowercased copy is also what values
-                // are taken from, so paths and directory names arrive in lowercase.
+                // Switches are matched case-insensitively; directory names are taken from the
+                // lowercased copy, paths as given.
                 string argumentInLowercase = argument.ToLower();
 
                 switch (argumentInLowercase)
@@ -111,7 +111,7 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
                                 // Everything after the first colon is the path, so a drive letter
                                 // such as "c:\site\web.config" stays intact:
                                 // "/p:c:\site\web.config" gives "c:\site\web.config".
-                                webConfigFilePath = argumentInLowercase.Substring(argumentInLowercase.IndexOf(":", StringComparison.Ordinal) + 1);
+                                webConfigFilePath = argument.Substring(argument.IndexOf(":", StringComparison.Ordinal) + 1);
 
                                 if (!File.Exists(webConfigFilePath))
                                 {

@@ -10,9 +10,9 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
     //============================================================================
     public static class Synchronization
     {
-        private const string AppDataPath = "\\App_Data";
-        private const string AppGlobalResourcesPath = "\\App_GlobalResources";
-        private const string LogPath = "\\LogFiles\\Dir\\Synchro\\";
+        private const string AppDataPath = "/App_Data";
+        private const string AppGlobalResourcesPath = "/App_GlobalResources";
+        private const string LogPath = "/LogFiles/Dir/Synchro/";
         private const string MainDatabaseSource = "MainDbSource";
 
         /// <summary>
@@ -22,9 +22,9 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
         private static SynchronizationDefaultProperties GetDefaultProperties(string webConfigFilePath)
         {
             KeyValueConfigurationCollection applicationSettings = Selnotec.My.Configuration.Configuration.GetWebConfiguration(webConfigFilePath).AppSettings.Settings;
-            // The application root is the web.config folder: "C:/Site/web.config" becomes
-            // "c:\site". The whole path is lowercased, so the derived folders are lowercase too.
-            string applicationRootPath = webConfigFilePath.ToLowerInvariant().Replace("/", "\\").Replace("\\web.config", "");
+            // The application root is the web.config folder: "/srv/site/web.config" becomes
+            // "/srv/site".
+            string applicationRootPath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(webConfigFilePath));
 
             string applicationDataPathFromConfiguration = applicationSettings["ApplicationDataPath"]?.Value ?? "";
             // An empty ApplicationDataPath counts as missing, so the App_Data folder under the
@@ -70,7 +70,7 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
                 string directorySynchronizationStartHourFromConfiguration = configuration.AppSettings.Settings["DirectorySynchronizationStartHour"]?.Value;
                 // A missing or unparsable start hour falls back to midnight, so the service runs
                 // at 00:00 local time.
-                DateTime directorySynchronizationStartHour = Selnotec.My.Convertion.ConvertHelper.Parse<DateTime>(directorySynchronizationStartHourFromConfiguration, DateTime.UtcNow.Date);
+                DateTime directorySynchronizationStartHour = Selnotec.My.Convertion.ConvertHelper.Parse(directorySynchronizationStartHourFromConfiguration, DateTime.UtcNow.Date);
 
                 // Local clock time is compared with the configured hour and minute. The timer
                 // fires about every 30 seconds, so this check can pass more than once in the same
