@@ -921,7 +921,7 @@ namespace Selnotec.Directories.Synchronization
 					synchroMode = this.usersSynchroMode;
 					usernameLogIdentifier = "ID_USER";
 					logPattern = this.GetLabel("SynchronizationUserLogPattern");
-					syncFields = new[] { "USERNAME", this.usersSyncField };
+					syncFields = new[] { "USERNAME", this.usersSyncField, usernameLogIdentifier };
 					this.userDeletionsRejectedList = new List<int>();
 
 					filtres.Add(new FilterCriteria("ID_DIRECTORY", this.directoryId, ComparisonOperators.Equal));
