@@ -207,3 +207,7 @@ CREATE TABLE WFPROCESS_INST_COMMENT (
 	ID_PROCESS_INST INT NOT NULL, NUM_COMMENT INT NOT NULL, ID_USER_AUTHOR INT, DATE_POST DATETIME, MESSAGE TEXT,
 	PRIMARY KEY (ID_PROCESS_INST, NUM_COMMENT)
 );
+
+-- ---------------------------------------------------------------------------------------------
+-- Directories: the synchronization frequency is the literal DAY, WEEK or MONTH (001).
+ALTER TABLE DIRECTORY MODIFY FREQUENCY VARCHAR(10);

@@ -70,3 +70,15 @@ INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, DESCRIPTION, ID_APP_TYPE, ASSEM
 	(13, 'ADOBESIGNCHECK', 'Checks and downloads signed documents (Adobe Sign)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.AdobeSign.AdobeSign', 'CheckAndDownload', 13, 'Y'),
 	(14, 'DOCAPOSTESEND', 'Sends documents to sign (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'Send', 14, 'Y'),
 	(15, 'DOCAPOSTECHECK', 'Checks and downloads signed documents (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'CheckAndDownload', 15, 'Y');
+
+-- ---------------------------------------------------------------------------------------------
+-- Directories: a text-file directory for the directory synchronization (001, 029). Its files are
+-- db/textdirectory/TEXTDIR_USER.txt, _GROUP.txt and _USERGROUP.txt, FILE_PATH being relative to
+-- the repository root, where the synchronization service runs.
+INSERT INTO DIRECTORY (ID_DIRECTORY, DIRNAME, DESCRIPTION, TYPE, DEFAULTDIR, DISP_ORDER, AUTH, BUILTIN, READONLY, FILE_PATH, TEXT_SEPARATOR,
+	MODE_USER, MODE_GROUP, NEW_USER_ACTIVE, SYNC_AUTO, FREQUENCY, SYNC_FIELD_USER, SYNC_FIELD_GROUP, SYNC_USERS, SYNC_GROUPS, USER_DELETION_MODE,
+	FIELDS_MAPPING_USERS, FIELDS_MAPPING_GROUPS, DATE_CREATION, DATE_UPDATE) VALUES
+	(2, 'TEXTDIR', 'Text-file directory', 'TEXT', 'N', 2, 'Y', 'N', 'N', 'db/textdirectory/TEXTDIR', ';',
+	'MIRROR', 'MIRROR', 'Y', 'Y', 'DAY', 'USERNAME', 'GROUPNAME', 'Y', 'Y', 'ARCHIVE',
+	'<fields><field key="USERNAME">login</field><field key="LASTNAME">last</field><field key="FIRSTNAME">first</field><field key="EMAIL">mail</field></fields>',
+	'<fields><field key="GROUPNAME">name</field><field key="DESCRIPTION">desc</field></fields>', UTC_TIMESTAMP(), UTC_TIMESTAMP());

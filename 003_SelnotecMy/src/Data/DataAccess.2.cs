@@ -123,7 +123,8 @@ namespace Selnotec.My.Data
 
         public string BuildSelectStatement(string[] columns)
         {
-            return string.Join(", ", columns);
+            // No column list selects every column (DirectoriesManager.GetUser(id, null, …)).
+            return columns == null ? "*" : string.Join(", ", columns);
         }
 
         private static string JoinColumns(IEnumerable columns)

@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Selnotec.Workflow.Directories;
+
+namespace Selnotec.Tests.Directories {
+	[TestFixture]
+	public class SynchronizationServiceTests {
+		[Test]
+		public void TextDirectoryTestRunLogsWhatItWouldCreateAndCommitsNothing() {
+			string root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
+			string site = Path.Combine(Path.GetTempPath(), "selnotec-sync-" + Path.GetRandomFileName());
+			Directory.CreateDirectory(site);
+			File.WriteAllText(Path.Combine(site, "web.config"), "<?xml version=\"1.0\"?><configuration><connectionStrings><add name=\"MainDbSource\" connectionString=\"" + TestDatabase.ConnectionString + "\" providerName=\"" + TestDatabase.ProviderName + "\" /></connectionStrings>"
+				+ "<appSettings><add key=\"ApplicationDataPath\" value=\"" + site + "\" /><add key=\"DirectorySynchronizationDetailedLogs\" value=\"Y\" /></appSettings></configuration>");
+
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(root, "web", "bin", "Selnotec.Directories.Win.Services.SynchronizationService.exe") + "\" /c /t /d:textdir \"/p:" + Path.Combine(site, "web.config") + "\"") { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true };
+			using (Process process = Process.Start(start)) {
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				Assert.That(output, Does.Contain("Synchronize directory: TEXTDIR, test mode: Yes, completed."));
+				Assert.That(process.ExitCode, Is.EqualTo(0));
+			}
+
+			string log = File.ReadAllText(Directory.GetFiles(Path.Combine(site, "LogFiles", "Dir", "Synchro"), "*_TEXTDIR.log").Single());
+			Assert.That(log, Does.Contain("GROUP/ADDED").And.Contain(";Sales: Group=Sales"));
+			Assert.That(log, Does.Contain("USER/ADDED").And.Contain(";jdoe: User=jdoe"));
+			Assert.That(log, Does.Contain("The license file is missing, invalid or your trial period has expired."));
+			Assert.That(new DirectoriesManager(TestDatabase.ProviderName, TestDatabase.ConnectionString).UserExists("jdoe"), Is.False);
+		}
+	}
+}
