@@ -64,6 +64,7 @@ namespace Selnotec.Tests.Directories {
 			int required = CreateUser("dirtest.required");
 			int free = CreateUser("dirtest.free");
 			Hashtable parameters = new Hashtable { { "@ID_USER", required } };
+			manager.InnerDataAccess.ExecuteNonQuery("INSERT INTO WFPARTICIPANT (ID_PARTICIPANT, NAME) VALUES (-9, 'DirTestParticipant')", parameters);
 			manager.InnerDataAccess.ExecuteNonQuery("INSERT INTO WFPARTICIPANT_MAPTO (ID_PARTICIPANT, NUM_MAPTO, MAPTO, ID_USER) VALUES (-9, 1, 'USERS', @ID_USER)", parameters);
 			try {
 				WorkflowDirectoryDeletionRules rules = new WorkflowDirectoryDeletionRules(manager);
@@ -74,6 +75,7 @@ namespace Selnotec.Tests.Directories {
 				Assert.That(new BaseDirectoryDeletionRules(manager).IsDirectoryDeletionAllowed(1), Is.False);
 			} finally {
 				manager.InnerDataAccess.ExecuteNonQuery("DELETE FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT = -9", new Hashtable());
+				manager.InnerDataAccess.ExecuteNonQuery("DELETE FROM WFPARTICIPANT WHERE ID_PARTICIPANT = -9", new Hashtable());
 				manager.DeleteUserWithBusinessLogic("dirtest.required");
 			}
 		}

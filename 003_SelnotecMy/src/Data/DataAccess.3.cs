@@ -113,7 +113,9 @@ namespace Selnotec.My.Data
 
         public static int GetInt32FieldValue(object value)
         {
-            return GetInt32FieldValue(value, -1);
+            // A scalar with no row reads as 0: callers test "!= 0" for "found"
+            // (WorkflowDirectoryDeletionRules, ParticipantsManager).
+            return GetInt32FieldValue(value, 0);
         }
 
         public static int GetInt32FieldValue(DataRow row, string column, int defaultValue)
