@@ -901,8 +901,7 @@ namespace Selnotec.Web.UI
 					HttpContext.Current.Response.Cookies.Set(new HttpCookie("wfgen_new_session", "false")
 					{
 						HttpOnly = true,
-						SameSite = SameSiteMode.Lax,
-					});
+					}.WithSameSite("Lax"));
 				}
 			}
 
@@ -3538,8 +3537,7 @@ namespace Selnotec.Web.UI
 				{
 					Expires = expires,
 					HttpOnly = true,
-					SameSite = SameSiteMode.Lax,
-				});
+				}.WithSameSite("Lax"));
 			}
 			else
 			{
@@ -3549,7 +3547,7 @@ namespace Selnotec.Web.UI
 				cookie.Value = value;
 				cookie.Expires = expires;
 				cookie.HttpOnly = true;
-				cookie.SameSite = SameSiteMode.Lax;
+				cookie.WithSameSite("Lax");
 				Response.Cookies.Set(cookie);
 			}
 		}
@@ -3583,8 +3581,7 @@ namespace Selnotec.Web.UI
 			{
 				Expires = DateTime.UtcNow.AddDays(-1),
 				HttpOnly = true,
-				SameSite = SameSiteMode.Lax,
-			});
+			}.WithSameSite("Lax"));
 		}
 
 		/// <summary>

@@ -169,7 +169,21 @@ namespace Selnotec.Web.UI
             Archive,
 
             [EnumLiteral("FREE")]
-            Free
+            Free,
+
+            // Editions the pages test for that no licence type above maps to.
+            Academic, Basic, BasicDev, BasicToFull, BusinessStudio, Clients, CloudEnvironment, Collaboration, Corporate,
+            CustomerContactCenter, CustomerEdition, Demo, Designer, Desktop, Distributed, EDITION_DOCFLOW, EDITION_ONE,
+            EDITION_TWO_LICENSE, ED_PORTAL, ED_WFENG, EmbeddedWindows, Essential, Expert, Express, Extended, Full, FullPerCPU,
+            FullToBasic, HRAccelerator, HostedWorkflowEngineWebDistributed, InequalityReduction, Lite, Microsoft_Cloud, Multi,
+            MultiSourceData, Network, Non_Repudiation, None, OEM_Substitution, Ocean, OnPremise, OnlyProcessView, Portal,
+            PremiumOrDemo, Professional, ProfessionalEdition, Sqlite, Student, StudioStarter, Ultimate, Unlimited,
+            WorkflowEngineWebDistributed, Workgroup, php, rest,
+
+            // Other names the pages use for the editions above.
+            ENTERPRISE = Enterprise, EDITION_ENTERPRISE = Enterprise, EnterpriseEdition = Enterprise, EDITION_ARCHIVE = Archive,
+            Development = Developer, EDITION_DEVELOPMENT = Developer, EDITION_STANDART = Standard, EDITION_WFGENEN_FREE = Free,
+            EvaluationEdition = Trial, DISTRIBUTED = Distributed
         }
 
         #endregion

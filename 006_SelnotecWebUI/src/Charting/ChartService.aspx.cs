@@ -296,8 +296,8 @@ namespace Selnotec.Web.UI.Charting
 			// App_Data2, from passing the check below.
 			string basePath = Path.GetFullPath(dataPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			// relativeName is appended with no separator, so template paths are expected to begin
-			// with one.
-			string fullPath = Path.GetFullPath(dataPath + relativeName);
+			// with one. Backslashes are taken as separators wherever the system uses another.
+			string fullPath = Path.GetFullPath((dataPath + relativeName).Replace('\\', Path.DirectorySeparatorChar));
 			if (!fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
 				throw new ArgumentException("Template path is outside the application data folder.");
 			return fullPath;
