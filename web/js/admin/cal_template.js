@@ -1,0 +1,1 @@
+../portal/cal_template.js
