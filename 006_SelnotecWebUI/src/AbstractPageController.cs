@@ -1756,6 +1756,30 @@ namespace Selnotec.Web.UI
             }
         }
 
+        /// <summary>
+        /// Builds the html header with jQuery UI and no page script
+        /// </summary>
+        public void BuildHtmlHeader(string pageTitle, bool endHeadHtmlTag,
+            bool includeCalendar, bool includeJsLocalSettings, String docType, bool includeDocTypeUri,
+            bool includeJQuery, bool includeJQueryUi)
+        {
+            BuildHtmlHeader(pageTitle, endHeadHtmlTag, includeCalendar, includeJsLocalSettings, docType, includeDocTypeUri,
+                includeJQuery, includeJQueryUi, null);
+        }
+
+        /// <summary>
+        /// Builds and closes the html header of a page shown in a dialog, then writes
+        /// contentWithoutForm. The base page writes no page header content, so the display flags
+        /// only apply with includePageHeaderContent, which the base page does not support.
+        /// </summary>
+        /// <param name="renderScriptManager">Indicates if jQuery is included</param>
+        public void BuildHtmlHeader(string pageTitle, bool displayCancel, bool displayHelpButton, bool displayRefesh,
+            string doctype, bool includePageHeaderContent, bool renderScriptManager, string contentWithoutForm)
+        {
+            BuildHtmlHeader(pageTitle, true, false, true, doctype, false, renderScriptManager);
+            Write(contentWithoutForm);
+        }
+
         public void BuildHtmlHeader(string pageTitle, bool endHeadHtmlTag,
             bool includeCalendar, bool includeJsLocalSettings, String docType, bool includeDocTypeUri, 
             bool includeJQuery, bool includeJQueryUi, string pageNameJs)
@@ -2310,7 +2334,18 @@ namespace Selnotec.Web.UI
         }
 
 		/// <summary>
-		/// Gets the value of a HTTP parameter 
+		/// Gets the value of a HTTP parameter
+		/// from Forms and Query string collections; -1 when it is missing or empty
+		/// </summary>
+		/// <param name="paramName">The parameter name</param>
+		/// <returns>The parameter value as an <see cref="Int32"/></returns>
+		public int GetInt32HttpParameter(string paramName)
+		{
+			return GetInt32HttpParameter(paramName, -1);
+		}
+
+		/// <summary>
+		/// Gets the value of a HTTP parameter
 		/// from Forms and Query string collections
 		/// </summary>
 		/// <param name="paramName">The parameter name</param>
@@ -2736,6 +2771,21 @@ namespace Selnotec.Web.UI
         }
 
         /// <summary>
+        /// Writes an error message whose back link runs a script, such as one closing the dialog
+        /// </summary>
+        /// <param name="errorTitle">The error title</param>
+        /// <param name="errorDescription">The error description</param>
+        /// <param name="htmlEncodeMessages">Define if the message must be encoded in the response</param>
+        /// <param name="exception">The exception related to the error</param>
+        /// <param name="onClientClickTryAgainButton">The javascript the back link runs</param>
+        public void WriteErrorMessage(string errorTitle, string errorDescription, bool htmlEncodeMessages,
+            Exception exception = null, string onClientClickTryAgainButton = null)
+        {
+            this.WriteErrorMessage(errorTitle, errorDescription, exception, htmlEncodeMessages,
+                string.IsNullOrEmpty(onClientClickTryAgainButton) ? "" : "javascript:" + onClientClickTryAgainButton, "");
+        }
+
+        /// <summary>
         /// Writes an error message
         /// </summary>
         /// <param name="errorTitle">The error title</param>
@@ -3013,6 +3063,17 @@ namespace Selnotec.Web.UI
             return (formatItems.GetType().IsArray) ?
                 String.Format(this.GetLabel(key), (object[])formatItems) :
                 string.Format(this.GetLabel(key), formatItems);
+        }
+
+        /// <summary>
+        /// Formats the label using String.Format method
+        /// </summary>
+        /// <param name="key">The resource key</param>
+        /// <param name="formatItems">Format items</param>
+        /// <returns>The label</returns>
+        public string GetLabel(string key, params object[] formatItems)
+        {
+            return this.GetLabel(key, (object)formatItems);
         }
 
         /// <summary>
@@ -3610,11 +3671,11 @@ namespace Selnotec.Web.UI
         /// <summary>
         /// Gets the token from the cookie, create and returns it if needed
         /// </summary>
-        /// <param name="createTokenIfNotExists">Create the cookie and returns it if it does not exists</param>
+        /// <param name="createDalviVioCsrfToken">Create the cookie and returns it if it does not exists</param>
         /// <returns>The value of the cookie or null if it does not exists</returns>
-        public string GetDalviVioCsrfToken(bool createTokenIfNotExists)
+        public string GetDalviVioCsrfToken(bool createDalviVioCsrfToken)
         {
-            return GetDalviVioCsrfToken(createTokenIfNotExists, true);
+            return GetDalviVioCsrfToken(createDalviVioCsrfToken, true);
         }
 
         /// <summary>

@@ -3,10 +3,6 @@ using System.Configuration;
 using System.Reflection;
 using System.Security.Principal;
 using System.Web;
-using Selnotec.Globalization;
-using Selnotec.My.Resources;
-using Selnotec.My.Web.Security;
-using Selnotec.My.Web.UI;
 
 namespace Selnotec.Web.UI
 {
