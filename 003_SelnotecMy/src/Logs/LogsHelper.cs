@@ -18,12 +18,15 @@ namespace Selnotec.My.Logs {
 			NONE = None,
 			Error = 1,
 			ErrorsOnly = Error,
+			Errors = Error,
 			Low = Error,
 			Information = 2,
 			INFO = Information,
+			Informative = Information,
 			Debug = 3,
 			DEBUG = Debug,
 			VerboseError = Debug,
+			Debugging = Debug,
 			All = 4,
 			Maximum = All
 		}

@@ -6,8 +6,8 @@ namespace Selnotec.Workflow.Applications.DocuSign
     using LogsHelper = Selnotec.My.Logs.LogsHelper;
     using global::DocuSign.eSign.Api;
     using global::DocuSign.eSign.Client;
-    using global::DocuSign.eSign.Client.Auth.OAuth;
-    using global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
+    using static global::DocuSign.eSign.Client.Auth.OAuth;
+    using static global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
     using global::DocuSign.eSign.Model;
     using DalviVio.My.Data;
 
@@ -43,7 +43,7 @@ namespace Selnotec.Workflow.Applications.DocuSign
 
             Helper.InitConfiguration(ref contextDalviVio, out config, out applicationDataPath);
             // If the app setting is absent, the null value falls back to the default log level.
-            CurrentLogLevel = ConvertHelper.Parse(config.AppSettings.Settings[LogCheckAppSettingsName]?.Value, DefaultLogLevel);
+            CurrentLogLevel = (LogsHelper.LogLevel)ConvertHelper.Parse(config.AppSettings.Settings[LogCheckAppSettingsName]?.Value, (int)DefaultLogLevel);
             var now = DateTime.UtcNow;
             // One log file per UTC day, named yyyy-MM-dd.log under the Check log folder.
             LogFilePath = $@"{applicationDataPath}{LogCheckPath}\{now.Year:D4}-{now.Month:D2}-{now.Day:D2}.log";
@@ -63,7 +63,7 @@ namespace Selnotec.Workflow.Applications.DocuSign
             {
                 UpdateToken();
 
-                EnvelopesApi envelopesApi = new EnvelopesApi(ApiClient);
+                EnvelopesApi envelopesApi = new EnvelopesApi(ApiClient.Configuration);
                 var envelopeStatusCurrent = envelopesApi.GetEnvelope(AccountId, envelopeId).Status;
 
                 // This is a substring test on the raw list string, not a split. The separator and

@@ -7,8 +7,8 @@ namespace Selnotec.Workflow.Applications.DocuSign
     using LogsHelper = Selnotec.My.Logs.LogsHelper;
     using global::DocuSign.eSign.Api;
     using global::DocuSign.eSign.Client;
-    using global::DocuSign.eSign.Client.Auth.OAuth;
-    using global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
+    using static global::DocuSign.eSign.Client.Auth.OAuth;
+    using static global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
     using global::DocuSign.eSign.Model;
     using DalviVio.My.Data;
 
@@ -69,7 +69,7 @@ namespace Selnotec.Workflow.Applications.DocuSign
             contextDalviVio = new ContextParameters(WFGEN_CONTEXT);
 
             Helper.InitConfiguration(ref contextDalviVio, out config, out applicationDataPath);
-            CurrentLogLevel = ConvertHelper.Parse(config.AppSettings.Settings[LogSendAppSettingsName]?.Value, DefaultLogLevel);
+            CurrentLogLevel = (LogsHelper.LogLevel)ConvertHelper.Parse(config.AppSettings.Settings[LogSendAppSettingsName]?.Value, (int)DefaultLogLevel);
             var now = DateTime.UtcNow;
             LogFilePath = $@"{applicationDataPath}{LogSendPath}\{now.Year:D4}-{now.Month:D2}-{now.Day:D2}.log";
 
@@ -170,7 +170,7 @@ namespace Selnotec.Workflow.Applications.DocuSign
             {
                 UpdateToken();
 
-                EnvelopesApi envelopesApi = new EnvelopesApi(ApiClient);
+                EnvelopesApi envelopesApi = new EnvelopesApi(ApiClient.Configuration);
                 // The definition has status "sent", so this call both creates and sends the
                 // envelope.
                 EnvelopeSummary envelopeSummary = envelopesApi.CreateEnvelope(AccountId, CreateEnvelopeDefinition());

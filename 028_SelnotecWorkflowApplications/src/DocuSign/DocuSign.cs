@@ -11,8 +11,8 @@ namespace Selnotec.Workflow.Applications.DocuSign
     using LogsHelper = Selnotec.My.Logs.LogsHelper;
     using global::DocuSign.eSign.Api;
     using global::DocuSign.eSign.Client;
-    using global::DocuSign.eSign.Client.Auth.OAuth;
-    using global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
+    using static global::DocuSign.eSign.Client.Auth.OAuth;
+    using static global::DocuSign.eSign.Client.Auth.OAuth.UserInfo;
     using global::DocuSign.eSign.Model;
     using DalviVio.My.Data;
 

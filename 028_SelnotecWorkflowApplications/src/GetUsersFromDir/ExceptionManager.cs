@@ -16,6 +16,17 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
         public const int TooManyValues = 514;
         public const int TooManyRecords = 515;
 
+        /// <summary>
+        /// Error codes thrown by the service manager, one for each code above
+        /// </summary>
+        public enum ErrorCodes
+        {
+            MissingDefaultDirectory = DefaultDirectoryUndefined,
+            Query = ReservedParameter,
+            DirectoryNotExist = ExceptionManager.DirectoryNotExist,
+            TooManyValues = ExceptionManager.TooManyValues
+        }
+
         public static string GetFormattedExceptionMessage(Exception error)
         {
             string returnStr = error.Message;

@@ -1,7 +1,8 @@
 namespace Selnotec.Workflow.Applications.GetUsersFromDir
 {
     using Selnotec.My.Convertion;
-    using Selnotec.My.Logs.LogsHelper;
+    using Selnotec.My.Logs;
+    using static Selnotec.My.Logs.LogsHelper;
     using System;
     using System.Collections;
     using System.Text.RegularExpressions;

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using Selnotec.My;
 using Selnotec.My.Convertion;
-using Selnotec.My.Exceptions;
 using Selnotec.My.IO;
 using Selnotec.My.Logs;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Data;
 using Newtonsoft.Json.Linq;
 using System.Configuration;
-using Selnotec.Workflow.WidgetsHelper;
 using DalviVio.My.Data;
 using Selnotec.My.Convertion;
 using Selnotec.My.Logs;
