@@ -120,7 +120,10 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                 }
             }
             
-            xmlFilePath = ((ContextFileReference)contextDalviVio["XML"].Value).Path.StartsWith("/") ? HttpContext.Current.Server.MapPath(((ContextFileReference)contextDalviVio["XML"].Value).Path) : ((ContextFileReference)contextDalviVio["XML"].Value).Path;
+            // A path rooted at "/" is a virtual path of the web application only when it is not already a
+            // file (on Linux every full path starts with "/"); outside the web application (engine
+            // service) there is no HttpContext to map it.
+            xmlFilePath = ((ContextFileReference)contextDalviVio["XML"].Value).Path.StartsWith("/") && HttpContext.Current != null && !File.Exists(((ContextFileReference)contextDalviVio["XML"].Value).Path) ? HttpContext.Current.Server.MapPath(((ContextFileReference)contextDalviVio["XML"].Value).Path) : ((ContextFileReference)contextDalviVio["XML"].Value).Path;
 
             if (string.IsNullOrEmpty(xmlFilePath))
             {
