@@ -30,9 +30,10 @@ namespace Selnotec.My.Configuration
             webConfigurationFileMap.VirtualDirectories.Add("/", virtualDirectoryMapping);
 
             // Outside IIS there is no site name, so the overload taking a site is used only when
-            // hosted.
+            // hosted. Unhosted, the file is opened as a plain configuration file: Mono maps no web
+            // configuration outside a hosted application (it returns machine.config).
             if (!HostingEnvironment.IsHosted)
-                return WebConfigurationManager.OpenMappedWebConfiguration(webConfigurationFileMap, "/");
+                return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = fileInfo.FullName }, ConfigurationUserLevel.None);
             else
                 return WebConfigurationManager.OpenMappedWebConfiguration(webConfigurationFileMap, "/", HostingEnvironment.SiteName);
         }
