@@ -210,7 +210,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					query = query + " AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " GROUP BY WFPROCESS_INST.ID_USER_REQUESTER) T1";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -264,7 +264,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					query = query + " AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + 
 						"  AND (WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR WFPROCESS_INST.DATE_CLOSE IS NULL) ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -310,7 +310,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				if(dateTo != DateTime.MinValue)
 				{
@@ -371,7 +371,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 						"  AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
 						"  AND (WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR WFPROCESS_INST.DATE_CLOSE IS NULL) ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -425,7 +425,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					query = query + " AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " AND WFPROCESS_INST.DATE_OPEN IS NOT NULL " +
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
@@ -475,7 +475,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				"  WHERE WFPROCESS_INST.ID_PROCESS=WFPROCESS.ID_PROCESS ";
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				if(dateTo != DateTime.MinValue && dateFrom != DateTime.MinValue)
 				{
@@ -540,7 +540,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					query = query + "	AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " AND WFPROCESS_INST.DATE_OPEN IS NOT NULL " +
 					" AND WFACTIVITY_INST.DATE_LIMIT <= WFACTIVITY_INST.DATE_CLOSE  GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
@@ -601,7 +601,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					qry = qry + "	 AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
 				}
-				qry += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				qry += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				qry = qry + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				qry += " AND WFPROCESS_INST.DATE_CLOSE IS NOT NULL" +
 				" AND WFPROCESS_INST.DATE_OPEN IS NOT NULL " +
@@ -663,7 +663,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					qry = qry + "	AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
 				}
-				qry += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				qry += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				qry = qry + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				qry += " AND WFPROCESS_INST.DATE_CLOSE IS NOT NULL" +
 					" AND WFPROCESS_INST.DATE_OPEN IS NOT NULL " +
@@ -727,7 +727,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					query = query + " AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query = query	+ " GROUP BY WFPROCESS_INST.ID_PROCESS, WFPROCESS_INST.ID_PROCESS_INST, " + select + ") T1 GROUP BY t1.r2) T2 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -775,7 +775,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 			DataSet temp, participants;
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
-				string filterCriteriasString = Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				string filterCriteriasString = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				string sqlQueryProcessInstancesForSupervisorAsQueryCriteria = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				
 				query = "SELECT WFPROCESS_PARTICIPANT.ID_PARTICIPANT AS " + DataAccess.DbmsNativeSql.EncloseReservedKeyword("ID") + ", COUNT(WFPROCESS.ID_PROCESS) AS RESULTAT FROM WFPROCESS_INST, WFPROCESS, WFPROCESS_PARTICIPANT "
@@ -1118,7 +1118,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 			DataSet temp, participants;
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
-				string filterCriteriasString = Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				string filterCriteriasString = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				string sqlQueryProcessInstancesForSupervisorAsQueryCriteria = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				
 				query = "SELECT t1.r1 AS " + DataAccess.DbmsNativeSql.EncloseReservedKeyword("ID") + ", COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
@@ -1436,7 +1436,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
-				string filterCriteriasString = Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				string filterCriteriasString = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				string sqlQueryProcessInstancesForSupervisorAsQueryCriteria = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				
 				select = " AVG(CONVERT(decimal,DATEDIFF(s,WFACTIVITY_INST.DATE_OPEN,WFACTIVITY_INST.DATE_CLOSE))) AS RESULTAT ";
@@ -1681,7 +1681,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 				{
 					query = query + " AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " ";
 				}
-				query += Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 				query += " GROUP BY  WFPROCESS_INST.ID_PROCESS, WFPROCESS_INST.NAME, WFPROCESS.NAME) T1 ";
 				query += " GROUP BY T1.n2 ) T2  ORDER BY RES DESC ";

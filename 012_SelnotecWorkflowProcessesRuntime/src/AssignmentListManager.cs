@@ -39,7 +39,7 @@ namespace Selnotec.Workflow.Processes.Runtime
         /// The criteria name the assigner (ID_USER) and the state; an open action is to assign
         /// while it has no assignee unless IS_ASSIGNED ("Y" or "N") says otherwise.
         /// </summary>
-        private static string FromWhere(bool isCoordinator, string processName, Hashtable criteria, string valueDataName, Hashtable parameters)
+        internal static string FromWhere(bool isCoordinator, string processName, Hashtable criteria, string valueDataName, Hashtable parameters)
         {
             parameters["@ID_USER"] = criteria["ID_USER"];
             string sql = ActionsListManager.From;

@@ -5,7 +5,6 @@ using Selnotec.My.Data;
 using Selnotec.My.Text;
 using Selnotec.My.Collections;
 using System.Collections.Specialized;
-using Selnotec.Workflow.Security.Interfaces;
 namespace Selnotec.Workflow.Processes.Runtime
 {
 
@@ -61,7 +60,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             " FROM WFPROCESS_INST" +
                             " WHERE WFPROCESS_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) +
                                "  AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " +
-                               Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                               Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                             " GROUP BY ID_USER_REQUESTER" +
@@ -84,7 +83,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_FROM", dateFrom);
                 parameters.Add("@DATE_TO", dateTo);
                 query += " GROUP BY ID_USER_REQUESTER)T1";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -111,7 +110,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query = "SELECT COUNT(ID_PROCESS) AS RESULTAT FROM WFPROCESS_INST" +
                         " WHERE DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                            "  AND (DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR DATE_CLOSE IS NULL) " +
-                           Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                           Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                            " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                            (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -127,7 +126,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -155,7 +154,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                         " WHERE DATE_LIMIT IS NOT NULL" +
                         "  AND DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                            " AND (DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR DATE_CLOSE IS NULL) " +
-                        "  AND DATE_LIMIT <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                        "  AND DATE_LIMIT <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                         "  AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                         (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -171,7 +170,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -204,7 +203,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                         "   AND WFACTIVITY_INST.DATE_LIMIT <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                         "  AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                         "  AND (WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR WFPROCESS_INST.DATE_CLOSE IS NULL) " +
-                           Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                           Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                         " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                         (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                         " GROUP BY WFPROCESS_INST.ID_PROCESS_INST" +
@@ -228,7 +227,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += conditionOnRelevantData;
                 query += " 	GROUP BY WFPROCESS_INST.ID_PROCESS_INST "+
                          " 	)t1 ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -257,7 +256,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                         " WHERE DATE_OPEN IS NOT NULL" +
                         "  AND DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                         "  AND DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                        Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                        Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                         " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                         (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -273,7 +272,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 var parameters = new Hashtable { { "@DATE_FROM", dateFrom }, { "@DATE_TO", dateTo } };
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -303,7 +302,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                         "  AND DATE_LIMIT IS NOT NULL" +
                         "  AND DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                         "  AND DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                        Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                        Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                         " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                         (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -321,7 +320,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -356,7 +355,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                         "   AND WFACTIVITY_INST.DATE_LIMIT<=WFACTIVITY_INST.DATE_CLOSE" +
                         "   AND WFPROCESS_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                         "  AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                        Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                        Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                         "  AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                         (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                         " GROUP BY WFPROCESS_INST.ID_PROCESS_INST" +
@@ -382,7 +381,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += conditionOnRelevantData;
                 query += "  GROUP BY WFPROCESS_INST.ID_PROCESS_INST" +
                          "  )t1 ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -411,7 +410,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 query += " AND DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                          " AND DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                         Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                         Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                          " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                          (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -423,7 +422,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 var parameters = new Hashtable { { "@DATE_FROM", dateFrom }, { "@DATE_TO", dateTo } };
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -453,7 +452,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 query += " AND DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                          " AND DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                         Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                         Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                          " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                          (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -465,7 +464,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 var parameters = new Hashtable { { "@DATE_FROM", dateFrom }, { "@DATE_TO", dateTo } };
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -495,7 +494,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 query += " WHERE DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                          " AND DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                         Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                         Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                          " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                          (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                          " GROUP BY " + resultCreateDate + ") T1 ";
@@ -511,7 +510,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
                 query += " GROUP BY " + resultCreateDate + ")T1";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 TimeSpan spDays = dateTo - dateFrom;
                 nbDays = spDays.Days;
                 nbResult = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0) / nbDays;
@@ -544,7 +543,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + "  AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 "  AND WFPROCESS_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 "  AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 query += " GROUP BY ID_USER_REQUESTER, LASTNAME, FIRSTNAME ) T2 " +
@@ -562,7 +561,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
                 query += " GROUP BY ID_USER_REQUESTER, LASTNAME, FIRSTNAME ) t2 ORDER BY RES DESC";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 dsResult = DataAccess.ExecuteQuery(query, parameters, "RESULT");                    
             }
             if (needCommit)
@@ -597,7 +596,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + "  AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 "  AND WFACTIVITY_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 "  AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                            " GROUP BY ID_USER_ASSIGNEE) T1 ";
@@ -613,7 +612,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
                 query += " GROUP BY ID_USER_ASSIGNEE) T1 ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -642,7 +641,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + " AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 " AND (WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR WFACTIVITY_INST.DATE_CLOSE IS NULL) " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -657,7 +656,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -687,7 +686,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query = query + " AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 " AND (WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " OR WFACTIVITY_INST.DATE_CLOSE IS NULL)" +
                                 " AND WFACTIVITY_INST.DATE_LIMIT <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalarDirect(query), 0);
@@ -702,7 +701,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -732,7 +731,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -747,7 +746,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -778,7 +777,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -791,7 +790,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 var parameters = new Hashtable { { "@DATE_FROM", dateFrom }, { "@DATE_TO", dateTo } };
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -826,7 +825,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                 " AND (WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYINITIATOR'" +
                                 "    OR WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYACTION_ASSIGNEE'" +
                                 "    OR WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYCOORD') " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -844,7 +843,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -879,7 +878,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                 " OR WFACTIVITY_INST.DATE_ASSIGN IS NULL) " +
                                 " AND (WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE OR WFACTIVITY_INST.DATE_ASSIGN IS NULL)" +
                                 " AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
 
@@ -895,7 +894,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters.Add("@DATE_TO", dateTo);
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query += conditionOnRelevantData;
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
             if (needCommit)
@@ -932,7 +931,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 query = query + " AND WFPROCESS_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                                 " AND WFPROCESS_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
-                                Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
+                                Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND") +
                                 " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") " +
                                 (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ");
                 query += " GROUP BY WFACTIVITY_INST.ID_USER_ASSIGNEE, WFACTIVITY_INST.ID_PROCESS_INST, WFACTIVITY_INST.ID_ACTIVITY_INST " +
@@ -954,7 +953,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                          " ) t1, USERS WHERE ID_USER = t1.r1 ";
                 query += " GROUP BY T1.R1,USERS.LASTNAME, USERS.FIRSTNAME)t2 " +
                         " ORDER BY RES DESC";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 dsResult = DataAccess.ExecuteQuery(query, parameters, "RESULT");                    
             }
             //Close the transaction
@@ -978,7 +977,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             }
             if (isProcessSupervisorWithLimitedAccessRight)
             {
-                var filterCriteriasForSupervisor = Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+                var filterCriteriasForSupervisor = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
                 var sqlQueryProcessInstancesForSupervisor2 = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir ! 
                 // En cours
@@ -1114,7 +1113,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY,  WFACTIVITY.NAME " +
                         " ORDER BY  WFACTIVITY_INST.ID_ACTIVITY";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 dsResult1 = DataAccess.ExecuteQuery(query, parameters, "RUNNING");
 
                 // Calcul du nombre d'actions En Cours avec le flag retard
@@ -1136,7 +1135,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY";
 
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "RUNNINGOVERDUE");
 
                 // Calcul du nombre d'actions terminées
@@ -1156,7 +1155,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY";
 
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "CLOSED");
 
                 // Calcul du nombre d'actions terminées en retard
@@ -1176,7 +1175,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "CLOSEDOVERDUE");
 
                 //Calcul du nombre d'actions en cours d'attribution
@@ -1195,7 +1194,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY  WFACTIVITY_INST.ID_ACTIVITY";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "TOASSIGN");
 
                 // Calcul du nombre d'actions à accepter
@@ -1217,7 +1216,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "TOACCEPT");
 
                 // Information sur les actions 
@@ -1259,7 +1258,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             }
             if (isProcessSupervisorWithLimitedAccessRight)
             {
-                var filterCriteriasForSupervisor = Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
+                var filterCriteriasForSupervisor = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
                 var sqlQueryProcessInstancesForSupervisor2 = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
                 // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
                 // Microsoft SQL Only (No MySQL / Oracle Implementation)
@@ -1369,7 +1368,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 dsResult1 = DataAccess.ExecuteQuery(query, parameters, "REALIZATION");
 
                 query = " SELECT WFACTIVITY_INST.ID_ACTIVITY as " + DataAccess.DbmsNativeSql.EncloseReservedKeyword("ID") + ", WFACTIVITY.NAME, " + resultDurationSec + " FROM WFACTIVITY_INST, WFACTIVITY, WFPROCESS_INST " +
@@ -1388,7 +1387,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "REALIZATION2");
 
@@ -1408,7 +1407,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += DataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY ";
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "ACCEPTED");
 
                 query = " SELECT WFACTIVITY_INST.ID_ACTIVITY as " + DataAccess.DbmsNativeSql.EncloseReservedKeyword("ID") + ", WFACTIVITY.NAME, " + resultDurationSecFromAssign + " FROM WFACTIVITY_INST, WFACTIVITY, WFPROCESS_INST " +
@@ -1429,7 +1428,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query = query + conditionOnRelevantData + " GROUP BY WFACTIVITY_INST.ID_ACTIVITY, WFACTIVITY.NAME " +
                         " ORDER BY WFACTIVITY_INST.ID_ACTIVITY ";
 
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                 DataAccess.FillTableFromQuery(query, parameters, dsResult1, "ACCEPTED2");
 

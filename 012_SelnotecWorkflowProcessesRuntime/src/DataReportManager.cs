@@ -159,7 +159,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 }
 
                 //Generate filter criterias
-                sql.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                sql.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                 // This restricts the count to the instance IDs that the supervisor subquery
                 // returns. That subquery must select exactly one column.
                 sql.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
@@ -186,7 +186,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // Parameters that conditionOnRelevantData refers to come from
                 // parametersRelevantData and must not collide with @PROCESS_NAME or the filter
                 // parameters.
-                parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 countRequests = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(sql.ToString(), parameters), 0);
             }
 
@@ -341,7 +341,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 }
 
                 //Generate filter criterias
-                sqlFilterCriterias = Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                sqlFilterCriterias = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                 sql.Append(sqlFilterCriterias);
 
                 // The supervisor restriction is repeated in every query built here (main, UNION
@@ -383,7 +383,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 if (!sortBySQL)
                 {
                     sql.Append(sortSql);
-                    parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                    parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                     dataSetRes = this.DataAccess.ExecuteQuery(sql.ToString(), parameters, "RESULT", pageNumber, pageSize);
                 }
             }
@@ -458,7 +458,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                     sql.Append("      WFRELDATA.NAME=@WFRELDATA_NAME ");
                     sql.Append("  ) ");
                     sql.Append(sortSql);
-                    parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                    parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                     dataSetRes = this.DataAccess.ExecuteQuery(sql.ToString(), parameters, "RESULT", pageNumber, pageSize);
                 }
 

@@ -442,7 +442,7 @@ namespace Selnotec.Workflow.Processes.Runtime
               + "  FROM WFPROCESS_RELDATA, WFPROCESS "
               + "  WHERE WFPROCESS.ID_PROCESS=" + idProcess.ToString() + " "
               + "    AND WFPROCESS.ID_PROCESS = WFPROCESS_RELDATA.ID_PROCESS ";
-            reldataByProcess.Add(idProcess, Helper.HelperSQLConcat(DataAccess, sqlQuery, false, "WFPROCESS_RELDATA", "ID_RELDATA", "", "", "", ", "));
+            reldataByProcess.Add(idProcess, Reports.Helper.HelperSQLConcat(DataAccess, sqlQuery, false, "WFPROCESS_RELDATA", "ID_RELDATA", "", "", "", ", "));
             return reldataByProcess[idProcess];
         }
 

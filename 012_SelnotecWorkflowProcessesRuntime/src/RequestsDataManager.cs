@@ -6,7 +6,6 @@ using System.Web;
 using Selnotec.My.Security;
 using Selnotec.My.Data;
 using Selnotec.My.Collections;
-using Selnotec.My.Utils;
 using Selnotec.Workflow.Security;
 
 namespace Selnotec.Workflow.Processes.Runtime

@@ -109,7 +109,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             // In this branch the filter criteria are rendered inline from the
                             // provider name, so no parameter table is produced.
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             // sqlQueryProcessInstancesForSupervisor must be a complete SELECT that
                             // returns a single column of process instance ids, because it is
                             // placed inside IN ( ).
@@ -133,7 +133,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" " + conditionOnRelevantData);
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -188,7 +188,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             // activities. The inner GROUP BY collapses them again.
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST = WFACTIVITY_INST.ID_PROCESS_INST ");
 
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
                             querySQl.Append(" " + conditionOnRelevantData);
                             // Grouping by instance id makes each request count once, however many
@@ -222,7 +222,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1");
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -269,7 +269,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             // Instances whose DATE_LIMIT is NULL fail the comparison and are not
                             // counted as overdue.
                             querySQl.Append(" AND WFPROCESS_INST.DATE_LIMIT <= " + this.DataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow) + " ");
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
                             querySQl.Append(" " + conditionOnRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalarDirect(querySQl.ToString()));
@@ -289,7 +289,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" " + conditionOnRelevantData);
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -338,7 +338,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
 
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
                             querySQl.Append(" " + conditionOnRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalarDirect(querySQl.ToString()));
@@ -350,7 +350,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" " + conditionOnRelevantData);
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -405,7 +405,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
                             querySQl.Append(" " + conditionOnRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalarDirect(querySQl.ToString()));
@@ -417,7 +417,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" " + conditionOnRelevantData);
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -472,7 +472,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
-                            querySQl.Append(Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
+                            querySQl.Append(Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND"));
                             querySQl.Append(" AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ");
                             querySQl.Append(" " + conditionOnRelevantData);
                             // Grouping by the pair of process instance and activity instance
@@ -491,7 +491,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl.Append(" GROUP BY WFACTIVITY_INST.ID_PROCESS_INST, WFACTIVITY_INST.ID_ACTIVITY_INST )t1 ");
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
@@ -533,7 +533,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
-                            string filterCriteriasQuery = Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                            string filterCriteriasQuery = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                             string filterProcessInstanceQuery = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 
                             // ID is a reserved word on some databases, so the alias is quoted
@@ -626,7 +626,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS_INST.ID_USER_REQUESTER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             // ExecuteQuery creates the returned DataSet, and the following tables
                             // are filled into it.
@@ -648,7 +648,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFpROCESS_INST.ID_USER_REQUESTER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             // FillTableFromQuery adds the named table to returnDataSet, so no copy
                             // is needed on this path.
@@ -674,7 +674,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ) t1 GROUP BY ID_USER_REQUESTER ORDER BY ID_USER_REQUESTER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             this.DataAccess.FillTableFromQuery(querySQl, parameters, returnDataSet, "InProgressRequester");
 
@@ -695,7 +695,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                    " ORDER BY ID_USER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             tempDataSet = this.DataAccess.ExecuteQuery(querySQl, parameters, "USERS");
                      }
@@ -746,7 +746,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
 
-                            string filterCriteriasQuery = Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                            string filterCriteriasQuery = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                             string filterProcessInstanceQuery = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 
                             // NAME is selected beside ID, so the grouping includes both columns.
@@ -821,7 +821,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS,WFPROCESS.NAME ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             returnDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "RunningRequestProcess");
 
@@ -841,7 +841,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS,WFPROCESS.NAME ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             // The placeholders in querySql and the entries in parameters must
                             // correspond one to one when FillTableFromQuery runs.
@@ -863,7 +863,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " )t1 GROUP BY T1.ID_PROCESS,NAME ORDER BY T1.ID_PROCESS,NAME ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             this.DataAccess.FillTableFromQuery(querySql, parameters, returnDataSet, "InProgressProcess");
 
@@ -878,7 +878,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS, WFPROCESS.NAME";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             // tempDataSet holds only the process list, and it is disposed after
                             // the merge.
@@ -936,7 +936,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                    "AND WFACTIVITY_INST.ID_STATE='open'  " +
                                    "AND WFACTIVITY_INST.DATE_LIMIT <= " + this.DataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow) + " ";
 
-                            querySQl += Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                            querySQl += Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                             // In this method the supervisor restriction is placed after the
                             // filters, and conditionOnRelevantData comes last, as in the other
                             // methods.
@@ -963,7 +963,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySQl = querySQl + this.DataAccess.BuildFilterCriterias(originalParameters, filterCriterias, "AND");
 
                             //Merge the queries parameters
-                            originalParameters = Helper.MergeHashtables(originalParameters, parametersRelevantData);
+                            originalParameters = Reports.Helper.MergeHashtables(originalParameters, parametersRelevantData);
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl, originalParameters, 0));
                      }
 
@@ -1013,7 +1013,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
-                            string filterCriteriasQuery = Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                            string filterCriteriasQuery = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                             string filterProcessInstanceQuery = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 
                             // The '+' operator is used to build the NAME column. The database must
@@ -1053,7 +1053,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                             querySql = querySql + conditionOnRelevantData + " GROUP BY USERS.ID_USER,LASTNAME,FIRSTNAME " + "ORDER BY USERS.ID_USER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             returnDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "RunningActionPrtcpnt");
 
@@ -1074,7 +1074,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY USERS.ID_USER ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
 
                             this.DataAccess.FillTableFromQuery(querySql, parameters, returnDataSet, "OverdueActionPrtcpnt");
                      }
@@ -1156,7 +1156,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
 
-                            string filterCriteriasQuery = Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
+                            string filterCriteriasQuery = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
                             var filterProcessInstanceQuery = " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
 
                             // Each open activity instance counts once, so a process with two
@@ -1220,7 +1220,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                             returnDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "RunningActionProcess");
 
                             querySql = " SELECT WFPROCESS.NAME,WFPROCESS.ID_PROCESS  as " + this.DataAccess.DbmsNativeSql.EncloseReservedKeyword("ID") + " , COUNT(WFPROCESS.ID_PROCESS) AS RESULTAT " +
@@ -1239,7 +1239,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                             // The overdue table is added to returnDataSet next to
                             // RunningActionProcess.
                             this.DataAccess.FillTableFromQuery(querySql, parameters, returnDataSet, "OverdueActionProcess");
@@ -1257,7 +1257,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                                         " ORDER BY WFPROCESS.ID_PROCESS ";
 
                             //Merge the queries parameters
-                            parameters = Helper.MergeHashtables(parameters, parametersRelevantData);
+                            parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                             tempDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "PROCESS2");
                         }
 

@@ -41,7 +41,7 @@ namespace Selnotec.Workflow.Processes.Runtime
         /// delegator and, unless HAS_FULL_DELEGATION, only the participants delegated to
         /// ID_USER_DELEGATE count.
         /// </summary>
-        private static string FromWhere(bool isDelegationMode, string processName, Hashtable criteria, bool displayAssignedTeamAction, string valueDataName, Hashtable parameters)
+        internal static string FromWhere(bool isDelegationMode, string processName, Hashtable criteria, bool displayAssignedTeamAction, string valueDataName, Hashtable parameters)
         {
             parameters["@ID_USER"] = criteria["ID_USER"];
             parameters["@ID_DIRECTORY"] = criteria["ID_DIRECTORY"] ?? -1;
