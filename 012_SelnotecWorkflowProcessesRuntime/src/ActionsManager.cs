@@ -170,10 +170,10 @@ namespace Selnotec.Workflow.Processes.Runtime
                     if (!(viewer.IsAdministrator && !filters.ViewerAsMember))
                         filters.SqlQueryForUserAccess =
                             viewer.GetRequestsSQLSubQueryWithUserAccess(
-                                ArgViewerAsMember: filters.ViewerAsMember,
-                                ArgUserIsMember: true,
-                                ArgUserIsSupervisor: false,
-                                ArgViewingAsSupervisor: (!(viewer.IsAdministrator && !filters.ViewerAsMember) && (viewer.IsProcessSupervisor && viewer.IsProcessSupervisorWithLimitedAccessRight && !string.IsNullOrEmpty(filters.ProcessName))) ? processesManager.GetProcessIdList(filters.ProcessName, filters.ProcessVersion) : new List<int>());
+                                filters.ViewerAsMember,
+                                true,
+                                false,
+                                (!(viewer.IsAdministrator && !filters.ViewerAsMember) && (viewer.IsProcessSupervisor && viewer.IsProcessSupervisorWithLimitedAccessRight && !string.IsNullOrEmpty(filters.ProcessName))) ? processesManager.GetProcessIdList(filters.ProcessName, filters.ProcessVersion) : new List<int>());
             }
 
             if (actionType == ActionType.AsSupervisor || actionType == ActionType.All)
@@ -432,10 +432,10 @@ namespace Selnotec.Workflow.Processes.Runtime
                     if (!(viewer.IsAdministrator && !filters.ViewerAsMember))
                         filters.SqlQueryForUserAccess =
                             viewer.GetRequestsSQLSubQueryWithUserAccess(
-                                ArgViewerAsMember: filters.ViewerAsMember,
-                                ArgUserIsMember: true,
-                                ArgUserIsSupervisor: false,
-                                ArgViewingAsSupervisor: (!(viewer.IsAdministrator && !filters.ViewerAsMember) && (viewer.IsProcessSupervisor && viewer.IsProcessSupervisorWithLimitedAccessRight && !string.IsNullOrEmpty(filters.ProcessName))) ? processesManager.GetProcessIdList(filters.ProcessName, filters.ProcessVersion) : new List<int>());
+                                filters.ViewerAsMember,
+                                true,
+                                false,
+                                (!(viewer.IsAdministrator && !filters.ViewerAsMember) && (viewer.IsProcessSupervisor && viewer.IsProcessSupervisorWithLimitedAccessRight && !string.IsNullOrEmpty(filters.ProcessName))) ? processesManager.GetProcessIdList(filters.ProcessName, filters.ProcessVersion) : new List<int>());
             }
         }
 

@@ -428,13 +428,13 @@ namespace Selnotec.Workflow.Reports
 			switch (filterCriteria.ComparisonOperator) 
 			{
 			case ComparisonOperators.Like_Starts:
-				value = "%" + filterCriteria.Value.ToString () + "%";
-				break;
-			case ComparisonOperators.Like_Ends:
 				value = filterCriteria.Value.ToString () + "%";
 				break;
-			case ComparisonOperators.Like_Contains:
+			case ComparisonOperators.Like_Ends:
 				value = "%" + filterCriteria.Value.ToString ();
+				break;
+			case ComparisonOperators.Like_Contains:
+				value = "%" + filterCriteria.Value.ToString () + "%";
 				break;			
 			default:
 				value = filterCriteria.Value;
