@@ -209,6 +209,16 @@ CREATE TABLE WFPROCESS_INST_COMMENT (
 );
 
 -- ---------------------------------------------------------------------------------------------
+-- Directories: the synchronization frequency is the literal DAY, WEEK or MONTH (001).
+ALTER TABLE DIRECTORY MODIFY FREQUENCY VARCHAR(10);
+-- A user's or group's memberships, profile, preferences and push tokens go with it: the product deletes
+-- only the USERS or GROUPS row and leaves the rest to the database.
+ALTER TABLE USERS_GROUPS ADD FOREIGN KEY (ID_USER) REFERENCES USERS (ID_USER) ON DELETE CASCADE, ADD FOREIGN KEY (ID_GROUP) REFERENCES GROUPS (ID_GROUP) ON DELETE CASCADE;
+ALTER TABLE USERS_PROFILE ADD FOREIGN KEY (ID_USER) REFERENCES USERS (ID_USER) ON DELETE CASCADE;
+ALTER TABLE USERS_PREFS ADD FOREIGN KEY (ID_USER) REFERENCES USERS (ID_USER) ON DELETE CASCADE;
+ALTER TABLE USERS_PUSH_TOKENS ADD FOREIGN KEY (ID_USER) REFERENCES USERS (ID_USER) ON DELETE CASCADE;
+
+-- ---------------------------------------------------------------------------------------------
 -- Added for 012 Processes.Runtime: a user's favourite processes and views (FavoritesManager).
 CREATE TABLE USERS_FAVORITES (
 	ID_FAVORITE INT NOT NULL, ID_USER_FAVORITE INT NOT NULL, ID_FAVORITE_TYPE VARCHAR(50) NOT NULL, ID_PROCESS INT, NUM_VIEW INT, ID_USER INT,
