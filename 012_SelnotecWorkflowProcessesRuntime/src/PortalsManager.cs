@@ -20,6 +20,24 @@ namespace Selnotec.Workflow.Processes.Runtime
     /// </remarks>
     public class PortalsManager : RuntimeListManager
     {
+        #region Types
+
+        /// <summary>
+        /// The outcome of saving the user's settings (language, time zone, password).
+        /// </summary>
+        public enum SaveUserSettingsReturnCode
+        {
+            Success = 0,
+            ErrorUpdatingLanguage = 1,
+            ErrorUpdatingTimezone = 2,
+            ErrorVerifyingOldPassword = 3,
+            ErrorCreatingNewPassword = 4,
+            OutdatedPassword = 5,
+            NewPasswordIsTooShort = 6
+        }
+
+        #endregion
+
         #region Constructors
 
         public PortalsManager(string providerName, string connectionString) : base(providerName, connectionString) { }
