@@ -1,6 +1,6 @@
 // Part of the SQL Server stand-in: rewrites the T-SQL constructs the product uses into MariaDB SQL
 // (TOP n, ISNULL, DATEDIFF/DATEADD, CONVERT, '+' on strings, [name], LIKE '[1-9]', UPDATE...FROM,
-// WITH (NOLOCK), N'...', GETDATE/GETUTCDATE, DELETE without FROM). String literals are set aside first,
+// WITH (NOLOCK), N'...', GETDATE/GETUTCDATE, DELETE without FROM, "COUNT ("). String literals are set aside first,
 // so that nothing inside them is touched; everything else passes through as it is.
 using System;
 using System.Collections.Generic;
@@ -43,6 +43,8 @@ namespace SqlServerStandIn
 			text = Regex.Replace(text, @"\bGETDATE\s*\(\s*\)", "NOW()", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"\bGETUTCDATE\s*\(\s*\)", "UTC_TIMESTAMP()", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
+			// SQL Server allows a space before an aggregate's parenthesis ("COUNT (*)"); MariaDB does not.
+			text = Regex.Replace(text, @"\b(COUNT|SUM|MIN|MAX|AVG)\s+\(", "$1(", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"^\s*DELETE\s+(?!FROM\b)(?=\w+\s+WHERE\b)", "DELETE FROM ", RegexOptions.IgnoreCase);
 			text = ReplaceFunction(text, "DATEDIFF", DateDiff);
 			text = ReplaceFunction(text, "DATEADD", DateAdd);
