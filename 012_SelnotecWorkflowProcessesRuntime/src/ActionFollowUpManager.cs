@@ -36,6 +36,33 @@ namespace Selnotec.Workflow.Processes.Runtime
                 ActionsListManager.From + Where(filters, parameters, "AI", "AI.DATE_LIMIT") + " ORDER BY AI.ID_PROCESS_INST, AI.ID_ACTIVITY_INST", parameters, "WFACTIVITY_INST");
         }
 
+        /// <summary>
+        /// The participant of the action of the criteria on PAI (table WFPARTICIPANT: ID_PARTICIPANT,
+        /// PARTICIPANT_NAME, PARTICIPANT_DESCRIPTION).
+        /// </summary>
+        public DataSet GetParticipantInformation(FilterCriteriaCollection filters)
+        {
+            Hashtable parameters = new Hashtable();
+            return dataAccess.ExecuteQuery("SELECT A.ID_PARTICIPANT, PA.NAME AS PARTICIPANT_NAME, PA.DESCRIPTION AS PARTICIPANT_DESCRIPTION FROM WFACTIVITY_INST PAI" +
+                " INNER JOIN WFACTIVITY A ON PAI.ID_PROCESS=A.ID_PROCESS AND PAI.ID_ACTIVITY=A.ID_ACTIVITY LEFT JOIN WFPARTICIPANT PA ON PA.ID_PARTICIPANT=A.ID_PARTICIPANT" +
+                " WHERE 1=1 " + Where(filters, parameters, "PAI", "PAI.DATE_LIMIT"), parameters, "WFPARTICIPANT");
+        }
+
+        /// <summary>
+        /// True when a cancel exception leaves the action of the criteria (on PAI and PT, its
+        /// transitions) that its assignee (byAssignee) or a supervisor (bySupervisor) may raise:
+        /// one without condition, or with the matching one.
+        /// </summary>
+        public bool GetActionCancellationRights(FilterCriteriaCollection filters, bool byAssignee, bool bySupervisor)
+        {
+            Hashtable parameters = new Hashtable();
+            string allowed = "PT.CONDITION IS NULL OR PT.CONDITION=''" +
+                             (byAssignee ? " OR PT.CONDITION='<WF_EXCEPTION_CANCEL_USER>'" : string.Empty) +
+                             (bySupervisor ? " OR PT.CONDITION='<WF_EXCEPTION_CANCEL_SUPERVISOR>'" : string.Empty);
+            return Count("FROM WFACTIVITY_INST PAI, WFPROCESS_TRANSITION PT WHERE PT.ID_PROCESS=PAI.ID_PROCESS AND PT.ID_ACTIVITY_FROM=PAI.ID_ACTIVITY AND PT.ID_EXCEPTION_TYPE='CANCEL'" +
+                " AND (" + allowed + ") " + Where(filters, parameters, "PAI", "PAI.DATE_LIMIT"), parameters) > 0;
+        }
+
         public DataSet GetExistingActionInformation(FilterCriteriaCollection filters)
         {
             return GetActivityInstanceInfos(filters);

@@ -115,6 +115,76 @@ namespace Selnotec.Workflow.Processes.Runtime
             return actions;
         }
 
+        private const string NextActionColumns =
+            "SELECT AI.ID_PROCESS_INST, AI.ID_ACTIVITY_INST, AI.ID_PROCESS, AI.ID_ACTIVITY, AI.NAME, AI.NAME AS ACTIVITY_NAME, AI.DESCRIPTION, AI.DATE_OPEN, AI.DATE_LIMIT," +
+            " AI.ID_USER_ASSIGNEE, A.ID_PARTICIPANT ";
+
+        /// <summary>
+        /// The open actions of the request assigned to the user (table WFACTIVITY_INST); in
+        /// delegation mode only those of the given processes.
+        /// </summary>
+        public DataSet GetActionToDo(bool isDelegationMode, int processInstanceId, int userId, string processIds)
+        {
+            Hashtable parameters = new Hashtable { { "@ID_PROCESS_INST", processInstanceId }, { "@ID_USER", userId } };
+            return dataAccess.ExecuteQuery(NextActionColumns + ActionsListManager.From + " AND AI.ID_PROCESS_INST=@ID_PROCESS_INST AND AI.ID_STATE='open' AND AI.ID_USER_ASSIGNEE=@ID_USER" +
+                (isDelegationMode ? " AND AI.ID_PROCESS IN (" + IdList(processIds) + ")" : string.Empty) + " ORDER BY AI.ID_ACTIVITY_INST", parameters, "WFACTIVITY_INST");
+        }
+
+        /// <summary>
+        /// The open actions of the request that the user is to assign (table WFACTIVITY_INST).
+        /// </summary>
+        public DataSet GetActionToAssign(bool isDelegationMode, int processInstanceId, int userId, string processIds)
+        {
+            Hashtable parameters = new Hashtable();
+            string sql = AssignmentListManager.FromWhere(IsCoordinator(userId), null, new Hashtable { { "ID_USER", userId }, { "ID_STATE", "open" }, { "ID_PROCESS_INST", processInstanceId } }, null, parameters);
+            return dataAccess.ExecuteQuery(NextActionColumns + sql + (isDelegationMode ? " AND AI.ID_PROCESS IN (" + IdList(processIds) + ")" : string.Empty) + " ORDER BY AI.ID_ACTIVITY_INST", parameters, "WFACTIVITY_INST");
+        }
+
+        public KeyedList GetRequestNextActionsToAssign(int userId, int processInstanceId)
+        {
+            return Keyed(GetActionToAssign(false, processInstanceId, userId, null));
+        }
+
+        /// <summary>
+        /// The open actions of the request that the user's team may take (table WFACTIVITY_INST).
+        /// </summary>
+        public DataSet GetTeamActionToDo(int processInstanceId, int userId, bool displayAssignedTeamAction)
+        {
+            Hashtable parameters = new Hashtable();
+            Hashtable criteria = new Hashtable { { "ID_USER", userId }, { "ID_STATE", "open" }, { "ID_PROCESS_INST", processInstanceId },
+                { "ID_DIRECTORY", DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar("SELECT ID_DIRECTORY FROM USERS WHERE ID_USER=@ID_USER", new Hashtable { { "@ID_USER", userId } }), -1) } };
+            return dataAccess.ExecuteQuery(NextActionColumns + TeamListManager.FromWhere(false, null, criteria, displayAssignedTeamAction, null, parameters) + " ORDER BY AI.ID_ACTIVITY_INST", parameters, "WFACTIVITY_INST");
+        }
+
+        public KeyedList GetRequestNextTeamActionsTodo(int userId, int processInstanceId, bool displayAssignedTeamAction)
+        {
+            return Keyed(GetTeamActionToDo(processInstanceId, userId, displayAssignedTeamAction));
+        }
+
+        /// <summary>
+        /// The open actions of the request other than the listed ones ("1,2,"), table WFACTIVITY_INST.
+        /// </summary>
+        public DataSet GetOtherActionToDo(int processInstanceId, string shownActivityInstanceIds)
+        {
+            string shown = (shownActivityInstanceIds ?? string.Empty).TrimEnd(',');
+            return dataAccess.ExecuteQuery(NextActionColumns + ActionsListManager.From + " AND AI.ID_PROCESS_INST=@ID_PROCESS_INST AND AI.ID_STATE='open' AND A.ID_ACTIVITY_TYPE<>'route'" +
+                (shown.Length > 0 ? " AND AI.ID_ACTIVITY_INST NOT IN (" + IdList(shown) + ")" : string.Empty) + " ORDER BY AI.ID_ACTIVITY_INST",
+                new Hashtable { { "@ID_PROCESS_INST", processInstanceId } }, "WFACTIVITY_INST");
+        }
+
+        private bool IsCoordinator(int userId)
+        {
+            return Count("FROM WFPARTICIPANT_MAPTO WHERE COORDINATOR='Y' AND ID_USER=@ID_USER", new Hashtable { { "@ID_USER", userId } }) > 0;
+        }
+
+        private static KeyedList Keyed(DataSet rows)
+        {
+            KeyedList actions = new KeyedList();
+            foreach (DataRow row in rows.Tables[0].Rows)
+                actions.Add(DataAccess.GetInt32FieldValue(row, "ID_ACTIVITY_INST"), DataAccess.GetStringFieldValue(row, "NAME", string.Empty));
+            return actions;
+        }
+
         /// <summary>
         /// True when the system action started longer ago than the timeout (seconds) and is still
         /// open.
