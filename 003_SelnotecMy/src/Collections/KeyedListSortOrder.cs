@@ -30,6 +30,11 @@ namespace Selnotec.My.Collections
         /// <summary>
         /// Sort by values in descending order.
         /// </summary>
-        ValueDescending
+        ValueDescending,
+
+        /// <summary>
+        /// The default order, by keys ascending (LdapConnector.GetLdapAttributes).
+        /// </summary>
+        None = KeyAscending
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.IO;
 using System.Web.Configuration;
@@ -31,8 +32,10 @@ namespace Selnotec.My.Configuration
 
             // Outside IIS there is no site name, so the overload taking a site is used only when
             // hosted. Unhosted, the file is opened as a plain configuration file: Mono maps no web
-            // configuration outside a hosted application (it returns machine.config).
-            if (!HostingEnvironment.IsHosted)
+            // configuration outside a hosted application (it returns machine.config). Hosting is
+            // told by the ".appVPath" an ASP.NET host sets, as touching HostingEnvironment outside
+            // a host makes Mono swap the process's own configuration (its appSettings) for System.Web's.
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
                 return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = fileInfo.FullName }, ConfigurationUserLevel.None);
             else
                 return WebConfigurationManager.OpenMappedWebConfiguration(webConfigurationFileMap, "/", HostingEnvironment.SiteName);
