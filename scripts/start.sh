@@ -11,6 +11,12 @@ load_db
 sed -i "s#connectionString=\"Data Source=[^\"]*\"#connectionString=\"$(connection_string)\"#" "$ROOT/web/web.config"
 sed -i "s#<add key=\"ApplicationUrl\" value=\"[^\"]*\"#<add key=\"ApplicationUrl\" value=\"http://127.0.0.1:$WEB_PORT\"#" "$ROOT/web/web.config"
 
+# Directory synchronization service (029), run from web/bin under mono-service.
+sed -i "s#<add key=\"WebConfigPath\" value=\"[^\"]*\"#<add key=\"WebConfigPath\" value=\"$ROOT/web/web.config\"#" "$ROOT/web/bin/Selnotec.Directories.Win.Services.SynchronizationService.exe.config"
+db_client "$DB_NAME" -e "UPDATE DIRECTORY SET FILE_PATH='$ROOT/db/textdirectory/TEXTDIR' WHERE DIRNAME='TEXTDIR'"
+rm -f "$RUN/dirsync.lock"
+MONO_IOMAP=all mono-service -d:"$ROOT/web/bin" -l:"$RUN/dirsync.lock" -m:SelnotecDirSync Selnotec.Directories.Win.Services.SynchronizationService.exe
+
 mkdir -p "$RUN/nginx"
 cat > "$RUN/nginx/nginx.conf" <<CONF
 daemon on;
@@ -46,3 +52,4 @@ MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tc
 echo $! > "$RUN/fastcgi.pid"
 nginx -c "$RUN/nginx/nginx.conf"
 echo "Portal:         http://127.0.0.1:$WEB_PORT/show.aspx"
+echo "Login:          admin / Selnotec-admin1"

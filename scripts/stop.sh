@@ -5,5 +5,7 @@ source "$(dirname "${BASH_SOURCE[0]}")/common.sh"
 for p in fastcgi engine sync; do
 	if [ -f "$RUN/$p.pid" ]; then kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true; rm -f "$RUN/$p.pid"; fi
 done
+[ -f "$RUN/dirsync.lock" ] && kill "$(cat "$RUN/dirsync.lock")" 2>/dev/null || true
+rm -f "$RUN/dirsync.lock"
 stop_db
 echo "stopped"
