@@ -16,6 +16,19 @@ namespace Selnotec.Web.Services
         public static List<string> ReservedWcfServiceMethodName = new List<string> { "get_ChannelFactory", "get_ClientCredentials", "get_State", "get_InnerChannel", "get_Endpoint", "Open", "Abort", "Close", "DisplayInitializationUI", "ToString", "Equals", "GetHashCode", "GetType" };
 
         /// <summary>
+        /// Invokes the method of a plain assembly class (not a WCF service, no credentials).
+        /// </summary>
+        /// <param name="assemblyFullNameOrPath">The full name or path of the assembly</param>
+        /// <param name="classFullName">The fully qualified name of the class</param>
+        /// <param name="methodName">The name of the method</param>
+        /// <param name="methodParams">Array of objects representing the parameters of this method</param>
+        /// <returns>the return value of the method</returns>
+        public static object Invoke(string assemblyFullNameOrPath, string classFullName, string methodName, object[] methodParams)
+        {
+            return Invoke(assemblyFullNameOrPath, classFullName, methodName, methodParams, false, null, null);
+        }
+
+        /// <summary>
         /// Creates an instance of the class with the given full name, finds the method with the given name 
         /// and invokes it with the given parameters. If any error occurs, appropriate exceptions are thrown.
         /// </summary>

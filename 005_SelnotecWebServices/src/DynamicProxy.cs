@@ -80,7 +80,7 @@ namespace Selnotec.Web.Services
             // serialization, and DataSet for typed data.
             compilerParameters.ReferencedAssemblies.Add("System.dll");
             compilerParameters.ReferencedAssemblies.Add("System.Data.dll");
-            compilerParameters.ReferencedAssemblies.Add("System.XML.dll");
+            compilerParameters.ReferencedAssemblies.Add("System.Xml.dll");
             compilerParameters.ReferencedAssemblies.Add("System.Web.Services.dll");
 
             // create the assembly

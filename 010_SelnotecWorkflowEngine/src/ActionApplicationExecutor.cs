@@ -149,13 +149,13 @@ internal class ActionApplicationExecutor
 			if (parameter["direction"].ToString() != "IN") continue;
 			string currentParameterName = parameter["name"].ToString();
 			if (!currentParameterName.StartsWith("WFG_WS_")) continue;
-			string name = DalviVio.My.Data.DataAccess.GetStringFieldValue(parameter, "name", string.Empty);
+			string name = DataAccess.GetStringFieldValue(parameter, "name", string.Empty);
 			if (name.Equals("WFG_WS_URL"))
-				currentUrl = DalviVio.My.Data.DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
+				currentUrl = DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
 			else if (name.Equals("WFG_WS_USERNAME"))
-				currentUsername = DalviVio.My.Data.DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
+				currentUsername = DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
 			else if (name.Equals("WFG_WS_PASSWORD"))
-				currentPassword = DalviVio.My.Data.DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
+				currentPassword = DataAccess.GetStringFieldValue(parameter, "textValue", string.Empty);
 		}
 
 		// Preparing parameters to send

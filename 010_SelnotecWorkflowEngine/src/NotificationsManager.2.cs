@@ -95,8 +95,8 @@ namespace Selnotec.Workflow.Engine
                     // participant membership instead of notifying nobody.
                     participantUsers = doesActivityHaveReldataIdAssignWith
                                         ? GetRequestParticipantUsers(participantId, processInstanceId, reldataIdAssignWith, false) ??
-                                        ParticipantMembersManager.GetParticipantUsers(participantId, false, "ID_USER")
-                                        : ParticipantMembersManager.GetParticipantUsers(participantId, false, "ID_USER");
+                                        ParticipantMembersManager.GetParticipantUsers(participantId, false, new string[] { "ID_USER" })
+                                        : ParticipantMembersManager.GetParticipantUsers(participantId, false, new string[] { "ID_USER" });
                     break;
                 /*
                  * PUSH, notify the coordinator
@@ -111,8 +111,8 @@ namespace Selnotec.Workflow.Engine
                     if (DataAccess.GetStringFieldValue(scalar2) == "COORDINATOR") {
                         participantUsers = doesActivityHaveReldataIdAssignWith
                                             ? GetRequestParticipantUsers(participantId, processInstanceId, reldataIdAssignWith, true) ??
-                                                ParticipantMembersManager.GetParticipantUsers(participantId, true, "ID_USER")
-                                            : ParticipantMembersManager.GetParticipantUsers(participantId, true, "ID_USER");
+                                                ParticipantMembersManager.GetParticipantUsers(participantId, true, new string[] { "ID_USER" })
+                                            : ParticipantMembersManager.GetParticipantUsers(participantId, true, new string[] { "ID_USER" });
                     }
                     break;
                 /*
@@ -147,8 +147,8 @@ namespace Selnotec.Workflow.Engine
                     {
                         participantUsers = doesActivityHaveReldataIdAssignWith
                                             ? GetRequestParticipantUsers(supervisorParticipantId, processInstanceId, reldataIdAssignWith, false) ??
-                                                ParticipantMembersManager.GetParticipantUsers(supervisorParticipantId, false, "ID_USER")
-                                            : ParticipantMembersManager.GetParticipantUsers(supervisorParticipantId, false, "ID_USER");
+                                                ParticipantMembersManager.GetParticipantUsers(supervisorParticipantId, false, new string[] { "ID_USER" })
+                                            : ParticipantMembersManager.GetParticipantUsers(supervisorParticipantId, false, new string[] { "ID_USER" });
                         break;
                     }
 
@@ -158,8 +158,8 @@ namespace Selnotec.Workflow.Engine
                     {
                         participantUsers = doesActivityHaveReldataIdAssignWith
                                             ? GetRequestParticipantUsers(folderOwnerParticipantId, processInstanceId, reldataIdAssignWith, false) ??
-                                                ParticipantMembersManager.GetParticipantUsers(folderOwnerParticipantId, false, "ID_USER")
-                                            : ParticipantMembersManager.GetParticipantUsers(folderOwnerParticipantId, false, "ID_USER");
+                                                ParticipantMembersManager.GetParticipantUsers(folderOwnerParticipantId, false, new string[] { "ID_USER" })
+                                            : ParticipantMembersManager.GetParticipantUsers(folderOwnerParticipantId, false, new string[] { "ID_USER" });
                     }
 
                     break;

@@ -6,9 +6,6 @@ using Selnotec.My;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.My.Diagnostics;
-using Selnotec.My.Net.Mail;
-using Selnotec.Workflow.Directories.Humanizer;
-using Selnotec.Workflow.Engine.Constants;
 using Selnotec.Workflow.Security;
 
 namespace Selnotec.Workflow.Engine
@@ -193,15 +190,15 @@ namespace Selnotec.Workflow.Engine
 					switch (columnName)
 					{
 						case "*":
-							tempKeyedList.Add("WFACTIVITY_NOTIFY.*");
+							tempKeyedList.Add("WFACTIVITY_NOTIFY.*", null);
 							continue;
 						case "ID_NOTIFY_TYPE":
-							tempKeyedList.Add("WFNOTIFY_TYPE.ID_NOTIFY_TYPE");
+							tempKeyedList.Add("WFNOTIFY_TYPE.ID_NOTIFY_TYPE", null);
 							continue;
 					}
 					// Any other name is passed through unqualified, so it must belong to only one
 					// of the two tables.
-					tempKeyedList.Add(columnName);
+					tempKeyedList.Add(columnName, null);
 				}
 				sqlQueryColumns = myDataAccess.BuildSelectStatement(tempKeyedList);
 			}

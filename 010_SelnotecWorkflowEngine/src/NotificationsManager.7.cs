@@ -664,7 +664,7 @@ namespace Selnotec.Workflow.Engine
                 //Send the push notification
                 PushNotification(userToDelegateIdentity,
                     string.Format(GetLabel(userLanguage, "NotifyNewDelegationOnBehalfOfPushNotificationTitle")),
-                    string.Format(Convert.ToString(GetLabel(userLanguage, "NotifyNewDelegationOnBehalfOfPushNotificationMessage")), GetUserFullName(delegatedUserIdentity)));
+                    string.Format(Convert.ToString(GetLabel(userLanguage, "NotifyNewDelegationOnBehalfOfPushNotificationMessage")), GetUserFullName(delegatedUserIdentity)), null, delegatedUserId);
 
                 method.TraceInformation($"Push notification sent to {userToDelegateIdentity.Username}");
             }

@@ -16,6 +16,9 @@ namespace Selnotec.Workflow.Engine
         // Types
         internal enum NotificationType
         {
+            // An assignment cancelled by hand (ActionAssignmentCancelledNotificationType.Cancelled, cast);
+            // declared before Assign so that the value still prints as Assign.
+            Confirmed = 0,
             Assign = 0,
             Closed = 1,
             Overdue = 2,

@@ -40,14 +40,6 @@ namespace Selnotec.Workflow.Engine
 
 		#region properties
 
-		private ParticipantMembersManager ParticipantMembersManager
-		{
-			get
-			{
-				return participantMembersManager;
-			}
-		}
-
 		#endregion
 
 		#region internal methods
@@ -125,13 +117,13 @@ namespace Selnotec.Workflow.Engine
                     // log entry for this token.
                     if (result.data.status == "ok")
                     {
-                        this.WritePushNotificationLog("ok", "push", this.GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage);
+                        this.WritePushNotificationLog("ok", "push", GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage, null);
                         continue;
                     }
                     else if (result.data.status == "error")
                     {
                         string text = result.data.details.error;
-                        this.WritePushNotificationLog("error", "push", this.GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage, new Exception(text));
+                        this.WritePushNotificationLog("error", "push", GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage, new Exception(text));
 
                         // A token reported as no longer registered is removed so later
                         // notifications stop trying that device; other error texts are only
@@ -145,7 +137,7 @@ namespace Selnotec.Workflow.Engine
                 catch (WebException webex)
                 {
                     trace.TraceCatch(webex);
-			this.WritePushNotificationLog("error", "push", this.GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage, webex);
+			this.WritePushNotificationLog("error", "push", GetUserFullName(recipient), recipient.UserId, delegatorUserId, notificationTitle, notificationMessage, webex);
                 }
 
                 // Runs once per token inside the loop and is skipped for tokens whose status is

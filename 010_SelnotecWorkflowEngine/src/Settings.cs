@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Selnotec.My.Collections;
 using Selnotec.My.Convertion;
 using Selnotec.My.Diagnostics;
-using Selnotec.My.Exceptions;
 using Selnotec.My.Configuration;
 
 namespace Selnotec.Workflow.Engine
@@ -136,6 +135,11 @@ namespace Selnotec.Workflow.Engine
         /// The engine service system activities time out.
         /// </value>
         public int EngineServiceSystemActivitiesTimeOut { get; set; }
+
+        /// <summary>
+        /// Gets or sets the size in kilobytes of the chunks in which a file is sent to a client.
+        /// </summary>
+        public int SendFileChunkSize { get; set; }
 
         /// <summary>
         /// Gets or sets the application config file path.
@@ -857,15 +861,14 @@ namespace Selnotec.Workflow.Engine
             }
 
             // Normalises the path so the replacements below match regardless of case or slash
-            // style: lower-cased, forward slashes turned to backslashes, and a "\ws\" segment
-            // dropped. A config under the web services folder therefore resolves to the
-            // application root, e.g. "C:/Site/Ws/Web.config" becomes "c:\site\web.config". Every
-            // path below is built from this, so paths come out lower-cased.
-            ApplicationConfigFilePath = config.AppSettings.CurrentConfiguration.FilePath.ToLowerInvariant().Replace("/", "\\").Replace("\\ws\\", "\\");
-            // Stripping "\web.config" relies on the lower-casing above; with a config file of any
-            // other name, ApplicationPath keeps the file name and every derived path is built
-            // beneath it.
-            ApplicationPath = ApplicationConfigFilePath.Replace("\\web.config", "");
+            // style: forward slashes turned to backslashes, and a "\ws\" segment dropped (in any
+            // case). A config under the web services folder therefore resolves to the application
+            // root, e.g. "C:/Site/Ws/Web.config" becomes "C:\Site\Web.config". The letter case is
+            // kept, since file names are case-sensitive on Linux.
+            ApplicationConfigFilePath = Regex.Replace(config.AppSettings.CurrentConfiguration.FilePath.Replace("/", "\\"), @"\\ws\\", "\\", RegexOptions.IgnoreCase);
+            // "\web.config" is stripped in any case; with a config file of any other name,
+            // ApplicationPath keeps the file name and every derived path is built beneath it.
+            ApplicationPath = Regex.Replace(ApplicationConfigFilePath, @"\\web\.config", "", RegexOptions.IgnoreCase);
             ApplicationGlobalResourcesPath = ApplicationPath + AppGlobalResourcesPath;
 
             KeyValueConfigurationCollection appSettings = config.AppSettings.Settings;
@@ -978,6 +981,7 @@ namespace Selnotec.Workflow.Engine
             EngineServiceMaxTimeoutSystemActions = ConvertHelper.Parse(appSettings["EngineServiceMaxTimeoutSystemActions"]?.Value, 25);
             EngineServiceTempApiFilesLifespan = ConvertHelper.Parse(appSettings["EngineServiceTempApiFilesLifespan"]?.Value, 2);
             EngineServiceSystemActivitiesTimeOut = ConvertHelper.Parse(appSettings["EngineServiceSystemActivitiesTimeOut"]?.Value, 600);
+            SendFileChunkSize = ConvertHelper.Parse(appSettings["SendFileChunkSize"]?.Value, 64);
             EngineXpdlSchemaUrl = appSettings["EngineXpdlSchemaUrl"]?.Value ?? "http://www.schemas.example/xsd/xpdl/schema-v1-0.xsd";
             DirectoryNewUserDefaultLanguage = appSettings["DirectoryNewUserDefaultLanguage"]?.Value ?? "en-US";
             // The config keys "DirectoryNewUserDefaultProfile" and

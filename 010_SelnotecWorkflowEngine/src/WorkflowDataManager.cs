@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using Selnotec.My.Data;
 using Selnotec.My.Diagnostics;
-using Selnotec.Workflow.Engine.Properties;
 
 namespace Selnotec.Workflow.Engine
 {

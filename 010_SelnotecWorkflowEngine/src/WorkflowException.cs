@@ -16,6 +16,10 @@ namespace Selnotec.Workflow.Engine
     /// </summary>
     public enum ExceptionCode
     {
+      // General: no code, an error raised by a caller, a caller's own error (015, 008)
+      NA = 0,
+      Error = 1,
+      Custom = 2,
       // Engine
       ErrorProcessDefinitionNotValid = 201,
       ErrorActionInstanceOverflow = 202,

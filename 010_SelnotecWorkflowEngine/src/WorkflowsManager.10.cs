@@ -5,7 +5,6 @@ using System.Data;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using DalviVio.My.Data;
-using DalviVio.My.Security;
 using Selnotec.My.Data;
 using Selnotec.My.Diagnostics;
 using Selnotec.Workflow.Directories;
@@ -55,13 +54,13 @@ if (connectedUser == null)
 
 			  // The counter is checked and the due actions are read while holding the mutex, so
 			  // concurrent callers see one consistent counter value.
-			  scheduledActionsMutex.WaitOne(); // Synchronization with mutex
+			  Mut.WaitOne(); // Synchronization with mutex
 
 			  // This early exit skips the database read entirely when every slot is taken by
 			  // actions started from other calls.
 			  if (scheduledSystemActionsCounter >= Settings.EngineServiceMaxScheduledSystemActions)
 			  {
-				  scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+				  Mut.ReleaseMutex(); // Exit synchronization with mutex
 				  
 				  // Return empty error list
 				  trace.TraceInformation($"Maximum concurrent scheduled system actions have been reached.");
@@ -76,12 +75,12 @@ if (connectedUser == null)
 				  // below releases it too before rethrowing, so a failed read never leaves it
 				  // held.
 				  scheduledSystemActionsToPerform = GetScheduledSystemActionsToRun(); // Get system actions to start
-				  scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+				  Mut.ReleaseMutex(); // Exit synchronization with mutex
 			  }
 			  catch (Exception exception)
 			  {
 				  trace.TraceCatch(exception);
-				  scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+				  Mut.ReleaseMutex(); // Exit synchronization with mutex
 				  trace.TraceThrow(exception);
 				  throw;
 			  }
@@ -108,11 +107,11 @@ if (connectedUser == null)
 					  {
 			  			// The limit is checked again per action because other callers may have
 			  			// taken slots since the first check.
-			  			scheduledActionsMutex.WaitOne(); // Synchronization with mutex
+			  			Mut.WaitOne(); // Synchronization with mutex
 
 			  			if (scheduledSystemActionsCounter >= Settings.EngineServiceMaxScheduledSystemActions)
 			  			{
-			  				scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+			  				Mut.ReleaseMutex(); // Exit synchronization with mutex
 			  				trace.TraceInformation($"Maximum concurrent scheduled system actions have been reached.");
 			  				// Break stops the whole batch, not just this row. The remaining due
 			  				// actions stay in the trigger table and are picked up by a later call.
@@ -122,7 +121,7 @@ if (connectedUser == null)
 			  			//  If action has already been started, we do not start it again.
 			  			if (ScheduledSystemActionsInProgress.Contains($"{processInstanceId}-{newActivityInstanceId}"))
 						{
-							scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+							Mut.ReleaseMutex(); // Exit synchronization with mutex
 				  			trace.TraceInformation($"The action #{processInstanceId}-{newActivityInstanceId} has already been started.");
 				  			continue;
 						}
@@ -137,7 +136,7 @@ if (connectedUser == null)
 			  			
 			  			// The mutex is released before running the action, so a long action does
 			  			// not block other callers from reserving or freeing slots.
-			  			scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+			  			Mut.ReleaseMutex(); // Exit synchronization with mutex
 			  			syncIsOk = true;
 						
 						RunScheduledSystemAction(processInstanceId, newActivityInstanceId, connectedUser); // Start system action
@@ -170,7 +169,7 @@ if (connectedUser == null)
 					  if (syncIsOk)
 					  {
 						  // Free resources by action
-						  scheduledActionsMutex.WaitOne(); // Synchronization with mutex
+						  Mut.WaitOne(); // Synchronization with mutex
 						  
 						  scheduledSystemActionsCounter--;
 						  ScheduledSystemActionsInProgress.Remove($"{processInstanceId}-{newActivityInstanceId}");
@@ -178,7 +177,7 @@ if (connectedUser == null)
 						  trace.TraceInformation($"Action #{processInstanceId}-{newActivityInstanceId} is removed from the scheduled system actions in progress list.");
 						  trace.TraceInformation($"ScheduledSystemActionsInProgress.Count: {ScheduledSystemActionsInProgress.Count} | scheduledSystemActionsCounter: {scheduledSystemActionsCounter}");
 						  
-						  scheduledActionsMutex.ReleaseMutex(); // Exit synchronization with mutex
+						  Mut.ReleaseMutex(); // Exit synchronization with mutex
 					  }
 				  }
 			  } // Next scheduled system action
@@ -335,7 +334,7 @@ if (connectedUser == null)
 			  
 			  // The request lock is taken before reading the row, so the read and the update act
 			  // on the same locked action.
-			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isInTransaction: isInTransaction); // Get a lock on the database
+			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
 
 			  // The adapter below is built from this same SELECT to write the row back, so the key
 			  // columns must stay in the column list.
@@ -512,7 +511,7 @@ trace.TraceEnter();
 			  var isInTransaction = myDataAccess.BeginTransaction();
 			  trace.TraceBeginTransaction(isInTransaction);
 
-			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isInTransaction: isInTransaction); // Get a lock on the database
+			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
 			  try
 			  {
 				  // The field name is part of the SQL text, so it must be a plain column identifier

@@ -160,8 +160,8 @@ namespace Selnotec.Workflow.Engine {
             parameter["fileSize"] = ((DataAccess.GetFieldValue(mapToData, "VALUE_FILE_SIZE") == null) ? DBNull.Value : ((object)DataAccess.GetDoubleFieldValue(mapToData, "VALUE_FILE_SIZE")));
             parameter["fileDateLastModified"] = ((DataAccess.GetFieldValue(mapToData, "VALUE_FILE_DATELASTMODIFIED") == null) ? DBNull.Value : ((object)DataAccess.GetDateTimeFieldValue(mapToData, "VALUE_FILE_DATELASTMODIFIED", DateTime.MinValue)));
             parameter["fileOriginalPath"] = DataAccess.GetStringFieldValue(mapToData, "VALUE_FILE_ORIGINALPATH");
-            // The file path is resolved from the dataset id with delete set to false.
-            parameter["filePath"] = WorkflowDataManager.GetWorkflowDataFilePath(DataAccess.GetInt32FieldValue(mapToData, "ID_DATASET"), delete: false);
+            // The file path is resolved from the dataset id without creating its folder.
+            parameter["filePath"] = WorkflowDataManager.GetWorkflowDataFilePath(DataAccess.GetInt32FieldValue(mapToData, "ID_DATASET"), createDirectory: false);
             break;
         }
         default:

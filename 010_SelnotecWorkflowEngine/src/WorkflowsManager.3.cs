@@ -9,11 +9,8 @@ using System.Web;
 using Selnotec.My.Convertion;
 using Selnotec.My.Data;
 using Selnotec.My.Diagnostics;
-using Selnotec.My.ExceptionManagement;
-using Selnotec.Workflow.Data;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.ServiceContracts;
 
 namespace Selnotec.Workflow.Engine
 {

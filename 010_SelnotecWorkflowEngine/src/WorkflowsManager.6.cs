@@ -258,10 +258,10 @@ namespace Selnotec.Workflow.Engine
             // TimeoutSystemActionRequestsInProgress, which other runs of this service share. Every
             // path out of a WaitOne must release it, including the early return and the catch
             // below.
-            scheduledActionsMutex.WaitOne();
+            Mut.WaitOne();
             if (timeoutSystemActionsCounter >= Settings.EngineServiceMaxTimeoutSystemActions)
             {
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
                 trace.TraceInformation("Maximum concurrent timeout system actions have been reached.");
                 trace.TraceReturnValue(errors);
                 return errors;
@@ -273,12 +273,12 @@ namespace Selnotec.Workflow.Engine
                 // The in-progress request list is passed in while the mutex is still held, so the
                 // query sees the same list that the loop below checks and adds to.
                 dataSet = GetSystemActionsInTimeoutWithException(TimeoutSystemActionRequestsInProgress);
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
             }
             catch (Exception exception)
             {
                 trace.TraceCatch(exception);
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
                 trace.TraceThrow(exception);
                 throw;
             }
@@ -295,10 +295,10 @@ namespace Selnotec.Workflow.Engine
                     // The limit is checked again for each row because other runs may have taken
                     // slots since the query. Reaching the limit stops the whole loop, so the
                     // remaining rows wait for a later run.
-                    scheduledActionsMutex.WaitOne();
+                    Mut.WaitOne();
                     if (timeoutSystemActionsCounter >= Settings.EngineServiceMaxTimeoutSystemActions)
                     {
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                         trace.TraceInformation("Maximum concurrent timeout system actions have been reached.");
                         break;
                     }
@@ -307,7 +307,7 @@ namespace Selnotec.Workflow.Engine
                     // action of the same request is skipped here and left for a later run.
                     if (TimeoutSystemActionRequestsInProgress.Contains(processInstanceId))
                     {
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                         trace.TraceInformation($"A system action of the request #{processInstanceId} is already in cancellation.");
                         continue;
                     }
@@ -316,7 +316,7 @@ namespace Selnotec.Workflow.Engine
                     timeoutSystemActionsCounter++;
                     trace.TraceInformation($"Request #{processInstanceId} added to the timeout system action requests in progress list.");
                     trace.TraceInformation($"TimeoutSystemActionRequestsInProgress.Count: {TimeoutSystemActionRequestsInProgress.Count} | timeoutSystemActionsCounter: {timeoutSystemActionsCounter}");
-                    scheduledActionsMutex.ReleaseMutex();
+                    Mut.ReleaseMutex();
                     // This flag is set only after the slot is taken and the mutex is released, so
                     // the finally block gives back only a slot this iteration took. A row skipped
                     // by break or continue leaves the counter alone.
@@ -349,12 +349,12 @@ namespace Selnotec.Workflow.Engine
                     // runs stop early or skip requests for good.
                     if (timeoutSystemActionInProcess)
                     {
-                        scheduledActionsMutex.WaitOne();
+                        Mut.WaitOne();
                         timeoutSystemActionsCounter--;
                         TimeoutSystemActionRequestsInProgress.Remove(processInstanceId);
                         trace.TraceInformation($"Request #{processInstanceId} is removed from the timeout system action requests in progress list.");
                         trace.TraceInformation($"TimeoutSystemActionRequestsInProgress.Count: {TimeoutSystemActionRequestsInProgress.Count} | timeoutSystemActionsCounter: {timeoutSystemActionsCounter}");
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                     }
                 }
             }
@@ -390,10 +390,10 @@ namespace Selnotec.Workflow.Engine
 
             // This uses the same mutex as the timeout service but its own counter and list, so
             // paused synchronization actions are limited separately from timeout cancellations.
-            scheduledActionsMutex.WaitOne();
+            Mut.WaitOne();
             if (pausedSynchroActionsCounter >= Settings.EngineServiceMaxPausedSynchroActions)
             {
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
                 trace.TraceInformation("Maximum concurrent paused synchronization actions have been reached.");
                 trace.TraceReturnValue(errors);
                 return errors;
@@ -403,12 +403,12 @@ namespace Selnotec.Workflow.Engine
             try
             {
                 dataSet = GetOverdueSynchronizationActions(PausedSynchroActionRequestsInProgress);
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
             }
             catch (Exception exception)
             {
                 trace.TraceCatch(exception);
-                scheduledActionsMutex.ReleaseMutex();
+                Mut.ReleaseMutex();
                 trace.TraceThrow(exception);
                 throw;
             }
@@ -425,10 +425,10 @@ namespace Selnotec.Workflow.Engine
                     // The limit is checked again for each row because other runs may have taken
                     // slots since the query. Reaching the limit stops the loop, and the rest of
                     // the rows wait for a later run.
-                    scheduledActionsMutex.WaitOne();
+                    Mut.WaitOne();
                     if (pausedSynchroActionsCounter >= Settings.EngineServiceMaxPausedSynchroActions)
                     {
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                         trace.TraceInformation("Maximum concurrent paused synchronization actions have been reached.");
                         break;
                     }
@@ -437,7 +437,7 @@ namespace Selnotec.Workflow.Engine
                     // is skipped here and picked up by a later run.
                     if (PausedSynchroActionRequestsInProgress.Contains(processInstanceId))
                     {
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                         trace.TraceInformation($"A synchro action of the request #{processInstanceId} is already in progress.");
                         continue;
                     }
@@ -446,7 +446,7 @@ namespace Selnotec.Workflow.Engine
                     pausedSynchroActionsCounter++;
                     trace.TraceInformation($"Request #{processInstanceId} added to the paused synchro action requests in progress list.");
                     trace.TraceInformation($"PausedSynchroActionRequestsInProgress.Count: {PausedSynchroActionRequestsInProgress.Count} | pausedSynchroActionsCounter: {pausedSynchroActionsCounter}");
-                    scheduledActionsMutex.ReleaseMutex();
+                    Mut.ReleaseMutex();
                     // This flag is set only after the slot is taken, so the finally block frees a
                     // slot only when this iteration took one.
                     pausedSynchroActionInProcess = true;
@@ -476,12 +476,12 @@ namespace Selnotec.Workflow.Engine
                 {
                     if (pausedSynchroActionInProcess)
                     {
-                        scheduledActionsMutex.WaitOne();
+                        Mut.WaitOne();
                         pausedSynchroActionsCounter--;
                         PausedSynchroActionRequestsInProgress.Remove(processInstanceId);
                         trace.TraceInformation($"Request #{processInstanceId} is removed from the paused synchro action requests in progress list.");
                         trace.TraceInformation($"PausedSynchroActionRequestsInProgress.Count: {PausedSynchroActionRequestsInProgress.Count} | pausedSynchroActionsCounter: {pausedSynchroActionsCounter}");
-                        scheduledActionsMutex.ReleaseMutex();
+                        Mut.ReleaseMutex();
                     }
                 }
             }

@@ -10,7 +10,6 @@ using Selnotec.My.Diagnostics;
 
 using Selnotec.Security;
 
-using Selnotec.Workflow.Engine.WebServices;
 using Selnotec.Workflow.Security;
 
 namespace Selnotec.Workflow.Engine
