@@ -22,7 +22,7 @@ namespace Selnotec.Workflow.Web.Services
         /// <summary>
         /// Adds a XmlElement
         /// </summary>
-        public static XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string elementName, string elementText, KeyedList attributeList)
+        public static XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string elementName, string elementText, KeyedList attributeList = null)
         {
             XmlNode xmlNode = CreateXmlElement(documentXml, null, elementName, null, elementText, attributeList);
             parentNode.AppendChild(xmlNode);
@@ -32,7 +32,7 @@ namespace Selnotec.Workflow.Web.Services
         /// <summary>
         /// Adds an XmlNode
         /// </summary>
-        public static XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string prefix, string elementName, string elementNameSpace, string elementText, KeyedList attributeList)
+        public static XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string prefix, string elementName, string elementNameSpace, string elementText, KeyedList attributeList = null)
         {
             XmlNode xmlNode = CreateXmlElement(documentXml, prefix, elementName, elementNameSpace, elementText, attributeList);
             parentNode.AppendChild(xmlNode);
@@ -49,7 +49,7 @@ namespace Selnotec.Workflow.Web.Services
         /// <param name="elementNameSpace">The element name space.</param>
         /// <param name="elementText">The element text.</param>
         /// <param name="attributeList">The attribute list.</param>
-        public static XmlNode AddXmlCDataElement(XmlDocument documentXml, XmlNode parentNode, string prefix, string elementName, string elementNameSpace, string elementText, KeyedList attributeList)
+        public static XmlNode AddXmlCDataElement(XmlDocument documentXml, XmlNode parentNode, string prefix, string elementName, string elementNameSpace, string elementText, KeyedList attributeList = null)
         {
             XmlNode xmlNode;
             xmlNode = AddXmlElement(documentXml, parentNode, prefix, elementName, elementNameSpace, null, attributeList);
