@@ -865,7 +865,7 @@ namespace Selnotec.Workflow.Engine
             // case). A config under the web services folder therefore resolves to the application
             // root, e.g. "C:/Site/Ws/Web.config" becomes "C:\Site\Web.config". The letter case is
             // kept, since file names are case-sensitive on Linux.
-            ApplicationConfigFilePath = Regex.Replace(config.AppSettings.CurrentConfiguration.FilePath.Replace("/", "\\"), @"\\ws\\", "\\", RegexOptions.IgnoreCase);
+            ApplicationConfigFilePath = Regex.Replace(config.FilePath.Replace("/", "\\"), @"\\ws\\", "\\", RegexOptions.IgnoreCase);
             // "\web.config" is stripped in any case; with a config file of any other name,
             // ApplicationPath keeps the file name and every derived path is built beneath it.
             ApplicationPath = Regex.Replace(ApplicationConfigFilePath, @"\\web\.config", "", RegexOptions.IgnoreCase);

@@ -1,0 +1,8 @@
+namespace Selnotec.Tests.Engine {
+	/// <summary>The ASSEMBLY workflow application of the test process: its OUT parameter gets the return value.</summary>
+	public class EngineTestApplication {
+		public string Classify(double amount) {
+			return amount > 1000 ? "LARGE" : "MEDIUM";
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using DalviVio.My.Data;
+using Selnotec.My.Data;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Security;
+
+namespace Selnotec.Tests.Engine {
+	[TestFixture]
+	public class WorkflowsManagerTests {
+		private EngineTestProcess process;
+		private WorkflowUserIdentity user;
+		private WorkflowsManager manager;
+
+		[OneTimeSetUp]
+		public void LoadProcess() {
+			process = new EngineTestProcess();
+			process.Load();
+			user = new WorkflowUserIdentity(process.UserId, process.Db);
+			manager = new WorkflowsManager(process.Settings);
+		}
+
+		[OneTimeTearDown]
+		public void RemoveSite() {
+			Directory.Delete(process.SitePath, true);
+		}
+
+		private DataRow Action(int requestId, string name) {
+			return manager.GetAction(requestId, name);
+		}
+
+		private int CountActions(int requestId, string name) {
+			return DataAccess.GetInt32FieldValue(process.Db.ExecuteScalar("SELECT COUNT(*) FROM WFACTIVITY_INST AI, WFACTIVITY A WHERE AI.ID_PROCESS_INST=@ID_PROCESS_INST" +
+				" AND A.ID_PROCESS=AI.ID_PROCESS AND A.ID_ACTIVITY=AI.ID_ACTIVITY AND A.NAME=@NAME", new Hashtable { { "@ID_PROCESS_INST", requestId }, { "@NAME", name } }), 0);
+		}
+
+		/// <summary>Creates a request and completes its SUBMIT action with the given amount.</summary>
+		private int Submit(double amount) {
+			int requestId = manager.CreateRequest(process.ProcessId, user, user);
+			int actionId = DataAccess.GetInt32FieldValue(Action(requestId, "SUBMIT"), "ID_ACTIVITY_INST");
+			manager.StartAction(requestId, actionId, user);
+			DataSet context = ContextHelper.GetEmptyContext();
+			DataRow parameter = context.Tables["parameter"].NewRow();
+			parameter["name"] = "AMOUNT";
+			parameter["dataType"] = "NUMERIC";
+			parameter["direction"] = "IN";
+			parameter["numericValue"] = amount;
+			context.Tables["parameter"].Rows.Add(parameter);
+			manager.UpdateRequestDataset(requestId, context, user);
+			manager.CompleteAction(requestId, actionId, user);
+			return requestId;
+		}
+
+		[Test]
+		public void CreatedRequestIsOpenWithItsFirstActionForTheRequester() {
+			int requestId = manager.CreateRequest(process.ProcessId, user, user);
+
+			Assert.That(manager.GetRequestState(requestId), Is.EqualTo("open"));
+			DataRow submit = Action(requestId, "SUBMIT");
+			Assert.That(DataAccess.GetStringFieldValue(submit, "ID_STATE"), Is.EqualTo("open"));
+			Assert.That(DataAccess.GetInt32FieldValue(submit, "ID_USER_ASSIGNEE"), Is.EqualTo(process.UserId));
+		}
+
+		[Test]
+		public void CompletedActionWithFalseConditionTakesTheOtherwiseTransition() {
+			int requestId = Submit(50);
+
+			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "SUBMIT"), "ID_STATE"), Is.EqualTo("closed"));
+			Assert.That(CountActions(requestId, "COMPUTE"), Is.Zero);
+			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "REVIEW"), "ID_STATE"), Is.EqualTo("open"));
+		}
+
+		[Test]
+		public void JavaScriptConditionLeadsToTheAssemblyApplicationWhoseOutputIsStored() {
+			int requestId = Submit(5000);
+
+			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "COMPUTE"), "ID_STATE"), Is.EqualTo("closed"));
+			Assert.That(DataAccess.GetStringFieldValue(manager.GetRequestData(requestId, "SIZE"), "VALUE_TEXT"), Is.EqualTo("LARGE"));
+			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "REVIEW"), "ID_STATE"), Is.EqualTo("open"));
+		}
+
+		[Test]
+		public void CancelledRequestIsClosedAndAborted() {
+			int requestId = manager.CreateRequest(process.ProcessId, user, user);
+
+			manager.CancelRequest(requestId, user, true);
+
+			DataRow request = manager.GetRequest(requestId);
+			Assert.That(DataAccess.GetStringFieldValue(request, "ID_STATE"), Is.EqualTo("closed"));
+			Assert.That(DataAccess.GetStringFieldValue(request, "ID_SUBSTATE"), Is.EqualTo("aborted"));
+			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "SUBMIT"), "ID_STATE"), Is.EqualTo("closed"));
+		}
+
+		[Test]
+		public void AssignedActionIsNotifiedByMailFromItsTemplate() {
+			int requestId = Submit(50);
+			int reviewId = DataAccess.GetInt32FieldValue(Action(requestId, "REVIEW"), "ID_ACTIVITY_INST");
+
+			string mail = Directory.GetFiles(process.PickupPath, "*.eml").Select(File.ReadAllText)
+				.SingleOrDefault(text => text.Contains("ID_ACTIVITY_INST=" + reviewId + "&"));
+			Assert.That(mail, Is.Not.Null);
+			Assert.That(mail, Does.Contain("Please open http://localhost/wfgen/show.aspx?QUERY=CONTEXT"));
+			Assert.That(mail, Does.Contain("engine@example.test"));
+		}
+
+		[Test]
+		public void OverdueActionIsFoundAndNotifiedOnce() {
+			int requestId = Submit(50);
+			int reviewId = DataAccess.GetInt32FieldValue(Action(requestId, "REVIEW"), "ID_ACTIVITY_INST");
+			process.Db.ExecuteNonQuery("UPDATE WFACTIVITY_INST SET DATE_LIMIT=@DATE_LIMIT WHERE ID_PROCESS_INST=@ID_PROCESS_INST AND ID_ACTIVITY_INST=@ID_ACTIVITY_INST",
+				new Hashtable { { "@DATE_LIMIT", DateTime.UtcNow.AddHours(-1) }, { "@ID_PROCESS_INST", requestId }, { "@ID_ACTIVITY_INST", reviewId } });
+			var notifications = new NotificationsManager(process.Settings, user);
+			int mailsBefore = Directory.GetFiles(process.PickupPath).Length;
+
+			Assert.That(notifications.SendOverdueActionsNotifications(), Is.Empty);
+			Assert.That(notifications.SendOverdueActionsNotifications(), Is.Empty);
+
+			Assert.That(Action(requestId, "REVIEW")["DATE_NOTIFY_DELAY"], Is.Not.EqualTo(DBNull.Value));
+			Assert.That(Directory.GetFiles(process.PickupPath).Length, Is.EqualTo(mailsBefore + 1));
+		}
+	}
+}
