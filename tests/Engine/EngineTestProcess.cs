@@ -12,42 +12,47 @@ namespace Selnotec.Tests.Engine {
 	/// A small process loaded in the test database, and a site folder (web.config, labels, mail template,
 	/// pickup folder) the engine's settings are read from.
 	/// SUBMIT (requester) -> COMPUTE (ASSEMBLY application) when the JavaScript condition holds, else -> REVIEW;
-	/// COMPUTE -> REVIEW. REVIEW goes to the requester, notifies the assignee and tells when overdue.
+	/// COMPUTE -> REVIEW. REVIEW goes to the reviewer, notifies the assignee and tells when overdue.
 	/// </summary>
 	internal class EngineTestProcess {
 		public const int Submit = 1, Compute = 2, Review = 3;
 		public readonly DataAccess Db = new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString);
 		public readonly string SitePath = Path.Combine(Path.GetTempPath(), "selnotec-engine-" + Guid.NewGuid().ToString("N"));
 		public string PickupPath => Path.Combine(SitePath, "pickup");
-		public int ProcessId, UserId, ApplicationId, AmountId, SizeId;
+		public int ProcessId, UserId, ReviewerId, ApplicationId, AmountId, SizeId;
 		public Settings Settings;
 
 		public void Load() {
 			int NextId(string table, string column) => DataAccess.GetInt32FieldValue(Db.ExecuteScalar($"SELECT MAX({column}) FROM {table}", new Hashtable()), 0) + 1;
 			ProcessId = NextId("WFPROCESS", "ID_PROCESS") + 1000;
 			UserId = NextId("USERS", "ID_USER");
+			ReviewerId = UserId + 1;
 			ApplicationId = NextId("WFAPPLICATION", "ID_APPLICATION");
 			int participantId = NextId("WFPARTICIPANT", "ID_PARTICIPANT");
 			AmountId = NextId("WFRELDATA", "ID_RELDATA");
 			SizeId = AmountId + 1;
 			string name = "ENGINE_TEST_" + ProcessId;
 
-			Insert("USERS", ("ID_USER", UserId), ("ID_DIRECTORY", 1), ("USERNAME", "engine_" + UserId), ("FIRSTNAME", "Engine"), ("LASTNAME", "Tester"),
-				("EMAIL", "engine@example.test"), ("ACTIVE", "Y"), ("ARCHIVE", "N"), ("LANGUAGE", "en"));
+			foreach (int id in new[] { UserId, ReviewerId }) {
+				Insert("USERS", ("ID_USER", id), ("ID_DIRECTORY", 1), ("USERNAME", "engine_" + id), ("FIRSTNAME", "Engine"), ("LASTNAME", "User " + id),
+					("EMAIL", $"engine{id}@example.test"), ("ACTIVE", "Y"), ("ARCHIVE", "N"), ("LANGUAGE", "en"));
+			}
 			Insert("WFPROCESS", ("ID_PROCESS", ProcessId), ("NAME", name), ("DESCRIPTION", "Engine test"), ("VERSION", 1), ("ID_PROCESS_STATUS", "ACTIVE"),
 				("ACCESSLEVEL", "PRIVATE"), ("DATE_CREATION", DateTime.UtcNow), ("DATE_UPDATE", DateTime.UtcNow));
-			Insert("WFPARTICIPANT", ("ID_PARTICIPANT", participantId), ("NAME", "REQUESTER"), ("ID_PROCESS", ProcessId), ("ID_PARTICIPANT_TYPE", "HUMAN"), ("GLOBAL_SCOPE", "N"));
-			Insert("WFPARTICIPANT_MAPTO", ("ID_PARTICIPANT", participantId), ("NUM_MAPTO", 1), ("MAPTO", "USER"), ("ID_USER", UserId));
-			Insert("WFPROCESS_PARTICIPANT", ("ID_PROCESS", ProcessId), ("ID_PARTICIPANT", participantId), ("ID_PARTICIPANT_ROLE", "REQUESTER"));
+			foreach (var participant in new[] { (participantId, UserId, "REQUESTER"), (participantId + 1, ReviewerId, "ACTOR") }) {
+				Insert("WFPARTICIPANT", ("ID_PARTICIPANT", participant.Item1), ("NAME", participant.Item3), ("ID_PROCESS", ProcessId), ("ID_PARTICIPANT_TYPE", "HUMAN"), ("GLOBAL_SCOPE", "N"));
+				Insert("WFPARTICIPANT_MAPTO", ("ID_PARTICIPANT", participant.Item1), ("NUM_MAPTO", 1), ("MAPTO", "USER"), ("ID_USER", participant.Item2));
+				Insert("WFPROCESS_PARTICIPANT", ("ID_PROCESS", ProcessId), ("ID_PARTICIPANT", participant.Item1), ("ID_PARTICIPANT_ROLE", participant.Item3));
+			}
 			Insert("WFAPPLICATION", ("ID_APPLICATION", ApplicationId), ("NAME", "CLASSIFY_" + ApplicationId), ("ID_APP_TYPE", "ASSEMBLY"),
 				("ASSEMBLY", typeof(EngineTestApplication).Assembly.Location), ("CLASS", typeof(EngineTestApplication).FullName), ("WEBMETHOD", "Classify"), ("ACTIVE", "Y"));
 			foreach (var data in new[] { (AmountId, "AMOUNT", "NUMERIC"), (SizeId, "SIZE", "TEXT") }) {
 				Insert("WFRELDATA", ("ID_RELDATA", data.Item1), ("ID_PROCESS", ProcessId), ("NAME", data.Item2), ("ID_DATATYPE", data.Item3));
 				Insert("WFPROCESS_RELDATA", ("ID_PROCESS", ProcessId), ("ID_RELDATA", data.Item1));
 			}
-			Activity(Submit, "SUBMIT", "MANUAL", participantId, null, "N");
-			Activity(Compute, "COMPUTE", "APPLICATION", null, ApplicationId, "N");
-			Activity(Review, "REVIEW", "MANUAL", participantId, null, "Y");
+			Activity(Submit, "SUBMIT", "MANUAL", "PUSH_AUTO_INITIATOR", participantId, null, "N");
+			Activity(Compute, "COMPUTE", "APPLICATION", "PUSH_AUTO_SYSTEM", null, ApplicationId, "N");
+			Activity(Review, "REVIEW", "MANUAL", "PUSH_AUTO_HUMAN", participantId + 1, null, "Y");
 			Param(Compute, "amount", "IN", AmountId);
 			Param(Compute, "size", "OUT", SizeId);
 			Transition(1, Submit, Compute, "CONDITION", "<AMOUNT> > 100");
@@ -58,10 +63,10 @@ namespace Selnotec.Tests.Engine {
 			Settings = new Settings(Path.Combine(SitePath, "web.config"));
 		}
 
-		private void Activity(int id, string name, string type, int? participantId, int? applicationId, string notify) {
+		private void Activity(int id, string name, string type, string assignType, int? participantId, int? applicationId, string notify) {
 			Insert("WFACTIVITY", ("ID_PROCESS", ProcessId), ("ID_ACTIVITY", id), ("NAME", name), ("DESCRIPTION", name.ToLowerInvariant()), ("ID_ACTIVITY_TYPE", type),
 				("ID_PARTICIPANT", (object)participantId ?? DBNull.Value), ("ID_APPLICATION", (object)applicationId ?? DBNull.Value),
-				("ID_ASSIGN_TYPE", participantId.HasValue ? "PUSH_AUTO_INITIATOR" : "PUSH_AUTO_SYSTEM"), ("NOTIFY_TODO", notify), ("NOTIFY_DELAY", notify), ("DISP_ORDER", id));
+				("ID_ASSIGN_TYPE", assignType), ("NOTIFY_TODO", notify), ("NOTIFY_DELAY", notify), ("DISP_ORDER", id));
 		}
 
 		private void Param(int activityId, string name, string direction, int reldataId) {
@@ -86,13 +91,13 @@ namespace Selnotec.Tests.Engine {
 			Directory.CreateDirectory(Path.Combine(SitePath, "App_GlobalResources"));
 			Directory.CreateDirectory(PickupPath);
 			File.WriteAllText(Path.Combine(dataPath, "Templates", "Emails", "EN", "NOTIFY_ASSIGN_TEMPLATE.txt"),
-				"Please open <WF_LINK_ACTIVITY_INST_LAUNCH></WF_LINK_ACTIVITY_INST_LAUNCH>");
+				"Please open <WF_LINK_ACTIVITY_INST_LAUNCH>");
 			string labels = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "010_SelnotecWorkflowEngine", "src", "Resource.resx");
 			File.Copy(labels, Path.Combine(SitePath, "App_GlobalResources", "Selnotec.Workflow.Engine.resx"));
 			var settings = new Dictionary<string, string> {
 				{ "ApplicationUrl", "http://localhost/wfgen" }, { "ApplicationDataPath", dataPath },
 				{ "ApplicationSmtpDeliveryMethod", "PickupDirectory" }, { "ApplicationSmtpPickupDirectory", PickupPath },
-				{ "EngineNotificationEnabled", "true" }, { "EngineNotificationAllowSelfNotify", "true" },
+				{ "EngineNotificationEnabled", "Y" }, { "EngineNotificationAllowSelfNotify", "Y" },
 				{ "EngineNotificationDefaultSender", "engine@example.test" }, { "EngineNotificationDefaultLanguage", "en-US" },
 				{ "ProcessesRuntimeWebServiceAllowedUsers", "engine_" + UserId }
 			};

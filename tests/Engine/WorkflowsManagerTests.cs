@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
 using NUnit.Framework;
 using DalviVio.My.Data;
 using Selnotec.My.Data;
@@ -79,7 +80,7 @@ namespace Selnotec.Tests.Engine {
 			int requestId = Submit(5000);
 
 			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "COMPUTE"), "ID_STATE"), Is.EqualTo("closed"));
-			Assert.That(DataAccess.GetStringFieldValue(manager.GetRequestData(requestId, "SIZE"), "VALUE_TEXT"), Is.EqualTo("LARGE"));
+			Assert.That(manager.GetRequestContext(requestId).Tables["parameter"].Select("name='SIZE'")[0]["textValue"], Is.EqualTo("LARGE"));
 			Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "REVIEW"), "ID_STATE"), Is.EqualTo("open"));
 		}
 
@@ -100,11 +101,18 @@ namespace Selnotec.Tests.Engine {
 			int requestId = Submit(50);
 			int reviewId = DataAccess.GetInt32FieldValue(Action(requestId, "REVIEW"), "ID_ACTIVITY_INST");
 
-			string mail = Directory.GetFiles(process.PickupPath, "*.eml").Select(File.ReadAllText)
-				.SingleOrDefault(text => text.Contains("ID_ACTIVITY_INST=" + reviewId + "&"));
-			Assert.That(mail, Is.Not.Null);
+			string mail = Directory.GetFiles(process.PickupPath, "*.eml").Select(ReadMail)
+				.SingleOrDefault(text => text.Contains("&ID_ACTIVITY_INST=" + reviewId + "&") && text.Contains("ID_PROCESS_INST=" + requestId + "&"));
+			Assert.That(mail, Does.Contain($"<engine{process.ReviewerId}@example.test>"));
 			Assert.That(mail, Does.Contain("Please open http://localhost/wfgen/show.aspx?QUERY=CONTEXT"));
-			Assert.That(mail, Does.Contain("engine@example.test"));
+		}
+
+		/// <summary>A mail of the pickup folder: its headers and its decoded body.</summary>
+		private static string ReadMail(string path) {
+			string text = File.ReadAllText(path);
+			int bodyStart = text.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+			string body = text.Substring(bodyStart + 4);
+			return text.Substring(0, bodyStart) + "\n" + (text.Contains("Content-Transfer-Encoding: base64") ? Encoding.UTF8.GetString(Convert.FromBase64String(body)) : body);
 		}
 
 		[Test]

@@ -1,4 +1,3 @@
-using System;
 using System.Configuration;
 using System.IO;
 using System.Web.Configuration;
@@ -22,12 +21,6 @@ namespace Selnotec.My.Configuration
                 throw new ConfigurationErrorsException("The web configuration file path does not exist.");
 
             var fileInfo = new FileInfo(webConfigFilePath);
-
-            // Mono's OpenMappedWebConfiguration ignores the mapping outside a hosted site and
-            // returns machine.config, so there the file is opened as a mapped exe configuration.
-            if (!HostingEnvironment.IsHosted && Type.GetType("Mono.Runtime") != null)
-                return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = fileInfo.FullName }, ConfigurationUserLevel.None);
-
             var webConfigurationFileMap = new WebConfigurationFileMap();
 
             // The boolean marks the mapping as the application root, and the file name lets a
