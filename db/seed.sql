@@ -18,11 +18,16 @@ INSERT INTO WFACTIVITY_TYPE (ID_ACTIVITY_TYPE, DESCRIPTION_EN, DESCRIPTION_FR, D
 INSERT INTO WFACTIVITY_ASSIGN_TYPE (ID_ASSIGN_TYPE, DESCRIPTION_EN, DESCRIPTION_FR, DISP_ORDER) VALUES
 	('PULL', 'Pull by a participant', 'Prise en charge par un participant', 1),
 	('PUSH_AUTO_HUMAN', 'Automatic to the person', 'Automatique à la personne', 2),
-	('PUSH_AUTO_INITIATOR', 'Automatic to the requester', 'Automatique au demandeur', 3),
+	('PUSH_AUTO_INITIATOR', 'Automatic to the connected user', 'Automatique à l''utilisateur connecté', 3),
 	('PUSH_AUTO_SYSTEM', 'Automatic to the system', 'Automatique au système', 4),
 	('PUSH_MANUAL_BYCOORD', 'Manual by the coordinator', 'Manuelle par le coordonnateur', 5),
 	('PUSH_MANUAL_BYINITIATOR', 'Manual by the requester', 'Manuelle par le demandeur', 6),
-	('PUSH_MANUAL_BYACTION_ASSIGNEE', 'Manual by the assignee of an action', 'Manuelle par l''assigné d''une action', 7);
+	('PUSH_MANUAL_BYACTION_ASSIGNEE', 'Manual by the assignee of an action', 'Manuelle par l''assigné d''une action', 7),
+	('PUSH_AUTO_REQUESTER', 'Automatic to the requester', 'Automatique au demandeur', 8),
+	('PUSH_AUTO_REQUESTER_MANAGER', 'Automatic to the requester''s manager', 'Automatique au gestionnaire du demandeur', 9),
+	('PUSH_AUTO_INITIATOR_MANAGER', 'Automatic to the connected user''s manager', 'Automatique au gestionnaire de l''utilisateur connecté', 10),
+	('SAME_AS', 'Same as another action', 'Comme une autre action', 11),
+	('SAME_AS_MANAGER', 'Manager of the assignee of another action', 'Gestionnaire de l''assigné d''une autre action', 12);
 
 INSERT INTO WFAPPLICATION_TYPE (ID_APP_TYPE, DESCRIPTION_EN, DESCRIPTION_FR, DISP_ORDER) VALUES
 	('WEBAPP', 'Web application', 'Application web', 1), ('WEBPROC', 'Web procedure', 'Procédure web', 2),
