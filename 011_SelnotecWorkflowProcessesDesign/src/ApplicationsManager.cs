@@ -183,7 +183,7 @@ namespace Selnotec.Workflow.Processes.Design
                 throw new ArgumentException("An application name is required.");
             if (hasName)
             {
-                name = Helper.EncodeName(name, true, (string)null, restrictNamesToAnsi);
+                name = Helper.EncodeName(name, true, (KeyedList)null, restrictNamesToAnsi);
                 if (this.ApplicationNameExists(name, applicationId, isUpdateMode))
                     throw new ArgumentException("The application name already exists.");
                 dataRow["NAME"] = (object)name;
@@ -451,9 +451,9 @@ namespace Selnotec.Workflow.Processes.Design
                     string parameterName = DataAccess.GetStringFieldValue(row, "PARAM_NAME");
                     this.AddParameter(applicationId, parameterName, parameterName, DataAccess.GetStringFieldValue(row, "WFG_TYPE").ToUpper(), DataAccess.GetStringFieldValue(row, "PARAM_DIRECTION").ToUpper(), false, true, restrictNamesToAnsi);
                 }
-                this.AddParameter(applicationId, "WFG_WS_URL", "Url of the web service", "TEXT", ActivityParameterDirection.Public.ToString(), false, false, restrictNamesToAnsi);
-                this.AddParameter(applicationId, "WFG_WS_USERNAME", "Username to access the web service", "TEXT", ActivityParameterDirection.Public.ToString(), false, false, restrictNamesToAnsi);
-                this.AddParameter(applicationId, "WFG_WS_PASSWORD", "Password to access the web service", "TEXT", ActivityParameterDirection.Public.ToString(), false, false, restrictNamesToAnsi);
+                this.AddParameter(applicationId, "WFG_WS_URL", "Url of the web service", "TEXT", ActivityParameterDirection.IN.ToString(), false, false, restrictNamesToAnsi);
+                this.AddParameter(applicationId, "WFG_WS_USERNAME", "Username to access the web service", "TEXT", ActivityParameterDirection.IN.ToString(), false, false, restrictNamesToAnsi);
+                this.AddParameter(applicationId, "WFG_WS_PASSWORD", "Password to access the web service", "TEXT", ActivityParameterDirection.IN.ToString(), false, false, restrictNamesToAnsi);
             }
             else
             {
@@ -671,7 +671,7 @@ namespace Selnotec.Workflow.Processes.Design
                 {
                     DataRow definitionRow = applicationTable.Rows[0];
                     string name;
-                    if (!applicationTable.Columns.Contains("Name") || string.IsNullOrEmpty(name = Helper.EncodeName(Convert.ToString(definitionRow["Name"]), true, (string)null, restrictNamesToAnsi)))
+                    if (!applicationTable.Columns.Contains("Name") || string.IsNullOrEmpty(name = Helper.EncodeName(Convert.ToString(definitionRow["Name"]), true, (KeyedList)null, restrictNamesToAnsi)))
                         throw new Exception("Application definition must have a name.");
                     if (!applicationTable.Columns.Contains("Description") || string.IsNullOrEmpty(Convert.ToString(definitionRow["Description"])))
                         throw new Exception("Application definition must have a description.");
@@ -777,7 +777,7 @@ namespace Selnotec.Workflow.Processes.Design
                             DataRow newParameterRow = parameterData.Tables["APPLICATION_PARAMETERS"].NewRow();
                             newParameterRow["ID_APPLICATION"] = (object)applicationId;
                             newParameterRow["NUM_PARAM"] = (object)parameterNumber;
-                            newParameterRow["NAME"] = (object)(parameterTable.Columns.Contains("Name") ? Helper.EncodeName(Convert.ToString(parameterRow["Name"]), true, (string)null, restrictNamesToAnsi) : (string)null);
+                            newParameterRow["NAME"] = (object)(parameterTable.Columns.Contains("Name") ? Helper.EncodeName(Convert.ToString(parameterRow["Name"]), true, (KeyedList)null, restrictNamesToAnsi) : (string)null);
                             newParameterRow["DESCRIPTION"] = (object)(parameterTable.Columns.Contains("Description") ? Convert.ToString(parameterRow["Description"]) : (string)null);
                             newParameterRow["ID_DATATYPE"] = (object)(parameterTable.Columns.Contains("DataType") ? Convert.ToString(parameterRow["DataType"]) : (string)null);
                             newParameterRow["DIRECTION"] = (object)(parameterTable.Columns.Contains("Direction") ? Convert.ToString(parameterRow["Direction"]) : (string)null);
@@ -886,7 +886,7 @@ namespace Selnotec.Workflow.Processes.Design
                 throw new ArgumentException("The application does not exist.");
             if (!inputFields.Contains((object)"name") || string.IsNullOrEmpty((string)inputFields[(object)"name"]))
                 throw new ArgumentException("A parameter name is required.");
-            string name = Helper.EncodeName((string)inputFields[(object)"name"], true, (string)null, restrictNamesToAnsi);
+            string name = Helper.EncodeName((string)inputFields[(object)"name"], true, (KeyedList)null, restrictNamesToAnsi);
             if (this.ParameterExists(applicationId, name))
                 throw new ArgumentException("The parameter name already exists.");
             if (!inputFields.Contains((object)"description") || string.IsNullOrEmpty((string)inputFields[(object)"description"]))

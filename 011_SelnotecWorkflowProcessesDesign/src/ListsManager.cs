@@ -21,7 +21,6 @@ using Selnotec.My.Collections;
 using Selnotec.My.Globalization;
 using Selnotec.Security;
 using Selnotec.My.Security;
-using Selnotec.My.Utils;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Directories;

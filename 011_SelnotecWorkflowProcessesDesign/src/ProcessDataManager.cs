@@ -10,8 +10,6 @@ namespace Selnotec.Workflow.Processes.Design {
     using Selnotec.Workflow.Engine;
     using Selnotec.Workflow.Security;
     using Selnotec.Workflow.Directories;
-    using Selnotec.Workflow.Management;
-    using Selnotec.Workflow.Security.Permissions;
     using Selnotec.Workflow.Processes.Runtime;
 
     public class ProcessDataManager {

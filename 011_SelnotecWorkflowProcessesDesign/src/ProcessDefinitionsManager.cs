@@ -3397,7 +3397,7 @@ WHERE WFPROCESS_RELDATA.ID_DATASET_DEFAULT=WFDATASET.ID_DATASET
         /// <param name="selectedRelationTables">The selected relation tables.</param>
         /// <param name="filterCriteriasCollection">The filter criterias by table name.</param>
         /// <returns></returns>
-        public DataSet GetProcess (int processId, string[] selectedColumns, string[] selectedRelationTables, KeyedList filterCriteriasCollection)
+        public DataSet GetProcess (int processId, string[] selectedColumns = null, string[] selectedRelationTables = null, KeyedList filterCriteriasCollection = null)
         {
             string fields;
             var parameters = new Hashtable ();

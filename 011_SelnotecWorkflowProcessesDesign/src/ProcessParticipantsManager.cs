@@ -1121,7 +1121,7 @@ namespace Selnotec.Workflow.Processes.Design
         /// <remarks>Row access: the WFPROCESS_PARTICIPANT table is the key source for the DataSet. The rows visible to the
         /// current user all rows of this table.</remarks>
         /// <remarks>Uses the WFPROCESS_PARTICIPANT key for the returned DataSet.</remarks>
-        public DataSet GetParticipantFromProcess(int participantId, int processId, string[] selectedColumns)
+        public DataSet GetParticipantFromProcess(int participantId, int processId, string[] selectedColumns = null)
         {
             string dataColumns;
 

@@ -15,7 +15,6 @@ using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Resources;
 
 public partial class ProcessXpdlManager
 {
@@ -52,7 +51,7 @@ public partial class ProcessXpdlManager
         return node;
     }
 
-    public XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string elementName, string elementText, KeyedList attributeList)
+    public XmlNode AddXmlElement(XmlDocument documentXml, XmlNode parentNode, string elementName, string elementText = null, KeyedList attributeList = null)
     {
         var node = this.CreateXmlElement(documentXml, elementName, null, elementText, attributeList);
         parentNode.AppendChild(node);
