@@ -279,6 +279,18 @@ namespace Selnotec.Workflow.Processes.Design
         }
 
         /// <summary>
+        /// Index 1 is the secondary (read) source and is used only when distributed mode is
+        /// requested and a second connection string exists; otherwise index 0 is used.
+        /// </summary>
+        public DelegationsManager(KeyedList providerNames, KeyedList connectionStrings, bool useDistributedDatabaseSource)
+        {
+            if (useDistributedDatabaseSource && connectionStrings.Count > 1)
+                this.myDataAccess = new DataAccess(Convert.ToString(providerNames[1]), Convert.ToString(connectionStrings[1]));
+            else
+                this.myDataAccess = new DataAccess(Convert.ToString(providerNames[0]), Convert.ToString(connectionStrings[0]));
+        }
+
+        /// <summary>
         /// Builds the WHERE clause one piece at a time; and stays true until a clause has been
         /// written. ARCHIVE and ACTIVE are ANDed. The two name filters are ORed together inside
         /// parentheses. The collection must not be null.
@@ -932,6 +944,162 @@ namespace Selnotec.Workflow.Processes.Design
                       + "     OR (MAPTO='DIRECTORY' AND ID_DIRECTORY IN (SELECT ID_DIRECTORY FROM USERS WHERE ID_USER=@ID_USER)))";
 
             return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, new Hashtable() { { "@ID_USER", userId }, { "@ID_PARTICIPANT", participantId } }, 0), 0) > 0;
+        }
+
+        /// <summary>
+        /// The WFDELEGATE columns that CreateOrUpdateDelegation writes.
+        /// </summary>
+        private const string DelegationColumns = "ID_DELEGATE, ID_PROCESS, ID_PARTICIPANT, ID_USER, ID_USER_DELEGATE, DATE_BEGIN, DATE_END";
+
+        /// <summary>
+        /// An empty WFDELEGATE table with the columns CreateOrUpdateDelegation writes.
+        /// </summary>
+        public DataSet GetEmptyDelegation()
+        {
+            return this.myDataAccess.ExecuteQuery("SELECT " + DelegationColumns + " FROM WFDELEGATE WHERE 1=0", "WFDELEGATE");
+        }
+
+        /// <summary>
+        /// The delegation row as CreateOrUpdateDelegation writes it back; no row for an unknown id.
+        /// </summary>
+        public DataSet GetDelegateInformation(int delegationId)
+        {
+            return this.myDataAccess.ExecuteQuery("SELECT " + DelegationColumns + " FROM WFDELEGATE WHERE ID_DELEGATE=@ID_DELEGATE", new Hashtable { { "@ID_DELEGATE", delegationId } }, "WFDELEGATE");
+        }
+
+        /// <summary>
+        /// True when the user already delegates this process and participant in another
+        /// delegation than delegationId (-1 for a new one). Process and participant 0 stand for
+        /// all processes and participants, stored as NULL.
+        /// </summary>
+        public bool DelegationExists(int delegationId, int userId, int processId, int participantId)
+        {
+            var query = "SELECT COUNT(ID_DELEGATE) FROM WFDELEGATE WHERE ID_DELEGATE<>@ID_DELEGATE AND ID_USER=@ID_USER";
+            var parameters = new Hashtable { { "@ID_DELEGATE", delegationId }, { "@ID_USER", userId } };
+
+            if (processId == 0 && participantId == 0)
+            {
+                query += " AND ID_PROCESS IS NULL AND ID_PARTICIPANT IS NULL";
+            }
+            else
+            {
+                query += " AND ID_PROCESS=@ID_PROCESS AND ID_PARTICIPANT=@ID_PARTICIPANT";
+                parameters.Add("@ID_PROCESS", processId);
+                parameters.Add("@ID_PARTICIPANT", participantId);
+            }
+
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, parameters, 0), 0) > 0;
+        }
+
+        public bool IsDelegationOwner(int delegationId, int userId)
+        {
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(ID_DELEGATE) FROM WFDELEGATE WHERE ID_DELEGATE=@ID_DELEGATE AND ID_USER=@ID_USER",
+                                                                                 new Hashtable { { "@ID_DELEGATE", delegationId }, { "@ID_USER", userId } }, 0), 0) > 0;
+        }
+
+        public bool IsProcessExists(int processId)
+        {
+            return this.CountProcesses(processId, null) > 0;
+        }
+
+        public bool IsProcessActive(int processId)
+        {
+            return this.CountProcesses(processId, "'ACTIVE'") > 0;
+        }
+
+        public bool IsProcessActiveOrArchive(int processId)
+        {
+            return this.CountProcesses(processId, "'ACTIVE','ARCHIVE'") > 0;
+        }
+
+        private int CountProcesses(int processId, string statusList)
+        {
+            var query = "SELECT COUNT(ID_PROCESS) FROM WFPROCESS WHERE ID_PROCESS=@ID_PROCESS" + (statusList == null ? string.Empty : " AND ID_PROCESS_STATUS IN (" + statusList + ")");
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, new Hashtable { { "@ID_PROCESS", processId } }, 0), 0);
+        }
+
+        public bool IsParticipantExists(int participantId)
+        {
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(ID_PARTICIPANT) FROM WFPARTICIPANT WHERE ID_PARTICIPANT=@ID_PARTICIPANT",
+                                                                                 new Hashtable { { "@ID_PARTICIPANT", participantId } }, 0), 0) > 0;
+        }
+
+        public bool IsProcessParticipantExists(int processId, int participantId)
+        {
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(ID_PARTICIPANT) FROM WFPROCESS_PARTICIPANT WHERE ID_PROCESS=@ID_PROCESS AND ID_PARTICIPANT=@ID_PARTICIPANT",
+                                                                                 new Hashtable { { "@ID_PROCESS", processId }, { "@ID_PARTICIPANT", participantId } }, 0), 0) > 0;
+        }
+
+        /// <summary>
+        /// The user's row from USERS (table USERS); null columns select every column.
+        /// </summary>
+        public DataSet GetUser(int userId, string[] selectedColumns)
+        {
+            return this.myDataAccess.ExecuteQuery("SELECT " + this.myDataAccess.BuildSelectStatement(selectedColumns) + " FROM USERS WHERE ID_USER=@ID_USER", new Hashtable { { "@ID_USER", userId } }, "USERS");
+        }
+
+        public DataSet GetCategories(KeyedList sortColumns)
+        {
+            return this.myDataAccess.ExecuteQuery("SELECT ID_CATEGORY, NAME, DESCRIPTION FROM WFCATEGORY" + this.myDataAccess.BuildOrderByStatement(sortColumns), "WFCATEGORY");
+        }
+
+        /// <summary>
+        /// The participants of active processes that the user is a member of (directly, through a
+        /// group or through the directory), which the user may therefore delegate. A null filter
+        /// does not restrict.
+        /// </summary>
+        private string GetDelegableProcessParticipantsQuery(int userId, int? categoryId, int? processId, int? participantId, Hashtable parameters)
+        {
+            var query = " FROM WFPROCESS, WFPROCESS_PARTICIPANT, WFPARTICIPANT"
+                      + " WHERE WFPROCESS.ID_PROCESS=WFPROCESS_PARTICIPANT.ID_PROCESS AND WFPROCESS_PARTICIPANT.ID_PARTICIPANT=WFPARTICIPANT.ID_PARTICIPANT"
+                      + "   AND WFPROCESS.ID_PROCESS_STATUS='ACTIVE'"
+                      + "   AND EXISTS (SELECT ID_PARTICIPANT FROM WFPARTICIPANT_MAPTO WHERE WFPARTICIPANT_MAPTO.ID_PARTICIPANT=WFPARTICIPANT.ID_PARTICIPANT"
+                      + "     AND ((MAPTO='USERS' AND ID_USER=@ID_USER) "
+                      + "       OR (MAPTO='GROUPS' AND ID_GROUP IN (SELECT ID_GROUP FROM USERS_GROUPS WHERE ID_USER=@ID_USER)) "
+                      + "       OR (MAPTO='DIRECTORY' AND ID_DIRECTORY IN (SELECT ID_DIRECTORY FROM USERS WHERE ID_USER=@ID_USER))))";
+            parameters.Add("@ID_USER", userId);
+
+            if (categoryId != null)
+            {
+                query += " AND WFPROCESS.ID_PROCESS IN (SELECT ID_PROCESS FROM WFPROCESS_CATEGORY WHERE ID_CATEGORY=@ID_CATEGORY)";
+                parameters.Add("@ID_CATEGORY", categoryId);
+            }
+
+            if (processId != null)
+            {
+                query += " AND WFPROCESS.ID_PROCESS=@ID_PROCESS";
+                parameters.Add("@ID_PROCESS", processId);
+            }
+
+            if (participantId != null)
+            {
+                query += " AND WFPARTICIPANT.ID_PARTICIPANT=@ID_PARTICIPANT";
+                parameters.Add("@ID_PARTICIPANT", participantId);
+            }
+
+            return query;
+        }
+
+        public int CountDelegableProcessParticipants(int userId, int? categoryId, int? processId, int? participantId)
+        {
+            var parameters = new Hashtable();
+            var query = "SELECT COUNT(WFPARTICIPANT.ID_PARTICIPANT)" + this.GetDelegableProcessParticipantsQuery(userId, categoryId, processId, participantId, parameters);
+
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, parameters, 0), 0);
+        }
+
+        /// <summary>
+        /// Rows: ID_PROCESS, PROCESS_NAME, PROCESS_DESCRIPTION, ID_PARTICIPANT, PARTICIPANT_NAME,
+        /// PARTICIPANT_DESCRIPTION. Page 0 and size 0 return every row.
+        /// </summary>
+        public DataSet GetDelegableProcessParticipants(int userId, int? categoryId, int? processId, int? participantId, KeyedList sortColumns, int pageNumber = 0, int pageSize = 0)
+        {
+            var parameters = new Hashtable();
+            var query = "SELECT WFPROCESS.ID_PROCESS, WFPROCESS.NAME AS PROCESS_NAME, WFPROCESS.DESCRIPTION AS PROCESS_DESCRIPTION, WFPARTICIPANT.ID_PARTICIPANT, WFPARTICIPANT.NAME AS PARTICIPANT_NAME, WFPARTICIPANT.DESCRIPTION AS PARTICIPANT_DESCRIPTION"
+                      + this.GetDelegableProcessParticipantsQuery(userId, categoryId, processId, participantId, parameters)
+                      + this.myDataAccess.BuildOrderByStatement(sortColumns);
+
+            return this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT", pageNumber, pageSize);
         }
     }
 }
