@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Xml;
+using Selnotec.My.Collections;
+using NUnit.Framework;
+using Selnotec.My.Data;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Security;
+
+namespace Selnotec.Tests.Design {
+	[TestFixture]
+	public class ProcessDesignTests {
+		private DesignTestContext context;
+
+		[OneTimeSetUp]
+		public void SetUp() => context = new DesignTestContext();
+
+		private int CreateProcess(string name) {
+			var definitions = new ProcessDefinitionsManager(context.Db);
+			int processId = definitions.CreateProcess(new Hashtable { { "name", name }, { "description", "Design test" }, { "isBuiltInForm", false } }, context.Admin, null, context.FolderId, context.Settings);
+			definitions.CreateProcessData(processId, "AMOUNT", "Amount", "NUMERIC", false, true, null, null, null, null, context.Settings);
+			int participantId = new ProcessParticipantsManager(context.Db).CreateLocalProcessParticipant(
+				new Hashtable { { "name", "APPROVER" }, { "description", "Approver" }, { "type", "HUMAN" } }, context.Admin, processId, new[] { 1 }, null, null, null, context.Settings);
+
+			DataSet activities = Empty("WFACTIVITY", "ID_PROCESS, ID_ACTIVITY, NAME, DESCRIPTION, ID_PARTICIPANT, ID_APPLICATION, ID_ACTIVITY_TYPE, HELP, HELP_LINK, HELP_MAIL, LIMIT, ID_DURATION_UNIT, ID_ASSIGN_TYPE, ID_PROCESS_ASSIGN_AS, ID_ACTIVITY_ASSIGN_AS, ID_PROCESS_ASSIGN, ID_RELDATA_ASSIGN, ID_RELDATA_LIMIT, OVERDUE_DURATION, OVERDUE_DURATION_UNIT, DISP_ORDER, VISIBLE, NOTIFY_ASSIGN_TODO, NOTIFY_TODO, NOTIFY_DELAY, NOTIFY_CANCEL_ASSIGN, NOTIFY_ERROR_ASSIGN, DURATION_WORKHOUR, ID_EXEC_TYPE, SUBPROCESS, SUBPROCESS_VERSION, COMPLETE_ASYNC, SKIP_FIRST_DELAY, DIRECT_LOOP_HISTORY, SPLIT, ID_ACTIVITY_BLOCK");
+			foreach (var (id, activityName) in new[] { (1, "SUBMIT"), (2, "APPROVE") })
+				Add(activities, ("ID_PROCESS", processId), ("ID_ACTIVITY", id), ("NAME", activityName), ("DESCRIPTION", activityName.ToLowerInvariant()), ("ID_ACTIVITY_TYPE", "MANUAL"),
+					("ID_PARTICIPANT", participantId), ("ID_ASSIGN_TYPE", "PUSH_AUTO_INITIATOR"), ("DISP_ORDER", id), ("VISIBLE", "Y"));
+			definitions.UpdateActivity(activities);
+			DataSet transitions = Empty("WFPROCESS_TRANSITION", "ID_PROCESS, ID_TRANSITION, ID_PROCESS_FROM, ID_ACTIVITY_FROM, ID_PROCESS_TO, ID_ACTIVITY_TO, CONDITION, CONDITION_LANG, ID_CONDITION_TYPE, ID_EXCEPTION_TYPE");
+			Add(transitions, ("ID_PROCESS", processId), ("ID_TRANSITION", 1), ("ID_PROCESS_FROM", processId), ("ID_ACTIVITY_FROM", 1), ("ID_PROCESS_TO", processId), ("ID_ACTIVITY_TO", 2),
+				("ID_CONDITION_TYPE", "CONDITION"), ("CONDITION", "<AMOUNT> > 100"), ("CONDITION_LANG", "JS"));
+			definitions.UpdateProcessTransition(transitions);
+			return processId;
+		}
+
+		private DataSet Empty(string table, string columns) => context.Db.ExecuteQuery($"SELECT {columns} FROM {table} WHERE 1=0", table);
+
+		private static void Add(DataSet data, params (string Column, object Value)[] values) {
+			DataRow row = data.Tables[0].NewRow();
+			foreach (var value in values) row[value.Column] = value.Value;
+			data.Tables[0].Rows.Add(row);
+		}
+
+		/// <summary>The definition as names, so two versions of one process compare equal.</summary>
+		private string Definition(int processId) {
+			var p = new Hashtable { { "@ID", processId } };
+			string Rows(string sql) => string.Join(";", context.Db.ExecuteQuery(sql, p, "T").Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray)));
+			return Rows("SELECT NAME, DESCRIPTION FROM WFPROCESS WHERE ID_PROCESS=@ID") + " | " +
+				Rows("SELECT R.NAME, R.ID_DATATYPE FROM WFRELDATA R, WFPROCESS_RELDATA PR WHERE R.ID_RELDATA=PR.ID_RELDATA AND PR.ID_PROCESS=@ID ORDER BY R.NAME") + " | " +
+				Rows("SELECT P.NAME, PP.ID_PARTICIPANT_ROLE FROM WFPARTICIPANT P, WFPROCESS_PARTICIPANT PP WHERE P.ID_PARTICIPANT=PP.ID_PARTICIPANT AND PP.ID_PROCESS=@ID ORDER BY P.NAME") + " | " +
+				Rows("SELECT A.NAME, A.ID_ACTIVITY_TYPE, P.NAME FROM WFACTIVITY A LEFT JOIN WFPARTICIPANT P ON P.ID_PARTICIPANT=A.ID_PARTICIPANT WHERE A.ID_PROCESS=@ID ORDER BY A.NAME") + " | " +
+				Rows("SELECT F.NAME, T.NAME, TR.ID_CONDITION_TYPE, TR.CONDITION FROM WFPROCESS_TRANSITION TR, WFACTIVITY F, WFACTIVITY T WHERE TR.ID_PROCESS=@ID AND F.ID_PROCESS=@ID AND T.ID_PROCESS=@ID AND F.ID_ACTIVITY=TR.ID_ACTIVITY_FROM AND T.ID_ACTIVITY=TR.ID_ACTIVITY_TO ORDER BY F.NAME");
+		}
+
+		[Test]
+		public void ExportedXpdlImportsAsNewVersionWithTheSameDefinition() {
+			string name = "DESIGN_XPDL_" + context.FolderId;
+			int processId = CreateProcess(name);
+			var xpdl = new ProcessXpdlManager(context.Db);
+
+			Hashtable exported = xpdl.ExportProcessCore(new Hashtable { { "processId", processId }, { "currentUserIdentity", context.Admin } }, context.Settings);
+			Hashtable imported = xpdl.ImportProcessCore(new Hashtable {
+				{ "processDefinition", exported["processDefinition"] }, { "folderId", context.FolderId }, { "addNewParticipantsAsGlobal", false },
+				{ "addGlobalParticipantAssociations", false }, { "AdministrationRestrictNamesToAnsi", false }, { "PortalDefaultProcessDataColumnSize", 100 },
+				{ "ApplicationDefaultProcessDataFileStorageMethod", "DATABASE" }, { "Settings", context.Settings }, { "currentUserIdentity", context.Admin },
+				{ "labelCollection", ProcessDefinitionsManager.GetImportXpdlLabels() } });
+
+			int newId = Convert.ToInt32(imported["ID_PROCESS"]);
+			Assert.AreNotEqual(processId, newId);
+			Assert.AreEqual(2, Convert.ToInt32(imported["VERSION"]));
+			Assert.AreEqual(Definition(processId), Definition(newId));
+			StringAssert.Contains("APPROVE", Definition(newId));
+		}
+
+		[Test]
+		public void GlobalListImportedFromCsvExportsToXml() {
+			var lists = new ListsManager(context.Db);
+			WfgList list = lists.ExtractListFromCsv("\"Code\",\"Label\",\"Label_fr\",\"Price\"\n\"TEXT\",\"TEXT\",\"TEXT\",\"NUMERIC\"\n\"A\",\"Apple\",\"Pomme\",\"1.5\"\n\"B\",\"Bread, white\",\"Pain\",\"2\"\n");
+			list.Name = "DESIGN_LIST_" + context.FolderId;
+			list.LastUpdateUserId = context.Admin.UserId;
+			int listId = lists.SaveList(list, CultureInfo.InvariantCulture).IdList;
+
+			var xml = new XmlDocument();
+			xml.LoadXml((string)lists.ExportGlobalListWrapper(new Hashtable { { "listId", listId }, { "currentUserIdentity", context.Admin } })["listDefinition"]);
+			Assert.AreEqual(list.Name, xml.SelectSingleNode("/GlobalList/Name").InnerText);
+			CollectionAssert.AreEqual(new[] { "Code:TEXT", "Label:TEXT", "Price:NUMERIC" },
+				xml.SelectNodes("//Headers/Header").Cast<XmlNode>().Select(h => h.InnerText + ":" + (h.Attributes["Type"] ?? h.Attributes["type"]).Value));
+			string items = xml.SelectSingleNode("//Items").InnerXml;
+			StringAssert.Contains("Bread, white", items);
+			StringAssert.Contains("Pomme", items);
+			StringAssert.Contains("1.5", items);
+		}
+
+		[Test]
+		public void ApplicationParametersAreReadBack() {
+			var applications = new ApplicationsManager(context.Db);
+			int applicationId = applications.CreateApplication(new Hashtable { { "name", "DESIGN_APP_" + context.FolderId }, { "description", "Design test" }, { "type", "WEBAPP" }, { "url", "http://localhost/app" }, { "contentType", "application/json" }, { "contextFormat", "JSON" } },
+				false, null, null, context.Settings.ApplicationDataPath);
+			applications.AddParameter(applicationId, new Hashtable { { "name", "amount" }, { "description", "Amount" }, { "dataType", "NUMERIC" }, { "direction", "IN" }, { "isRequired", true } }, false);
+			applications.AddParameter(applicationId, new Hashtable { { "name", "result" }, { "description", "Result" }, { "dataType", "TEXT" }, { "direction", "OUT" } }, false);
+
+			var rows = applications.GetParameters(applicationId, new[] { "NAME", "ID_DATATYPE", "DIRECTION", "REQUIRED" }, new KeyedList { { "NUM_PARAM", "ASC" } }, null).Tables[0].Rows.Cast<DataRow>();
+			CollectionAssert.AreEqual(new[] { "AMOUNT,NUMERIC,IN,Y", "RESULT,TEXT,OUT,N" }, rows.Select(r => string.Join(",", r["NAME"], r["ID_DATATYPE"], r["DIRECTION"], r["REQUIRED"])));
+			Assert.AreEqual("http://localhost/app", applications.GetApplication(applicationId, null, "EN", false).Tables[0].Rows[0]["URL"]);
+		}
+
+		[Test]
+		public void ParticipantMappedToUserAndGroupHasBothAsMembers() {
+			var associations = context.Db.ExecuteQuery("SELECT MAPTO, ID_USER, ID_GROUP FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT=@ID ORDER BY MAPTO", new Hashtable { { "@ID", context.ManagersId } }, "T")
+				.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray));
+			CollectionAssert.AreEqual(new[] { $"GROUPS,,{context.GroupId}", "USERS,1," }, associations);
+			Assert.IsTrue(new WorkflowUserIdentity(context.MemberId, context.Db).IsMemberOfParticipant(context.ManagersId));
+		}
+	}
+}
