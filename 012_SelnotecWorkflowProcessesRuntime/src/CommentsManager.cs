@@ -4,6 +4,8 @@ using System.Data;
 using System.Data.Common;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
+using Selnotec.Security;
+using Selnotec.Workflow.Engine;
 
 namespace Selnotec.Workflow.Processes.Runtime
 {
@@ -70,6 +72,89 @@ namespace Selnotec.Workflow.Processes.Runtime
         public int CommentsCount(int processInstanceId)
         {
             return Count("FROM WFPROCESS_INST_COMMENT WHERE ID_PROCESS_INST=@ID_PROCESS_INST", new Hashtable { { "@ID_PROCESS_INST", processInstanceId } });
+        }
+
+        /// <summary>
+        /// A page of the request's comments (page number from 1 and its size); filters on the
+        /// comment (C) may be null.
+        /// </summary>
+        public DataSet Comments(int processInstanceId, FilterCriteriaCollection filters, string sortBy, string sortOrder, int startRecordIndex, int requestedRecordsCount)
+        {
+            Hashtable parameters = new Hashtable { { "@ID_PROCESS_INST", processInstanceId } };
+            return Records(WithAuthor + " WHERE C.ID_PROCESS_INST=@ID_PROCESS_INST" + Where(filters, parameters, "C", null) + " ORDER BY " + CommentOrder(sortBy, sortOrder),
+                parameters, startRecordIndex, requestedRecordsCount);
+        }
+
+        public int CommentsCount(int processInstanceId, FilterCriteriaCollection filters)
+        {
+            Hashtable parameters = new Hashtable { { "@ID_PROCESS_INST", processInstanceId } };
+            return Count("FROM WFPROCESS_INST_COMMENT C WHERE C.ID_PROCESS_INST=@ID_PROCESS_INST" + Where(filters, parameters, "C", null), parameters);
+        }
+
+        /// <summary>
+        /// The comments of the request posted after the date; with excludeAuthor, those of others
+        /// than the user.
+        /// </summary>
+        public int CommentsCount(int processInstanceId, DateTime postedSince, bool excludeAuthor, int userId)
+        {
+            return Count("FROM WFPROCESS_INST_COMMENT WHERE ID_PROCESS_INST=@ID_PROCESS_INST AND DATE_POST>@DATE_POST" + (excludeAuthor ? " AND (ID_USER_AUTHOR IS NULL OR ID_USER_AUTHOR<>@ID_USER)" : string.Empty),
+                new Hashtable { { "@ID_PROCESS_INST", processInstanceId }, { "@DATE_POST", postedSince }, { "@ID_USER", userId } });
+        }
+
+        /// <summary>
+        /// A page (startRecordIndex is the page number, from 1, of requestedRecordsCount rows) of the comments posted since the date on
+        /// the requests whose comments the user reads, with each request's name and description.
+        /// </summary>
+        public DataSet Comments(UserIdentity user, Settings settings, DateTime postedSince, string sortBy, string sortOrder, int startRecordIndex, int requestedRecordsCount)
+        {
+            return Comments(user, user, false, settings, postedSince, sortBy, sortOrder, startRecordIndex, requestedRecordsCount);
+        }
+
+        public int CommentsCount(UserIdentity user, Settings settings, DateTime postedSince)
+        {
+            return CommentsCount(user, user, false, settings, postedSince);
+        }
+
+        /// <summary>
+        /// The same for the viewer; in administrative mode, on every request.
+        /// </summary>
+        public DataSet Comments(UserIdentity viewer, UserIdentity user, bool isAdministrativeMode, Settings settings, DateTime cutOffDate, string filterBy, string order, int startRecordIndex, int requestedRecordsCount)
+        {
+            Hashtable parameters = new Hashtable();
+            return Records(WithAuthor.Replace(" FROM WFPROCESS_INST_COMMENT C", ", PI.NAME AS PROCESS_INST_NAME, PI.DESCRIPTION AS PROCESS_INST_DESCRIPTION, PI.ID_PROCESS FROM WFPROCESS_INST_COMMENT C") +
+                ReadableFrom(viewer, isAdministrativeMode, cutOffDate, parameters) + " ORDER BY " + CommentOrder(filterBy, order), parameters, startRecordIndex, requestedRecordsCount);
+        }
+
+        public int CommentsCount(UserIdentity viewer, UserIdentity user, bool isAdministrativeMode, Settings settings, DateTime cutOffDate)
+        {
+            Hashtable parameters = new Hashtable();
+            return Count("FROM WFPROCESS_INST_COMMENT C" + ReadableFrom(viewer, isAdministrativeMode, cutOffDate, parameters), parameters);
+        }
+
+        private static string ReadableFrom(UserIdentity viewer, bool isAdministrativeMode, DateTime postedSince, Hashtable parameters)
+        {
+            parameters["@DATE_POST"] = postedSince;
+            parameters["@ID_USER"] = viewer.UserId;
+            parameters["@ID_DIRECTORY"] = viewer.DirectoryId;
+            return " INNER JOIN WFPROCESS_INST PI ON PI.ID_PROCESS_INST=C.ID_PROCESS_INST WHERE C.DATE_POST>=@DATE_POST" + (isAdministrativeMode ? string.Empty :
+                " AND EXISTS (SELECT PP.ID_PROCESS FROM WFPARTICIPANT_MAPTO M, WFPROCESS_PARTICIPANT PP WHERE M.ID_PARTICIPANT=PP.ID_PARTICIPANT AND PP.ID_PROCESS=PI.ID_PROCESS" +
+                " AND PP.COMMENTS_PERMISSIONS IN ('R','RW')" + Member + ")");
+        }
+
+        /// <summary>
+        /// Sort columns of the comment or its author, several separated by commas.
+        /// </summary>
+        private static string CommentOrder(string sortBy, string sortOrder)
+        {
+            string result = string.Empty;
+            foreach (string column in (sortBy ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                result += OrderBy(column.Trim(), sortOrder, "DATE_POST") + ", ";
+            return (result.Length == 0 ? OrderBy(null, sortOrder, "DATE_POST") + ", " : result) + "C.ID_PROCESS_INST, C.NUM_COMMENT";
+        }
+
+        private DataSet Records(string sql, Hashtable parameters, int pageNumber, int pageSize)
+        {
+            return dataAccess.ExecuteQuery(sql, parameters, CommentTable, pageNumber, pageSize);
         }
 
         /// <summary>

@@ -41,6 +41,17 @@ namespace Selnotec.Workflow.Processes.Runtime
                 new Hashtable { { "@ID_USER_FAVORITE", userId }, { "@TYPE", isView ? "VIEW" : "PROCESS" } }, "FAVORITE");
         }
 
+        /// <summary>
+        /// A page (number from 1, size) of the user's favourites of the criteria (on F, may be
+        /// null), table FAVORITE.
+        /// </summary>
+        public DataSet GetFavorites(int userId, FilterCriteriaCollection filters, string sortBy, string order, int pageNumber, int pageSize)
+        {
+            Hashtable parameters = new Hashtable { { "@ID_USER_FAVORITE", userId } };
+            return dataAccess.ExecuteQuery(Select + Where(filters, parameters, "F", null) + " ORDER BY " + OrderBy(sortBy, order, "F.ID_FAVORITE") + ", F.ID_FAVORITE",
+                parameters, "FAVORITE", pageNumber, pageSize);
+        }
+
         public DataSet GetFavorite(int userId, int favoriteId)
         {
             return dataAccess.ExecuteQuery(Select + " AND F.ID_FAVORITE=@ID_FAVORITE", new Hashtable { { "@ID_USER_FAVORITE", userId }, { "@ID_FAVORITE", favoriteId } }, "FAVORITE");
