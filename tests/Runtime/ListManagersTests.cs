@@ -58,9 +58,19 @@ namespace Selnotec.Tests.Runtime {
 			var filters = new FilterCriteriaCollection { new FilterCriteria("ID_USER_REQUESTER", data.Requester) };
 			Assert.That(manager.CountListOfRequest(filters, "open", null, null), Is.EqualTo(2));
 			Assert.That(Column(manager.GetListOfRequest(filters, "open", "PI.DATE_OPEN", "ASC", 1, 1), "ID_PROCESS_INST"), Is.EqualTo(new[] { RuntimeTestData.FirstRequest }));
+			Assert.That(manager.CountRequests(data.Identity(data.Requester), null, false, null, false, null), Is.EqualTo(2), "through the requester's access query");
+			Assert.That(Column(manager.GetRequests(data.Identity(data.Requester), null, "open", "PI.DATE_OPEN", "DESC", 1, 1, false, null, false, null), "ID_PROCESS_INST"), Is.EqualTo(new[] { RuntimeTestData.SecondRequest }));
+			Assert.That(manager.CountRequests(data.Identity(data.Outsider), null, false, null, false, null), Is.EqualTo(0));
+		}
 
-			// CountRequests and GetRequests go through WorkflowUserIdentity's access query, whose
-			// "COUNT (*)" the SQL Server stand-in does not yet take.
+		[Test]
+		public void PortalCountersOfEachUser() {
+			var manager = new PortalsManager(data.Da);
+			Assert.That(manager.CountProcessInstances(false, null, null, data.Requester, -1, false), Is.EqualTo(2));
+			Assert.That(manager.CountActionsToDo(false, null, null, data.Assignee, -1, false), Is.EqualTo(2));
+			Assert.That(manager.CountActionsToDo(false, null, null, data.Assignee, -1, true), Is.EqualTo(1), "overdue only");
+			Assert.That(manager.CountTeamActionToDo(false, null, null, data.TeamMember, -1, 1, false, false), Is.EqualTo(2));
+			Assert.That(manager.CountActionsToDo(false, null, null, data.Outsider, -1, false), Is.EqualTo(0));
 		}
 
 		[Test]
