@@ -6,14 +6,11 @@ using System;
 using System.Data;
 using System.Web;
 using Selnotec.My.Text;
-using Selnotec.Security.Web.UI;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.Runtime;
-using Selnotec.Workflow.Security.Web.UI;
 using System.Threading.Tasks;
 using System.Linq;
 

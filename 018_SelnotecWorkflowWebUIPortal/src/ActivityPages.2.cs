@@ -20,7 +20,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 	/// supervisors, and writes the client script the form needs before posting back with
 	/// QUERY=STATISTICS.
 	/// </summary>
-	public class ActivityPages
+	public partial class ActivityPages
 	{
 		/// <summary>
 		/// Everything is written straight to the response, so the order of the Write calls is the

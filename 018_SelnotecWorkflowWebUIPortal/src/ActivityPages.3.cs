@@ -15,7 +15,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 	using Selnotec.Security;
 	using Selnotec.Workflow.Engine;
 
-	public class ActivityPages
+	public partial class ActivityPages
 	{
 		public static void ShowActivityReports(
 			PageController pageController)
@@ -469,7 +469,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				processName = pageController.GetLabel(ApplicationLabels.ActivityReportTitle);
 			}
 
-			Helper.BuildSaveWindowScripts(pageController);
+			ActivityPages.BuildSaveWindowScripts(pageController);
 			Helper.BuildListHeader(pageController, "STATISTICS", processName, label);
 
 			// Filter form.

@@ -123,7 +123,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // into one. The temporary table is disposed once its rows are copied.
           if (folderFilter == "--" && pageController.CurrentUserIdentity.IsProcessSupervisor)
           {
-            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((UserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
             processes.Merge(processesInFolderOrCategory);
             processesInFolderOrCategory.Dispose();
           }
@@ -133,7 +133,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // A pure supervisor has no folders, so the folder filter is ignored ("--") and only
           // supervised processes are listed.
           folders = new Hashtable();
-          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((UserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
         }
         else
           folders = (Hashtable) null;

@@ -17,7 +17,7 @@ using Selnotec.Workflow.Security;
 namespace Selnotec.Workflow.Web.UI.Portal
 {
     // ReSharper disable once InconsistentNaming
-    internal class AdvancedSearchPages
+    internal partial class AdvancedSearchPages
     {
         private static bool IsColumnName(string value)
         {

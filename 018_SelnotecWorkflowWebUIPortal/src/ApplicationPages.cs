@@ -14,7 +14,6 @@ using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Web.UI.Portal._UserControl;
 using DalviVio.My.Data;
 
 namespace Selnotec.Workflow.Web.UI.Portal

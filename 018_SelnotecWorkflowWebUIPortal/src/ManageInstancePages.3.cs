@@ -1,35 +1,8 @@
-using Selnotec.Security.AntiXss;
-using Selnotec.Workflow.Processes.Design.Comments;
-using Selnotec.Workflow.Processes.Design.CommonObjects;
-using Selnotec.Workflow.Processes.Design.INSTANCES;
-using Selnotec.Workflow.Processes.Design.Observers;
-using Selnotec.Workflow.Processes.Design.Statuses;
-using Selnotec.Workflow.Processes.Design.Tasks;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Processes.Runtime.InstancesFolders;
-using Selnotec.Workflow.Processes.Runtime.Observers;
-using Selnotec.Workflow.Processes.Runtime.Task;
-using Selnotec.Workflow.Security.Design;
-using Selnotec.Workflow.Security.Runtime;
-using Selnotec.Workflow.Security.Runtime.Groups;
-using Selnotec.Workflow.Security.Runtime.Users;
-using Selnotec.Workflow.Utilities;
-using Selnotec.Workflow.Utilities.Tools;
-using Selnotec.Workflow.Web.UI.Portal.Helpers;
-using Selnotec.Workflow.Web.Utilities;
-using Selnotec.Workflow.Web.Utilities.Helpers;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs.Attachments;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs.cases;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs.CaseTables;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs.Proxies;
-using Selnotec.Workflow.Web.Utilities.JSONAPIs.Token;
-using Selnotec.Workflow.Web.Utilities.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using DalviVio.My;
-using Task = Selnotec.Workflow.Processes.Design.Tasks.Task;
 
 
 namespace Selnotec.Workflow.Web.UI.Portal

@@ -16,7 +16,7 @@
 
 namespace Selnotec.Workflow.Web.UI.Portal
     {
-        internal class ManageInstancePages {
+        internal partial class ManageInstancePages {
             private static bool IsColumnIdentifier(string value) {
                 foreach (char c in value) {
                     if (!(c == '_' || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9'))) {

@@ -5,7 +5,6 @@ using System.Data;
 using Selnotec.Workflow.Web.UI.Portal;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Engine.Messaging;
 using DalviVio.My;
 using Selnotec.My.Data;
 using Selnotec.My.Text;

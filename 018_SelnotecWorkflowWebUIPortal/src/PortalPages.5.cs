@@ -8,7 +8,6 @@ using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.My.Globalization;
 using Selnotec.My.Text;
-using Selnotec.My.Web;
 using Selnotec.Security;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
@@ -19,7 +18,7 @@ using Selnotec.Workflow.Security;
 
 namespace Selnotec.Workflow.Web.UI.Portal
 {
-	public class PortalPages
+	public partial class PortalPages
 	{
 		public static void ShowHeader(PageController pageController)
 		{

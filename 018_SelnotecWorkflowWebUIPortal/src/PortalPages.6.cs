@@ -13,7 +13,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 	/// <summary>
 	/// This class contains the actions shared by the Web portal pages.
 	/// </summary>
-	public class PortalPages
+	public partial class PortalPages
 	{
 		#region == public methods =================================================================
 

@@ -24,7 +24,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 	/// strings; each method emits a complete, balanced set of tables so sections can be written one
 	/// after another.
 	/// </summary>
-	public class PortalPages
+	public partial class PortalPages
 	{
 		/// <summary>
 		/// Writes the favourites header plus a hidden list of favourite processes and favourite

@@ -1,0 +1,99 @@
+namespace Selnotec.Workflow.Web.UI.Portal
+{
+	/// <summary>
+	/// Names of the Resource labels the report pages ask for by constant.
+	/// </summary>
+	internal static class ApplicationLabels
+	{
+		public const string ActivityParticipantsActionsVolumeTitle_1_Pie = "ActivityParticipantsActionsVolumeTitle_1_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_2_Pie = "ActivityParticipantsActionsVolumeTitle_2_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_3_Pie = "ActivityParticipantsActionsVolumeTitle_3_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_4_Pie = "ActivityParticipantsActionsVolumeTitle_4_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_5_Pie = "ActivityParticipantsActionsVolumeTitle_5_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_6_Pie = "ActivityParticipantsActionsVolumeTitle_6_Pie";
+		public const string ActivityParticipantsActionsVolumeTitle_Bar = "ActivityParticipantsActionsVolumeTitle_Bar";
+		public const string ActivityParticipantsActionsVolume_1_Pie = "ActivityParticipantsActionsVolume_1_Pie";
+		public const string ActivityParticipantsActionsVolume_2_Pie = "ActivityParticipantsActionsVolume_2_Pie";
+		public const string ActivityParticipantsActionsVolume_3_Pie = "ActivityParticipantsActionsVolume_3_Pie";
+		public const string ActivityParticipantsActionsVolume_4_Pie = "ActivityParticipantsActionsVolume_4_Pie";
+		public const string ActivityParticipantsActionsVolume_5_Pie = "ActivityParticipantsActionsVolume_5_Pie";
+		public const string ActivityParticipantsActionsVolume_6_Pie = "ActivityParticipantsActionsVolume_6_Pie";
+		public const string ActivityParticipantsActionsVolume_Bar = "ActivityParticipantsActionsVolume_Bar";
+		public const string ActivityParticipantsRequestsVolumeTitle_1_Pie = "ActivityParticipantsRequestsVolumeTitle_1_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_2_Pie = "ActivityParticipantsRequestsVolumeTitle_2_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_3_Pie = "ActivityParticipantsRequestsVolumeTitle_3_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_4_Pie = "ActivityParticipantsRequestsVolumeTitle_4_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_5_Pie = "ActivityParticipantsRequestsVolumeTitle_5_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_6_Pie = "ActivityParticipantsRequestsVolumeTitle_6_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_7_Pie = "ActivityParticipantsRequestsVolumeTitle_7_Pie";
+		public const string ActivityParticipantsRequestsVolumeTitle_Bar = "ActivityParticipantsRequestsVolumeTitle_Bar";
+		public const string ActivityParticipantsRequestsVolume_1_Pie = "ActivityParticipantsRequestsVolume_1_Pie";
+		public const string ActivityParticipantsRequestsVolume_2_Pie = "ActivityParticipantsRequestsVolume_2_Pie";
+		public const string ActivityParticipantsRequestsVolume_3_Pie = "ActivityParticipantsRequestsVolume_3_Pie";
+		public const string ActivityParticipantsRequestsVolume_4_Pie = "ActivityParticipantsRequestsVolume_4_Pie";
+		public const string ActivityParticipantsRequestsVolume_5_Pie = "ActivityParticipantsRequestsVolume_5_Pie";
+		public const string ActivityParticipantsRequestsVolume_6_Pie = "ActivityParticipantsRequestsVolume_6_Pie";
+		public const string ActivityParticipantsRequestsVolume_7_Pie = "ActivityParticipantsRequestsVolume_7_Pie";
+		public const string ActivityParticipantsRequestsVolume_Bar = "ActivityParticipantsRequestsVolume_Bar";
+		public const string ActivityReportTitle = "ActivityReportTitle";
+		public const string ErrorDescriptionUnauthorizedAccess = "ErrorDescriptionUnauthorizedAccess";
+		public const string ErrorDescriptionUnexpectedError = "ErrorDescriptionUnexpectedError";
+		public const string ErrorTitleSecurity = "ErrorTitleSecurity";
+		public const string ErrorTitleUnexpectedError = "ErrorTitleUnexpectedError";
+		public const string FullNamePattern = "FullNamePattern";
+		public const string GeneralFormHeaderFrom = "GeneralFormHeaderFrom";
+		public const string GeneralFormHeaderRequesterName = "GeneralFormHeaderRequesterName";
+		public const string GeneralFormHeaderTo = "GeneralFormHeaderTo";
+		public const string GeneralFormHeaderToday = "GeneralFormHeaderToday";
+		public const string GeneralListAccepted = "GeneralListAccepted";
+		public const string GeneralListAcceptedExceptOverdue = "GeneralListAcceptedExceptOverdue";
+		public const string GeneralListActor = "GeneralListActor";
+		public const string GeneralListAverageOfDuration = "GeneralListAverageOfDuration";
+		public const string GeneralListAverageOfDurationExceptOverdue = "GeneralListAverageOfDurationExceptOverdue";
+		public const string GeneralListByParticipantDuration = "GeneralListByParticipantDuration";
+		public const string GeneralListByParticipantVolume = "GeneralListByParticipantVolume";
+		public const string GeneralListByRequesterVolume = "GeneralListByRequesterVolume";
+		public const string GeneralListClosed = "GeneralListClosed";
+		public const string GeneralListClosedAndOverdue = "GeneralListClosedAndOverdue";
+		public const string GeneralListClosedWithOverdueAction = "GeneralListClosedWithOverdueAction";
+		public const string GeneralListDay = "GeneralListDay";
+		public const string GeneralListHour = "GeneralListHour";
+		public const string GeneralListInProgressAndOverdue = "GeneralListInProgressAndOverdue";
+		public const string GeneralListInProgressWithOverdueActions = "GeneralListInProgressWithOverdueActions";
+		public const string GeneralListMinute = "GeneralListMinute";
+		public const string GeneralListMonth = "GeneralListMonth";
+		public const string GeneralListNbDifferentRequesters = "GeneralListNbDifferentRequesters";
+		public const string GeneralListNbOfClosedRequests = "GeneralListNbOfClosedRequests";
+		public const string GeneralListNbOfClosedRequestsWithOverdue = "GeneralListNbOfClosedRequestsWithOverdue";
+		public const string GeneralListNbOfClosedRequestsWithOverdueActions = "GeneralListNbOfClosedRequestsWithOverdueActions";
+		public const string GeneralListNbOfOverdueRequestsInProgress = "GeneralListNbOfOverdueRequestsInProgress";
+		public const string GeneralListNbOfRequestsPerDay = "GeneralListNbOfRequestsPerDay";
+		public const string GeneralListNbOfRunningRequests = "GeneralListNbOfRunningRequests";
+		public const string GeneralListNbOfRunningWithOverdueActions = "GeneralListNbOfRunningWithOverdueActions";
+		public const string GeneralListNoRequesterFound = "GeneralListNoRequesterFound";
+		public const string GeneralListParticipants = "GeneralListParticipants";
+		public const string GeneralListProcess = "GeneralListProcess";
+		public const string GeneralListREQUESTS = "GeneralListREQUESTS";
+		public const string GeneralListRealization = "GeneralListRealization";
+		public const string GeneralListRealizationExceptOverdue = "GeneralListRealizationExceptOverdue";
+		public const string GeneralListRequester = "GeneralListRequester";
+		public const string GeneralListRunning = "GeneralListRunning";
+		public const string GeneralListSecond = "GeneralListSecond";
+		public const string GeneralListStarted = "GeneralListStarted";
+		public const string GeneralListToAccept = "GeneralListToAccept";
+		public const string GeneralListToAssign = "GeneralListToAssign";
+		public const string GeneralListTopProcess = "GeneralListTopProcess";
+		public const string GeneralListYear = "GeneralListYear";
+		public const string GeneralTopProcessDataTable = "GeneralTopProcessDataTable";
+		public const string GeneralTopProcessListProcess = "GeneralTopProcessListProcess";
+		public const string GeneralTopProcessListRequests = "GeneralTopProcessListRequests";
+		public const string GeneralTopProcessTitle_1_Pie = "GeneralTopProcessTitle_1_Pie";
+		public const string GeneralTopProcessTitle_Bar = "GeneralTopProcessTitle_Bar";
+		public const string GeneralTopProcess_1_Pie = "GeneralTopProcess_1_Pie";
+		public const string GeneralTopProcess_Bar = "GeneralTopProcess_Bar";
+		public const string RealTimeListHeaderGeneral = "RealTimeListHeaderGeneral";
+		public const string RealTimeListHeaderRequest = "RealTimeListHeaderRequest";
+		public const string RealTimeRequestsByRequesterDataTable = "RealTimeRequestsByRequesterDataTable";
+		public const string RequestsByRequesterViewTypeLabel = "RequestsByRequesterViewTypeLabel";
+	}
+}
