@@ -467,7 +467,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
       Hashtable refreshFields = new Hashtable();
       refreshFields.Add((object) "FILTER_PROCESSID", (object) string.Empty);
       refreshFields.Add((object) "ID_USER_DELEGATOR", (object) string.Empty);
-      Helper.CreateJsRefreshFunction(pageController, "refreshFilter(sFilteredProcess,lngUserdelegator)", "FORM_FILTER_REFRESH_PAGE", "WFGEN_MAIN", (string) null, toRefresh, (Hashtable) null, refreshFields);
+      Helper.CreateJsRefreshFunction(pageController, "refreshFilter(sFilteredProcess,lngUserdelegator)", "FORM_FILTER_REFRESH_PAGE", "WFGEN_MAIN", (Hashtable) null, toRefresh, (Hashtable) null, refreshFields);
       ActionsListPages.ShowHeader(pageController);
       FilterCriteriaCollection filters = new FilterCriteriaCollection();
       if (isProcessFiltered)

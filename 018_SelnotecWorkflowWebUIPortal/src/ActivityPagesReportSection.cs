@@ -116,7 +116,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
         }
         else if (pageController.CurrentUserIdentity.IsProcessFolderManager)
         {
-          folders = scoreboardManager.GetFoldersFromIds(StringsHelper.Join(",", (IEnumerable) pageController.CurrentUserIdentity.ProcessFoldersAsManager.Keys));
+          folders = scoreboardManager.GetFoldersFromIds(StringsHelper.Join(",", (ICollection) pageController.CurrentUserIdentity.ProcessFoldersAsManager.Keys));
           processes = scoreboardManager.GetProcessesInFolderOrCategory(folderFilter, categoryFilter, false, (Hashtable) null, true, folders, pageController.PortalDisplayCodeNames);
           // With no folder selected, a folder manager who is also a supervisor also sees the
           // processes they supervise outside their managed folders. Merge combines the two tables

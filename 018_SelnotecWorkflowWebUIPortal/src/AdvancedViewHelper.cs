@@ -208,7 +208,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                     {
                                         DateTime date;
                                         if (DateTime.TryParse(requestDataView[row2].GetStringFieldValue(relDataName, string.Empty), out date))
-                                            gridData.AddPropertyToLastItem(displayTimeZone > 0 ? displayTimeZone.GetTimeZone().ToLocalTime(date).ToString("o")
+                                            gridData.AddPropertyToLastItem(displayTimeZone > 0 ? TimeZoneInformation.GetTimeZone(displayTimeZone).ToLocalTime(date).ToString("o")
                                                 : pageController.CurrentUserTimeZone.ToLocalTime(date).ToString("o"));
                                         else
                                             gridData.AddEmptyPropertyToLastItem();

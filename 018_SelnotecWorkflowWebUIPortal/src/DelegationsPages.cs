@@ -394,7 +394,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				pageController.ShowListColHeader(null, pageController.GetLabel("PortalDelegationListHeaderDelegate"), "190px", "Text");
 				pageController.ShowListColHeader(null, pageController.GetLabel("PortalDelegationListHeaderBegin"), "118px", "Date");
 				pageController.ShowListColHeader(null, pageController.GetLabel("PortalDelegationListHeaderEnd"), "118px", "Date");
-				pageController.ShowListColHeader(null, "&nbsp;");
+				pageController.ShowListColHeader(null, "&nbsp;", null, null);
 				pageController.Write("</tr>");
 
 				int intRow = 0;

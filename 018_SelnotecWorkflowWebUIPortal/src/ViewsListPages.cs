@@ -414,7 +414,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write("<td class=\"FieldValue\" colspan=\"3\">", false);
                 pageController.Write("<select class=\"Select\" style=\"width:516px\" id=\"REPLACED_VIEW\" name=\"REPLACED_VIEW\" onchange=\"document.getElementById('VIEW_DESCRIPTION').disabled=(this.value!='0');\">", false);
                 pageController.Write("<option value=\"0\">" + pageController.GetLabel("ViewsFormPagesShowFormExistingViewsBlankOption") + "</option>", false);
-                pageController.BuildSelectOptions(userViews.Tables["USERS_VIEWS"], "NUM_VIEW", "DESCRIPTION");
+                pageController.BuildSelectOptions(userViews.Tables["USERS_VIEWS"], "NUM_VIEW", "DESCRIPTION", null);
                 pageController.Write("</select>", false);
                 pageController.Write("</td>");
                 pageController.Write("</tr>");

@@ -167,9 +167,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     ProcessSupervisorAccessRightFlagsEnum saiAccessRights;
 
                     if (pageController.IsDelegationMode)
-                        saiAccessRights = ((WorkflowUserIdentity)pageController.DelegatedUserIdentity).GetProcessSupervisorAccessRights(lngProcessDefinitionId);
+                        saiAccessRights = (ProcessSupervisorAccessRightFlagsEnum)((WorkflowUserIdentity)pageController.DelegatedUserIdentity).GetProcessSupervisorAccessRights(lngProcessDefinitionId);
                     else
-                        saiAccessRights = pageController.CurrentUserIdentity.GetProcessSupervisorAccessRights(lngProcessDefinitionId);
+                        saiAccessRights = (ProcessSupervisorAccessRightFlagsEnum)pageController.CurrentUserIdentity.GetProcessSupervisorAccessRights(lngProcessDefinitionId);
 
                     blnAuthorizedUser = saiAccessRights > 0;
                 }
