@@ -8,6 +8,7 @@ using Selnotec.My.Text;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 
 namespace Selnotec.Workflow.Web.UI.Portal
