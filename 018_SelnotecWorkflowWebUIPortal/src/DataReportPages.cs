@@ -692,7 +692,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     // if a process is selected, get it's ID
                     if (!string.IsNullOrEmpty(searchFilterProcessName))
                     {
-                        ProcessesManager processesManager = new ProcessesManager(pageController.Settings, null);
+                        Selnotec.Workflow.Engine.ProcessesManager processesManager = new Selnotec.Workflow.Engine.ProcessesManager(pageController.Settings, null);
                         supervisedProcessIds = processesManager.GetProcessIdList(searchFilterProcessName, (searchFilterProcessVersion != "ALL") ? Convert.ToInt32(searchFilterProcessVersion) : (int?)null);
                     }
                     else
