@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.Hosting;
+
+namespace Selnotec.Tests.WebUI {
+	/// <summary>
+	/// A copy of the site (web/) in a temporary folder whose bin holds the test assemblies, run by
+	/// ASP.NET in its own application domain; requests go through HttpRuntime as under the web server.
+	/// </summary>
+	public sealed class WebSite {
+		private readonly Host host;
+		public readonly string PhysicalPath;
+
+		public WebSite(Func<string, string> editConfig, params Type[] pages) {
+			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "web"));
+			PhysicalPath = Path.Combine(Path.GetTempPath(), "selnotec-site-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(PhysicalPath, "bin"));
+			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+				File.Copy(file, Path.Combine(PhysicalPath, "bin", Path.GetFileName(file)));
+			foreach (string file in Directory.GetFiles(Path.Combine(web, "App_Data"), "*", SearchOption.AllDirectories)) {
+				string copy = PhysicalPath + file.Substring(web.Length);
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			foreach (string page in new[] { "chartrender.aspx", "ChartRender.aspx" })
+				File.Copy(Path.Combine(web, page), Path.Combine(PhysicalPath, page));
+			foreach (Type page in pages)
+				File.WriteAllText(Path.Combine(PhysicalPath, page.Name + ".aspx"),
+					"<%@ Page Language=\"C#\" AutoEventWireup=\"false\" Inherits=\"" + page.FullName + "\" %>");
+			File.WriteAllText(Path.Combine(PhysicalPath, "web.config"), editConfig(File.ReadAllText(Path.Combine(web, "web.config"))
+				.Replace("Data Source=127.0.0.1,3307;Initial Catalog=SELNOTEC;User ID=selnotec;Password=selnotec", TestDatabase.ConnectionString)));
+			host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", PhysicalPath);
+		}
+
+		public Response Get(string page, string query = "", string user = null) {
+			return host.Process(page, query, null, user);
+		}
+
+		public Response Post(string page, IDictionary<string, string> form) {
+			var body = new StringBuilder();
+			foreach (var field in form)
+				body.Append(body.Length > 0 ? "&" : "").Append(field.Key).Append('=').Append(HttpUtility.UrlEncode(field.Value));
+			return host.Process(page, "", body.ToString(), null);
+		}
+
+		public void Delete() {
+			AppDomain.Unload(host.Domain);
+			Directory.Delete(PhysicalPath, true);
+		}
+
+		[Serializable]
+		public sealed class Response {
+			public int Status;
+			public string ContentType;
+			public byte[] Body;
+			public string Text => Encoding.UTF8.GetString(Body);
+		}
+
+		/// <summary>Runs in the site's application domain.</summary>
+		public sealed class Host : MarshalByRefObject {
+			public AppDomain Domain => AppDomain.CurrentDomain;
+
+			public Response Process(string page, string query, string form, string user) {
+				var request = new Request(page, query, form, user);
+				// On a thread of its own, as under the web server: Response.End aborts the thread that runs the page.
+				new Thread(() => HttpRuntime.ProcessRequest(request)).Start();
+				request.Done.WaitOne(TimeSpan.FromMinutes(2));
+				return new Response { Status = request.Status, ContentType = request.ContentType, Body = request.Output.ToArray() };
+			}
+		}
+
+		private sealed class Request : SimpleWorkerRequest {
+			private readonly byte[] form;
+			private readonly string user;
+			public readonly MemoryStream Output = new MemoryStream();
+			public readonly ManualResetEvent Done = new ManualResetEvent(false);
+			public int Status;
+			public string ContentType;
+
+			public Request(string page, string query, string form, string user) : base(page, query, TextWriter.Null) {
+				this.form = form == null ? null : Encoding.UTF8.GetBytes(form);
+				this.user = user;
+			}
+
+			public override string GetHttpVerbName() => form == null ? "GET" : "POST";
+			public override byte[] GetPreloadedEntityBody() => form;
+			public override bool IsEntireEntityBodyIsPreloaded() => true;
+
+			public override string GetKnownRequestHeader(int index) {
+				if (form != null && index == HeaderContentType) return "application/x-www-form-urlencoded";
+				if (form != null && index == HeaderContentLength) return form.Length.ToString();
+				if (user != null && index == HeaderAuthorization)
+					return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
+				return base.GetKnownRequestHeader(index);
+			}
+
+			public override void SendStatus(int statusCode, string statusDescription) => Status = statusCode;
+
+			public override void SendKnownResponseHeader(int index, string value) {
+				if (index == HeaderContentType) ContentType = value;
+			}
+
+			public override void SendResponseFromMemory(byte[] data, int length) => Output.Write(data, 0, length);
+			public override void EndOfRequest() => Done.Set();
+		}
+	}
+}
