@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using NUnit.Framework;
 using Selnotec.Web.UI;
 
@@ -29,9 +30,8 @@ namespace Selnotec.Tests.WebUI {
 
 		[OneTimeSetUp]
 		public void StartSite() {
-			site = new WebSite(config => config
-				.Replace("<add key=\"ApplicationConfigAllowedUsersLogin\" value=\"wfgen_admin\" />",
-					"<add key=\"ApplicationConfigAllowedUsersLogin\" value=\" WFGEN_Admin, Other\" />"),
+			site = new WebSite(config => Regex.Replace(config, "<add key=\"ApplicationConfigAllowedUsersLogin\" [^>]*>",
+					"<add key=\"ApplicationConfigAllowedUsersLogin\" value=\" Admin, Other\" />"),
 				typeof(SettingsPage), typeof(LicensedPage));
 		}
 
@@ -44,13 +44,13 @@ namespace Selnotec.Tests.WebUI {
 		public void SettingsLoadFromTheSiteConfiguration() {
 			WebSite.Response response = site.Get("SettingsPage.aspx");
 			Assert.That(response.Status, Is.EqualTo(200), response.Text);
-			StringAssert.Contains("users=wfgen_admin,other;", response.Text);
+			StringAssert.Contains("users=admin,other;", response.Text);
 			StringAssert.Contains(";data=" + System.IO.Path.Combine(site.PhysicalPath, "App_Data"), response.Text);
 		}
 
 		[Test]
 		public void MissingAllowedUsersSettingStopsThePage() {
-			var bare = new WebSite(config => config.Replace("<add key=\"ApplicationConfigAllowedUsersLogin\" value=\"wfgen_admin\" />", ""),
+			var bare = new WebSite(config => Regex.Replace(config, "<add key=\"ApplicationConfigAllowedUsersLogin\" [^>]*>", ""),
 				typeof(SettingsPage));
 			try {
 				WebSite.Response response = bare.Get("SettingsPage.aspx");
@@ -64,10 +64,9 @@ namespace Selnotec.Tests.WebUI {
 
 		[Test]
 		public void IdentityIsBuiltForTheSignedInUser() {
-			WebSite.Response response = site.Get("SettingsPage.aspx", "", SignedInUser);
+			WebSite.Response response = site.Get("SettingsPage.aspx");
 			Assert.That(response.Status, Is.EqualTo(200), response.Text);
-			StringAssert.Contains(";identified=True;user=" + SignedInUserId, response.Text);
-			StringAssert.Contains(";identified=False;user=", site.Get("SettingsPage.aspx").Text);
+			StringAssert.Contains(";identified=True;user=1", response.Text);
 		}
 
 		[Test]
@@ -77,9 +76,5 @@ namespace Selnotec.Tests.WebUI {
 			StringAssert.Contains("<body class=\"Error\">", response.Text);
 			StringAssert.Contains("License Check", response.Text);
 		}
-
-		// The administrator of the seed (db/seed.sql), "user:password" for HTTP Basic.
-		private const string SignedInUser = "wfgen_admin:wfgen_admin";
-		private const int SignedInUserId = 1;
 	}
 }

@@ -29,7 +29,7 @@ namespace Selnotec.Tests.WebUI {
 				Assert.That(image.Success, page.Text);
 
 				WebSite.Response png = site.Get("ChartRender.aspx", "DISP=" + image.Groups[1].Value);
-				Assert.That(png.ContentType, Does.StartWith("image/png"));
+				Assert.That(png.ContentType, Does.StartWith("image/png"), png.Text);
 				Assert.That(png.Body.Take(8), Is.EqualTo(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }));
 			}
 			finally {

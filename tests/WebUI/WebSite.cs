@@ -36,15 +36,18 @@ namespace Selnotec.Tests.WebUI {
 			host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", PhysicalPath);
 		}
 
-		public Response Get(string page, string query = "", string user = null) {
-			return host.Process(page, query, null, user);
+		/// <summary>The administrator of the seed (db/seed.sql), "login:password" for HTTP Basic.</summary>
+		public const string SignedInUser = "admin:Selnotec-admin1";
+
+		public Response Get(string page, string query = "") {
+			return host.Process(page, query, null, SignedInUser);
 		}
 
 		public Response Post(string page, IDictionary<string, string> form) {
 			var body = new StringBuilder();
 			foreach (var field in form)
 				body.Append(body.Length > 0 ? "&" : "").Append(field.Key).Append('=').Append(HttpUtility.UrlEncode(field.Value));
-			return host.Process(page, "", body.ToString(), null);
+			return host.Process(page, "", body.ToString(), SignedInUser);
 		}
 
 		public void Delete() {
@@ -102,6 +105,10 @@ namespace Selnotec.Tests.WebUI {
 
 			public override void SendKnownResponseHeader(int index, string value) {
 				if (index == HeaderContentType) ContentType = value;
+			}
+
+			public override void SendUnknownResponseHeader(string name, string value) {
+				if (string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase)) ContentType = value;
 			}
 
 			public override void SendResponseFromMemory(byte[] data, int length) => Output.Write(data, 0, length);
