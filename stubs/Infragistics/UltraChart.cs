@@ -58,7 +58,7 @@ namespace Infragistics.WebUI.UltraWebChart
 						}
 					}
 				}
-				bitmap.Save(path, format);
+				using (var file = new System.IO.FileStream(path, System.IO.FileMode.Create)) bitmap.Save(file, format);
 			}
 		}
 	}
