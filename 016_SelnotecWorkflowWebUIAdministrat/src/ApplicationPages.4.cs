@@ -3,7 +3,6 @@ using Selnotec.My.Data;
 using Selnotec.My.Text;
 using Selnotec.Security;
 using Selnotec.Web.UI;
-using Selnotec.Web.UI.Code.Objects;
 using System;
 using System.Data;
 using System.Web;

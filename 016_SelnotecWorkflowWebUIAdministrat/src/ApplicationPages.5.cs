@@ -10,18 +10,13 @@ using System.Reflection;
 
 using Selnotec.Web.UI;
 using Selnotec.Web.Services;
-using Selnotec.My.Web;
-using Selnotec.My.Compatibility.VisualBasic;
 using Selnotec.My.Convertion;
 using Selnotec.My.Data;
-using Selnotec.My.Runtime;
 using Selnotec.My.Security;
-using Selnotec.My.Services;
 
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Web.Services;
 
-using Selnotec.My.Application;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

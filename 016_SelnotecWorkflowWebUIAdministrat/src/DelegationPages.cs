@@ -12,7 +12,6 @@ using Selnotec.Workflow.Engine;
 using Selnotec.My.Data ;
 using Selnotec.My.Collections;
 using Selnotec.My.Text ;
-using Selnotec.My.Web;
 using Selnotec.My.Convertion;
 
 namespace Selnotec.Workflow.Web.UI.Administration

@@ -16,9 +16,7 @@ using Selnotec.Workflow.Directories;
 using Processes = Selnotec.Workflow.Processes;
 using Workflow = Selnotec.Workflow;
 using WorkflowDesign = Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Engine.Runtime;
 
-using Selnotec.Workflow.Directories.Synchronization;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

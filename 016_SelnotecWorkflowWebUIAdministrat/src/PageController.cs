@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.Configuration;
 using Selnotec.My.Globalization;
 using Selnotec.Web.UI;
-using Selnotec.Web.UI.Controls;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;

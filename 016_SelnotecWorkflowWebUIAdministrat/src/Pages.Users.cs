@@ -17,7 +17,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// <summary>
 	/// Handles pages relative to users accounts management.
 	/// </summary>
-	public class UserPages
+	public partial class UserPages
 	{
 		public static void Save( PageController pageController )
 		{

@@ -3,7 +3,6 @@ using System.Web;
 using System.Collections;
 using System.Data;
 using Selnotec.My;
-using Selnotec.My.Web;
 using Selnotec.My.Data;
 using Selnotec.My.Collections;
 using Selnotec.My.Convertion;
@@ -12,7 +11,6 @@ using Selnotec.Web.UI;
 using Selnotec.Security;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Processes.Design;
-using Interfaces=Selnotec.My.Interfaces;
 
 namespace Selnotec.Workflow.Web.UI.Administration 
 {

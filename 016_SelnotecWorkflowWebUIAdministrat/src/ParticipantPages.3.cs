@@ -17,7 +17,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// <summary>
 	/// Provides static methods that generate workflow map administration's pages for workflow participant entities.
 	/// </summary>
-	public class ParticipantPages
+	public partial class ParticipantPages
 	{
         /// <summary>
         /// Generates the group selection form for a participant.

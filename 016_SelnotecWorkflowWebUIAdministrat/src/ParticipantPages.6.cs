@@ -1,5 +1,4 @@
 using System;
-using Selnotec.My.ErrorManagement;
 using Selnotec.My.Collections;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.My.Convertion;

@@ -1,7 +1,5 @@
 using System;
-using Selnotec.My.NetFramework;
 using Selnotec.My.Data;
-using Selnotec.My.Shared;
 using Selnotec.My.Text;
 using Selnotec.Web.UI;
 using System.Data;

@@ -6,7 +6,6 @@ using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Web.UI.Common;
 using System;
 using System.Collections;
 using System.Data;

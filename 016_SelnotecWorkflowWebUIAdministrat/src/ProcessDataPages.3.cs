@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Net.Mail;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Common;
-using Selnotec.Workflow.Common.Directory;
 using Selnotec.My;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.Directories;
-using Selnotec.Data;
 using Selnotec.Web.UI;
 namespace Selnotec.Workflow.Web.UI.Administration
 {

@@ -6,7 +6,6 @@ using System.Web;
 using Selnotec.My.Collections;
 using Selnotec.My.Convertion;
 using Selnotec.My.Data;
-using Selnotec.My.Web;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;

@@ -24,7 +24,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// markup, but it branches on read-only mode, add or edit mode, the data type, and whether the
 	/// process is a subflow.
 	/// </summary>
-	public class ProcessDataPages
+	public partial class ProcessDataPages
 	{
 		/// <summary>
 		/// Writes the whole page through pageController in one pass. It returns early after writing

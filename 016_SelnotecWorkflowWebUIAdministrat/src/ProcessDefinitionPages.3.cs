@@ -4,16 +4,12 @@ using System.IO;
 using System.Collections;
 using System.Configuration;
 
-using Selnotec.Repository.Folders;
 using Selnotec.Web.UI;
 using Selnotec.Workflow;
-using Selnotec.Workflow.UserProfiles;
 using Selnotec.Workflow.Processes;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Web.UI.WebControls;
 using Selnotec.Workflow.Engine;
 
-using Container = Selnotec.Security.Container;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

@@ -7,8 +7,6 @@ using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Selnotec.My;
 using Selnotec.My.Data;
-using Selnotec.My.Generator.Data;
-using Selnotec.My.DataEngineV2;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Engine;

@@ -5,7 +5,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
   using System.Data;
   using System.Web;
   using Selnotec.My.Data;
-  using Selnotec.My.Exceptions;
   using Selnotec.My.Text;
   using Selnotec.Security;
   using Selnotec.Web.UI;

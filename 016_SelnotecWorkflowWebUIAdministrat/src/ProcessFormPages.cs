@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using System.Xml.XPath;
 using System.Resources;
-using Selnotec.Workflow.SecurityManager;
 using Selnotec.Web.UI;
 using HtmlAgilityPack;
 

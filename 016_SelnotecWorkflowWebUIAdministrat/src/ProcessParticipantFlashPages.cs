@@ -10,7 +10,7 @@ using System.Configuration;
 using System.Data;
 namespace Selnotec.Workflow.Web.UI.Administration
 {
-	public class ProcessParticipantFlashPages
+	public partial class ProcessParticipantFlashPages
 	{
 		public static void Save(PageController pageController)
 		{

@@ -8,7 +8,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     using System.Collections;
     using System.Data;
 
-    public class ProcessParticipantPages
+    public partial class ProcessParticipantPages
     {
         /// <summary>
         /// Builds one text listing everything linked to a participant for one category, joined by

@@ -11,18 +11,12 @@ using Selnotec.My;
 using Selnotec.My.Collections;
 using Selnotec.My.Configuration;
 using Selnotec.My.Data;
-using Selnotec.My.Deployment;
 using Selnotec.My.Text;
-using Selnotec.My.Web.UI;
 using Selnotec.Security;
-using Selnotec.Web.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Engine.Loader;
-using Selnotec.Workflow.Management;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Services;
 using Selnotec.Workflow.Web.Services;
 using Selnotec.Directories.Synchronization;
 using Newtonsoft.Json;
@@ -35,7 +29,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     /// static and take the page controller, which supplies request parameters, labels, the current
     /// identity and the response writer.
     /// </summary>
-    public class ProcessParticipantPages
+    public partial class ProcessParticipantPages
     {
         /// <summary>
         /// Selects users with the specified 

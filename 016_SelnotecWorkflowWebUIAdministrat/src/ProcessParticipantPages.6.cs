@@ -12,13 +12,10 @@ using System.Web.UI.HtmlControls;
 using Selnotec;
 using Selnotec.Security;
 using Selnotec.Workflow;
-using Selnotec.Workflow.Engine.Messaging.Design;
 using Selnotec.Workflow.Processes;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Directories.Design;
-using Selnotec.Workflow.Directories.Runtime;
 using Selnotec.Workflow.Security;
 using Selnotec.Web.UI;
 using Selnotec.My;
@@ -33,7 +30,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     /// <summary>
     /// Server-side page handlers for editing a process participant's group mappings and settings.
     /// </summary>
-    public class ProcessParticipantPages
+    public partial class ProcessParticipantPages
     {
         /// <summary>
         /// Renders the group selection dialog, or saves the participant when SAVE_REQUEST is

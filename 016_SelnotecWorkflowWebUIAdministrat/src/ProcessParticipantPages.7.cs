@@ -12,7 +12,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
   using Selnotec.My.Text;
   using Selnotec.My.Convertion;
 
-  public class ProcessParticipantPages
+  public partial class ProcessParticipantPages
   {
 	  public static void SaveInlineDescription(PageController pageController)
 		{

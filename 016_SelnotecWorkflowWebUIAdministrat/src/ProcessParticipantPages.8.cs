@@ -25,7 +25,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	public partial class ProcessParticipantPages
 
 	{
-		static string processStatusId;
 		/// <summary>
 		/// Writes the end of the head and the page header: the locator, the title with version, the
 		/// tabs, the options and the hidden forms. The scripts in this header submit these forms by

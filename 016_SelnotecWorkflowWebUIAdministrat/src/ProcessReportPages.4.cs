@@ -20,11 +20,8 @@ using Selnotec.My;
 using Selnotec;
 using Selnotec.My.Data;
 using Selnotec.My.Diagnostics;
-using Selnotec.My.Xml;
 using Selnotec.Security;
-using Selnotec.Configuration;
 using Selnotec.Directories;
-using Selnotec.Custom;
 using Selnotec.Web.UI;
 using Selnotec.Workflow;
 using Selnotec.Workflow.Engine;
@@ -38,12 +35,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
 {
     public partial class ProcessReportPages
     {
-        /// <summary>
-        /// linkId and tableId pair each item's heading link with its details table. Both are built
-        /// from the counters as "LINK_n" and "TABLE_n".
-        /// </summary>
-        private static string linkId;
-        private static string tableId;
         /// <summary>
         /// These counters are static, so their values carry over between calls. They rise by one
         /// after each item, which keeps ids distinct within one page.

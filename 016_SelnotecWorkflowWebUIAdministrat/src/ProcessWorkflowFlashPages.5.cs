@@ -17,7 +17,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     /// <summary>
     /// This class emits the HTML and script for the activity edit dialog of the process designer.
     /// </summary>
-    public class ProcessWorkflowFlashPages
+    public partial class ProcessWorkflowFlashPages
     {
         #region Private methods
 

@@ -17,7 +17,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// writes the HTML response directly, including scripts that drive the opener window or the
 	/// parent canvas.
 	/// </summary>
-	public class ProcessWorkflowFlashPages
+	public partial class ProcessWorkflowFlashPages
 	{
 		/// <summary>
 		/// Every exit path, whether it finishes normally or returns early after an error, must

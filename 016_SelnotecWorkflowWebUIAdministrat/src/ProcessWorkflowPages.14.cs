@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Selnotec;
 using Selnotec.My.Data;
 using Selnotec.My.Security;
-using Selnotec.My.XtcEx;
 using Selnotec.Security;
 using Selnotec.Web.Services;
 using Selnotec.Web.UI;
@@ -15,15 +14,11 @@ using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Settings;
 using Selnotec.Workflow.Web.Services;
-using Selnotec.Workflow.Web.UI.DirectoriesEdition;
-using Selnotec.Workflow.Web.UI.Processes;
-using Selnotec.Workflow.Web.UI.Reporting;
 using Newtonsoft.Json;
 
 namespace Selnotec.Workflow.Web.UI.Administration {
-    public class ProcessWorkflowPages {
+    public partial class ProcessWorkflowPages {
         /// <summary>
         /// Prepare to send the XPDL of the process workflow and its activities/transitions content for the GraphvizPanel.
         /// </summary>

@@ -19,7 +19,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// <summary>
 	/// Page de gestion d'un processus
 	/// </summary>
-	public class ProcessWorkflowPages
+	public partial class ProcessWorkflowPages
 	{
 		public static void ShowFormCondition(PageController pageController)
 		{

@@ -10,14 +10,9 @@ using Selnotec.Security;
 using System.Collections;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Report;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Security.Identities;
-using Selnotec.Workflow.Processes.Design.Enums;
-using Selnotec.Workflow.Directories.Helper.Enums;
 using System.Web.UI;
-using Selnotec.Workflow.Security.Extensions;
 #endregion
 
 namespace Selnotec.Workflow.Web.UI.Administration {

@@ -2,9 +2,7 @@ using System;
 
 using Selnotec.Web.UI;
 using Selnotec.My.Data;
-using Selnotec.My.Html;
 using Selnotec.My.Text;
-using Selnotec.My.Math;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;

@@ -10,10 +10,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
 {
   public partial class ProcessWorkflowPages
   {
-    private static readonly int
-      WinActivityWidth,
-      WinActivityHeight;
-
     #region "show form"
 
     public static void ShowFormTypes(PageController pageController)
@@ -82,9 +78,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
       pageController.Write("}");
       pageController.Write("function add() {");
       pageController.Write("	if (verif()) {");
-      // WinActivityWidth and WinActivityHeight are static readonly fields that are never assigned
-      // in this code, so they keep the int default of 0. The dialog is therefore resized to 0 by
-      // 62 before the form posts into the WinActivity target.
       pageController.Write("    var xCoord = " + WinActivityWidth + ";");
       pageController.Write("    var yCoord = " + (WinActivityHeight + 62) + ";");
       pageController.Write("    window.parent.$WFD_ACTIVITY.dialog('option', 'width', xCoord);");

@@ -13,9 +13,6 @@ using Selnotec.Web.UI;
 using Selnotec.My.Data;
 using Selnotec.My.Globalization;
 using Selnotec.My.Security;
-using Selnotec.My.Security.Design;
-using Selnotec.My.Security.Runtime;
-using Selnotec.My.Security.Management;
 
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;

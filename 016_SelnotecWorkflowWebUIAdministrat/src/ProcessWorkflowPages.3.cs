@@ -6,12 +6,9 @@ using System.Data;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.My.Text;
-using Selnotec.My.Xml;
-using Selnotec.My.Web.Security;
 using Selnotec.Workflow;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Web.Security;
 using Selnotec.Web.UI;
 
 

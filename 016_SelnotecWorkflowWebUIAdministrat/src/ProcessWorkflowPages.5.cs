@@ -1,9 +1,7 @@
 using Selnotec.Web.UI;
 using Selnotec.My;
 using Selnotec.My.Data;
-using Selnotec.My.Data.Schema;
 using Selnotec.My.Collections;
-using Selnotec.My.Web;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
 using System;
@@ -13,7 +11,7 @@ using System.Web;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {
-    public class ProcessWorkflowPages
+    public partial class ProcessWorkflowPages
     {       
         #region Public Static Methods
 

@@ -13,7 +13,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
     using Selnotec.My.Data;
     using Selnotec.My.Collections;
     using Selnotec.My.Text;
-    using Selnotec.Workflow.Application.Common;
 	using Selnotec.Workflow.Processes.Design;
 	using Selnotec.Workflow.Engine;
 	#endregion

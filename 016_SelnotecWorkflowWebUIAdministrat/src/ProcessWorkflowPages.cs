@@ -8,7 +8,6 @@ using System.Xml;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.Web.UI;
-using Selnotec.Web.UI.WebControls;
 using Selnotec.Workflow;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;

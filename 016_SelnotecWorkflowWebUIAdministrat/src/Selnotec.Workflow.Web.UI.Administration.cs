@@ -9,10 +9,5 @@ namespace Selnotec.Workflow.Web.UI.Administration
 {
     public partial class ProcessReportPages
     {
-        /// <summary>
-        /// Static, so one value is shared by every page instance and request.
-        /// </summary>
-        private static string linkId;
-        private static string tableId;
     }
 }

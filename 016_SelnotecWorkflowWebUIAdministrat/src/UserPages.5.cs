@@ -1,6 +1,5 @@
 using System.Web.UI;
 
-using Selnotec.Web.UI.WebControls;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow;

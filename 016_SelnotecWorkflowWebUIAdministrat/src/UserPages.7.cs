@@ -18,7 +18,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	/// <summary>
 	/// Static management form for the groups assigned to a specified user.
 	/// </summary>
-	public class UserPages
+	public partial class UserPages
 	{
 
 		/// <summary>
