@@ -235,17 +235,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
 									// shown as an alert while the loop carries on.
 									if (strID_APP_TYPE.Equals("WEBSERVICE") & bUPDATE)
 									{
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + k.ToString() + ".wsdl";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".wsdl";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											File.Delete(strTemporaryProxyFilePath);
 										}
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + k.ToString() + ".cs";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".cs";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											File.Delete(strTemporaryProxyFilePath);
 										}
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + k.ToString() + ".dll";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".dll";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											try
@@ -297,7 +297,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				{
 					// The check compares the saved WSDL of the latest proxy version with the one
 					// now served at the URL, using the posted credentials.
-					bI = Selnotec.Web.Services.DynamicProxy.IsWsdlChanged(pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + nID_APPLICATION.ToString() + "_" + GetLatestProxyVersion(nID_APPLICATION, pageController).ToString() + ".wsdl", strWSDL_URL, strUSERNAME, strPASSWORD);
+					bI = Selnotec.Web.Services.DynamicProxy.IsWsdlChanged(pageController.ApplicationWebServicesProxiesPath + "/WebService_" + nID_APPLICATION.ToString() + "_" + GetLatestProxyVersion(nID_APPLICATION, pageController).ToString() + ".wsdl", strWSDL_URL, strUSERNAME, strPASSWORD);
 				}
 				catch (Exception exc)
 				{
@@ -453,7 +453,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							// the same number, so a new web service never reuses a proxy file left
 							// behind by a deleted application. For example, if ID 12 is proposed
 							// and WebService_12.dll exists, 13 is tried next.
-							while (File.Exists(pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + datarow["ID_APPLICATION"]?.ToString() + ".dll"))
+							while (File.Exists(pageController.ApplicationWebServicesProxiesPath + "/WebService_" + datarow["ID_APPLICATION"]?.ToString() + ".dll"))
 							{
 								datarow["ID_APPLICATION"] = Convert.ToInt32(datarow["ID_APPLICATION"]) + 1;
 							}
@@ -578,7 +578,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							// and .wsdl, .cs and .dll are appended to it. The edit branch reads
 							// parameters from the .dll under this name, so creation and edit must
 							// build it the same way.
-							string strProxyBasePath = pageController.ApplicationWebServicesProxiesPath + "\\WebService_" + datarow["ID_APPLICATION"]?.ToString() + "_" + GetLatestProxyVersion(nID_APPLICATION, pageController).ToString();
+							string strProxyBasePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + datarow["ID_APPLICATION"]?.ToString() + "_" + GetLatestProxyVersion(nID_APPLICATION, pageController).ToString();
 							if (bDELETION)
 							{
 								// Creation

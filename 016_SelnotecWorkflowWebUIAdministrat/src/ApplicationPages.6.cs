@@ -60,7 +60,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			// overwritten. For example, application 12 with latest version 3 produces the base
 			// name WebService_12_4, which becomes WebService_12_4.wsdl, .cs and .dll.
 			int version = GetLatestProxyVersion(idApplication, pageController) + 1;
-			string proxyFileFullName = pageController.ApplicationWebServicesProxiesPath + @"\WebService_" + idApplication.ToString() + "_" + version.ToString();
+			string proxyFileFullName = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + idApplication.ToString() + "_" + version.ToString();
 			
 			// Regeneration goes on only when the application is linked to a process activity.
 			// Otherwise an error is shown and nothing is written to disk.

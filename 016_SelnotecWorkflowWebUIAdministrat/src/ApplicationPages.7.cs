@@ -748,7 +748,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
               if (isWebServices)
               {
                 string proxyDefaultDLLName =
-                  ((AbstractPageController)pageController).ApplicationWebServicesProxiesPath + "\\"
+                  ((AbstractPageController)pageController).ApplicationWebServicesProxiesPath + "/"
                   + "WebService_" + selectedApplicationId
                   + "_" + GetLatestProxyVersion(selectedApplicationId, pageController);
 

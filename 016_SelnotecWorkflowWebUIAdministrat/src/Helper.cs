@@ -28,7 +28,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
             // retrieve the navigation menu depending on the current culture
             // first, check if a custom menu file exists for the specific culture
-            String filePath = pageController.ApplicationDataPath + "\\CustomMenus\\admin." + 
+            String filePath = pageController.ApplicationDataPath + "/CustomMenus/admin." + 
                 System.Threading.Thread.CurrentThread.CurrentUICulture.Name + ".xml";
             // The culture-specific file, for example "admin.fr-FR.xml", is preferred. The plain
             // "admin.xml" is used only when that file is missing. Null is returned when neither
@@ -36,7 +36,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             if (!File.Exists(filePath))
             {
                 // the file does not exist, try to get the default file
-                filePath = pageController.ApplicationDataPath + "\\CustomMenus\\admin.xml";
+                filePath = pageController.ApplicationDataPath + "/CustomMenus/admin.xml";
                 if (!File.Exists(filePath)) 
                 {
                     // no custom menu has been defined for this user
@@ -743,7 +743,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                             // current UTC time used if the date is missing.
                             string dataFilePhysicalPath = new WorkflowDataManager(pageController.Settings, null).
                                 CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(xpdlNewRowWFDATASET, "DATE_CREATION", DateTime.UtcNow), false)
-                                + "\\" + fileName;
+                                + "/" + fileName;
                             File.WriteAllText(dataFilePhysicalPath, dataSetValue, System.Text.Encoding.UTF8);
                             System.IO.FileInfo processDataFileInfo = new System.IO.FileInfo(dataFilePhysicalPath);
                             xpdlNewRowWFDATASET_VALUE["VALUE_FILE_SIZE"] = processDataFileInfo.Length;
@@ -772,7 +772,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         #region Process and form templates
         private static String BuildTemplatePathWithUserLanguage(PageController pageController, String relativePath)
         {
-            String templatePath = pageController.ApplicationDataPath + relativePath + "\\";
+            String templatePath = pageController.ApplicationDataPath + relativePath + "/";
 
             // The user's language folder is used when it exists. Otherwise the "En" folder is
             // used, without checking that it exists.
@@ -813,12 +813,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
             // The template file name comes from a localized label inside the "Default" folder. A
             // missing file makes ReadAllText throw.
-            return System.IO.File.ReadAllText(Helper.GetFormsTemplatePathWithUserLanguage(pageController) + "\\" + TemplateDefaultFolderName + "\\" + pageController.GetLabel("ProcessFormDesignDefaultTemplateName"), Encoding.UTF8);
+            return System.IO.File.ReadAllText(Helper.GetFormsTemplatePathWithUserLanguage(pageController) + "/" + TemplateDefaultFolderName + "/" + pageController.GetLabel("ProcessFormDesignDefaultTemplateName"), Encoding.UTF8);
         }
 
         public const string TemplateDefaultFolderName = "Default";
-        private const string TemplateProcessesRelativePath = "\\Templates\\Processes";
-        private const string TemplateFormsRelativePath = "\\Templates\\Forms";
+        private const string TemplateProcessesRelativePath = "/Templates/Processes";
+        private const string TemplateFormsRelativePath = "/Templates/Forms";
         private const string TemplateDefaultLanguageCode = "En";
         #endregion
         /// <summary>

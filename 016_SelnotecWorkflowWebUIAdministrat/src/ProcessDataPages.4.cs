@@ -573,7 +573,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                     if (DataAccess.GetStringFieldValue(drDataset, "STOREINDB", "N") == "Y")
                                         drNewValue["VALUE_FILE_CONTENT"] = Helper.StreamToByteArray(httpPostedFile.InputStream, 65536);
                                     else
-                                        httpPostedFile.SaveAs(wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "\\" + strFileName);
+                                        httpPostedFile.SaveAs(wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "/" + strFileName);
 
                                     drDataset["DATE_UPDATE"] = DateTime.UtcNow;
 
@@ -608,7 +608,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                     }
                                     else
                                     {
-                                        string filePath = wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "\\" + strFileName;
+                                        string filePath = wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "/" + strFileName;
                                         using (StreamWriter writer = new(filePath, false, Encoding.UTF8))
                                         {
                                             writer.Write(strDataEditor);

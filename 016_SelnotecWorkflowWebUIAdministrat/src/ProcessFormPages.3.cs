@@ -27,10 +27,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // false, so the request ends in the "does not exist" exception.
             switch (toolType) {
                 case "Section":
-                    formsTemplatePath = CombineToolFilePath(formsTemplatePath + "\\Custom\\sections\\", name);
+                    formsTemplatePath = CombineToolFilePath(formsTemplatePath + "/Custom/sections/", name);
                     break;
                 case "Field":
-                    formsTemplatePath = CombineToolFilePath(formsTemplatePath + "\\Custom\\fields\\", name);
+                    formsTemplatePath = CombineToolFilePath(formsTemplatePath + "/Custom/fields/", name);
                     break;
             }
 
@@ -56,12 +56,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
             string formTemplatePath = Helper.GetFormsTemplatePathWithUserLanguage(pageController);
             switch (toolType) {
                 case "Section":
-                    formsTemplatePathOld = CombineToolFilePath(formTemplatePath + "\\Custom\\sections\\", nameOld);
-                    formsTemplatePathNew = CombineToolFilePath(formTemplatePath + "\\Custom\\sections\\", nameNew);
+                    formsTemplatePathOld = CombineToolFilePath(formTemplatePath + "/Custom/sections/", nameOld);
+                    formsTemplatePathNew = CombineToolFilePath(formTemplatePath + "/Custom/sections/", nameNew);
                     break;
                 case "Field":
-                    formsTemplatePathOld = CombineToolFilePath(formTemplatePath + "\\Custom\\fields\\", nameOld);
-                    formsTemplatePathNew = CombineToolFilePath(formTemplatePath + "\\Custom\\fields\\", nameNew);
+                    formsTemplatePathOld = CombineToolFilePath(formTemplatePath + "/Custom/fields/", nameOld);
+                    formsTemplatePathNew = CombineToolFilePath(formTemplatePath + "/Custom/fields/", nameNew);
                     break;
             }
             // A TYPE other than Section or Field leaves both paths null, and File.Exists(null)
@@ -97,10 +97,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // tool is written there, with no subfolder.
             switch (toolType) {
                 case "Section":
-                    path += "\\Custom\\sections\\";
+                    path += "/Custom/sections/";
                     break;
                 case "Field":
-                    path += "\\Custom\\fields\\";
+                    path += "/Custom/fields/";
                     break;
             }
 
@@ -139,7 +139,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         /// <summary>
         /// Builds "&lt;folder&gt;&lt;name&gt;.txt" and returns it only when the full path stays
         /// inside the folder. The folder is expected to end with a separator, as the callers'
-        /// "\\Custom\\...\\" suffixes do.
+        /// "/Custom/.../" suffixes do.
         /// </summary>
         private static string CombineToolFilePath(string folder, string name) {
             string filePath = folder + name + ".txt";
@@ -261,7 +261,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         // The path of the generated page is "<webforms home>\<process
                         // name>\V<version>\<default file>", the same layout that CreateApplication
                         // writes below.
-                        string runtimePageFile = String.Format("{0}\\{1}\\V{2}\\{3}", pageController.Server.MapPath(WebformsHomePath), processName,
+                        string runtimePageFile = String.Format("{0}/{1}/V{2}/{3}", pageController.Server.MapPath(WebformsHomePath), processName,
                             processVersion, WebformsDefaultFilename);
                         if (File.Exists(runtimePageFile)) {
                             using (FileStream runtimePageFileStream = File.OpenRead(runtimePageFile)) {

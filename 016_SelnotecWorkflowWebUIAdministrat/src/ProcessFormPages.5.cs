@@ -39,7 +39,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             //GetDefault/WizardForm
             if (!string.IsNullOrEmpty(formTemplateName))
             {
-                string templateDir = Helper.GetFormsTemplatePathWithUserLanguage(pageController) + @"\Default\" + formTemplateName;
+                string templateDir = Helper.GetFormsTemplatePathWithUserLanguage(pageController) + "/Default/" + formTemplateName;
                 if (File.Exists(templateDir))
                 {
                     formContent = File.ReadAllText(templateDir, Encoding.UTF8);

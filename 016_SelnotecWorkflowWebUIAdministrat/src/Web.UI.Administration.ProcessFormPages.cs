@@ -302,9 +302,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
                 listForms.Add(dirInfo.Name, strFormPath);
 
-                if (System.IO.Directory.Exists(strFormPath + "\\css\\"))
+                if (System.IO.Directory.Exists(strFormPath + "/css/"))
                 {
-                    string[] myFiles = System.IO.Directory.GetFiles(strFormPath + "\\css\\", "*.css");
+                    string[] myFiles = System.IO.Directory.GetFiles(strFormPath + "/css/", "*.css");
 
                     // Folders without a css subfolder, or with an empty one, add no group. The
                     // folder is still recorded above for snippets.

@@ -111,7 +111,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     return;
                 }
 
-                string imagePackageFilename = Helper.GetProcessesTemplatePathWithUserLanguage(pageController) + "\\" + sProcessTemplateFolder + "\\" + sProcessTemplateFileName;
+                string imagePackageFilename = Helper.GetProcessesTemplatePathWithUserLanguage(pageController) + "/" + sProcessTemplateFolder + "/" + sProcessTemplateFileName;
                 if ((!File.Exists(imagePackageFilename)))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleProcessActivation"), "File not found: " + imagePackageFilename);
@@ -528,13 +528,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         {
                             string sPath = pageController.Server.MapPath("~/WfApps/WebForms");
 
-                            DirectoryInfo dirProcess = new DirectoryInfo(sPath + "\\" + sOldName);
+                            DirectoryInfo dirProcess = new DirectoryInfo(sPath + "/" + sOldName);
 
                             if ((dirProcess.Exists))
                             {
                                 try
                                 {
-                                    Selnotec.Workflow.Processes.Design.Helper.RenameDirectory(sPath + "\\" + sOldName, sPath + "\\" + sName);
+                                    Selnotec.Workflow.Processes.Design.Helper.RenameDirectory(sPath + "/" + sOldName, sPath + "/" + sName);
                                 }
                                 catch
                                 {
