@@ -5,6 +5,7 @@ using Selnotec.My.Data;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Web.UI;
+using ReportManager = Selnotec.Workflow.Directories.ReportManager;
 namespace Selnotec.Workflow.Web.UI.Administration
 {
   /// <summary>
