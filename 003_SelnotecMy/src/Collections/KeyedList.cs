@@ -11,7 +11,7 @@ namespace Selnotec.My.Collections {
 	/// A list of key/value pairs that keeps the order in which they were added, reachable by key or by position.
 	/// </summary>
 	[Serializable]
-	public class KeyedList : IEnumerable, IXmlSerializable {
+	public class KeyedList : IDictionary, IXmlSerializable {
 		#region Fields
 		private readonly List<object> keys = new List<object>();
 		private readonly List<object> values = new List<object>();
@@ -148,6 +148,47 @@ namespace Selnotec.My.Collections {
 		public IEnumerator GetEnumerator() {
 			for (int i = 0; i < this.keys.Count; i++) {
 				yield return new DictionaryEntry(this.keys[i], this.values[i]);
+			}
+		}
+		#endregion
+
+		#region IDictionary
+		// Pages hand a KeyedList wherever a dictionary is asked for (select options and the like).
+		ICollection IDictionary.Keys {
+			get { return this.Keys; }
+		}
+
+		ICollection IDictionary.Values {
+			get { return this.Values; }
+		}
+
+		bool IDictionary.IsReadOnly {
+			get { return false; }
+		}
+
+		bool IDictionary.IsFixedSize {
+			get { return false; }
+		}
+
+		object ICollection.SyncRoot {
+			get { return this.keys; }
+		}
+
+		bool ICollection.IsSynchronized {
+			get { return false; }
+		}
+
+		IDictionaryEnumerator IDictionary.GetEnumerator() {
+			var entries = new System.Collections.Specialized.OrderedDictionary();
+			for (int i = 0; i < this.keys.Count; i++) {
+				entries.Add(this.keys[i], this.values[i]);
+			}
+			return entries.GetEnumerator();
+		}
+
+		void ICollection.CopyTo(Array array, int index) {
+			for (int i = 0; i < this.keys.Count; i++) {
+				array.SetValue(new DictionaryEntry(this.keys[i], this.values[i]), index + i);
 			}
 		}
 		#endregion
