@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
+using Selnotec.My.Security;
 using Selnotec.My.Text;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
@@ -247,6 +248,101 @@ namespace Selnotec.Workflow.Processes.Runtime
         public bool IsProcessInstanceExists(int processInstanceId)
         {
             return Count("FROM WFPROCESS_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST", new Hashtable { { "@ID_PROCESS_INST", processInstanceId } }) > 0;
+        }
+
+        #endregion
+
+        #region User settings
+
+        /// <summary>
+        /// True when the directory keeps its users' passwords itself (AUTH = 'Y').
+        /// </summary>
+        public bool IsPasswordManagedByWfgen(int directoryId)
+        {
+            var parameters = new Hashtable { { "@ID_DIRECTORY", directoryId } };
+            return Convert.ToString(dataAccess.ExecuteScalar("SELECT AUTH FROM DIRECTORY WHERE ID_DIRECTORY=@ID_DIRECTORY", parameters)) == "Y";
+        }
+
+        /// <summary>
+        /// Saves the user's own settings: the language when given, the time zone when positive and,
+        /// when a new password is given, the password once the old one is verified. The password
+        /// is hashed as passwordManagementMode says (OWH, OWH_FIPS, else MD5). Returns a
+        /// SaveUserSettingsReturnCode.
+        /// </summary>
+        public int SaveUserSettings(int userId, int timeZoneId, string oldPassword, string newPassword, string language, string passwordManagementMode, int minPasswordLength)
+        {
+            var parameters = new Hashtable { { "@ID_USER", userId } };
+            if (!string.IsNullOrEmpty(language))
+            {
+                try
+                {
+                    parameters["@LANGUAGE"] = language;
+                    dataAccess.ExecuteNonQuery("UPDATE USERS SET LANGUAGE=@LANGUAGE WHERE ID_USER=@ID_USER", parameters);
+                }
+                catch (Exception)
+                {
+                    return (int)SaveUserSettingsReturnCode.ErrorUpdatingLanguage;
+                }
+            }
+            if (timeZoneId > 0)
+            {
+                try
+                {
+                    parameters["@ID_TIMEZONE"] = timeZoneId;
+                    dataAccess.ExecuteNonQuery("UPDATE USERS SET ID_TIMEZONE=@ID_TIMEZONE WHERE ID_USER=@ID_USER", parameters);
+                }
+                catch (Exception)
+                {
+                    return (int)SaveUserSettingsReturnCode.ErrorUpdatingTimezone;
+                }
+            }
+            if (string.IsNullOrEmpty(newPassword))
+            {
+                return (int)SaveUserSettingsReturnCode.Success;
+            }
+            if (newPassword.Length < minPasswordLength)
+            {
+                return (int)SaveUserSettingsReturnCode.NewPasswordIsTooShort;
+            }
+            try
+            {
+                DataSet user = dataAccess.ExecuteQuery("SELECT PASSWORD, SALT FROM USERS WHERE ID_USER=@ID_USER", new Hashtable { { "@ID_USER", userId } }, "USERS");
+                if (user.Tables["USERS"].Rows.Count == 0
+                    || HashPassword(oldPassword ?? string.Empty, DataAccess.GetStringFieldValue(user.Tables["USERS"].Rows[0], "SALT", string.Empty), passwordManagementMode)
+                        != DataAccess.GetStringFieldValue(user.Tables["USERS"].Rows[0], "PASSWORD", string.Empty))
+                {
+                    return (int)SaveUserSettingsReturnCode.OutdatedPassword;
+                }
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorVerifyingOldPassword;
+            }
+            try
+            {
+                string salt = passwordManagementMode == "OWH" || passwordManagementMode == "OWH_FIPS" ? CryptographyHelper.CreateSalt32Bytes() : string.Empty;
+                parameters["@PASSWORD"] = HashPassword(newPassword, salt, passwordManagementMode);
+                parameters["@SALT"] = salt;
+                dataAccess.ExecuteNonQuery("UPDATE USERS SET PASSWORD=@PASSWORD, SALT=@SALT WHERE ID_USER=@ID_USER", parameters);
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorCreatingNewPassword;
+            }
+            return (int)SaveUserSettingsReturnCode.Success;
+        }
+
+        private static string HashPassword(string password, string salt, string passwordManagementMode)
+        {
+            switch (passwordManagementMode)
+            {
+                case "OWH":
+                    return CryptographyHelper.EncryptSHA256(salt + password);
+                case "OWH_FIPS":
+                    return CryptographyHelper.EncryptSHA256FIPS(salt + password);
+                default:
+                    return CryptographyHelper.MD5Encrypt(password);
+            }
         }
 
         #endregion
