@@ -174,7 +174,7 @@ namespace Selnotec.Web.UI
             // Editions the pages test for that no licence type above maps to.
             Academic, Basic, BasicDev, BasicToFull, BusinessStudio, Clients, CloudEnvironment, Collaboration, Corporate,
             CustomerContactCenter, CustomerEdition, Demo, Designer, Desktop, Distributed, EDITION_DOCFLOW, EDITION_ONE,
-            EDITION_TWO_LICENSE, ED_PORTAL, ED_WFENG, EmbeddedWindows, Essential, Expert, Express, Extended, Full, FullPerCPU,
+            EDITION_TWO_LICENSE, ED_PORTAL, ED_WFENG, EmbeddedWindows, EmbeddedWindows6, Essential, Expert, Express, Extended, Full, FullPerCPU,
             FullToBasic, HRAccelerator, HostedWorkflowEngineWebDistributed, InequalityReduction, Lite, Microsoft_Cloud, Multi,
             MultiSourceData, Network, Non_Repudiation, None, OEM_Substitution, Ocean, OnPremise, OnlyProcessView, Portal,
             PremiumOrDemo, Professional, ProfessionalEdition, Sqlite, Student, StudioStarter, Ultimate, Unlimited,
