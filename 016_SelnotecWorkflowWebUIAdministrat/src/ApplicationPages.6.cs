@@ -222,7 +222,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			#region Removing Parameters
 			// Stored parameters are cleared only after a successful compile, because they belonged
 			// to the previous proxy's method signature.
-			DataSet dsParameters = aManager.GetParameters(idApplication,new string[] {"NUM_PARAM"});
+			DataSet dsParameters = aManager.GetParameters(idApplication,new string[] {"NUM_PARAM"}, null, null);
 
 			foreach(DataRow row in dsParameters.Tables[0].Rows)
 			{

@@ -19,6 +19,7 @@ using Selnotec.My.Security;
 using Selnotec.Workflow.Web.Services;
 using Newtonsoft.Json;
 using Selnotec.Workflow.Processes.Runtime;
+using DynamicProxy = Selnotec.Workflow.Web.Services.DynamicProxy;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

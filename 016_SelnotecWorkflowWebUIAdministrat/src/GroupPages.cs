@@ -1554,7 +1554,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                             // Groups the rules refuse to delete are collected as "id," pairs. The
                             // last comma is trimmed before the names are looked up for the
                             // warning.
-                            if (del == DirectoryDeletionLevels.Undeletable)
+                            if (del == DirectoryDeletionLevels.None)
                             {
                                 strIdGroups += intGroupToDelete + ",";
                             }
@@ -1752,7 +1752,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     try
                     {
                         DirectoryDeletionLevels del = directoriesManager.TryToDeleteGroup(intIdGroup, wfRules);
-                        if (del == DirectoryDeletionLevels.Undeletable)
+                        if (del == DirectoryDeletionLevels.None)
                         {
                             strGroupsUndeletableMsg = pageController.GetLabel("WarningUndeletableGroups") + "\n- " + strGroupName;
                         }

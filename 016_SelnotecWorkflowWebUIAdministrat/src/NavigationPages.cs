@@ -16,6 +16,7 @@ using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.My.Globalization;
 using Selnotec.My.Text;
 using System.Data.Common;
+using ProcessesManager = Selnotec.Workflow.Processes.Design.ProcessesManager;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

@@ -43,6 +43,42 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			get { return (WorkflowUserIdentity)currentUserIdentity; }
 		}
 
+		#region Constants
+		// HTTP parameters, their values, page modes and form names the user pages use
+		public const string QUERY = "QUERY";
+		public const string QUERY_USER_LIST = "USER_LIST";
+		public const string SHOWLIST = "SHOWLIST";
+		public const string SORTBY = "SORTBY";
+		public const string ORDER = "ORDER";
+		public const string ABSOLUTE_PAGE = "ABSOLUTE_PAGE";
+		public const string FILTER_FIELD = "FILTER_FIELD";
+		public const string FILTER_VALUE = "FILTER_VALUE";
+		public const string FILTER_DATATYPE = "FILTER_DATATYPE";
+		public const string DATATYPE_TEXT = "TEXT";
+		public const string FILTER_DIRECTORY = "FILTER_DIRECTORY";
+		public const string FILTER_PROFILE = "FILTER_PROFILE";
+		public const string FILTER_STATUS = "FILTER_STATUS";
+		public const string FILTER_STATUS_ALL = "ALL";
+		public const string FILTER_STATUS_ACTIVE_OR_INACTIVE = "ACTIVE_OR_INACTIVE";
+		public const string FILTER_STATUS_ACTIVE = "ACTIVE";
+		public const string FILTER_STATUS_INACTIVE = "INACTIVE";
+		public const string FILTER_STATUS_ARCHIVE = "ARCHIVE";
+		public const string FILTER_LICENSE_TYPE = "FILTER_LICENSE_TYPE";
+		public const string FILTER_LICENSE_TYPE_ALL = "ALL";
+		public const string FILTER_LICENSE_TYPE_REQUESTER = "REQUESTER";
+		public const string FILTER_LICENSE_TYPE_USER = "USER";
+		public const string ID_DIRECTORY = "ID_DIRECTORY";
+		public const string ID_FOLDER = "ID_FOLDER";
+		public const string ID_GROUP = "ID_GROUP";
+		public const string ID_USER = "ID_USER";
+		public const string FORM_FILTER = "FORM_FILTER";
+		public const string FORM_SAVE = "FORM_SAVE";
+		public const string FORM_SELECTION = "FORM_SELECTION";
+		public const string LIST = "LIST";
+		public const string EDIT = "EDIT";
+		public const string NEW = "NEW";
+		#endregion
+
 		#region Event Handler
 		/// <summary>
 		/// Request order is licence, base load, settings, self-activation, access rights, language,

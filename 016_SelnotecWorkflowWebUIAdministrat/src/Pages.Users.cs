@@ -130,7 +130,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 						{
 							int _itemId = Convert.ToInt32( _selectionItems.Current );
 
-							if ( _directory.TryToDeleteUser( _itemId, _rules ) == DirectoryDeletionLevels.UndeletableEntity )
+							if ( _directory.TryToDeleteUser( _itemId, _rules ) == DirectoryDeletionLevels.None )
 								_idUsersWithChildren = _idUsersWithChildren + _itemId.ToString() + ",";
 						}
 					}
@@ -308,7 +308,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				{
 					try
 					{
-						if ( _directory.TryToDeleteUser( _idUser, _rules ) == DirectoryDeletionLevels.UndeletableEntity )
+						if ( _directory.TryToDeleteUser( _idUser, _rules ) == DirectoryDeletionLevels.None )
 						{
 							_users = _directory.GetUsers(_idUser.ToString());
 

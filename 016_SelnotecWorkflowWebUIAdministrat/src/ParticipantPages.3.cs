@@ -296,7 +296,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     return;
                 }
 
-                pageController.BuildHtmlHeader(pageController.GetLabel("GroupSelectPageTitle"), false, false, false, "HTML 5");
+                pageController.BuildHtmlHeader(pageController.GetLabel("GroupSelectPageTitle"), false, false, false, "HTML 5", false);
 
                 pageController.Write("<script src=\"" + pageController.JsCommonFolderPath + "dialog.js?v=" + pageController.Version + "\" type=\"text/javascript\"></script>");
 

@@ -301,7 +301,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             return;
           }
 
-          pageController.BuildHtmlHeader( pageController.GetLabel( "UserSelectPageTitle" ), false, false, false, "HTML 5" );
+          pageController.BuildHtmlHeader( pageController.GetLabel( "UserSelectPageTitle" ), false, false, false, "HTML 5", false );
           pageController.Write( "<script src=\"" + pageController.JsCommonFolderPath + "dialog.js?v=" + pageController.Version + "\" type=\"text/javascript\"></script>" );
           pageController.Write( "<script src=\"" + pageController.JsFolderPath + "wfg_app.js?v=" + pageController.Version + "\" type=\"text/javascript\"></script>" );
           pageController.Write( "<script>" );

@@ -79,7 +79,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			filter.Add(new FilterCriteria(sFilterField, sFilterValue, ComparisonOperators.CONTAINS_USING_UPPERCASE));
 
 			// Input box for NAME and Description are limited to 30 chars and 255 chars
-			pageController.BuildHtmlHeader(pageController.GetLabel("ParticipantPageTitle"), false, false, false, "HTML 5");
+			pageController.BuildHtmlHeader(pageController.GetLabel("ParticipantPageTitle"), false, false, false, "HTML 5", false);
 
 			pageController.Write("<script src=\"" + pageController.JsCommonFolderPath +
 				"dialog.js?v=" + pageController.Version + "\" type=\"text/javascript\"></script>");

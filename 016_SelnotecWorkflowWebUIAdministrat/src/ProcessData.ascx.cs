@@ -79,11 +79,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				DataRow dataRow; 
 				if (!bFileContentIsInDatabase)
 				{
-					dataRow = workflowDataManager.GetWorkflowDataValue(iRecordIdentifier,"VALUE_FILE_NAME","VALUE_FILE_CONTENTTYPE","VALUE_FILE_SIZE");
+					dataRow = workflowDataManager.GetWorkflowDataValue(iRecordIdentifier,new[]{"VALUE_FILE_NAME","VALUE_FILE_CONTENTTYPE","VALUE_FILE_SIZE"});
 				}
 				else
 				{
-					dataRow = workflowDataManager.GetWorkflowDataValue(iRecordIdentifier,"VALUE_FILE_NAME","VALUE_FILE_CONTENTTYPE","VALUE_FILE_SIZE","VALUE_FILE_CONTENT");
+					dataRow = workflowDataManager.GetWorkflowDataValue(iRecordIdentifier,new[]{"VALUE_FILE_NAME","VALUE_FILE_CONTENTTYPE","VALUE_FILE_SIZE","VALUE_FILE_CONTENT"});
 					if(dataRow["VALUE_FILE_CONTENT"] != System.DBNull.Value)
 					{
 						byaFileData = (byte[])dataRow["VALUE_FILE_CONTENT"];

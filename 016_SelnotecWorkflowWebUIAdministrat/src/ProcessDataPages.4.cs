@@ -213,7 +213,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 // parsed for fields; otherwise a built-in form supplies them. With neither,
                 // nothing is imported.
                 intID = pdm.GetDataSetDefaultId(intIdRelData, intIdProcess);
-                strFileName = DataAccess.GetStringFieldValue(wdm.GetWorkflowDataValue(intID, "VALUE_FILE_NAME"), "VALUE_FILE_NAME");
+                strFileName = DataAccess.GetStringFieldValue(wdm.GetWorkflowDataValue(intID, new[] { "VALUE_FILE_NAME" }), "VALUE_FILE_NAME");
                 DataSet dsFields = null;
                 if (strFileName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                 {

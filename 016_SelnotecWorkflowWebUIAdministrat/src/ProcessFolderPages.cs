@@ -308,7 +308,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           foreach (string id in listOfIDs.Split(Convert.ToChar(",")))
           {
-            if (id.IsInt32())
+            if (ConvertHelper.IsInt32(id))
             {
               int folderToDelID = Convert.ToInt32(id);
               if (!processFoldersManager.ProcessFolderExists(folderToDelID))

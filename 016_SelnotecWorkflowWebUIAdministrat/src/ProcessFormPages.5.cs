@@ -67,7 +67,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 {
                     if (processDataManager.IsDataSetFileInDatabaseExists(id_data_set))
                     {
-                        DataRow row = workflowDataManager.GetWorkflowDataValue(id_data_set, "VALUE_FILE_CONTENT");
+                        DataRow row = workflowDataManager.GetWorkflowDataValue(id_data_set, new[] { "VALUE_FILE_CONTENT" });
                         if (row["VALUE_FILE_CONTENT"] != DBNull.Value)
                         {
                             formContent = new UTF8Encoding().GetString((byte[]) row["VALUE_FILE_CONTENT"]);

@@ -570,7 +570,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				// In restricted mode the double-click handlers and transfer buttons are left out
 				// or disabled, so the selection cannot be edited.
 				pageController.Write("<select class=\"Select\" style=\"width:263px;\" multiple=\"multiple\" size=\"12\" name=\"LIST_ITEM\"" + (restrict ? string.Empty : " ondblclick=\"addParticipantItem();\"") + ">", false);
-				pageController.BuildSelectOptions(objDataSet.Tables["DIRECTORY"], "ID_DIRECTORY", "DIRNAME");
+				pageController.BuildSelectOptions(objDataSet.Tables["DIRECTORY"], "ID_DIRECTORY", "DIRNAME", null);
 				pageController.Write("</select>", false);
 				pageController.Write("</td>");
 
@@ -585,7 +585,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				pageController.Write("<td class=\"CellLabel WithTwoSelectBox DynamicHeight\">", false);
 				pageController.Write("<select class=\"Select\" style=\"word-wrap:break-word;width:263px;left:0;\" size=\"12\" multiple=\"multiple\" name=\"DIR_ITEM\"" + (restrict ? string.Empty : " ondblclick=\"removeParticipantItem();\"") + ">", false);
 				//Write the participant items
-				pageController.BuildSelectOptions(objParticipantDataSet.Tables["DIRECTORY"], "ID_DIRECTORY", "DIRNAME");
+				pageController.BuildSelectOptions(objParticipantDataSet.Tables["DIRECTORY"], "ID_DIRECTORY", "DIRNAME", null);
 				pageController.Write("</select>", false);
 
 				pageController.Write("</td>");

@@ -397,7 +397,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         // Tokens that are not integers are skipped. An empty GROUP_ITEM splits
                         // into one empty token, which adds no mapping, so the participant ends up
                         // with no groups.
-                        if (Convertion.ConvertHelper.IsInt32(NEW_MAPTO.Current))
+                        if (Selnotec.My.Convertion.ConvertHelper.IsInt32(NEW_MAPTO.Current))
                         {
                             DataRow rwMapPart = datParticipant.Tables["WFPARTICIPANT_MAPTO"].NewRow();
                             rwMapPart["ID_PARTICIPANT"] = HTTP_ID_PARTICIPANT;

@@ -35,7 +35,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             string sDataTypeApplicationParam = null;
 
             string sValueText;
-            string sTargetType = null, outActivityId, sMacroTarget;
+            string sTargetType = null, outActivityId = null, sMacroTarget;
 
             bool bIsApplicationParameter = false;
 

@@ -1129,7 +1129,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				try
 				{
 					ds = processDesign.GetProcessRelData(intIDProcess);
-					pageController.BuildSelectOptions(ds.Tables[TableName.WfRelData], FieldName.IdRelData, "NAME");
+					pageController.BuildSelectOptions(ds.Tables[TableName.WfRelData], FieldName.IdRelData, "NAME", null);
 					pageController.Write("<script type=\"text/javascript\"> var tabMacroData = [];");
 					pageController.Write("var dataList = \"\";");
 					pageController.Write("var macroList = \"\";");

@@ -43,7 +43,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool blnOpenerCanvas = pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH";
             string strView = pageController.GetHttpParameter("VIEW", string.Empty);
 
-            var objWorkflow = new ProcessWorkflowsManager(PageController.DatabaseProviderName, PageController.DatabaseConnectionString);
+            var objWorkflow = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
 
             bool blnReadOnly;
             bool blnVisible = true;

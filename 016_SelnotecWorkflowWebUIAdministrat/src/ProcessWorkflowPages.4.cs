@@ -8,6 +8,7 @@ using Selnotec.My.Collections;
 using Selnotec.My.Text;
 using Selnotec.My.Convertion;
 using Selnotec.Workflow.Engine;
+using ProcessesManager = Selnotec.Workflow.Processes.Design.ProcessesManager;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {

@@ -218,7 +218,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       // For supervisors with limited rights, an extra SQL condition on the request alias PI is
       // passed to every count, so the counts cover only requests that supervisor may see.
       // Otherwise the condition is empty.
-      string requestsForSuperUsers = (pageController.CurrentUserIdentity.IsProcessSupervisorWithLimitedAccessRight) ? pageController.CurrentUserIdentity.GetRequestsForSuperUsersSQLQuery("PI") : string.Empty;
+      string requestsForSuperUsers = (pageController.CurrentUserIdentity.IsProcessSupervisorWithLimitedAccessRight) ? pageController.CurrentUserIdentity.GetRequestsForSuperUsersSQLQuery("PI", null) : string.Empty;
 
       FilterCriteriaCollection filterCriteria;
       filterCriteria = new FilterCriteriaCollection();

@@ -1744,7 +1744,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         if (ConvertHelper.IsInt32(item))
                         {
                             int directoryIdToDelete = Convert.ToInt32(item);
-                            if (directoryManager.TryToDeleteDirectory(directoryIdToDelete , deletionRules) == DirectoryDeletionLevels.NotAuthorized)
+                            if (directoryManager.TryToDeleteDirectory(directoryIdToDelete , deletionRules) == DirectoryDeletionLevels.None)
                             {
                                 // Concatenating onto null starts a new string, so refused ids
                                 // build up as, for example, "3,7,". TrimEnd turns that into "3,7"
@@ -1871,7 +1871,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     {
                         // A refused deletion leaves the row in place and sets the warning; display
                         // orders are compacted only after a successful one.
-                        if (directoryManager.TryToDeleteDirectory(directoryId, deletionRules) == DirectoryDeletionLevels.NotAuthorized)
+                        if (directoryManager.TryToDeleteDirectory(directoryId, deletionRules) == DirectoryDeletionLevels.None)
                         {
                             deleteWarning = pageController.GetLabel("WarningUndeletableDirectories") + "\n- " + directoryName;
                         }
