@@ -35,7 +35,7 @@ http {
 	server {
 		listen 127.0.0.1:$WEB_PORT;
 		root $ROOT/web;
-		index show.aspx;
+		index default.aspx show.aspx;
 		location ~ /(bin|App_Data|App_GlobalResources)/ { deny all; }
 		location ~ \.(html?|css|js|png|gif|jpe?g|svg|ico|woff2?|ttf|xml|xsl)$ { try_files \$uri =404; }
 		location / {
