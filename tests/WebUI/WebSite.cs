@@ -40,14 +40,25 @@ namespace Selnotec.Tests.WebUI {
 		public const string SignedInUser = "admin:Selnotec-admin1";
 
 		public Response Get(string page, string query = "") {
-			return host.Process(page, query, null, SignedInUser);
+			return host.Process(page, query, null, SignedInUser, null, null);
 		}
 
-		public Response Post(string page, IDictionary<string, string> form) {
+		/// <summary>A form post; cookie ("name=value") goes in the Cookie header, file (field, name, content) makes it multipart.</summary>
+		public Response Post(string page, IDictionary<string, string> form, string cookie = null, (string Field, string Name, string Content)? file = null) {
 			var body = new StringBuilder();
-			foreach (var field in form)
-				body.Append(body.Length > 0 ? "&" : "").Append(field.Key).Append('=').Append(HttpUtility.UrlEncode(field.Value));
-			return host.Process(page, "", body.ToString(), SignedInUser);
+			string type = "application/x-www-form-urlencoded", boundary = "----" + Guid.NewGuid().ToString("N");
+			if (file == null) {
+				foreach (var field in form)
+					body.Append(body.Length > 0 ? "&" : "").Append(field.Key).Append('=').Append(HttpUtility.UrlEncode(field.Value));
+			}
+			else {
+				type = "multipart/form-data; boundary=" + boundary;
+				foreach (var field in form)
+					body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field.Key + "\"\r\n\r\n" + field.Value + "\r\n");
+				body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file.Value.Field + "\"; filename=\"" + file.Value.Name
+					+ "\"\r\nContent-Type: text/xml\r\n\r\n" + file.Value.Content + "\r\n--" + boundary + "--\r\n");
+			}
+			return host.Process(page, "", body.ToString(), SignedInUser, cookie, type);
 		}
 
 		public void Delete() {
@@ -67,8 +78,8 @@ namespace Selnotec.Tests.WebUI {
 		public sealed class Host : MarshalByRefObject {
 			public AppDomain Domain => AppDomain.CurrentDomain;
 
-			public Response Process(string page, string query, string form, string user) {
-				var request = new Request(page, query, form, user);
+			public Response Process(string page, string query, string form, string user, string cookie, string type) {
+				var request = new Request(page, query, form, user, cookie, type);
 				// On a thread of its own, as under the web server: Response.End aborts the thread that runs the page.
 				new Thread(() => HttpRuntime.ProcessRequest(request)).Start();
 				request.Done.WaitOne(TimeSpan.FromMinutes(2));
@@ -78,24 +89,34 @@ namespace Selnotec.Tests.WebUI {
 
 		private sealed class Request : SimpleWorkerRequest {
 			private readonly byte[] form;
-			private readonly string user;
+			private readonly string user, page, cookie, type;
 			public readonly MemoryStream Output = new MemoryStream();
 			public readonly ManualResetEvent Done = new ManualResetEvent(false);
 			public int Status;
 			public string ContentType;
 
-			public Request(string page, string query, string form, string user) : base(page, query, TextWriter.Null) {
+			public Request(string page, string query, string form, string user, string cookie, string type) : base(page, query, TextWriter.Null) {
+				this.cookie = cookie;
+				this.type = type;
 				this.form = form == null ? null : Encoding.UTF8.GetBytes(form);
 				this.user = user;
+				this.page = page;
 			}
+
+			// Mono's SimpleWorkerRequest takes what follows the first '/' of the page for path info, so a page in a folder is named here.
+			public override string GetFilePath() => GetAppPath().TrimEnd('/') + "/" + page;
+			public override string GetUriPath() => GetFilePath();
+			public override string GetPathInfo() => "";
+			public override string GetFilePathTranslated() => Path.Combine(GetAppPathTranslated(), page);
 
 			public override string GetHttpVerbName() => form == null ? "GET" : "POST";
 			public override byte[] GetPreloadedEntityBody() => form;
 			public override bool IsEntireEntityBodyIsPreloaded() => true;
 
 			public override string GetKnownRequestHeader(int index) {
-				if (form != null && index == HeaderContentType) return "application/x-www-form-urlencoded";
+				if (form != null && index == HeaderContentType) return type;
 				if (form != null && index == HeaderContentLength) return form.Length.ToString();
+				if (cookie != null && index == HeaderCookie) return cookie;
 				if (user != null && index == HeaderAuthorization)
 					return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
 				return base.GetKnownRequestHeader(index);

@@ -1,0 +1,154 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using Selnotec.My.Data;
+using Selnotec.Tests.Design;
+using Selnotec.Tests.WebUI;
+using Selnotec.Workflow.Processes.Design;
+
+namespace Selnotec.Tests.Admin {
+	/// <summary>
+	/// The administration (016 PageController, admin/show.aspx) for the seeded administrator. The licence
+	/// stand-in refuses, so every page ends on the unlock page: the tests read what a save left in the database.
+	/// </summary>
+	[TestFixture]
+	public class AdministrationPagesTests {
+		private const string Page = "admin/show.aspx";
+		private WebSite site;
+		private DesignTestContext context;
+		private readonly string suffix = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+
+		[OneTimeSetUp]
+		public void StartSite() {
+			context = new DesignTestContext();
+			site = new WebSite(config => config);
+			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "web"));
+			Directory.CreateDirectory(Path.Combine(site.PhysicalPath, "admin"));
+			foreach (string page in Directory.GetFiles(Path.Combine(web, "admin"), "*.aspx"))
+				File.Copy(page, Path.Combine(site.PhysicalPath, "admin", Path.GetFileName(page)));
+		}
+
+		[OneTimeTearDown]
+		public void StopSite() {
+			site.Delete();
+		}
+
+		private WebSite.Response Post(params string[] fields) => Upload(null, fields);
+
+		private WebSite.Response Upload((string, string, string)? file, params string[] fields) {
+			var form = new Dictionary<string, string>();
+			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+			WebSite.Response response = site.Post(Page, form, "WFGEN_CSRF_TOKEN=" + Token, file);
+			Assert.That(response.Status, Is.EqualTo(200), response.Text);
+			StringAssert.Contains("License Check", response.Text);
+			return response;
+		}
+
+		private static readonly string Token = Guid.NewGuid().ToString();
+
+		private int Count(string sql, params object[] values) {
+			var parameters = new Hashtable();
+			for (int i = 0; i < values.Length; i++) parameters["@P" + i] = values[i];
+			return DataAccess.GetInt32FieldValue(context.Db.ExecuteScalar(sql, parameters), 0);
+		}
+
+		[Test]
+		public void DefaultPageAndFramesetOpenOnTheUnlockPage() {
+			foreach (string page in new[] { "admin/default.aspx", Page }) {
+				WebSite.Response response = site.Get(page, "QUERY=CONTEXT");
+				Assert.That(response.Status, Is.EqualTo(200), response.Text);
+				StringAssert.Contains("<body class=\"Error\">", response.Text);
+				StringAssert.Contains("/App_Themes/Default/admin/css/", response.Text);
+			}
+		}
+
+		[Test]
+		public void DirectoryIsSavedAndItsSynchronizationIsRolledBackBehindTheLicenceCheck() {
+			string name = "ADMTEXT_" + suffix;
+			string files = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "db", "textdirectory", "TEXTDIR"));
+			Post("QUERY", "DIRECTORY_SAVE", "ID_DIRECTORY", "-1", "DIRNAME", name, "DESCRIPTION", "Text directory", "DIRTYPE", "TEXT",
+				"FILE_PATH", files, "TEXT_SEPARATOR", ";", "USERS", "Y", "GROUPS", "Y", "SYNCMODEUSER", "MIRROR", "SYNCMODEGROUP", "MIRROR",
+				"SYNC_FIELD_USER", "USERNAME", "SYNC_FIELD_GROUP", "GROUPNAME", "USER_DELETION_MODE", "ARCHIVE");
+			int directoryId = Count("SELECT ID_DIRECTORY FROM DIRECTORY WHERE DIRNAME=@P0 AND TYPE='TEXT' AND FILE_PATH=@P1", name, files);
+			Assert.That(directoryId, Is.GreaterThan(2));
+			// the mapping dialogs name the columns of the text files
+			Post("QUERY", "MAPPING_SAVE", "DIRECTORY_ID", directoryId.ToString(), "OBJECT_TYPE", "USERS", "USERNAME", "login", "LASTNAME", "last", "FIRSTNAME", "first", "EMAIL", "mail");
+			Post("QUERY", "MAPPING_SAVE", "DIRECTORY_ID", directoryId.ToString(), "OBJECT_TYPE", "GROUPS", "GROUPNAME", "name", "DESCRIPTION", "desc");
+
+			Post("QUERY", "DIRECTORY_SYNCHRONIZE", "DIRECTORY_ID", directoryId.ToString());
+			string log = File.ReadAllText(Directory.GetFiles(Path.Combine(site.PhysicalPath, "App_Data", "LogFiles", "Dir", "Synchro"), "*_" + name + ".log").Single());
+			Assert.That(log, Does.Contain("USER/ADDED").And.Contain("The license file is missing, invalid or your trial period has expired."));
+			Assert.That(Count("SELECT COUNT(*) FROM USERS WHERE ID_DIRECTORY=@P0", directoryId), Is.EqualTo(0));
+		}
+
+		[Test]
+		public void UserGroupAndMembershipSavesAreRefusedWithoutLicence() {
+			Post("QUERY", "USER_SAVE", "ID_USER", "-1", "ID_DIRECTORY", "1", "ID_PROFILE", "2", "ID_TIMEZONE", "9", "USERNAME", "adm_" + suffix,
+				"FIRSTNAME", "Admin", "LASTNAME", "Page", "ACTIVE", "N", "PASSWORD_SKIP", "N", "PASSWORD", "Selnotec-user1");
+			Assert.That(Count("SELECT COUNT(*) FROM USERS WHERE USERNAME=@P0", "adm_" + suffix), Is.EqualTo(0));
+
+			Post("QUERY", "GROUP_SAVE", "WFGEN_CSRF_TOKEN", Token, "ID_GROUP", "-1", "ID_DIRECTORY", "1", "GROUPNAME", "ADM_" + suffix, "DESCRIPTION", "Admin group");
+			Assert.That(Count("SELECT COUNT(*) FROM GROUPS WHERE GROUPNAME=@P0", "ADM_" + suffix), Is.EqualTo(0));
+
+			Post("QUERY", "GROUP_USERS", "WFGEN_CSRF_TOKEN", Token, "ID_GROUP", context.GroupId.ToString(), "ID_DIRECTORY", "1", "SAVE", "Y", "SELECTION", "1");
+			Assert.That(Count("SELECT COUNT(*) FROM USERS_GROUPS WHERE ID_GROUP=@P0", context.GroupId), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void ParticipantProcessAndApplicationSavesAreRefusedAtDispatch() {
+			Post("QUERY", "PARTICIPANT_SAVE", "ID_PARTICIPANT", "-1", "NAME", "ADM_ROLE_" + suffix, "DESCRIPTION", "Role", "ID_PARTICIPANT_TYPE", "ROLE");
+			Assert.That(Count("SELECT COUNT(*) FROM WFPARTICIPANT WHERE NAME=@P0", "ADM_ROLE_" + suffix), Is.EqualTo(0));
+
+			Post("QUERY", "PROCESS_DEFINITION_SAVE", "ID_PROCESS", "-1", "ID_FOLDER", context.FolderId.ToString(), "NAME", "ADM_PROCESS_" + suffix, "DESCRIPTION", "Process");
+			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS WHERE NAME=@P0", "ADM_PROCESS_" + suffix), Is.EqualTo(0));
+
+			Post("QUERY", "APPLICATION_SAVE", "ID_APPLICATION", "-1", "NAME", "ADM_APP_" + suffix, "DESCRIPTION", "Application", "ID_APP_TYPE", "WEBAPP", "URL", "http://localhost/app");
+			Assert.That(Count("SELECT COUNT(*) FROM WFAPPLICATION WHERE NAME=@P0", "ADM_APP_" + suffix), Is.EqualTo(0));
+		}
+
+		[Test]
+		public void ProcessDesignedThroughTheWorkflowDialogs() {
+			var definitions = new ProcessDefinitionsManager(context.Db);
+			int processId = definitions.CreateProcess(new Hashtable { { "name", "ADM_FLOW_" + suffix }, { "description", "Admin pages" }, { "isBuiltInForm", false } },
+				context.Admin, null, context.FolderId, context.Settings);
+			context.Insert("WFACTIVITY", ("ID_PROCESS", processId), ("ID_ACTIVITY", 1), ("NAME", "SUBMIT"), ("DESCRIPTION", "submit"), ("ID_ACTIVITY_TYPE", "MANUAL"),
+				("ID_ASSIGN_TYPE", "PUSH_AUTO_INITIATOR"), ("DISP_ORDER", 1), ("VISIBLE", "Y"));
+			string process = processId.ToString();
+
+			// data, a new activity, a transition and the XPDL import are refused at dispatch
+			Post("QUERY", "PROCESS_DATA_SAVE", "ID_PROCESS", process, "ID_RELDATA", "-1", "NAME", "AMOUNT", "DESCRIPTION", "Amount", "ID_DATATYPE", "NUMERIC");
+			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS_RELDATA WHERE ID_PROCESS=@P0", processId), Is.EqualTo(0));
+			Post("QUERY", "PROCESS_WORKFLOW_SAVE", "ID_PROCESS", process, "ID_ACTIVITY", "-1", "NAME", "APPROVE", "DESCRIPTION", "approve", "ID_ACTIVITY_TYPE", "MANUAL");
+			Post("QUERY", "XPDL_SAVETRANSITION", "ID_PROCESS", process, "ID_ACTIVITY_FROM", "1", "ID_ACTIVITY_TO", "1");
+			Assert.That(Count("SELECT COUNT(*) FROM WFACTIVITY WHERE ID_PROCESS=@P0", processId), Is.EqualTo(1));
+			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS_TRANSITION WHERE ID_PROCESS=@P0", processId), Is.EqualTo(0));
+
+			// the activity dialog of the canvas renames the activity
+			Post("QUERY", "SAVE_ACTIVITY_FROM_WORKFLOW", "ID_PROCESS", process, "NAME_ACTIVITY_FROM", "SUBMIT", "NAME_ACTIVITY_TO", "REQUEST");
+			Assert.That(Count("SELECT COUNT(*) FROM WFACTIVITY WHERE ID_PROCESS=@P0 AND NAME='REQUEST'", processId), Is.EqualTo(1));
+
+			// the export writes into the page, so the unlock page replaces it; the import makes no version
+			WebSite.Response export = site.Get(Page, "QUERY=PROCESS_EXPORT_XPDL&ID_PROCESS=" + process);
+			StringAssert.Contains("License Check", export.Text);
+			string xpdl = (string)new ProcessXpdlManager(context.Db).ExportProcessCore(new Hashtable { { "processId", processId }, { "currentUserIdentity", context.Admin } }, context.Settings)["processDefinition"];
+			Upload(("XPDL_FILE", "process.xml", xpdl), "QUERY", "PROCESS_IMPORT_XPDL", "UPLOAD", "Y", "ID_FOLDER", context.FolderId.ToString());
+			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS WHERE NAME=@P0", "ADM_FLOW_" + suffix), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void GlobalListIsSavedAndFilledFromCsv() {
+			string name = "ADM_LIST_" + suffix;
+			Post("QUERY", "GLOBAL_LIST_SAVE", "jsonObject", "{\"IdList\":-1,\"Name\":\"" + name + "\",\"Header\":{\"col1\":{\"Title\":\"Code\",\"Type\":\"TEXT\"}},\"Data\":[]}");
+			int listId = Count("SELECT ID_LIST FROM WFLIST WHERE NAME=@P0", name);
+			Assert.That(listId, Is.GreaterThan(0));
+
+			Post("QUERY", "GLOBAL_LIST_IMPORT_TEXT", "listID", listId.ToString(),
+				"input", "\"Code\",\"Label\"\n\"TEXT\",\"TEXT\"\n\"A\",\"Apple\"\n\"B\",\"Bread, white\"\n");
+			Assert.That(Count("SELECT COUNT(*) FROM WFLIST_ITEMS WHERE ID_LIST=@P0", listId), Is.GreaterThan(0));
+			Assert.That(Count("SELECT COUNT(*) FROM WFLIST WHERE NAME=@P0", name), Is.EqualTo(1));
+		}
+	}
+}
