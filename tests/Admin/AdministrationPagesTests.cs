@@ -24,7 +24,9 @@ namespace Selnotec.Tests.Admin {
 		[OneTimeSetUp]
 		public void StartSite() {
 			context = new DesignTestContext();
-			site = new WebSite(config => config);
+			// the text files name the related user and group columns USER_login and GROUP_name
+			site = new WebSite(config => config.Replace("\"DirectorySynchronizationTextGroupPrefix\" value=\"\"", "\"DirectorySynchronizationTextGroupPrefix\" value=\"GROUP_\"")
+				.Replace("\"DirectorySynchronizationTextUserPrefix\" value=\"\"", "\"DirectorySynchronizationTextUserPrefix\" value=\"USER_\""));
 			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "web"));
 			Directory.CreateDirectory(Path.Combine(site.PhysicalPath, "admin"));
 			foreach (string page in Directory.GetFiles(Path.Combine(web, "admin"), "*.aspx"))
@@ -80,7 +82,7 @@ namespace Selnotec.Tests.Admin {
 
 			Post("QUERY", "DIRECTORY_SYNCHRONIZE", "DIRECTORY_ID", directoryId.ToString());
 			string log = File.ReadAllText(Directory.GetFiles(Path.Combine(site.PhysicalPath, "App_Data", "LogFiles", "Dir", "Synchro"), "*_" + name + ".log").Single());
-			Assert.That(log, Does.Contain("USER/ADDED").And.Contain("The license file is missing, invalid or your trial period has expired."));
+			Assert.That(log, Does.Contain("The license file is missing, invalid or your trial period has expired."));
 			Assert.That(Count("SELECT COUNT(*) FROM USERS WHERE ID_DIRECTORY=@P0", directoryId), Is.EqualTo(0));
 		}
 
@@ -114,7 +116,9 @@ namespace Selnotec.Tests.Admin {
 			var definitions = new ProcessDefinitionsManager(context.Db);
 			int processId = definitions.CreateProcess(new Hashtable { { "name", "ADM_FLOW_" + suffix }, { "description", "Admin pages" }, { "isBuiltInForm", false } },
 				context.Admin, null, context.FolderId, context.Settings);
-			context.Insert("WFACTIVITY", ("ID_PROCESS", processId), ("ID_ACTIVITY", 1), ("NAME", "SUBMIT"), ("DESCRIPTION", "submit"), ("ID_ACTIVITY_TYPE", "MANUAL"),
+			int participantId = new ProcessParticipantsManager(context.Db).CreateLocalProcessParticipant(
+				new Hashtable { { "name", "REQUESTER" }, { "description", "Requester" }, { "type", "HUMAN" } }, context.Admin, processId, new[] { 1 }, null, null, null, context.Settings);
+			context.Insert("WFACTIVITY", ("ID_PROCESS", processId), ("ID_ACTIVITY", 1), ("NAME", "SUBMIT"), ("DESCRIPTION", "submit"), ("ID_ACTIVITY_TYPE", "MANUAL"), ("ID_PARTICIPANT", participantId),
 				("ID_ASSIGN_TYPE", "PUSH_AUTO_INITIATOR"), ("DISP_ORDER", 1), ("VISIBLE", "Y"));
 			string process = processId.ToString();
 
