@@ -465,7 +465,7 @@ namespace Selnotec.Workflow.Engine
 
         #region Data Lock
 
-        private void RemoveActionDataLocks(int processInstanceId, int activityInstanceId)
+        public void RemoveActionDataLocks(int processInstanceId, int activityInstanceId)
         {
             TraceMethod method = GetTrace(
                 "RemoveActionDataLocks",
