@@ -10,14 +10,14 @@ namespace Selnotec.Workflow {
         /// </summary>
         private object GetActionDatasetResponse(System.Data.DataRow row, Selnotec.Workflow.Security.WorkflowUserIdentity user, dynamic payload)
         {
-			string globalId = this.RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.ActionData, row["ID_PROCESS_INST"], row["ID_ACTIVITY_INST"], row["ID_RELDATA"]);
+			string globalId = RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.ActionData, row["ID_PROCESS_INST"], row["ID_ACTIVITY_INST"], row["ID_RELDATA"]);
 			string name = Selnotec.My.Data.DataAccess.GetStringFieldValue(row["NAME"], null);
 			string description = Selnotec.My.Data.DataAccess.GetStringFieldValue(row["DESCRIPTION"], null);
 			string dataType = Selnotec.My.Data.DataAccess.GetStringFieldValue(row["ID_DATATYPE"], null);
 			string valueText = Selnotec.My.Data.DataAccess.GetStringFieldValue(row["VALUE_TEXT"], null);
 			double? valueNumeric = Selnotec.My.Data.DataAccess.GetNullableDoubleFieldValue(row, "VALUE_NUMERIC");
 			// Dates are returned as ISO text, or null when the column is DBNull.
-			string valueDateTime = (row["VALUE_DATETIME"] == System.DBNull.Value) ? null : this.ToIsoDate(row["VALUE_DATETIME"]);
+			string valueDateTime = (row["VALUE_DATETIME"] == System.DBNull.Value) ? null : ToIsoDate(row["VALUE_DATETIME"]);
 			
 			// The file block is present only when VALUE_FILE_NAME is set. Missing content type
 			// falls back to octet-stream, and missing size to 0. Missing ids appear as -1 in the
@@ -57,7 +57,7 @@ namespace Selnotec.Workflow {
 					row["VALUE_NUMERIC"] != System.DBNull.Value ||
 					row["VALUE_DATETIME"] != System.DBNull.Value || 
 					row["VALUE_FILE_NAME"] != System.DBNull.Value,
-				_action = this.RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.Action, row["ID_PROCESS_INST"], row["ID_ACTIVITY_INST"]),
+				_action = RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.Action, row["ID_PROCESS_INST"], row["ID_ACTIVITY_INST"]),
 				lastUsedHistory_userId = HasProperty(payload.args, "userId") ? (string)payload.args.userId : null,
 				lastUsedHistory_onBehalfOf = HasProperty(payload.args, "onBehalfOf") ? (string)payload.args.onBehalfOf : null,
 			};

@@ -1,5 +1,4 @@
 using Selnotec.My.Data;
-using Selnotec.Workflow.Common;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
@@ -31,7 +30,7 @@ namespace Selnotec.Workflow
         {
             int idDataset;
             int numValue;
-            this.GetFileDataRelativeIds(fileInfo.id, out idDataset, out numValue);
+            GetFileDataRelativeIds(fileInfo.id, out idDataset, out numValue);
 
             string query = "SELECT VALUE_FILE_CONTENT FROM WFDATASET_VALUE " +
                            "WHERE ID_DATASET=@ID_DATASET AND NUM_VALUE=@NUM_VALUE";
@@ -99,7 +98,7 @@ namespace Selnotec.Workflow
                         buffer = reader.ReadBytes(remainingFileSizeInBytes);
                     }
 
-                    await writeResponse(buffer, 0, buffer.Length);
+                    await writeResponse(buffer);
                     bytesWritten += buffer.Length;
                     // The full buffer size is subtracted even after a shorter final read, so the
                     // count drops to zero or below and the loop ends. For example, 250 MB is sent

@@ -59,10 +59,12 @@ namespace Selnotec.Workflow
                 (mainDataBaseProviderName, mainDataBaseConnectionString).CreateGroupWithBusinessLogic(group, false, true);
             // The new group is returned as a global id of Group type built from the numeric id the
             // manager returns.
-            return new Payload<string, string>(
+            return new
+            {
                 clientMutationId,
-                ToGlobalId(ServiceFacade.WorkflowSchemaTypes
-                    .Group, groupId));
+                group = ToGlobalId(ServiceFacade.WorkflowSchemaTypes
+                    .Group, groupId)
+            };
         }
         #endregion
 

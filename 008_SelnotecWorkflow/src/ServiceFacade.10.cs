@@ -6,9 +6,7 @@ using System.Security.Cryptography;
 using System.Web;
 using System.Web.Security;
 
-using Selnotec.Object;
 using Selnotec.Security;
-using Selnotec.Security.Cryptography;
 
 using Selnotec.Workflow;
 using Selnotec.Workflow.Processes.Design;
@@ -17,12 +15,9 @@ using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Directories;
-using Selnotec.Web.UI.Authentication;
 
-using Selnotec.My.Resources;
 using DalviVio.My.Resources;
 
-using Selnotec.Workflow.Security.BuiltInPackage;
 using System.Security.AccessControl;
 
 namespace Selnotec.Workflow
@@ -42,7 +37,7 @@ namespace Selnotec.Workflow
 
       int parameterId;
       int parameterOrder;
-      this.GetParameterNumbers(payload.args.input, out parameterId, out parameterOrder);
+      GetParameterNumbers(payload.args.input, out parameterId, out parameterOrder);
 
       // The mutation id is optional; when input carries none, the response echoes null.
       string clientMutationId =
@@ -78,7 +73,7 @@ namespace Selnotec.Workflow
       names.Add("description");
 
       // Names may be limited to ANSI characters, depending on the administration setting.
-      int categoryId = manager.CreateCategory(this.GetFieldsFromInput(names, payload.args.input),
+      int categoryId = manager.CreateCategory(GetFieldsFromInput(names, payload.args.input),
         settings.AdministrationRestrictNamesToAnsi);
 
       return new

@@ -164,7 +164,7 @@ namespace Selnotec.Workflow
                 {
                     // The exception is traced and then rethrown unchanged, so callers still see
                     // the original failure.
-                    traceMethod.Exception(ex);
+                    traceMethod.TraceCatch(ex);
                     throw;
                 }
                 traceMethod.TraceReturn((string) null);
@@ -194,7 +194,7 @@ namespace Selnotec.Workflow
             Selnotec.My.Data.FilterCriteriaCollection filterCriteriaCollection = new Selnotec.My.Data.FilterCriteriaCollection();
             // A missing isActive yields a null bool?, which the manager receives as "no active
             // filter".
-            bool? isActive = this.HasProperty(payload, "args.filter.isActive") ? (bool?) payload.args.filter.isActive : new bool?();
+            bool? isActive = HasProperty(payload, "args.filter.isActive") ? (bool?) payload.args.filter.isActive : new bool?();
             // Maps the client sort names to database column names; PROCESS_NAME ascending is the
             // default sort.
             Hashtable propertyMappings = new Hashtable() { {
@@ -213,10 +213,10 @@ namespace Selnotec.Workflow
                   (object) "DELEGATEE_NAME",
                   (object) "DULNAME"
                 } };
-            KeyedList sortExpression = this.GetSortColumns(payload, "PROCESS_NAME", "ASC", propertyMappings);
+            KeyedList sortExpression = GetSortColumns(payload, "PROCESS_NAME", "ASC", propertyMappings);
             // This value is dynamic because payload is dynamic, so the test below binds at run
             // time.
-            dynamic hasUserId = this.HasProperty(payload, "args.userId");
+            dynamic hasUserId = HasProperty(payload, "args.userId");
             // Administrators see every user's delegations unless a userId is given; everyone else
             // is always limited to the resolved operation user.
             if (hasUserId || !viewer.IsAdministrator)
@@ -246,7 +246,7 @@ namespace Selnotec.Workflow
             // count is the total across all pages and rowCount the number on this page, letting
             // the client work out the page count, e.g. 45 total with a page size of 20 gives 3
             // pages.
-            return this.GetListPage(count, rowCount, pageNumber, delegationResponse);
+            return GetListPage(count, rowCount, pageNumber, delegationResponse);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Selnotec.Workflow
             {
                 // The client sends a global ID, which is converted to the numeric key used by the
                 // ID_DELEGATE filter.
-                delegationId = FromGlobalIdToNumericId(WorkflowSchemaTypes.DELEGATION, payload.args.id);
+                delegationId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Delegation, payload.args.id);
             }
             else
             {

@@ -2,28 +2,12 @@ using Selnotec.My;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.My.Text;
-using Selnotec.Web.Configuration;
-using Selnotec.Web.Runtime;
-using Selnotec.Web.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.DataObjects;
-using Selnotec.Workflow.Engine.DataObjects.Serialization;
-using Selnotec.Workflow.Engine.WorkflowEvents;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Processes.Design.Management;
-using Selnotec.Workflow.Processes.Design.Management.General;
-using Selnotec.Workflow.Processes.Design.Validation.Rules;
-using Selnotec.Workflow.Processes.Design.Xpdl;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Processes.Runtime.DataObjects;
-using Selnotec.Workflow.Processes.Runtime.Management;
-using Selnotec.Workflow.Processes.Runtime.Management.MonitoringMonad;
-using Selnotec.Workflow.Processes.Runtime.Processing.DataObjects;
-using Selnotec.Workflow.Resources;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.Actions;
 using Microsoft.CSharp.RuntimeBinder;
 using DalviVio.My;
 using System;
@@ -74,7 +58,7 @@ namespace Selnotec.Workflow
 			NewRequestsManager manager = new NewRequestsManager(new DataAccess(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString));
 			// A category id of -1 means no id filter was given. Only a positive id narrows the
 			// query, so 0 also counts as no filter.
-			int categoryId = (int)(HasProperty(args, "filter.categoryId") ? FromGlobalIdToNumericId(WorkflowSchemaTypes.PROCESS_CATEGORY, args.filter.categoryId) : -1);
+			int categoryId = (int)(HasProperty(args, "filter.categoryId") ? FromGlobalIdToNumericId(WorkflowSchemaTypes.Category, args.filter.categoryId) : -1);
 			if (categoryId < 0) {
 				string categoryName = (string)(HasProperty(args, "filter.categoryName") ? args.filter.categoryName : null);
 				if (!string.IsNullOrEmpty(categoryName)) {

@@ -4,6 +4,7 @@ using Selnotec.Security;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
+using ProcessesManager = Selnotec.Workflow.Engine.ProcessesManager;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
 

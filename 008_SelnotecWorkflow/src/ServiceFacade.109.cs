@@ -71,7 +71,7 @@ namespace Selnotec.Workflow
             ValidateProcessNameAndVersionFilters(filters.HasProcessName, filters.HasProcessVersion, filters.ProcessName, filters.ProcessVersion);
             filters.HasRequesterId = HasProperty(payload.args, "filter.requesterId");
             // -1 means no requester filter. A supplied ID must resolve to 1 or more.
-            filters.RequesterId = filters.HasRequesterId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.Requester,
+            filters.RequesterId = filters.HasRequesterId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.User,
                 (string)payload.args.filter.requesterId) : -1;
             if (filters.HasRequesterId && filters.RequesterId < 1)
                 throw new System.ArgumentException("A requester ID must be greater or equal to 1.");

@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Globalization;
 using Selnotec.My.Data;
-using Selnotec.My.Resources;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;
@@ -18,7 +17,6 @@ namespace Selnotec.Workflow
 {
 	public partial class ServiceFacade
 	{
-		Settings settings;
 
 		#region helper methods 
 

@@ -2,7 +2,6 @@ namespace Selnotec.Workflow
 {
     public partial class ServiceFacade
     {
-        private Selnotec.Workflow.Engine.Settings settings;
 
         private object CanCancelRequest(
             Selnotec.Workflow.Security.WorkflowUserIdentity viewer, dynamic payload)

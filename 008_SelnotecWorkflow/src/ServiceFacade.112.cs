@@ -13,7 +13,7 @@ public partial class ServiceFacade
         int id = -1;
         if (HasProperty(field, "id"))
         {
-            id = FromGlobalIdToNumericId(WorkflowSchemaTypes.REQUEST, field.id);
+            id = FromGlobalIdToNumericId(WorkflowSchemaTypes.Request, field.id);
         }
         // A negative result from the global ID falls back to the number field, so either field
         // alone is enough.

@@ -11,8 +11,8 @@ namespace Selnotec.Workflow
     using Selnotec.Workflow.Processes.Runtime;
     using Selnotec.Workflow.Security;
     using Selnotec.Workflow.Directories;
-    using Selnotec.Web.UI.Views;
     using Selnotec.Security;
+    using Selnotec.Web.UI.Views;
 
     public partial class ServiceFacade
     {

@@ -52,7 +52,7 @@ namespace Selnotec.Workflow
             // different sources.
             if (new WorkflowDataManager(settings, dbAccess).IsWorkflowDataStoredInDatabase(processId))
             {
-                return await SendFileFromDatabaseAsync(fileData, set, write);
+                return await SendFileAsync(fileData, set, write);
             }
             else
             {

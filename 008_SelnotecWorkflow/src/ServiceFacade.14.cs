@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selnotec.Security.Authentication;
 using Selnotec.Workflow;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Services.Configuration;
-using Selnotec.Workflow.Services.DataContracts;
-using Selnotec.Workflow.Services.DataContracts.Search;
-using Selnotec.Workflow.Services.Linq;
 using DalviVio.My.Resources;
-using static Selnotec.Workflow.Services.Linq.ExpressionHelper;
 
 namespace Selnotec.Workflow
 {

@@ -12,7 +12,7 @@ namespace Selnotec.Workflow
             // Validation happens before any database work, so a request with no ID throws before a
             // manager is created.
             if (HasProperty(payload.args, "input.id"))
-                intId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Participant, (string)payload.args.input.id);
+                intId = FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalParticipant, (string)payload.args.input.id);
             else
                 throw new System.ArgumentException("A global participant ID is required.");
 
@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
             var m = new ParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
             m.DeleteGlobalParticipant(intId, viewer);
 
-            var c = new Payload<string>(clientMutationId);
+            var c = new { clientMutationId };
 
             return c;
         }

@@ -70,7 +70,7 @@ namespace Selnotec.Workflow
 
             // Returns the caller's clientMutationId unchanged (null when not sent), paired with
             // the new participant's global id.
-            return new Pair<string, string>(clientMutationId, ToGlobalId(WorkflowSchemaTypes.LocalProcessParticipant, participantId));
+            return new { clientMutationId, localProcessParticipant = ToGlobalId(WorkflowSchemaTypes.LocalProcessParticipant, participantId) };
         }
 
     }

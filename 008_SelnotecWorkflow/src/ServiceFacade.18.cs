@@ -12,7 +12,7 @@ namespace Selnotec.Workflow
             // The ID is required: without input.id this throws ArgumentException before any
             // deletion is attempted. The global ID is converted with the localprocessparticipant
             // type.
-            int id = HasProperty(((dynamic)payload).args, "input.id") ? FromGlobalIdToNumericId(WorkflowSchemaTypes.localprocessparticipant, (string)((dynamic)payload).args.input.id) : throw new ArgumentException("A local process participant ID is required.");
+            int id = HasProperty(((dynamic)payload).args, "input.id") ? FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)((dynamic)payload).args.input.id) : throw new ArgumentException("A local process participant ID is required.");
 
             // The tag is optional and only echoed back, null when absent.
             string clientMutationId = HasProperty(((dynamic)payload).args, "input.clientMutationId") ? (string)((dynamic)payload).args.input.clientMutationId : null;

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using Selnotec.My;
 using Selnotec.Security;
 using Selnotec.Web.UI;
-using Selnotec.Workflow.Directories.Core;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.ServiceAPI;
 using DalviVio.My;
 
 namespace Selnotec.Workflow

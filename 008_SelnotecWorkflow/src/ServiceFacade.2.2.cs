@@ -1,7 +1,5 @@
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
-using Selnotec.Workflow.Exceptions;
-using Selnotec.Workflow.Logging;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Security;
 using System.Collections.Generic;

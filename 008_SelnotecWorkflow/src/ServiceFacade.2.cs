@@ -18,7 +18,7 @@ namespace Selnotec.Workflow
             else
                 throw new ArgumentException("A global list ID is required.");
             List<string> s = new List<string> { "name", "connectionName", "connectionString", "providerName", "selectCommand" };
-            Hashtable fieldsToMerge = this.GetFieldsFromInput(s, payload.args.input);
+            Hashtable fieldsToMerge = GetFieldsFromInput(s, payload.args.input);
             // A present but null managerId is kept as an explicit null entry, which differs from
             // omitting the key; only a non-null value is converted from a global User id.
             if (HasProperty(payload.args, "input.managerId"))

@@ -11,13 +11,13 @@ using System.Collections;
 using System.Collections.Generic;
 namespace Selnotec.Workflow
 {
-    public class ServiceFacade
+    public partial class ServiceFacade
     {
         private object CreateProcessFromXpdl(WorkflowUserIdentity viewer, dynamic payload)
         {
             // Optional global ids become numeric ids only when supplied; absent keys stay null so
             // the manager receives no folder or source process.
-            int? fromFolderId = HasProperty(payload.args.input, "folderId") ? (int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.Folder, payload.args.input.folderId) : (int?)null;
+            int? fromFolderId = HasProperty(payload.args.input, "folderId") ? (int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.ProcessFolder, payload.args.input.folderId) : (int?)null;
             int? fromProcessId = HasProperty(payload.args.input, "fromProcessId") ? (int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.Process, payload.args.input.fromProcessId) : (int?)null;
             // These input fields are not copied into the settings table by GetFieldsFromInput; any
             // field left off this list is passed through to the manager as a setting.

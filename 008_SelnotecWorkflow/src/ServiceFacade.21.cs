@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
             var clientMutationId    =  HasProperty(payload.args, "input.clientMutationId")  ? (string)payload.args.input.clientMutationId : null;
 
             var manager = new Selnotec.Workflow.Processes.Design.ProcessDefinitionsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
-            manager.UpdateProcess(this.GetFieldsFromInput(fields, payload.args.input), viewer, id, folderId, this.settings);
+            manager.UpdateProcess(GetFieldsFromInput(fields, payload.args.input), viewer, id, folderId, this.settings);
 
             // The process global id is rebuilt from the same numeric id that was updated.
             return new 

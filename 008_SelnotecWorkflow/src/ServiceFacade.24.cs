@@ -49,7 +49,7 @@ namespace Selnotec.Workflow
 
             int processFolderId = cm.CreateProcessFolder(fields, viewer, settings.AdministrationRestrictNamesToAnsi);
 
-            return new m<string, string>(clientMutationId, ToGlobalId(WorkflowSchemaTypes.ProcessFolder, processFolderId));
+            return new { clientMutationId, folder = ToGlobalId(WorkflowSchemaTypes.ProcessFolder, processFolderId) };
         }
     }
 }

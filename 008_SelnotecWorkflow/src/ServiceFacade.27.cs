@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
     : throw new ArgumentException("A process ID is required.");
                 
     int participantId = HasProperty(payload.args, "input.participantId")
-    ? (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.StateParticipant, (string)payload.args.input.participantId)
+    ? (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.input.participantId)
     : throw new ArgumentException("A participant ID is required.");
                 
     // Only these input keys reach the manager, and any other field in the input is dropped.

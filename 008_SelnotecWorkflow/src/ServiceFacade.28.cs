@@ -45,7 +45,7 @@ namespace Selnotec.Workflow
 			string by = HasProperty(payload.args, "input.clientMutationId") ? ((string)payload.args.input.clientMutationId) : null;
 			ProcessParticipantsManager processParticipantsManager = new ProcessParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
 			processParticipantsManager.AddOrUpdateProcessParticipantProfile(GetFieldsFromInput(fields, payload.args.input), viewer, processId, participantId, settings, true);
-			return new MutationResult<string, string>(by, RelativeIdToGlobalId(WorkflowSchemaTypes.ProcessParticipantProfile, processId, participantId));
+			return new { clientMutationId = by, participantProfile = RelativeIdToGlobalId(WorkflowSchemaTypes.ProcessParticipantProfile, processId, participantId) };
 		}
 	}
 }

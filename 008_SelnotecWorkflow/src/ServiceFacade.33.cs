@@ -12,38 +12,14 @@ using System.Xml.Xsl;
 using Selnotec.My;
 using Selnotec.My.Data;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Data;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Utilities;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
 using Selnotec.Security;
-using Selnotec.Security.Data;
-using Selnotec.Security.Data.Provider.SqlSrv;
-using Selnotec.Workflow.WebFormApi.V4.Bpa;
-using Selnotec.Workflow.WebFormApi.V4.Configuration.Entities;
-using Selnotec.Workflow.WebFormApi.V4.Configuration.Entities.UserProfile;
-using Selnotec.Workflow.WebFormApi.V4.Tasks;
-using Selnotec.Workflow.WebFormApi.V4.Tasks.Events;
-using Selnotec.Workflow.WebFormApi.V4.RuntimeStatus;
-using Selnotec.Workflow.WebFormApi.Login;
-using Selnotec.Workflow.WebFormApi.Provisioning;
-using Selnotec.Workflow.WebFormApi.Provisioning.PhaseActions;
-using Selnotec.Workflow.WebFormApi.Provisioning.ExternalQueries;
-using Selnotec.Workflow.WebFormApi.Specialized.WFWebDashboard;
-using Selnotec.Workflow.WebFormApi.Specialized.CustomRapidUpdate;
-using Selnotec.Workflow.WebFormApi.Specialized.Checklist;
-using Selnotec.Workflow.WebFormApi.Specialized.Workload;
-using Selnotec.Workflow.WebFormApi.CredentialProvider;
-using Selnotec.Workflow.Reports.Scheduler.Data;
 using DalviVio;
 using DalviVio.My;
 
-using BpmXmlGenerator = Selnotec.Workflow.Processes.Design.BpmXmlGenerator;
-using BpmXmlEntry = Selnotec.Workflow.Processes.Design.BpmXmlEntry;
-using User = Selnotec.Workflow.WebFormApi.V4.Configuration.Entities.UserProfile.User;
-using Adw.O365;
 
 namespace Selnotec.Workflow
 {

@@ -36,7 +36,7 @@ namespace Selnotec.Workflow
             string clientMutationId = HasProperty(payload.args, "input.clientMutationId") ? (string)payload.args.input.clientMutationId : null;
 
             var wfManager = new WorkflowsManager(settings);
-            wfManager.AssignAction(processId: processId, activityId: activityId, viewer: current, assignee: assignee, isSuperUserMode: superUserMode);
+            wfManager.AssignAction(processId, activityId, current, assignee, superUserMode);
             return new
             {
                 clientMutationId = clientMutationId,

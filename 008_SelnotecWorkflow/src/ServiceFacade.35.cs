@@ -7,25 +7,12 @@ using Selnotec.My.Data;
 using Selnotec.Web;
 using Selnotec.Web.UI;
 using Selnotec.Security;
-using Selnotec.Security.Architecture;
 using Selnotec.Workflow;
-using Selnotec.Workflow.Constants;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Notifications;
-using Selnotec.Workflow.ObjectModel;
 using Selnotec.Workflow.Processes;
-using Selnotec.Workflow.Processes.Designers.Activiti;
-using Selnotec.Workflow.Processes.Runtime.Storage;
-using Selnotec.Workflow.Resources;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Processes.Runtime.Queues;
-using Selnotec.Workflow.Serialization.Common;
-using Selnotec.Workflow.Serialization.Definitions.Interfaces.Processes;
-using Selnotec.Workflow.Serialization.InterfacesModel.Interfaces.Forms;
-using Selnotec.Workflow.Serialization.InterfacesModel.Interfaces.Processes;
-using Selnotec.Workflow.Serialization.InterfacesModel.Interfaces.WorkQueues;
 
 namespace Selnotec.Workflow
 {

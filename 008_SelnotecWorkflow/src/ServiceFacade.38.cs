@@ -1,16 +1,11 @@
 using System;
 
 using Selnotec.My.Data;
-using Selnotec.My.ObjectParser;
 using Selnotec.Security;
-using Selnotec.Workflow.Accounts;
-using Selnotec.Workflow.Common;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Processes.Common;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Metadata;
 using Selnotec.Workflow.Security;
 
 

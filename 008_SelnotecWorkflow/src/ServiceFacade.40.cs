@@ -4,17 +4,12 @@ using System;
 using System.Linq;
 using System.Data.Common;
 
-using Selnotec.Data;
 using Selnotec.Security;
-using Selnotec.Workflow.Utility;
-using Selnotec.Workflow.Properties;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Processes.Runtime.Activities;
-using Selnotec.Workflow.Processes.Runtime.Activities.Views;
 
 #endregion
 

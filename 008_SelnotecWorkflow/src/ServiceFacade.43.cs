@@ -11,6 +11,7 @@ using Selnotec.Web.UI;
 using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
+using ProcessesManager = Selnotec.Workflow.Engine.ProcessesManager;
 using Selnotec.Workflow.Processes.Runtime;
 using DalviVio.My;
 using Selnotec.Workflow.Security;
@@ -98,7 +99,7 @@ namespace Selnotec.Workflow
 			// No parameters yields an empty list page instead of null.
 			if (num5 == 0)
 			{
-				return this.GetEmptyListPage();
+				return GetEmptyListPage();
 			}
 			List<object> list = new List<object>();
 			int num6 = 0;
@@ -107,7 +108,7 @@ namespace Selnotec.Workflow
 			{
 				foreach (DataRow dataRow in dataSet.Tables[0].Rows)
 				{
-					dynamic actionParametersQuickApprovalResponse = this.GetActionParametersQuickApprovalResponse(dataRow, num, num2);
+					dynamic actionParametersQuickApprovalResponse = GetActionParametersQuickApprovalResponse(dataRow, num, num2);
 					list.Add(actionParametersQuickApprovalResponse);
 					num6++;
 				}
@@ -131,7 +132,7 @@ namespace Selnotec.Workflow
 					num6++;
 				}
 			}
-			return this.GetListPage(num5, num6, num7, list);
+			return GetListPage(num5, num6, num7, list);
 		}
 	}
 }

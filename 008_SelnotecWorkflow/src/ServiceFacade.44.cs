@@ -3,14 +3,10 @@
 using System.Web;
 
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Directories.ModelElements;
-using Selnotec.Workflow.Engine.Staffing;
 using Selnotec.Workflow.Security;
 
 using Selnotec.My.Data;
 
-using DirectoryServices = Selnotec.Workflow.Engine.Directories.Services;
-using RuntimeServices = Selnotec.Workflow.Services;
 
 #endregion
 
@@ -20,6 +16,5 @@ namespace Selnotec.Workflow
 	public partial class ServiceFacade
 	{
 		// the settings object that holds the connection string to the platform's database and other extra elements
-		private Settings settings = null;               // the object that holds the settings required to access the workflow database (will be accessed as a singleton)
 	}
 }

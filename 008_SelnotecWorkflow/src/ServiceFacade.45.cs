@@ -41,7 +41,7 @@ namespace Selnotec.Workflow
             {
                 try
                 {
-                    string[] ids = FromGlobalIdToRelativeId(WorkflowSchemaTypes.actionParameter, (string)payload.args.id);
+                    string[] ids = FromGlobalIdToRelativeId(WorkflowSchemaTypes.ActionParameter, (string)payload.args.id);
 
                     requestNumber = Int32.Parse(ids[0], CultureInfo.InvariantCulture);
                     actionNumber = Int32.Parse(ids[1], CultureInfo.InvariantCulture);

@@ -7,9 +7,6 @@ using System.Linq;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Engine.BuildingBlocks;
-using Selnotec.Workflow.Engine.Instances;
-using Selnotec.Workflow.Engine.Search;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
@@ -18,7 +15,6 @@ using Selnotec.My.Data;
 using Selnotec.My.Text;
 using Selnotec.My.IO;
 using Selnotec.My.Security;
-using Selnotec.My.Log;
 
 namespace Selnotec.Workflow
 {

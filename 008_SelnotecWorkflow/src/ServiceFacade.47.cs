@@ -5,6 +5,7 @@ namespace Selnotec.Workflow
     using Selnotec.My.Data;
     using Selnotec.Workflow.Engine;
     using Selnotec.Workflow.Processes.Design;
+    using ProcessesManager = Selnotec.Workflow.Engine.ProcessesManager;
     using Selnotec.Workflow.Security;
 
     public partial class ServiceFacade
@@ -13,16 +14,16 @@ namespace Selnotec.Workflow
         {
             var proDefMgr = new ProcessDefinitionsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
             var execType = DataAccess.GetStringFieldValue(row["ID_EXEC_TYPE"]);
-            var id = this.RelativeIdToGlobalId(WorkflowSchemaTypes.Activity, row["ID_PROCESS"], row["ID_ACTIVITY"]);
+            var id = RelativeIdToGlobalId(WorkflowSchemaTypes.Activity, row["ID_PROCESS"], row["ID_ACTIVITY"]);
             var name = DataAccess.GetStringFieldValue(row["NAME"]);
             var description = DataAccess.GetStringFieldValue(row["DESCRIPTION"]);
             var activityType = DataAccess.GetStringFieldValue(row["ID_ACTIVITY_TYPE"]);
-            var processId = this.ToGlobalId(WorkflowSchemaTypes.Process, row["ID_PROCESS"]);
+            var processId = ToGlobalId(WorkflowSchemaTypes.Process, row["ID_PROCESS"]);
             // Only SUBFLOW steps look up a child process; any other type yields null without
             // querying the definitions.
             var subProcessId = (DataAccess.GetStringFieldValue(row["ID_ACTIVITY_TYPE"]) != "SUBFLOW")
                 ? null
-                : this.ToGlobalIdOrNull(WorkflowSchemaTypes.Process, (object)proDefMgr.GetSubProcessActivityProcessIdentifier(DataAccess.GetInt32FieldValue(row["ID_PROCESS"], -1), DataAccess.GetInt32FieldValue(row["ID_ACTIVITY"], -1)));
+                : ToGlobalIdOrNull(WorkflowSchemaTypes.Process, (object)proDefMgr.GetSubProcessActivityProcessIdentifier(DataAccess.GetInt32FieldValue(row["ID_PROCESS"], -1), DataAccess.GetInt32FieldValue(row["ID_ACTIVITY"], -1)));
             // Empty execution type gives null, ASYNCHR maps to INDEPENDENT, and any other
             // non-empty value maps to EMBEDDED.
             var processRole = string.IsNullOrEmpty(execType)
@@ -32,22 +33,22 @@ namespace Selnotec.Workflow
                     : "EMBEDDED";
             // A true GLOBAL_SCOPE literal means the participant is a shared grouping rather than a
             // process role, which changes the id type used.
-            var roleId = this.ToGlobalIdOrNull(
-                this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["GLOBAL_SCOPE"]))
-                    ? WorkflowSchemaTypes.ParticipantGrouping
-                    : WorkflowSchemaTypes.ProcessRole,
+            var roleId = ToGlobalIdOrNull(
+                ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["GLOBAL_SCOPE"]))
+                    ? WorkflowSchemaTypes.GlobalParticipant
+                    : WorkflowSchemaTypes.LocalProcessParticipant,
                 row["ID_PARTICIPANT"]);
             // Only administrators and process folder managers see the linked application; every
             // other caller gets null even when one is stored.
             var applicationId = (!user.IsAdministrator && !user.IsProcessFolderManager)
                 ? null
-                : (row["ID_APPLICATION"] == (object)DBNull.Value) ? null : this.ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]);
+                : (row["ID_APPLICATION"] == (object)DBNull.Value) ? null : ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]);
             var details = new { HelpText = DataAccess.GetStringFieldValue(row["HELP"]), HelpMailLink = DataAccess.GetStringFieldValue(row["HELP_MAIL"]), HelpLink = DataAccess.GetStringFieldValue(row["HELP_LINK"]) };
-            var visible = this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["VISIBLE"]));
+            var visible = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["VISIBLE"]));
             // The caller's userId and onBehalfOf are echoed back only when present in the args;
             // missing members become null instead of failing the dynamic access.
-            string userId = this.HasProperty(payload.args, "userId") ? (string)payload.args.userId : null;
-            string onBehalfOf = this.HasProperty(payload.args, "onBehalfOf") ? (string)payload.args.onBehalfOf : null;
+            string userId = HasProperty(payload.args, "userId") ? (string)payload.args.userId : null;
+            string onBehalfOf = HasProperty(payload.args, "onBehalfOf") ? (string)payload.args.onBehalfOf : null;
 
             return new
             {
@@ -75,7 +76,7 @@ namespace Selnotec.Workflow
         {
             int processId;
             int activityId;
-            this.GetActivityNumberFromPayload(payload, out processId, out activityId);
+            GetActivityNumberFromPayload(payload, out processId, out activityId);
 
             bool isDelegate;
             WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isDelegate);
@@ -105,7 +106,7 @@ namespace Selnotec.Workflow
         {
             int processId;
             int activityId;
-            this.GetActivityNumberFromPayload(payload, out processId, out activityId);
+            GetActivityNumberFromPayload(payload, out processId, out activityId);
 
             bool isDelegate;
             WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isDelegate);

@@ -13,7 +13,6 @@ using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.DalviVio.My;
 
 namespace Selnotec.Workflow
 {
@@ -167,7 +166,7 @@ namespace Selnotec.Workflow
             // UI's are often caught unprepared for this scenario.
             //
 
-            object payloadApps = this.GetListPage(cntApps, cntAppsAdded, sortParam, objApps);
+            object payloadApps = GetListPage(cntApps, cntAppsAdded, sortParam, objApps);
 
             return payloadApps;
         }

@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
       if (!user.IsAdministrator)
         return new
         {
-          ApplicationId = this.ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]),
+          ApplicationId = ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]),
           Name = DataAccess.GetStringFieldValue(row["NAME"]),
           Description = DataAccess.GetStringFieldValue(row["DESCRIPTION"]),
           ApplicationTypeId = DataAccess.GetStringFieldValue(row["ID_APP_TYPE"]),
@@ -52,9 +52,9 @@ namespace Selnotec.Workflow
             string.IsNullOrEmpty(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA"])) ? null :
               DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA"]).ToUpperInvariant() : null,
           ApplicationContextSchemaIsEmbedded = user.IsAdministrator ?
-            (bool?)this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA_EMBEDDED"])) : null,
-          IsDefault = this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["DEFAULTAPP"])),
-          IsActive = this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["ACTIVE"])),
+            (bool?)ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA_EMBEDDED"])) : null,
+          IsDefault = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["DEFAULTAPP"])),
+          IsActive = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["ACTIVE"])),
           ApplicationClientId = user.IsAdministrator ? DataAccess.GetStringFieldValue(row["CLIENT_ID"]) : null
         };
 
@@ -79,7 +79,7 @@ namespace Selnotec.Workflow
       // invariantly, and an empty schema becomes null.
       return new
       {
-        ApplicationId = this.ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]),
+        ApplicationId = ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]),
         Name = DataAccess.GetStringFieldValue(row["NAME"]),
         Description = DataAccess.GetStringFieldValue(row["DESCRIPTION"]),
         ApplicationTypeId = DataAccess.GetStringFieldValue(row["ID_APP_TYPE"]),
@@ -106,9 +106,9 @@ namespace Selnotec.Workflow
           string.IsNullOrEmpty(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA"])) ? null :
             DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA"]).ToUpperInvariant() : null,
         ApplicationContextSchemaIsEmbedded = user.IsAdministrator ?
-          (bool?)this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA_EMBEDDED"])) : null,
-        IsDefault = this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["DEFAULTAPP"])),
-        IsActive = this.ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["ACTIVE"])),
+          (bool?)ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["CONTEXT_SCHEMA_EMBEDDED"])) : null,
+        IsDefault = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["DEFAULTAPP"])),
+        IsActive = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["ACTIVE"])),
         ApplicationClientId = user.IsAdministrator ? DataAccess.GetStringFieldValue(row["CLIENT_ID"]) : null
       };
     }
@@ -119,12 +119,12 @@ namespace Selnotec.Workflow
     private int GetApplicationNumber(dynamic payload)
     {
       // "id" is checked first, so when both are present the name is ignored.
-      if (this.HasProperty(payload, "id"))
+      if (HasProperty(payload, "id"))
       {
         // The ID must be a global ID of the Application schema type.
-        return this.FromGlobalIdToNumericId(WorkflowSchemaTypes.Application, (string)payload.id);
+        return FromGlobalIdToNumericId(WorkflowSchemaTypes.Application, (string)payload.id);
       }
-      else if (this.HasProperty(payload, "name"))
+      else if (HasProperty(payload, "name"))
       {
         // Name lookups go through the read-only database connection.
         ApplicationsManager manager = new ApplicationsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
@@ -148,10 +148,10 @@ namespace Selnotec.Workflow
         throw new UnauthorizedAccessException("Unauthorized access to the application parameter.");
 
       // Both numbers come from payload.args, and the parameter is looked up under its application.
-      this.GetParameterNumbers(payload.args, out int parameterId, out int applicationId);
+      GetParameterNumbers(payload.args, out int parameterId, out int applicationId);
       ApplicationsManager am = new ApplicationsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
       // Uses only the first row of the first table. If no row matches, the [0] index throws.
-      return this.GetApplicationParametersResponse(am.GetParameter(parameterId, applicationId).Tables[0].DefaultView[0]);
+      return GetApplicationParametersResponse(am.GetParameter(parameterId, applicationId).Tables[0].DefaultView[0]);
     }
   }
 }

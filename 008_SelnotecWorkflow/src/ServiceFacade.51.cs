@@ -5,14 +5,11 @@ using System.Data;
 using System.Web.SessionState;
 using System.Security.Principal;
 
-using Selnotec.Workflow.Services;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Processes.Runtime;
 
 using Selnotec.My;
 using Selnotec.My.Data;
-using Selnotec.My.Net.Mail;
-using Selnotec.My.Services;
 using Selnotec.My.Configuration;
 using Selnotec.My.Collections;
 

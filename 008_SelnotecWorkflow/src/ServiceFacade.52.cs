@@ -12,7 +12,6 @@ namespace Selnotec.Workflow
 {
     public partial class ServiceFacade
     {
-        private Selnotec.Workflow.Engine.Settings settings;
 
         /// <summary>
         /// Deletes one delegation and returns an object holding only the caller's clientMutationId,
@@ -28,7 +27,7 @@ namespace Selnotec.Workflow
             if (!HasProperty(payload.args, "input.id"))
                 throw new ArgumentException("A delegation ID is required.");
 
-            var id = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.DELEGATION, payload.args.input.id);
+            var id = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.Delegation, payload.args.input.id);
             var clientMutationId = (HasProperty(payload.args, "input.clientMutationId"))
                 ? (string)payload.args.input.clientMutationId : null;
             var delegationsManager = new DelegationsManager(new DataAccess(this.settings.DatabaseProviderName, this.settings.DatabaseConnectionString));

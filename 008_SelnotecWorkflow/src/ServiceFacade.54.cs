@@ -22,7 +22,7 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A favorite ID is required.");
             }
 
-            Int32 favoriteId = FromGlobalIdToNumericId(WorkflowSchemaTypes.FAVORITE, (string)payload.args.input.id);
+            Int32 favoriteId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Favorite, (string)payload.args.input.id);
             Int32 userId = viewer.UserId;
 
             string clientMutationId;

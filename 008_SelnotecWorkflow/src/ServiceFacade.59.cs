@@ -6,22 +6,14 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text.RegularExpressions;
-using log4net;
 using Selnotec;
 using Selnotec.My;
-using Selnotec.Data;
 using Selnotec.Security;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.CrossGen;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Sequences;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Security.Authorization;
-using Selnotec.Workflow.Security.Authentication;
-using Selnotec.Workflow.Engine.Schema.Runtime;
-using Selnotec.Workflow.Logging;
 
 namespace Selnotec.Workflow
 {

@@ -49,7 +49,7 @@ namespace Selnotec.Workflow
 				{ "DESCRIPTION", "DESCRIPTION" },
 				{ "DISP_ORDER", "DISP_ORDER" }
 			};
-			KeyedList sortColumns = this.GetSortColumns(payload, "NAME", "ASC", processDataTableColumns);
+			KeyedList sortColumns = GetSortColumns(payload, "NAME", "ASC", processDataTableColumns);
 			var parameters = new FilterCriteriaCollection();
 			parameters.Add(new FilterCriteria("ID_PROCESS", processId, ComparisonOperators.EqualTo));
 			// The VISIBLE filter is skipped only when the acting user is process super user and

@@ -9,10 +9,7 @@ using DataAccess = Selnotec.My.Data.DataAccess;
 
 using Settings = Selnotec.Workflow.Engine.Settings;
 using WorkflowDataManager = Selnotec.Workflow.Engine.WorkflowDataManager;
-using WorkflowProcessesDataManager = Selnotec.Workflow.Engine.WorkflowProcessesDataManager;
 
-using WorkflowProcessesDesignDataManager = Selnotec.Workflow.Processes.Design.WorkflowProcessesDesignDataManager;
-using WorkflowProcessesRuntimeDataManager = Selnotec.Workflow.Processes.Runtime.WorkflowProcessesRuntimeDataManager;
 
 using WorkflowUserIdentity = Selnotec.Workflow.Security.WorkflowUserIdentity;
 

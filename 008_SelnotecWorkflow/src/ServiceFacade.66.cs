@@ -28,7 +28,7 @@ namespace Selnotec.Workflow
 
             WorkflowsManager manager = new WorkflowsManager(this.settings, (DataAccess)null);
             manager.UpdateRequestDataset(p, CreateContextFromParameters(payload.args.input.parameters), viewer);
-            return new MutationPayload<string, string, object>(clientMutationId, ToGlobalId(WorkflowSchemaTypes.Request, p), payload.args.input.parameters);
+            return new { clientMutationId, request = ToGlobalId(WorkflowSchemaTypes.Request, p), parameters = payload.args.input.parameters };
         }
     }
 }

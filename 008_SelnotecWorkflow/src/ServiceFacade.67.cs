@@ -9,7 +9,6 @@ namespace Selnotec.Workflow
 	using System.Security.Principal;
 	using Selnotec.My.Collections;
 	using Selnotec.Security;
-	using Selnotec.Web.UI.WebControls;
 	using Selnotec.Workflow.Directories;
 	using Selnotec.Workflow.Processes.Design;
 	using Selnotec.Workflow.Processes.Runtime;

@@ -15,8 +15,6 @@ namespace Selnotec.Workflow
 {
     public partial class ServiceFacade
     {
-        private string readOnlyDataBaseProviderName;
-        private string readOnlyDataBaseConnectionString;
 
         private async Task<dynamic> SendGlobalListDefinitionAsync(WorkflowUserIdentity viewer, dynamic payload)
         {
@@ -49,7 +47,7 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A global list ID is required.");
             }
 
-            int entityId = FromGlobalIdToNumericId(WorkflowSchemaTypes.List, (string)request.id);
+            int entityId = FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalList, (string)request.id);
 
             // Administrators may download any list; anyone else must manage this particular list,
             // and is refused before the list is loaded.

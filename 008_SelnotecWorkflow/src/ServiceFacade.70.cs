@@ -4,14 +4,8 @@ using System.Data;
 using System.Diagnostics;
 using System.Timers;
 using Selnotec.Security;
-using Selnotec.Workflow.Attachments.Design;
-using Selnotec.Workflow.DataProvider.OPCBuilder;
-using Selnotec.Workflow.Directories.Design;
-using Selnotec.Workflow.Directories.Runtime;
-using Selnotec.Workflow.DispatchingEndpoint.Design;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.Design;
 using DalviVio.My;
 namespace Selnotec.Workflow
 {

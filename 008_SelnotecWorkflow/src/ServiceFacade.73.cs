@@ -1,15 +1,10 @@
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Processes.Design.Elements.Structure;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.UI.Thumbnails;
 using Selnotec.Web.UI;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
-using Selnotec.My.EventLog;
-using Selnotec.My.NamingServices;
-using Selnotec.My.Utilities;
 using Selnotec.Security;
 using System;
 using System.Collections;
@@ -42,7 +37,7 @@ namespace Selnotec.Workflow
             bool hasRequestId = HasProperty(payload.args, "requestId");
             // A missing requestId maps to -1, but the empty-page return below means -1 never
             // reaches the permission check or the database.
-            int requestId = hasRequestId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.RequestType,
+            int requestId = hasRequestId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.Request,
                 (string)payload.args.requestId) : -1;
 
             if(!hasRequestId)

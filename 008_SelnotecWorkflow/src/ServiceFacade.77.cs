@@ -1,23 +1,15 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Selnotec.Exceptions;
 using Selnotec.My;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
-using Selnotec.My.Threading;
 using Selnotec.Security;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Hosting;
-using Selnotec.Workflow.Notification;
-using Selnotec.Workflow.Processes.Build;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.Content;
-using Selnotec.Web.UI.Security;
-using LocalResourcesBusiness = DalviVio.My.Resources.Selnotec.Workflow.Resources.BusinessConnector;
 
 namespace Selnotec.Workflow
 {
@@ -75,7 +67,7 @@ namespace Selnotec.Workflow
             
             if (idProvided)
             {
-                pid = FromGlobalIdToNumericId(WorkflowSchemaTypes.Participant, (string)payload.args.id);
+                pid = FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalParticipant, (string)payload.args.id);
             }
             else if (nameProvided)
             {

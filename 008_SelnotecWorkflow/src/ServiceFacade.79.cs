@@ -8,12 +8,10 @@ namespace Selnotec.Workflow
 
   using Selnotec.My.Collections;
   using Selnotec.My.Data;
-  using Selnotec.My.Web;
   using Selnotec.Security;
   using Selnotec.Workflow.Processes.Design;
   using Selnotec.Workflow.Processes.Runtime;
   using Selnotec.Workflow.Security;
-  using DalviVio.My.Collections;
 
   public partial class ServiceFacade
   {
@@ -23,15 +21,15 @@ namespace Selnotec.Workflow
     /// </summary>
     private object GetParticipants(WorkflowUserIdentity viewer, dynamic payload)
     {
-      bool isBatch = this.HasProperty(payload.args, "isBatch") && (bool)payload.args.isBatch;
+      bool isBatch = HasProperty(payload.args, "isBatch") && (bool)payload.args.isBatch;
 
       bool isGlobalParticipantsOnly;
 
-      bool userAsMember = this.HasProperty(payload.args, "userAsMember") && (bool)payload.args.userAsMember;
+      bool userAsMember = HasProperty(payload.args, "userAsMember") && (bool)payload.args.userAsMember;
 
       // map the list of Ids (provided by the client)
       // to the list of numeric IDs which reference the target records in the db
-      int[] ids = (this.HasProperty(payload.args, "ids") ? ((object[])payload.args.ids).Select(p => FromParticipantGlobalIdToNumericId((p ?? string.Empty).ToString())).ToArray() : null);
+      int[] ids = (HasProperty(payload.args, "ids") ? ((object[])payload.args.ids).Select(p => FromParticipantGlobalIdToNumericId((p ?? string.Empty).ToString())).ToArray() : null);
 
       WorkflowUserIdentity policies = this.GetCurrentOperationUserIdentity(viewer, payload, out isGlobalParticipantsOnly);
 
@@ -44,7 +42,7 @@ namespace Selnotec.Workflow
           { "TYPE", "ID_PARTICIPANT_TYPE" }
         };
 
-      KeyedList sortColumns = this.GetSortColumns(payload, "NAME", "ASC", sortMapping);
+      KeyedList sortColumns = GetSortColumns(payload, "NAME", "ASC", sortMapping);
 
       DataAccess dataAccess = new DataAccess(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
 
@@ -74,7 +72,7 @@ namespace Selnotec.Workflow
 
       // Without the flag, global and non-global participants are both returned; with it,
       // GLOBAL_SCOPE must be Y or N.
-      bool hasGlobalFilter = this.HasProperty(payload.args, "filter.isGlobal");
+      bool hasGlobalFilter = HasProperty(payload.args, "filter.isGlobal");
       bool isGlobal = hasGlobalFilter && (bool)payload.args.filter.isGlobal;
 
       if (hasGlobalFilter)

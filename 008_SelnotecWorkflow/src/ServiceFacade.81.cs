@@ -185,7 +185,7 @@ namespace Selnotec.Workflow
                 processId = null;
             else
                 processId = ToGlobalId(WorkflowSchemaTypes.Process, processNumber);
-            var participantId = ToGlobalId(participantGlobalScope == true ? WorkflowSchemaTypes.ProcessPackage : WorkflowSchemaTypes.Process, row["ID_PARTICIPANT"]);
+            var participantId = ToGlobalId(participantGlobalScope == true ? WorkflowSchemaTypes.GlobalParticipant : WorkflowSchemaTypes.Process, row["ID_PARTICIPANT"]);
             var participantName = DataAccess.GetStringFieldValue(row["NAME"]);
             var participantDescription = DataAccess.GetStringFieldValue(row["DESCRIPTION"]);
             return new
@@ -200,7 +200,7 @@ namespace Selnotec.Workflow
 
         private object GetCategory(dynamic payload)
         {
-            int categoryNumber = this.GetCategoryNumber(payload.args);
+            int categoryNumber = GetCategoryNumber(payload.args);
             var categoriesManager = new CategoriesManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
             var categories = categoriesManager.GetCategory(categoryNumber);
             var e = categories.Tables[0].DefaultView.GetEnumerator();
@@ -208,7 +208,7 @@ namespace Selnotec.Workflow
             // ArgumentException instead of returning null.
             if (!e.MoveNext())
                 throw new ArgumentException("The category does not exist.");
-            return this.GetCategoryResponse((DataRowView)e.Current, payload);
+            return GetCategoryResponse((DataRowView)e.Current, payload);
         }
     }
 }

@@ -9,9 +9,6 @@ namespace Selnotec.Workflow
 {
     public partial class ServiceFacade
     {
-        private string readOnlyDataBaseProviderName;
-        private string readOnlyDataBaseConnectionString;
-        private Selnotec.Workflow.Engine.Settings settings;
 
         private WorkflowUserIdentity GetCurrentOperationUserIdentity(WorkflowUserIdentity viewer, int userId, out bool isSameAsViewer)
         {
@@ -155,7 +152,7 @@ namespace Selnotec.Workflow
         object GetServer()
         {
             FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-            return new ar<string, bool, bool>(versionInfo.FileMajorPart.ToString() + "." + versionInfo.FileMinorPart.ToString() + "." + versionInfo.FileBuildPart.ToString(), settings.PortalEnableComments, settings.PortalEnableDelegation);
+            return new { version = versionInfo.FileMajorPart.ToString() + "." + versionInfo.FileMinorPart.ToString() + "." + versionInfo.FileBuildPart.ToString(), commentsEnabled = settings.PortalEnableComments, delegationEnabled = settings.PortalEnableDelegation };
         }
     }
 }

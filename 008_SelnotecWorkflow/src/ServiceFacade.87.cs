@@ -2,14 +2,10 @@ using System;
 using System.Data;
 using Selnotec.Security;
 using Selnotec.Workflow.Security;
-using WorkflowDataLayerInterface = Selnotec.Workflow.DataAccess.DataLayerInterface;
 using Selnotec.My;
-using Selnotec.Workflow.DataAccess;
 using Selnotec.Workflow.Directories;
-using static Selnotec.Workflow.MiscellaneousFunctions;
 using SysIO = System.IO;
 using Selnotec.Workflow.Engine;
-using ProcessInstance = Selnotec.Workflow.Runtime.ProcessInstance;
 
 namespace Selnotec.Workflow
 {

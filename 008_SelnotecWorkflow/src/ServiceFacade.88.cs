@@ -44,7 +44,7 @@ namespace Selnotec.Workflow
             // read USERNAME; this is also why the existence check must come first.
             dir.DeleteUserWithBusinessLogic(username);
 
-            return new MutationResult<string>(clientMutationId);
+            return new { clientMutationId };
         }
     }
 }

@@ -1,15 +1,6 @@
-using Selnotec.Workflow.Designer.Common.Repositories;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Editor;
-using Selnotec.Workflow.ENGINE.USER;
-using Selnotec.Workflow.Geo;
-using Selnotec.Workflow.Geo.DB;
-using Selnotec.Workflow.Runtime.Entities;
-using Selnotec.Workflow.Runtime.RelationshipsManagers;
-using Selnotec.Workflow.Runtime.Repositories;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.Authorization;
 using Selnotec.Security;
 using System;
 using System.Data.SqlClient;
@@ -21,8 +12,6 @@ using System.Transactions;
 using System.Web;
 using System.Xml.Serialization;
 using DalviVio.My;
-using static Selnotec.Workflow.ENGINE.USER.UserBusinessRules;
-using static Selnotec.Workflow.ENGINE.USER.UserManager;
 
 namespace Selnotec.Workflow
 {

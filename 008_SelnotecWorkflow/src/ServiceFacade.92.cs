@@ -66,8 +66,8 @@ namespace Selnotec.Workflow
         }
         private void GetPageInfo(dynamic payload, out int number, out int size, out int startIndex)
         {
-            number = (this.HasProperty(payload.args, "page.number") == true) ? (int)payload.args.page.number : this.defaultPageNumber;
-            size = (this.HasProperty(payload.args, "page.size") == true) ? (int)payload.args.page.size : this.defaultPageSize;
+            number = (HasProperty(payload.args, "page.number") == true) ? (int)payload.args.page.number : this.defaultPageNumber;
+            size = (HasProperty(payload.args, "page.size") == true) ? (int)payload.args.page.size : this.defaultPageSize;
 
             if (number < 0)
                 throw new ArgumentException("The page number must be equal or greater than 0.");

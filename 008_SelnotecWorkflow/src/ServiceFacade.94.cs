@@ -143,7 +143,7 @@ public partial class ServiceFacade
       bool userFlag;
       Selnotec.Workflow.Security.WorkflowUserIdentity user =  GetCurrentOperationUserIdentity(viewer, payload, out userFlag);
       int id1, id2;
-      this.GetActionNumbersFromPayload(payload, out id1, out id2);
+      GetActionNumbersFromPayload(payload, out id1, out id2);
       Selnotec.Workflow.Processes.Runtime.ActionFilters actionFilters = new Selnotec.Workflow.Processes.Runtime.ActionFilters();
       actionFilters.RequestNumber = id1;
       actionFilters.ActionNumber = id2;

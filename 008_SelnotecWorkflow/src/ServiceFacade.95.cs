@@ -1,26 +1,13 @@
 #region Using directives
 using System;
 using System.Collections;
-using Selnotec.Misc;
 using System.ServiceModel;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Selnotec.Security;
-using Selnotec.SqlManager;
-using Selnotec.Workflow.Schema;
-using Selnotec.Workflow.Constants;
-using Selnotec.Workflow.Directories.Classes;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Security;
-using Selnotec.Workflow.Exceptions;
-using Selnotec.Workflow.Monitoring;
-using Selnotec.Workflow.Processes.Design.ActivityFunctions;
-using Selnotec.Workflow.Processes.Design.ActivityFunctions.Classes;
-using Selnotec.Workflow.Processes.Design.Routing.ComponentModel;
-using Selnotec.Workflow.Processes.Design.Routing.Entities;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Version;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.My.Collections;
 using Selnotec.Workflow.Directories;
@@ -136,7 +123,7 @@ namespace Selnotec.Workflow
 			filters.IsAssigned = filters.HasIsAssigned ? (bool)payload.args.filter.isAssigned : false;
 
 			filters.HasAssigneeId = HasProperty(payload.args, "filter.assigneeId");
-			filters.AssigneeId = filters.HasAssigneeId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.Security, (string)payload.args.filter.assigneeId) : -1;
+			filters.AssigneeId = filters.HasAssigneeId ? FromGlobalIdToNumericId(WorkflowSchemaTypes.User, (string)payload.args.filter.assigneeId) : -1;
 
 			filters.HasParticipantId = HasProperty(payload.args, "filter.participantId");
 			filters.ParticipantId = filters.HasParticipantId ? FromParticipantGlobalIdToNumericId((string)payload.args.filter.participantId) : -1;

@@ -9,9 +9,9 @@ namespace Selnotec.Workflow
         private object CanAssignUserToAction(WorkflowUserIdentity viewer, dynamic payload)
         {
             int processNumericId, activityNumericId;
-            this.GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
+            GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
 
-            if (!this.HasProperty(payload.args, "assigneeId"))
+            if (!HasProperty(payload.args, "assigneeId"))
             {
                 throw new ArgumentException("An assignee ID is required.");
             }
@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
                 );
 
             bool superUserMode =
-                this.HasProperty(payload.args, "input.isSuperUserMode") &&
+                HasProperty(payload.args, "input.isSuperUserMode") &&
                 (bool)payload.args.input.isSuperUserMode;
 
             bool isGuest;
@@ -42,7 +42,7 @@ namespace Selnotec.Workflow
         private object CanCancelAction(WorkflowUserIdentity viewer, dynamic payload)
         {
             int processNumericId, activityNumericId;
-            this.GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
+            GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
             bool isGuest;
             WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isGuest);
             return viewer.HasViewerRequestAccess(processNumericId, performer)

@@ -4,11 +4,8 @@ using System.Data.SqlClient;
 using Selnotec.Workflow.Processes.Design;
 using System.Diagnostics.CodeAnalysis;
 using Selnotec.Security;
-using Selnotec.Data.Sql;
 using Selnotec.Workflow.Processes;
-using Selnotec.TaskRuntimeServices;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Common.ServiceModel;
 
 namespace Selnotec.Workflow
 {

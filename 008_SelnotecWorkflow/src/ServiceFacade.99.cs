@@ -89,7 +89,7 @@ namespace Selnotec.Workflow
 
             #endregion
 
-            return new ServiceProxy<Func<dynamic, Task<dynamic>>>(result);
+            return new { invoke = result };
         }
     }
 }

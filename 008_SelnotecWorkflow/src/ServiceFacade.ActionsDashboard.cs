@@ -7,10 +7,7 @@ using System.Globalization;
 using System.Linq;
 
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Engine.Directories;
-using Selnotec.Workflow.Reports.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Services;
 using Selnotec.Security;
 using Selnotec.My.Data;
 
@@ -33,7 +30,7 @@ namespace Selnotec.Workflow
 				throw new ArgumentException("An action ID is required.");
 
 			// decode the action ID
-			string[] uidParts = FromGlobalIdToRelativeId(WorkflowSchemaTypes.ActionDefinition, (string)payload.args.actionId);
+			string[] uidParts = FromGlobalIdToRelativeId(WorkflowSchemaTypes.Action, (string)payload.args.actionId);
 
 			// The decoded ID holds the request number first and the action number second.
 			// Non-numeric parts make int.Parse throw a FormatException.

@@ -4,6 +4,7 @@ using Selnotec.My.Data;
 using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Security;
 
 #pragma warning disable CS1591 // Missing XML comment for publicly visible type or member

@@ -7,19 +7,11 @@ using System.Globalization;
 
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
-using Selnotec.My.Net.Rest.Dispatcher;
-using Selnotec.My.Net.Rest.Request;
-using Selnotec.My.Net.Rest.Response;
 using Selnotec.Security;
-using Selnotec.Workflow.Cdo;
-using Selnotec.Workflow.Design;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Notifications.Email.Design;
-using Selnotec.Workflow.Notifications.Email.Runtime;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Processes.Designer.Runtime;
 using Selnotec.Workflow.Security;
 using Selnotec.Web.UI;
 

@@ -19,7 +19,7 @@ public partial class ServiceFacade
         if (!impersonateAdministrator && !viewer.IsAdministrator) throw new UnauthorizedAccessException("Unauthorized access to the favorite.");
 
         if (!HasProperty(payload.args, "id")) throw new ArgumentException("A favorite ID is required.");
-        int favoriteId = FromGlobalIdToNumericId(WorkflowSchemaTypes.WorkflowFavoriteTypeRequest, (string) payload.args.id);
+        int favoriteId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Favorite, (string) payload.args.id);
 
         FavoritesManager favorites = new FavoritesManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
         // Keyed by the target user, so an impersonating administrator sees that user's favorite.

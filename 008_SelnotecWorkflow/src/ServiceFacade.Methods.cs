@@ -1,10 +1,5 @@
-using Selnotec.Workflow.Container.Service.Contracts;
-using Selnotec.Workflow.Container.Service.Contracts.Base;
-using Selnotec.Workflow.Container.Service.Contracts.Messaging;
-using Selnotec.My.Resources;
 using Selnotec.Security;
 using Selnotec.Web.UI;
-using Selnotec.Workflow.Container.Service.Contracts.FaultSupport;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Design;
@@ -35,7 +30,7 @@ namespace Selnotec.Workflow
             // but the numeric ID is resolved first.
             if (HasProperty(payload.args, "id"))
             {
-                entityId = FromGlobalIdToNumericId(WorkflowSchemaTypes.List, (string)payload.args.id);
+                entityId = FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalList, (string)payload.args.id);
             }
             else if (string.IsNullOrEmpty(name))
             {

@@ -39,7 +39,7 @@
                 // Get the inputs from form field arguments
                 Hashtable form = GetFieldsFromInput(new List<string> { "name", "connectionName", "connectionString", "providerName", "selectCommand" }, payload.args.input);
 
-                if (HasProperty(payload.args, "input.managerId")) { form.Add("managerId", (payload.args.input.managerId != null ? (int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.Manager, payload.args.input.managerId) : null)); } 
+                if (HasProperty(payload.args, "input.managerId")) { form.Add("managerId", (payload.args.input.managerId != null ? (int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.User, payload.args.input.managerId) : null)); } 
                 int? fromGlobalListId;
                 if (!HasProperty(payload.args.input, "fromGlobalListId"))
                 {

@@ -3,6 +3,7 @@ using System.Data;
 using Selnotec.My.Data;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Processes.Design;
 
 namespace Selnotec.Workflow
 {
@@ -22,11 +23,11 @@ namespace Selnotec.Workflow
 			bool hasDelegatorId = HasProperty(payload.args, "input.delegatorId");
 			// Without an explicit delegator the viewer delegates their own tasks.
 			int delegatorId = hasDelegatorId ?
-				(int)FromGlobalIdToNumericId(WorkflowSchemaTypes.Performer, payload.args.input.delegatorId) :
+				(int)FromGlobalIdToNumericId(WorkflowSchemaTypes.User, payload.args.input.delegatorId) :
 				viewer.UserId;
 
 			if (!HasProperty(payload.args, "input.delegateeId")) throw new System.ArgumentException("A delegatee is required.");
-			int delegateeId = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.Performer, payload.args.input.delegateeId);
+			int delegateeId = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.User, payload.args.input.delegateeId);
 
 			int? processId = HasProperty(payload.args, "input.processId") && payload.args.input.processId != null ?
 				(int?)FromGlobalIdToNumericId(WorkflowSchemaTypes.Process, payload.args.input.processId) : null;

@@ -1,3 +1,5 @@
+using Selnotec.Workflow.Security;
+
 namespace Selnotec.Workflow
 {
     public partial class ServiceFacade
@@ -18,7 +20,7 @@ namespace Selnotec.Workflow
 	        // The access check runs before any association data is read, so a viewer without local
 	        // access for this participant never reaches the shared lookup. The participant's
 	        // global id in payload.args is turned into a numeric id for the check.
-	        if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.ParticipantUserAssociation, (string)payload.args.participantId)))
+	        if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.participantId)))
             {
                 return this.GetParticipantUserAssociations(viewer, payload);
             }
@@ -32,7 +34,7 @@ namespace Selnotec.Workflow
 
 		private object GetLocalProcessParticipantCoordinatorAssociations(WorkflowUserIdentity viewer, dynamic payload)
 		{
-			if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.ParticipantUserAssociation, (string)payload.args.participantId)))
+			if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.participantId)))
 			{
 				return this.GetParticipantCoordinatorAssociations(viewer, payload);
 			}
@@ -44,7 +46,7 @@ namespace Selnotec.Workflow
 
 	    private object GetLocalProcessParticipantGroupAssociations(WorkflowUserIdentity viewer, dynamic payload)
 	    {
-		    if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.ParticipantUserAssociation, (string)payload.args.participantId)))
+		    if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.participantId)))
 		    {
 			    return this.GetParticipantGroupAssociations(viewer, payload);
 		    }
@@ -56,7 +58,7 @@ namespace Selnotec.Workflow
 
 	    private object GetLocalProcessParticipantDirectoryAssociations(WorkflowUserIdentity viewer, dynamic payload)
 	    {
-		    if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.ParticipantUserAssociation, (string)payload.args.participantId)))
+		    if (viewer.HasLocalProcessParticipantAssociationsAccess(FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.participantId)))
 		    {
 			    return this.GetParticipantDirectoryAssociations(viewer, payload);
 		    }

@@ -6,14 +6,10 @@ namespace Selnotec.Workflow
 {
 	using Selnotec.My.Data;
 
-	using Selnotec.Workflow.Core;
 	using Selnotec.Workflow.Security;
 	using Selnotec.Workflow.Engine;
 	using Selnotec.Workflow.Directories;
-	using Selnotec.Workflow.Directories.Design;
 	using Selnotec.Workflow.Processes.Design;
-	using Selnotec.Workflow.Processes.Design.Types;
-	using Selnotec.Workflow.Processes.Design.Models;
 
   partial class ServiceFacade
   {

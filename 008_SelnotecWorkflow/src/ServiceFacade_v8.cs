@@ -23,6 +23,16 @@ namespace Selnotec.Workflow
         private string inputFileAllowedHttpUrls;
         private Settings settings;
         private int maxInputFileContentSize;
+        private int maxInputFileSize = 10240;
+        private int inputFileDownloadTimeout = 60000;
+        private int maxPageSize = 100;
+        private int defaultPageNumber = 1;
+        private int defaultPageSize = 20;
+        private int maxBatchSize = 100;
+        private int operationTimeout = 60000;
+        private int sendFileBufferSize = 65536;
+        private readonly string classInstanceId = Guid.NewGuid().ToString("N");
+        private readonly DateTime classInstanceCreatedAt = DateTime.Now;
 
         #region Private methods
 
