@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Dynamic;
+using System.IO;
+using System.Linq;
+using System.Security.Authentication;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using NUnit.Framework;
+using Selnotec.My.Data;
+using Selnotec.Tests.Engine;
+using Selnotec.Workflow;
+
+namespace Selnotec.Tests.Facade {
+	/// <summary>The facade's resolvers through DispatchAsync and its e-form commands through InvokeAsync, over the engine's test process.</summary>
+	[TestFixture]
+	public class ServiceFacadeTests {
+		private EngineTestProcess process;
+		private ServiceFacade facade;
+		private string requester;
+
+		[OneTimeSetUp]
+		public void SetUp() {
+			process = new EngineTestProcess();
+			process.Load();
+			string config = Path.Combine(process.SitePath, "web.config");
+			File.WriteAllText(config, File.ReadAllText(config).Replace("</appSettings>", "<add key=\"PortalEnableComments\" value=\"Y\" />\n</appSettings>"));
+			requester = "engine_" + process.UserId;
+			// Requests the API starts carry a context, which the engine accepts for API-accessible sub-processes only.
+			process.Db.ExecuteNonQuery("UPDATE WFPROCESS SET SUBFLOW='Y', ACCESSLEVEL='API' WHERE ID_PROCESS=@ID", new Hashtable { { "@ID", process.ProcessId } });
+			process.Db.ExecuteNonQuery("UPDATE WFPROCESS_PARTICIPANT SET COMMENTS_PERMISSIONS='RW' WHERE ID_PROCESS=@ID", new Hashtable { { "@ID", process.ProcessId } });
+			facade = new ServiceFacade();
+			facade.CreateProxyAsync(Expando(new { configFilePath = config })).Wait();
+		}
+
+		[OneTimeTearDown]
+		public void TearDown() => Directory.Delete(process.SitePath, true);
+
+		private static string GlobalId(string type, params object[] ids) => Convert.ToBase64String(Encoding.UTF8.GetBytes(type + ":" + string.Join(":", ids)));
+
+		/// <summary>A dictionary-backed payload, as the host hands over: objects become ExpandoObjects, arrays object[].</summary>
+		private static object Expando(object value) {
+			if (value == null || value is string || value.GetType().IsPrimitive) return value;
+			if (value is IEnumerable list) return list.Cast<object>().Select(Expando).ToArray();
+			IDictionary<string, object> result = new ExpandoObject();
+			foreach (var property in value.GetType().GetProperties()) result[property.Name] = Expando(property.GetValue(value));
+			return result;
+		}
+
+		/// <summary>The result as the host sends it back: JSON.</summary>
+		private JToken Dispatch(string operation, object args, string user) =>
+			JToken.FromObject(facade.DispatchAsync(operation, Expando(new { args, context = new { authUserName = user } })).GetAwaiter().GetResult());
+
+		private JToken Invoke(string command, object args) =>
+			JToken.FromObject(facade.InvokeAsync(Expando(new { command, args, context = new { authUserName = requester } })).GetAwaiter().GetResult());
+
+		private string StartRequest() =>
+			(string)Dispatch("createRequest", new { input = new { processId = GlobalId("Process", process.ProcessId) } }, requester)["id"];
+
+		[Test]
+		public void StartedRequestReadsBack() {
+			string id = StartRequest();
+			JToken request = Dispatch("getRequest", new { id }, requester);
+			Assert.That((string)request["requestId"], Is.EqualTo(id));
+			Assert.That((string)request["instanceState"], Is.EqualTo("OPEN"));
+		}
+
+		[Test]
+		public void MyActionIsListedAndCompleted() {
+			string requestId = StartRequest();
+			int requestNumber = int.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(requestId)).Split(':')[1]);
+			JToken page = Dispatch("getActions", new { filter = new { @as = "ASSIGNEE", status = "OPEN" } }, requester);
+			JToken action = page["responseList"].Single(a => (int)a["requestNumber"] == requestNumber);
+			Assert.That((string)action["name"], Does.EndWith("SUBMIT"));
+
+			Dispatch("completeAction", new { input = new { id = (string)action["id"], parameters = new[] { new { name = "AMOUNT", numericValue = 5 } } } }, requester);
+			Assert.That((string)Dispatch("getAction", new { id = (string)action["id"] }, requester)["status"], Is.EqualTo("CLOSED"));
+		}
+
+		[Test]
+		public void CommentIsAddedToRequest() {
+			string requestId = StartRequest();
+			Dispatch("addComment", new { input = new { subjectId = requestId, message = "Please review" } }, requester);
+			Assert.That((int)Dispatch("getCommentsByRequest", new { requestId }, requester)["totalCount"], Is.EqualTo(1));
+		}
+
+		[Test]
+		public void AdministratorCreatesCategory() {
+			string name = "FACADE_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			JToken result = Dispatch("createCategory", new { input = new { name, description = "Facade test" } }, "admin");
+			int id = int.Parse(Encoding.UTF8.GetString(Convert.FromBase64String((string)result["Category"])).Split(':')[1]);
+			Assert.That(process.Db.ExecuteScalar("SELECT NAME FROM WFCATEGORY WHERE ID_CATEGORY=@ID", new Hashtable { { "@ID", id } }), Is.EqualTo(name).IgnoreCase);
+		}
+
+		[Test]
+		public void GlobalListReadsBack() {
+			string name = "FACADE_LIST_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string id = (string)Dispatch("createGlobalList", new { input = new { name } }, "admin")["insertedGlobalListId"];
+			Assert.That((string)Dispatch("getGlobalList", new { id }, "admin")["name"], Is.EqualTo(name));
+		}
+
+		[Test]
+		public void UnauthorisedContextIsRefused() {
+			Assert.Throws<AuthenticationException>(() => facade.DispatchAsync("getViewer", Expando(new { args = new { } })).GetAwaiter().GetResult());
+			Assert.Throws<AuthenticationException>(() => Dispatch("getViewer", new { }, "nobody_" + process.UserId));
+		}
+
+		[Test]
+		public void EFormStartsProcessAndSavesForm() {
+			string id = (string)Invoke("StartProcess", new { input = new { processId = GlobalId("Process", process.ProcessId) } })["id"];
+			Invoke("SaveForm", new { input = new { id, parameters = new[] { new { name = "SIZE", textValue = "LARGE" } } } });
+
+			JToken data = Invoke("GetProcessInstanceData", new { id, requestId = id })["data"];
+			Assert.That((string)data["responseList"].Single(d => (string)d["name"] == "SIZE")["value"], Is.EqualTo("LARGE"));
+		}
+	}
+}
