@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using Prexens.Web.Handlers;
+using Selnotec.My.Text;
 
 
 namespace DalviVio.My.Web.Handlers

@@ -1,7 +1,10 @@
 // Stand-in for the Prexens upload control (Prexens.Web.Handlers.UploadScriptManager), which no
 // registry serves. It holds only the members the workflow upload control
 // (DalviVio.My.Web.Handlers.WorkflowUploadScriptManager) overrides and calls: a plain control
-// that adds no upload script of its own and passes on the page's query string.
+// that adds no upload statement of its own, passes on the page's query string, and renders a script
+// that runs the upload statement when the first form of the page is posted and posts it to the page
+// itself with the upload query string.
+using System.Web;
 using System.Web.UI;
 
 namespace Prexens.Web.Handlers
@@ -22,6 +25,17 @@ namespace Prexens.Web.Handlers
 		protected virtual string formatQueryString()
 		{
 			return "?" + this.Page.Request.QueryString;
+		}
+
+		/// <summary>
+		/// Writes the upload script: on submit of the first form, the upload statement runs and the
+		/// form is posted to the page's path followed by the upload query string.
+		/// </summary>
+		protected override void Render(HtmlTextWriter writer)
+		{
+			writer.Write("<script type=\"text/javascript\">\r\nfunction " + this.ClientID + "_OnUpload() {\r\n" + this.RegisterOnUploadStatement()
+				+ "\r\ndocument.forms[0].action = '" + HttpUtility.JavaScriptStringEncode(this.Page.Request.Path + this.formatQueryString()) + "';\r\n}\r\n"
+				+ "document.forms[0].addEventListener('submit', " + this.ClientID + "_OnUpload);\r\n</script>");
 		}
 	}
 }
