@@ -11,8 +11,6 @@ using Selnotec.My.Configuration;
 using Selnotec.My.Globalization;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Processes.Design.Authoring;
-using Selnotec.Workflow.Processes.Design.Runtime;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.My.Text;
 

@@ -10,9 +10,6 @@ using System.Web.Configuration;
 using System.Xml;
 
 using Selnotec.Workflow.Directories;
-using Selnotec.Workflow.Directories.Abstraction;
-using Selnotec.Workflow.ApplicationBlocks;
-using Selnotec.Workflow.ApplicationBlocks.WorkingTime;
 
 
 using Selnotec.My.Collections;

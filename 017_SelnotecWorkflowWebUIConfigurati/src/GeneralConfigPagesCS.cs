@@ -17,17 +17,7 @@ using Selnotec.My.Mail;
 using Selnotec.My.Security;
 using Selnotec.Security;
 using Selnotec.Web.UI;
-using Selnotec.Workflow.Config.Services.Directories;
-using Selnotec.Workflow.Engine.Abstraction;
-using Selnotec.Workflow.Engine.Abstraction.Directories;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Processes.Design.Translation;
-using Selnotec.Workflow.Processes.Design.Versioning;
-using Selnotec.Workflow.Processes.Design.XmlSchema;
-using Selnotec.Workflow.Processes.XmlSchema;
-using DataBase = Selnotec.Workflow.Config.Services.DataBase;
-using Encryption = Selnotec.Workflow.Config.Services.DataBase.Encryption;
-using JsonExtensions = Selnotec.Workflow.Web.UI.Configuration.Services.Extensions.JsonExtensions;
 
 #endregion
 

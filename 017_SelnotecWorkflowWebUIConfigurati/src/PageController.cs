@@ -345,6 +345,156 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             Write("</tr>");
         }
 
+        /// <summary>
+        /// Writes the rows of a settings tab. Each setting is { kind, appSettings key, label key, extra }:
+        /// SECTION (a sub header), TEXT, NUMBER, PASSWORD (never echoed), CHECK (extra: the label beside
+        /// the box), SELECT (extra: "value=labelKey;..." or CULTURES); a TEXT extra is the QUERY that checks it. The input is
+        /// named after the key.
+        /// </summary>
+        public void WriteSettingRows(string[][] settings)
+        {
+            foreach (string[] setting in settings)
+            {
+                string value = ConfigurationManager.AppSettings[setting[1] ?? string.Empty] ?? string.Empty;
+                switch (setting[0])
+                {
+                    case "SECTION":
+                        WriteSubHeaderTitleHtml(GetLabel(setting[2]), false);
+                        break;
+                    case "CHECK":
+                        WriteSingleCheckboxRow(GetLabel(setting[2]), GetLabel(setting[3]), setting[1], value == "Y");
+                        break;
+                    case "SELECT":
+                        Write("<tr class=\"Row\">");
+                        Write("<td class=\"CellLabel\"><span class=\"Label\">" + GetLabel(setting[2]) + "</span></td>", false);
+                        Write("<td class=\"CellValue\">", false);
+                        Write("<select class=\"Select\" onchange=\"blnDataChanged=true\" name=\"" + setting[1] + "\">", false);
+                        System.Collections.Specialized.OrderedDictionary options = new System.Collections.Specialized.OrderedDictionary();
+                        if (setting[3] == "CULTURES")
+                        {
+                            options.Add(string.Empty, GetLabel("GeneralConfigMainPanelUserPreferences"));
+                            foreach (System.Collections.DictionaryEntry culture in (System.Collections.IDictionary)CulturesHelper.GetSupportedCultures())
+                            {
+                                options.Add(culture.Key, culture.Value);
+                            }
+                        }
+                        else
+                        {
+                            foreach (string option in setting[3].Split(';'))
+                            {
+                                // The text is the label of that key, or the text given when no label has it (days of the month).
+                                string text = GetLabel(option.Split('=')[1]);
+                                options.Add(option.Split('=')[0], string.IsNullOrEmpty(text) ? option.Split('=')[1] : text);
+                            }
+                        }
+                        BuildSelectOptions(options, value);
+                        Write("</select>", false);
+                        Write("</td>");
+                        Write("<td class=\"CellLinkValue\">&nbsp;</td>");
+                        Write("</tr>");
+                        break;
+                    default:
+                        Write("<tr class=\"Row\">");
+                        Write("<td class=\"CellLabel\"><span class=\"Label\">" + GetLabel(setting[2]) + "</span></td>", false);
+                        Write("<td class=\"CellValue\">", false);
+                        Write("<input class=\"InputText" + (setting[0] == "NUMBER" ? " digits positive maxlengthint\" maxlength=\"9\" datatype=\"INT" : string.Empty) + "\" onchange=\"blnDataChanged=true\" name=\"" + setting[1] + "\""
+                            + (setting[0] == "PASSWORD" ? " type=\"password\" autocomplete=\"off\" value=\"\"" : " value=\"" + Server.HtmlEncode(value) + "\"") + "></input>", false);
+                        Write("</td>");
+                        // A fourth entry names the QUERY that checks the value, opened in a new window.
+                        Write("<td class=\"CellLinkValue\">" + (setting.Length > 3 ? "<a class=\"Link Test\" href=\"javascript:window.open('" + ScriptPath + "?QUERY=" + setting[3] + "&amp;" + setting[1]
+                            + "=' + encodeURIComponent(document.getElementById('FORM_SAVE')." + setting[1] + ".value));\">" + GetLabel("GeneralTestLink") + "</a>" : "&nbsp;") + "</td>");
+                        Write("</tr>");
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Saves the posted values of a settings tab (see WriteSettingRows) into web.config: an unchecked
+        /// box saves "N", an empty password keeps the stored one, and a number that does not parse stops
+        /// the save with an error. Then posts back to the chosen tab, or closes the window.
+        /// </summary>
+        public void SaveSettings(string[][] settings, string title, string formQuery)
+        {
+            BuildHtmlHeader(title, false, false, false, "HTML 5", false, false, false);
+            if (!CurrentUserIdentity.IsAdministrator)
+            {
+                WriteErrorMessage(GetLabel("ErrorTitleSecurity"), GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                return;
+            }
+
+            System.Configuration.Configuration config = WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
+            foreach (string[] setting in settings)
+            {
+                if (setting[0] == "SECTION" || (setting[0] == "PASSWORD" && string.IsNullOrEmpty(GetHttpParameter(setting[1]))))
+                {
+                    continue;
+                }
+                string value = GetHttpParameter(setting[1], setting[0] == "CHECK" ? "N" : string.Empty, true);
+                int number;
+                if (setting[0] == "NUMBER" && value.Length > 0 && !int.TryParse(value, out number))
+                {
+                    WriteErrorMessage(GetLabel("ConfigurationDialogTitleError"), GetLabel("JavaScriptAlertFieldDoesNotRespectDataType") + " " + GetLabel(setting[2]));
+                    return;
+                }
+                KeyValueConfigurationElement element = config.AppSettings.Settings[setting[1]];
+                if (element != null)
+                    element.Value = value;
+                else
+                    config.AppSettings.Settings.Add(new KeyValueConfigurationElement(setting[1], value));
+            }
+            config.Save();
+
+            string query = GetHttpParameter("REDIRECT_QUERY");
+            Write("<body>");
+            Write("<form method=\"post\" id=\"FORM_REDIR\" action=\"" + ScriptPath + "\">");
+            RegisterHiddenField("QUERY", string.IsNullOrEmpty(query) ? formQuery : query);
+            RegisterHiddenField("LANGUAGE_PREF", GetLanguagePrefParameter());
+            Write("</form>");
+            Write("<script type=\"text/javascript\">");
+            Write(GetHttpParameter("CLOSE") == "Y" ? "self.close();" : "document.getElementById('FORM_REDIR').submit();");
+            Write("</script>");
+            Write("</body>");
+            Write("</html>");
+        }
+
+        /// <summary>
+        /// Writes a settings tab: header, tabs, the save form with the rows of the settings, and the
+        /// save button. Administrators only.
+        /// </summary>
+        public void ShowSettingsForm(string[][] settings, string title, string viewName, string saveQuery, string saveLabel)
+        {
+            if (!CurrentUserIdentity.IsAdministrator)
+            {
+                WriteErrorMessage(GetLabel("ErrorTitleSecurity"), GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                return;
+            }
+            BuildHtmlHeader(title, false, false, false, "HTML 5", false, false, true, "configpanel");
+            Write("</head>");
+            GetGlobalJsScript();
+            ShowHeader(viewName);
+            Write("<form name=\"FORM_SAVE\" id=\"FORM_SAVE\" method=\"post\" action=\"" + ScriptPath + "\" onsubmit=\"return validateFormFields()\">");
+            RegisterHiddenField("QUERY", saveQuery);
+            RegisterHiddenField("REDIRECT_QUERY", string.Empty);
+            RegisterHiddenField("CLOSE", string.Empty);
+            RegisterHiddenField("LANGUAGE_PREF", GetLanguagePrefParameter());
+            Write("<div id=\"formSaveDiv\">");
+            Write("<table class=\"MainPanel\" cellspacing=\"0\" cellpadding=\"0\">");
+            WriteSettingRows(settings);
+            Write("</table>");
+            Write("</div>");
+            Write("<table class=\"Footer\" cellpadding=\"0\" cellspacing=\"0\">");
+            Write("<tr class=\"Row\">");
+            Write("<td class=\"Cell\">", false);
+            Write("<input id=\"formSave\" class=\"Button\" type=\"submit\" value=\"" + GetLabel(saveLabel) + "\"></input>", false);
+            Write("</td>");
+            Write("</tr>");
+            Write("</table>");
+            Write("</form>");
+            Write("</body>");
+            Write("</html>");
+        }
+
         #endregion METHODS
 
     }

@@ -65,6 +65,8 @@ namespace DeployLX.Licensing.v5
 
 		public string Edition { get; private set; }
 
+		public string SerialNumber { get; private set; }
+
 		public NameValueCollection Values { get; } = new NameValueCollection();
 
 		public TimeMonitor GetTimeMonitor()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
@@ -11,7 +12,7 @@ namespace Selnotec.My.Collections {
 	/// A list of key/value pairs that keeps the order in which they were added, reachable by key or by position.
 	/// </summary>
 	[Serializable]
-	public class KeyedList : IEnumerable, IXmlSerializable {
+	public class KeyedList : IDictionary, IXmlSerializable {
 		#region Fields
 		private readonly List<object> keys = new List<object>();
 		private readonly List<object> values = new List<object>();
@@ -148,6 +149,47 @@ namespace Selnotec.My.Collections {
 		public IEnumerator GetEnumerator() {
 			for (int i = 0; i < this.keys.Count; i++) {
 				yield return new DictionaryEntry(this.keys[i], this.values[i]);
+			}
+		}
+		#endregion
+
+		#region IDictionary
+		// The pages hand a keyed list to methods that take an IDictionary, or an ICollection of DictionaryEntry.
+		ICollection IDictionary.Keys {
+			get { return this.Keys; }
+		}
+
+		ICollection IDictionary.Values {
+			get { return this.Values; }
+		}
+
+		bool IDictionary.IsFixedSize {
+			get { return false; }
+		}
+
+		bool IDictionary.IsReadOnly {
+			get { return false; }
+		}
+
+		bool ICollection.IsSynchronized {
+			get { return false; }
+		}
+
+		object ICollection.SyncRoot {
+			get { return this; }
+		}
+
+		IDictionaryEnumerator IDictionary.GetEnumerator() {
+			OrderedDictionary pairs = new OrderedDictionary();
+			for (int i = 0; i < this.keys.Count; i++) {
+				pairs.Add(this.keys[i], this.values[i]);
+			}
+			return pairs.GetEnumerator();
+		}
+
+		void ICollection.CopyTo(Array array, int index) {
+			for (int i = 0; i < this.keys.Count; i++) {
+				array.SetValue(new DictionaryEntry(this.keys[i], this.values[i]), index + i);
 			}
 		}
 		#endregion
