@@ -32,7 +32,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 
             System.Collections.Hashtable modifiedKeys = new System.Collections.Hashtable();
 
-            System.Configuration.Configuration config = WebConfigurationManager.OpenWebConfiguration(pageController.Request.ApplicationPath);
+            System.Configuration.Configuration config = pageController.OpenWebConfiguration();
             /*
             * Header HTML
             */

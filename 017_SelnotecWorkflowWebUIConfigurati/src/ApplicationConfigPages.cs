@@ -390,7 +390,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 
       Hashtable appSettingsToApdate = new Hashtable();
 
-      System.Configuration.Configuration oConfiguration = WebConfigurationManager.OpenWebConfiguration(pageController.Request.ApplicationPath);
+      System.Configuration.Configuration oConfiguration = pageController.OpenWebConfiguration();
 
       // Init document
       pageController.BuildHtmlHeader(pageController.GetLabel("AdmConfigHeaderTitle"), false, false, false, "HTML 5", false, false, false, null);

@@ -51,7 +51,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             const string SQLSERVERDBPROVIDER = "System.Data.SqlClient";
 
             Hashtable appSettings = new Hashtable();
-            System.Configuration.Configuration configuration = WebConfigurationManager.OpenWebConfiguration(pageController.Request.ApplicationPath);
+            System.Configuration.Configuration configuration = pageController.OpenWebConfiguration();
             string currentDbProviderName = ConfigurationManager.ConnectionStrings["MainDbSource"].ProviderName;
             string currentDbConnectionString = ConfigurationManager.ConnectionStrings["MainDbSource"].ConnectionString;
 

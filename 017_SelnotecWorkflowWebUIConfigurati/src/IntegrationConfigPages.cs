@@ -35,7 +35,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             Hashtable settings = new Hashtable();
             // The configuration is opened before validation but only written at the end, so the
             // many early returns never leave a partly updated file.
-            System.Configuration.Configuration configuration = WebConfigurationManager.OpenWebConfiguration(pageController.Request.ApplicationPath);
+            System.Configuration.Configuration configuration = pageController.OpenWebConfiguration();
 
             // The header is emitted before any validation, so each error message below is written
             // after it rather than into an empty response.

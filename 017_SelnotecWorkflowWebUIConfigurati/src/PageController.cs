@@ -346,6 +346,16 @@ namespace Selnotec.Workflow.Web.UI.Configuration
         }
 
         /// <summary>
+        /// The site's web.config, opened as a plain configuration file for the tabs to save: under Mono,
+        /// a configuration opened through WebConfigurationManager saves the machine's merged sections in
+        /// place of the file's own (its connection strings, data providers and modules are lost).
+        /// </summary>
+        public System.Configuration.Configuration OpenWebConfiguration()
+        {
+            return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = Server.MapPath("~/web.config") }, ConfigurationUserLevel.None);
+        }
+
+        /// <summary>
         /// Writes the rows of a settings tab. Each setting is { kind, appSettings key, label key, extra }:
         /// SECTION (a sub header), TEXT, NUMBER, PASSWORD (never echoed), CHECK (extra: the label beside
         /// the box), SELECT (extra: "value=labelKey;..." or CULTURES); a TEXT extra is the QUERY that checks it. The input is
@@ -423,7 +433,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
                 return;
             }
 
-            System.Configuration.Configuration config = WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
+            System.Configuration.Configuration config = OpenWebConfiguration();
             foreach (string[] setting in settings)
             {
                 if (setting[0] == "SECTION" || (setting[0] == "PASSWORD" && string.IsNullOrEmpty(GetHttpParameter(setting[1]))))

@@ -22,7 +22,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             string redirectQuery = pageController.GetHttpParameter("REDIRECT_QUERY");
 
             System.Collections.Hashtable table = new System.Collections.Hashtable();
-            System.Configuration.Configuration config = WFC.OpenWebConfiguration(pageController.Request.ApplicationPath);
+            System.Configuration.Configuration config = pageController.OpenWebConfiguration();
 
             table["ApplicationSerialNumber"] =
               pageController.GetHttpParameter("APP_SERIAL_NUMBER", string.Empty);

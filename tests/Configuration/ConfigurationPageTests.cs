@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using netDumbster.smtp;
+using NUnit.Framework;
+using Selnotec.Tests.WebUI;
+
+namespace Selnotec.Tests.Configuration {
+	/// <summary>
+	/// The configuration page (017) as the site serves it, keeping a copy of what its tabs write in the
+	/// site's folder (recorded.html): the refused licence then replaces the response itself.
+	/// </summary>
+	public class RecordedConfigPage : Selnotec.Workflow.Web.UI.Configuration.PageController {
+		private readonly StringBuilder written = new StringBuilder();
+
+		protected override void OnInit(EventArgs e) {
+			Response.Output = new CopyWriter(Response.Output, written);
+			base.OnInit(e);
+		}
+
+		protected override void Render(System.Web.UI.HtmlTextWriter writer) {
+			File.WriteAllText(Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "recorded.html"), written.ToString());
+			base.Render(writer);
+		}
+
+		private sealed class CopyWriter : TextWriter {
+			private readonly TextWriter target;
+			private readonly StringBuilder copy;
+			public CopyWriter(TextWriter target, StringBuilder copy) { this.target = target; this.copy = copy; }
+			public override Encoding Encoding => target.Encoding;
+			public override void Write(char value) { copy.Append(value); target.Write(value); }
+			public override void Write(string value) { copy.Append(value); target.Write(value); }
+		}
+	}
+
+	[TestFixture]
+	public class ConfigurationPageTests {
+		private const string Page = "RecordedConfigPage.aspx";
+
+		/// <summary>What the page wrote before the licence page replaced it; a check's answer follows the CSRF field.</summary>
+		private static string Recorded(WebSite site) {
+			return File.ReadAllText(Path.Combine(site.PhysicalPath, "recorded.html"));
+		}
+
+		[TestCase("USER", "PortalListPageSize", "PortalListPageSize", "37")]
+		[TestCase("SYNCHRO", "DirectorySynchronizationTextUserPrefix", "DirectorySynchronizationTextUserPrefix", "sync_")]
+		[TestCase("REMOTE", "RemoteApprovalIncomingServerAddress", "RemoteApprovalIncomingServerAddress", "imap.example.org")]
+		[TestCase("ADMIN", "ADMIN_LIST_PAGE_SIZE", "AdministrationListPageSize", "42")]
+		public void TabSavesItsKeysAndItsFormReadsThemBack(string tab, string field, string key, string value) {
+			string saved;
+			var site = new WebSite(config => config, typeof(RecordedConfigPage));
+			try {
+				WebSite.Response response = site.Post(Page, new Dictionary<string, string> { { "QUERY", tab + "_SAVE" }, { field, value } });
+				StringAssert.Contains("License Check", response.Text);
+				saved = File.ReadAllText(Path.Combine(site.PhysicalPath, "web.config"));
+			}
+			finally {
+				site.Delete();
+			}
+			StringAssert.Contains("<add key=\"" + key + "\" value=\"" + value + "\"", saved);
+			StringAssert.Contains("providerName=\"SqlServerStandIn.SqlClient\"", saved);
+
+			var reopened = new WebSite(config => saved, typeof(RecordedConfigPage));
+			try {
+				reopened.Get(Page, "QUERY=" + tab + "_FORM");
+				StringAssert.Contains("name=\"" + field + "\" value=\"" + value + "\"", Recorded(reopened));
+			}
+			finally {
+				reopened.Delete();
+			}
+		}
+
+		[Test]
+		public void ConnectionChecksReportSuccessAndFailure() {
+			int closedPort = FreePort();
+			var site = new WebSite(config => config, typeof(RecordedConfigPage));
+			SimpleSmtpServer smtp = SimpleSmtpServer.Start(FreePort());
+			try {
+				var database = new Dictionary<string, string> { { "QUERY", "CHECK_DBMS_CONNECTION" }, { "PROVIDER_NAME", TestDatabase.ProviderName }, { "CONNECTION_STRING", TestDatabase.ConnectionString } };
+				site.Post(Page, database);
+				StringAssert.Contains("</input>true~", Recorded(site));
+				database["CONNECTION_STRING"] = "Data Source=127.0.0.1," + closedPort + ";Initial Catalog=SELNOTEC;User ID=selnotec;Password=selnotec";
+				site.Post(Page, database);
+				StringAssert.Contains("</input>false~", Recorded(site));
+
+				var mail = new Dictionary<string, string> { { "QUERY", "CHECK_SMTP_SERVER" }, { "SMTP_DELIVERY_METHOD", "SmtpServer" }, { "SMTP_SERVER", "127.0.0.1" },
+					{ "SMTP_PORT", smtp.Configuration.Port.ToString() }, { "SMTP_SERVER_TIMEOUT", "5" }, { "SENDER_MAIL", "admin@example.org" }, { "RECIPIENT_MAIL", "user@example.org" } };
+				site.Post(Page, mail);
+				StringAssert.Contains("</input>true~", Recorded(site));
+				Assert.That(smtp.ReceivedEmailCount, Is.EqualTo(1));
+				mail["SMTP_PORT"] = closedPort.ToString();
+				site.Post(Page, mail);
+				StringAssert.Contains("</input>false~", Recorded(site));
+			}
+			finally {
+				smtp.Stop();
+				site.Delete();
+			}
+		}
+
+		private static int FreePort() {
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
