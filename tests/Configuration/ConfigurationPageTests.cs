@@ -58,7 +58,9 @@ namespace Selnotec.Tests.Configuration {
 				saved = File.ReadAllText(Path.Combine(site.PhysicalPath, "web.config"));
 			}
 			finally {
-				site.Delete();
+				// The save's own change of web.config may already be unloading the site.
+				try { site.Delete(); }
+				catch (CannotUnloadAppDomainException) { Directory.Delete(site.PhysicalPath, true); }
 			}
 			StringAssert.Contains("<add key=\"" + key + "\" value=\"" + value + "\"", saved);
 			StringAssert.Contains("providerName=\"SqlServerStandIn.SqlClient\"", saved);
