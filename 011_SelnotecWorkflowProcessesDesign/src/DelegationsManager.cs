@@ -99,6 +99,21 @@ namespace Selnotec.Workflow.Processes.Design
             }
         }
 
+        /// <summary>
+        /// Deletes every delegation whose end date is more than inactiveDelegationLifespan days
+        /// before now (UTC), for the engine service's clean-up. With 0 days any delegation already
+        /// ended is deleted; undated delegations never end and are kept.
+        /// </summary>
+        public void DeleteInactiveDelegations(int inactiveDelegationLifespan)
+        {
+            var parameters = new Hashtable
+            {
+                { "@DATE_END_LIMIT", DateTime.UtcNow.AddDays(-inactiveDelegationLifespan) }
+            };
+
+            this.myDataAccess.ExecuteNonQuery("DELETE FROM WFDELEGATE WHERE DATE_END < @DATE_END_LIMIT", parameters);
+        }
+
         private void DeleteDelegation(int delegationId, bool synchronize)
         {
             var query = "DELETE FROM WFDELEGATE WHERE ID_DELEGATE=@ID_DELEGATE";

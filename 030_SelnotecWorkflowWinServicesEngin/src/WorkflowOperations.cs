@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Selnotec.Workflow.Engine;
-using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Security;
 
 namespace Selnotec.Workflow.Win.Services.EngineService

@@ -2,7 +2,6 @@ using System.Data;
 
 using System.Collections;
 
-using DalviVio.My.Diagnostics;
 using DalviVio.My.Data;
 
 using Selnotec.Workflow.Engine;

@@ -427,7 +427,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                             // Notices are sent even when errMsg is set. Send failures come back as
                             // a string and are only logged; they never stop the loop or prevent
                             // deletion.
-                            foreach (var notificationEmail in CoreProcess.NotificationEmailList)
+                            foreach (CoreProcess.NotificationStruct notificationEmail in CoreProcess.NotificationEmailList)
                             {
                                 string notificationResult;
                                 // With the OAuth2 Exchange mailbox, replies go out through the
