@@ -122,7 +122,7 @@ namespace EAGetMail
 		{
 			if (server.Protocol == ServerProtocol.ExchangeEWS)
 				throw new NotSupportedException("Exchange Web Services cannot be used: no EWS mail client is available on this system. Use a POP3 or IMAP mailbox.");
-			IProtocolLogger logger = string.IsNullOrEmpty(this.LogFileName) ? (IProtocolLogger)new NullProtocolLogger() : new ProtocolLogger(this.LogFileName);
+			IProtocolLogger logger = string.IsNullOrEmpty(this.LogFileName) ? (IProtocolLogger)new NullProtocolLogger() : new ProtocolLogger(new SharedLogFile(this.LogFileName));
 			this.service = server.Protocol == ServerProtocol.Imap4 ? (MailService)new ImapClient(logger) : new Pop3Client(logger);
 			Call(() =>
 			{
@@ -217,6 +217,46 @@ namespace EAGetMail
 				throw new MailServerException(ex.Message, ex);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The conversation log: each write is appended and the file closed again, so the caller can write its
+	/// own lines into the same file while the session is open.
+	/// </summary>
+	internal class SharedLogFile : Stream
+	{
+		private readonly string path;
+
+		public SharedLogFile(string path)
+		{
+			this.path = path;
+		}
+
+		public override bool CanRead => false;
+
+		public override bool CanSeek => false;
+
+		public override bool CanWrite => true;
+
+		public override long Length => throw new NotSupportedException();
+
+		public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+		public override void Write(byte[] buffer, int offset, int count)
+		{
+			using (FileStream file = new FileStream(this.path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
+				file.Write(buffer, offset, count);
+		}
+
+		public override void Flush()
+		{
+		}
+
+		public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+
+		public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+
+		public override void SetLength(long value) => throw new NotSupportedException();
 	}
 
 	/// <summary>
