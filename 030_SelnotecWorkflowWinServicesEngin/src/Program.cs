@@ -37,8 +37,8 @@ namespace Selnotec.Workflow.Win.Services.EngineService
             string webConfigFilePath = null;
             foreach (string arg in args)
             {
-                // The whole argument is lowercased, so the path taken from /p is lowercased too.
-                // That works for Windows file paths, which are case-insensitive.
+                // Switches are matched in lowercase; the path taken from /p keeps its case, since
+                // file paths are case-sensitive on Linux.
                 string argLower = arg.ToLower();
                 if (argLower == "/c" || argLower == "/console")
                 {
@@ -70,8 +70,8 @@ namespace Selnotec.Workflow.Win.Services.EngineService
                     }
 
                     // Only the text after the first ':' is used. For "/p:C:\site\web.config" that
-                    // gives "c:\site\web.config".
-                    webConfigFilePath = argLower.Substring(argLower.IndexOf(":", StringComparison.Ordinal) + 1);
+                    // gives "C:\site\web.config".
+                    webConfigFilePath = arg.Substring(arg.IndexOf(":", StringComparison.Ordinal) + 1);
                     if (!File.Exists(webConfigFilePath))
                     {
                         Console.WriteLine("The web.config path specified is not valid.");
