@@ -6,7 +6,6 @@ using System.Web;
 using Selnotec.My.Collections;
 using Selnotec.My.Convertion;
 using Selnotec.My.Data;
-using Selnotec.My.Web;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Directories;
@@ -214,7 +213,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 // parsed for fields; otherwise a built-in form supplies them. With neither,
                 // nothing is imported.
                 intID = pdm.GetDataSetDefaultId(intIdRelData, intIdProcess);
-                strFileName = DataAccess.GetStringFieldValue(wdm.GetWorkflowDataValue(intID, "VALUE_FILE_NAME"), "VALUE_FILE_NAME");
+                strFileName = DataAccess.GetStringFieldValue(wdm.GetWorkflowDataValue(intID, new[] { "VALUE_FILE_NAME" }), "VALUE_FILE_NAME");
                 DataSet dsFields = null;
                 if (strFileName.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                 {
@@ -574,7 +573,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                     if (DataAccess.GetStringFieldValue(drDataset, "STOREINDB", "N") == "Y")
                                         drNewValue["VALUE_FILE_CONTENT"] = Helper.StreamToByteArray(httpPostedFile.InputStream, 65536);
                                     else
-                                        httpPostedFile.SaveAs(wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "\\" + strFileName);
+                                        httpPostedFile.SaveAs(wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "/" + strFileName);
 
                                     drDataset["DATE_UPDATE"] = DateTime.UtcNow;
 
@@ -609,7 +608,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                     }
                                     else
                                     {
-                                        string filePath = wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "\\" + strFileName;
+                                        string filePath = wdm.CreateWorkflowDataFileFolder(DataAccess.GetDateTimeFieldValue(drDataset, "DATE_CREATION", DateTime.UtcNow), false) + "/" + strFileName;
                                         using (StreamWriter writer = new(filePath, false, Encoding.UTF8))
                                         {
                                             writer.Write(strDataEditor);

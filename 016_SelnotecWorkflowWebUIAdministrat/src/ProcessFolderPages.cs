@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Web;
 using Selnotec.My;
-using Selnotec.My.Web;
 using Selnotec.My.Data;
 using Selnotec.My.Convertion;
 using Selnotec.My.Collections;
@@ -10,7 +9,6 @@ using Selnotec.My.Text;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Security;
-using Selnotec.Workflow.Security.System;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Processes.Design;
 using System.Data;
@@ -310,7 +308,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           foreach (string id in listOfIDs.Split(Convert.ToChar(",")))
           {
-            if (id.IsInt32())
+            if (ConvertHelper.IsInt32(id))
             {
               int folderToDelID = Convert.ToInt32(id);
               if (!processFoldersManager.ProcessFolderExists(folderToDelID))

@@ -7,8 +7,6 @@ using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Selnotec.My;
 using Selnotec.My.Data;
-using Selnotec.My.Generator.Data;
-using Selnotec.My.DataEngineV2;
 using Selnotec.Security;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Engine;
@@ -41,7 +39,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             //GetDefault/WizardForm
             if (!string.IsNullOrEmpty(formTemplateName))
             {
-                string templateDir = Helper.GetFormsTemplatePathWithUserLanguage(pageController) + @"\Default\" + formTemplateName;
+                string templateDir = Helper.GetFormsTemplatePathWithUserLanguage(pageController) + "/Default/" + formTemplateName;
                 if (File.Exists(templateDir))
                 {
                     formContent = File.ReadAllText(templateDir, Encoding.UTF8);
@@ -69,7 +67,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 {
                     if (processDataManager.IsDataSetFileInDatabaseExists(id_data_set))
                     {
-                        DataRow row = workflowDataManager.GetWorkflowDataValue(id_data_set, "VALUE_FILE_CONTENT");
+                        DataRow row = workflowDataManager.GetWorkflowDataValue(id_data_set, new[] { "VALUE_FILE_CONTENT" });
                         if (row["VALUE_FILE_CONTENT"] != DBNull.Value)
                         {
                             formContent = new UTF8Encoding().GetString((byte[]) row["VALUE_FILE_CONTENT"]);

@@ -11,8 +11,6 @@ using Selnotec.My.Configuration;
 using Selnotec.My.Globalization;
 using Selnotec.Web.UI;
 using Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Processes.Design.Authoring;
-using Selnotec.Workflow.Processes.Design.Runtime;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.My.Text;
 
@@ -34,7 +32,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 
             System.Collections.Hashtable modifiedKeys = new System.Collections.Hashtable();
 
-            System.Configuration.Configuration config = WebConfigurationManager.OpenWebConfiguration(pageController.Request.ApplicationPath);
+            System.Configuration.Configuration config = pageController.OpenWebConfiguration();
             /*
             * Header HTML
             */
