@@ -6,8 +6,8 @@ INSERT INTO WFDATATYPE (ID_DATATYPE, DESCRIPTION_EN, DESCRIPTION_FR, DISP_ORDER)
 	('TEXT', 'Text', 'Texte', 1), ('NUMERIC', 'Numeric', 'Numérique', 2), ('DATETIME', 'Date/Time', 'Date/Heure', 3), ('FILE', 'File', 'Fichier', 4);
 
 INSERT INTO WFDURATION_UNIT (ID_DURATION_UNIT, DESCRIPTION, DESCRIPTION_EN, DESCRIPTION_FR, DISP_ORDER) VALUES
-	('s', 'Seconds', 'Seconds', 'Secondes', 1), ('n', 'Minutes', 'Minutes', 'Minutes', 2), ('h', 'Hours', 'Hours', 'Heures', 3),
-	('d', 'Days', 'Days', 'Jours', 4), ('m', 'Months', 'Months', 'Mois', 5), ('yyyy', 'Years', 'Years', 'Années', 6);
+	('second', 'Seconds', 'Seconds', 'Secondes', 1), ('minute', 'Minutes', 'Minutes', 'Minutes', 2), ('hour', 'Hours', 'Hours', 'Heures', 3),
+	('day', 'Days', 'Days', 'Jours', 4), ('week', 'Weeks', 'Weeks', 'Semaines', 5), ('month', 'Months', 'Months', 'Mois', 6), ('year', 'Years', 'Years', 'Années', 7);
 
 INSERT INTO WFNOTIFY_TYPE (ID_NOTIFY_TYPE, DESCRIPTION_EN, DESCRIPTION_FR, DISP_ORDER) VALUES
 	('prior_overdue', 'Before the action is overdue', 'Avant le retard de l''action', 1), ('overdue', 'Action overdue', 'Action en retard', 2);

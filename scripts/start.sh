@@ -17,6 +17,11 @@ db_client "$DB_NAME" -e "UPDATE DIRECTORY SET FILE_PATH='$ROOT/db/textdirectory/
 rm -f "$RUN/dirsync.lock"
 MONO_IOMAP=all mono-service -d:"$ROOT/web/bin" -l:"$RUN/dirsync.lock" -m:SelnotecDirSync Selnotec.Directories.Win.Services.SynchronizationService.exe
 
+# Engine service (030), run from web/bin under mono-service; its event log entries go to run/eventlog.
+sed -i "s#<add key=\"WebConfigPath\" value=\"[^\"]*\"#<add key=\"WebConfigPath\" value=\"$ROOT/web/web.config\"#" "$ROOT/web/bin/Selnotec.Workflow.Win.Services.EngineService.exe.config"
+rm -f "$RUN/engine.lock"
+MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:"$RUN/eventlog" mono-service -d:"$ROOT/web/bin" -l:"$RUN/engine.lock" -m:SelnotecEngine Selnotec.Workflow.Win.Services.EngineService.exe
+
 mkdir -p "$RUN/nginx"
 cat > "$RUN/nginx/nginx.conf" <<CONF
 daemon on;

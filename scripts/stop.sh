@@ -7,5 +7,7 @@ for p in fastcgi engine sync; do
 done
 [ -f "$RUN/dirsync.lock" ] && kill "$(cat "$RUN/dirsync.lock")" 2>/dev/null || true
 rm -f "$RUN/dirsync.lock"
+[ -f "$RUN/engine.lock" ] && kill "$(cat "$RUN/engine.lock")" 2>/dev/null || true
+rm -f "$RUN/engine.lock"
 stop_db
 echo "stopped"
