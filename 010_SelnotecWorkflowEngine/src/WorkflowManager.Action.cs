@@ -185,9 +185,9 @@ namespace Selnotec.Workflow.Engine
 
                 if (!string.IsNullOrEmpty(currentFilePath))
                 {
-                    // Paths starting with "/" are treated as virtual paths and mapped through the
-                    // current HTTP context, which only exists during a web request.
-                    if (currentFilePath.StartsWith("/"))
+                    // On Windows, paths starting with "/" are treated as virtual paths and mapped through
+                    // the current HTTP context, which only exists during a web request; elsewhere "/" is the root.
+                    if (currentFilePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                     {
                         currentFilePath = System.Web.HttpContext.Current.Server.MapPath(currentFilePath);
                     }
@@ -240,7 +240,7 @@ namespace Selnotec.Workflow.Engine
 
                     if (!string.IsNullOrEmpty(requestFilePath))
                     {
-                        if (requestFilePath.StartsWith("/"))
+                        if (requestFilePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                         {
                             requestFilePath = System.Web.HttpContext.Current.Server.MapPath(requestFilePath);
                         }

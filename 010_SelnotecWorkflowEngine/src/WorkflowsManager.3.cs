@@ -138,14 +138,14 @@ namespace Selnotec.Workflow.Engine
 
                 if (!string.IsNullOrEmpty(filePathSrc))
                 {
-                    if (filePathSrc.StartsWith("/"))
+                    if (filePathSrc.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                     {
                         filePathSrc = HttpContext.Current.Server.MapPath(filePathSrc);
                     }
 
                     if (!string.IsNullOrEmpty(filePathDest))
                     {
-                        if (filePathDest.StartsWith("/"))
+                        if (filePathDest.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                         {
                             filePathDest = HttpContext.Current.Server.MapPath(filePathDest);
                         }
@@ -411,7 +411,7 @@ namespace Selnotec.Workflow.Engine
 
                             if (!string.IsNullOrEmpty(filePath) )
                             {
-                                if (filePath.StartsWith("/"))
+                                if (filePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                                 {
                                     filePath = HttpContext.Current.Server.MapPath(filePath);
                                 }
@@ -463,7 +463,7 @@ namespace Selnotec.Workflow.Engine
                             continue;
                         }
 
-                        if (fileName.StartsWith("/"))
+                        if (fileName.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                         {
                             fileName = HttpContext.Current.Server.MapPath(fileName);
                         }

@@ -178,7 +178,7 @@ namespace Selnotec.Workflow.Engine
                                 fileName = DataAccess.GetStringFieldValue(contextDefRow, "filePath", String.Empty);
                                 if (!string.IsNullOrEmpty(fileName))
                                 {
-                                    if (fileName.StartsWith("/"))
+                                    if (fileName.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                                     {
                                         fileName = HttpContext.Current.Server.MapPath(fileName);
                                     }
@@ -231,7 +231,7 @@ namespace Selnotec.Workflow.Engine
 
                                     if (!string.IsNullOrEmpty(origName))
                                     {
-                                        if (origName.StartsWith("/"))
+                                        if (origName.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                                         {
                                             origName = HttpContext.Current.Server.MapPath(origName);
                                         }
@@ -406,7 +406,7 @@ namespace Selnotec.Workflow.Engine
                                 fileName = DataAccess.GetStringFieldValue(contextDefRow, "filePath", String.Empty);
                                 if (!string.IsNullOrEmpty(fileName))
                                 {
-                                    if (fileName.StartsWith("/"))
+                                    if (fileName.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                                     {
                                         fileName = HttpContext.Current.Server.MapPath(fileName);
                                     }
@@ -456,7 +456,7 @@ namespace Selnotec.Workflow.Engine
                                 {
                                     origName = WorkflowDataManager.GetWorkflowDataFilePath(datasetId, true);
 
-                                    if (!string.IsNullOrEmpty(origName) && origName.StartsWith("/"))
+                                    if (!string.IsNullOrEmpty(origName) && origName.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
                                     {
                                         origName = HttpContext.Current.Server.MapPath(origName);
                                     }

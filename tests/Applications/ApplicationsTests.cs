@@ -1,37 +1,43 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Web;
 using DalviVio.My.Data;
 using NUnit.Framework;
 using Selnotec.My.Data;
-using Selnotec.Web.Services;
+using Selnotec.Tests.Engine;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Security;
 
 namespace Selnotec.Tests.Applications {
 	/// <summary>
-	/// Each built-in workflow application is called as the engine calls an ASSEMBLY application: its WFAPPLICATION
-	/// row gives assembly, class and method, DynamicAssembly invokes the method with the context XML (with
-	/// APP_CONFIG_PATH and APP_DATA_PATH added) and the returned XML is the new context. Outside services are a
-	/// local HTTP responder that the configuration points at.
+	/// Each built-in workflow application runs through the engine: the COMPUTE action of the engine's test process
+	/// is pointed at the application's WFAPPLICATION row, its parameters map to process data of the same names, a
+	/// request is submitted with the IN values in its data, and the application's OUT values are read back from the
+	/// request's data. Outside services are a local HTTP responder that the site's web.config points at.
 	/// </summary>
 	[TestFixture]
 	public class ApplicationsTests {
-		private string dataPath;
-		private string configPath;
+		private EngineTestProcess process;
+		private WorkflowUserIdentity user;
+		private WorkflowsManager manager;
+		private readonly Dictionary<string, int> dataIds = new Dictionary<string, int>();
+		private int requestId;
 		private HttpListener listener;
-		private string responderUrl;
-		private string reply;
-		private string lastRequest;
+		private string responderUrl, reply, lastRequest;
 
 		[OneTimeSetUp]
 		public void Start() {
-			dataPath = Path.Combine(Path.GetTempPath(), "selnotec-apps-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dataPath);
+			process = new EngineTestProcess();
+			process.Load();
+			user = new WorkflowUserIdentity(process.UserId, process.Db);
+			manager = new WorkflowsManager(process.Settings);
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			responderUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
@@ -40,18 +46,16 @@ namespace Selnotec.Tests.Applications {
 			listener.Prefixes.Add(responderUrl);
 			listener.Start();
 			new Thread(Respond) { IsBackground = true }.Start();
-			configPath = Path.Combine(dataPath, "web.config");
-			File.WriteAllText(configPath, "<?xml version=\"1.0\"?><configuration><appSettings>"
-				+ "<add key=\"SendMessageApiUrl\" value=\"" + responderUrl + "sms\" /><add key=\"SendMessageProvider\" value=\"TWILIO\" />"
-				+ "</appSettings><connectionStrings><add name=\"MainDbSource\" providerName=\"" + TestDatabase.ProviderName
-				+ "\" connectionString=\"" + TestDatabase.ConnectionString + "\" /></connectionStrings></configuration>");
+			string configPath = Path.Combine(process.SitePath, "web.config");
+			File.WriteAllText(configPath, File.ReadAllText(configPath).Replace("<appSettings>", "<appSettings>"
+				+ "<add key=\"SendMessageApiUrl\" value=\"" + responderUrl + "sms\" /><add key=\"SendMessageProvider\" value=\"TWILIO\" />"));
 		}
 
 		[OneTimeTearDown]
 		public void Stop() {
 			listener.Close();
-			new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString).ExecuteNonQuery("DELETE FROM WFCATEGORY WHERE ID_CATEGORY >= 9100 AND ID_CATEGORY < 9200", new Hashtable());
-			Directory.Delete(dataPath, true);
+			process.Db.ExecuteNonQuery("DELETE FROM WFCATEGORY WHERE ID_CATEGORY >= 9100 AND ID_CATEGORY < 9200", new Hashtable());
+			Directory.Delete(process.SitePath, true);
 		}
 
 		private void Respond() {
@@ -72,46 +76,47 @@ namespace Selnotec.Tests.Applications {
 			}
 		}
 
-		/// <summary>A context parameter: a string is TEXT, a double NUMERIC, a FileInfo a FILE; null value is an empty OUT parameter.</summary>
-		private static object[] P(string name, object value, string direction = "IN") {
-			return new[] { name, value, value == null ? "OUT" : direction };
+		/// <summary>An application parameter mapped to the process data of its name: a string is TEXT, a double NUMERIC, a FileInfo a FILE; a null value is an empty TEXT OUT parameter.</summary>
+		private static (string Name, object Value, string Direction) P(string name, object value, string direction = "IN") {
+			return (name, value, value == null ? "OUT" : direction);
 		}
 
-		private ContextParameters Run(string applicationName, params object[][] parameters) {
-			DataSet application = new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString).ExecuteQuery(
-				"SELECT ASSEMBLY, CLASS, WEBMETHOD FROM WFAPPLICATION WHERE NAME=@NAME AND ID_APP_TYPE='ASSEMBLY'", new Hashtable { { "@NAME", applicationName } }, "WFAPPLICATION");
-			DataRow row = application.Tables[0].Rows[0];
+		/// <summary>
+		/// Points COMPUTE at the application with the given parameters, submits a request whose data holds the IN
+		/// and INOUT values, and returns the request's data afterwards.
+		/// </summary>
+		private ContextParameters Run(string applicationName, params (string Name, object Value, string Direction)[] parameters) {
+			Hashtable activity = new Hashtable { { "@ID_PROCESS", process.ProcessId }, { "@ID_ACTIVITY", EngineTestProcess.Compute }, { "@NAME", applicationName } };
+			process.Db.ExecuteNonQuery("UPDATE WFACTIVITY SET ID_APPLICATION=(SELECT ID_APPLICATION FROM WFAPPLICATION WHERE NAME=@NAME) WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=@ID_ACTIVITY", activity);
+			process.Db.ExecuteNonQuery("DELETE FROM WFACTIVITY_PARAM WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=@ID_ACTIVITY", activity);
 			DataSet context = ContextHelper.GetEmptyContext();
-			DataTable table = context.Tables["parameter"];
-			foreach (object[] parameter in parameters) {
-				DataRow p = table.NewRow();
-				p["name"] = parameter[0];
-				p["direction"] = parameter[2];
-				if (parameter[1] is FileInfo file) {
-					p["dataType"] = "FILE";
-					p["fileName"] = file.Name;
-					p["filePath"] = file.FullName;
-				} else if (parameter[1] is double number) {
-					p["dataType"] = "NUMERIC";
-					p["numericValue"] = number;
-				} else {
-					p["dataType"] = "TEXT";
-					p["textValue"] = (object)(string)parameter[1] ?? DBNull.Value;
+			context.Tables["parameter"].Rows.Add("AMOUNT", "NUMERIC", "IN", null, 5000.0);
+			foreach (var parameter in parameters) {
+				FileInfo file = parameter.Value as FileInfo;
+				string dataType = file != null ? "FILE" : parameter.Value is double ? "NUMERIC" : "TEXT";
+				if (!dataIds.ContainsKey(parameter.Name)) dataIds[parameter.Name] = process.Data(parameter.Name, dataType);
+				process.Param(EngineTestProcess.Compute, parameter.Name, parameter.Direction, dataIds[parameter.Name]);
+				if (parameter.Direction != "OUT") {
+					context.Tables["parameter"].Rows.Add(parameter.Name, dataType, parameter.Direction, parameter.Value as string, parameter.Value as double?, null,
+						file?.Name, null, null, null, null, null, file?.FullName);
 				}
-				table.Rows.Add(p);
 			}
-			table.Rows.Add("APP_CONFIG_PATH", "TEXT", "IN", configPath);
-			table.Rows.Add("APP_DATA_PATH", "TEXT", "IN", dataPath);
-			try {
-				string returned = (string)DynamicAssembly.Invoke((string)row["ASSEMBLY"], (string)row["CLASS"], (string)row["WEBMETHOD"], new object[] { context.GetXml() }, false, null, null);
-				return new ContextParameters(returned);
-			} catch (TargetInvocationException e) {
-				throw e.InnerException;
-			}
+			requestId = manager.CreateRequest(process.ProcessId, user, user);
+			int submitId = DataAccess.GetInt32FieldValue(manager.GetAction(requestId, "SUBMIT"), "ID_ACTIVITY_INST");
+			manager.StartAction(requestId, submitId, user);
+			manager.UpdateRequestDataset(requestId, context, user);
+			manager.CompleteAction(requestId, submitId, user);
+			return new ContextParameters(manager.GetRequestContext(requestId).GetXml());
+		}
+
+		/// <summary>The error that the application's action was closed with.</summary>
+		private string RunError(string applicationName, params (string Name, object Value, string Direction)[] parameters) {
+			Run(applicationName, parameters);
+			return HttpUtility.HtmlDecode((string)manager.GetAction(requestId, "COMPUTE")["APP_ERROR_MSG"]);
 		}
 
 		private FileInfo WriteFile(string name, string text) {
-			string path = Path.Combine(dataPath, name);
+			string path = Path.Combine(process.SitePath, name);
 			File.WriteAllText(path, text);
 			return new FileInfo(path);
 		}
@@ -123,8 +128,7 @@ namespace Selnotec.Tests.Applications {
 				"<transactions><transaction name=\"CATEGORIES\"><databases><database connectionstringname=\"MainDbSource\" transaction=\"Y\">"
 				+ "<command loop=\"Y\" xpath=\"/categories/category/\">INSERT INTO WFCATEGORY (ID_CATEGORY, NAME) VALUES ({XPATH:id}, '{XPATH:name}')</command>"
 				+ "</database></databases></transaction></transactions>"));
-			DataSet rows = new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString).ExecuteQuery(
-				"SELECT NAME FROM WFCATEGORY WHERE ID_CATEGORY IN (9101, 9102) ORDER BY ID_CATEGORY", new Hashtable(), "C");
+			DataSet rows = process.Db.ExecuteQuery("SELECT NAME FROM WFCATEGORY WHERE ID_CATEGORY IN (9101, 9102) ORDER BY ID_CATEGORY", new Hashtable(), "C");
 			Assert.That(rows.Tables[0].Rows.Count, Is.EqualTo(2));
 			Assert.That(rows.Tables[0].Rows[1]["NAME"], Is.EqualTo("O'Hara"));
 		}
@@ -134,7 +138,7 @@ namespace Selnotec.Tests.Applications {
 			FileInfo xml = WriteFile("names.xml", "<names><name>Ada</name><name>Alan</name></names>");
 			FileInfo xslt = WriteFile("names.xslt", "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:output method=\"text\"/>"
 				+ "<xsl:template match=\"/\"><xsl:for-each select=\"names/name\"><xsl:value-of select=\".\"/>;</xsl:for-each></xsl:template></xsl:stylesheet>");
-			ContextParameters result = Run("XMLTRANS", P("XML", xml), P("XSLT", xslt), P("RESULT", new FileInfo(Path.Combine(dataPath, "none.txt")), "OUT"),
+			ContextParameters result = Run("XMLTRANS", P("XML", xml), P("XSLT", xslt), P("RESULT", new FileInfo("result"), "OUT"),
 				P("RESULT_FILEEXT", "txt"), P("RESULT_MIMETYPE", "text/plain"));
 			ContextFileReference file = (ContextFileReference)result["RESULT"].Value;
 			Assert.That(file.ContentType, Is.EqualTo("text/plain"));
@@ -198,10 +202,10 @@ namespace Selnotec.Tests.Applications {
 
 		[Test]
 		public void MissingRequiredParametersReportTheApplicationsError() {
-			Assert.That(() => Run("JSONTODATA", P("OTHER", "x")), Throws.ArgumentException.With.Message.EqualTo("Invalid Context parameter. JSON_CONTENT parameter not found."));
-			Assert.That(() => Run("EXECSQL", P("QUERY", "SELECT 1")), Throws.ArgumentException.With.Message.EqualTo("Missing parameter 'CONNECTION_NAME'"));
-			Assert.That(() => Run("SENDMESSAGE", P("TO", "1")), Throws.ArgumentException.With.Message.EqualTo("Parameter BODY is missing."));
-			Assert.That(() => Run("DOCUSIGNSEND", P("SIGNER_NAME1", "Ada")), Throws.ArgumentException.With.Message.EqualTo("Missing parameter 'FILE1'"));
+			Assert.That(RunError("JSONTODATA", P("OTHER", "x")), Does.Contain("ArgumentException: Invalid Context parameter. JSON_CONTENT parameter not found."));
+			Assert.That(RunError("EXECSQL", P("QUERY", "SELECT 1")), Does.Contain("ArgumentException: Missing parameter 'CONNECTION_NAME'"));
+			Assert.That(RunError("SENDMESSAGE", P("TO", "1")), Does.Contain("ArgumentException: Parameter BODY is missing."));
+			Assert.That(RunError("DOCUSIGNSEND", P("SIGNER_NAME1", "Ada")), Does.Contain("ArgumentException: Missing parameter 'FILE1'"));
 		}
 	}
 }

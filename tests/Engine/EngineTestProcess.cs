@@ -23,14 +23,11 @@ namespace Selnotec.Tests.Engine {
 		public Settings Settings;
 
 		public void Load() {
-			int NextId(string table, string column) => DataAccess.GetInt32FieldValue(Db.ExecuteScalar($"SELECT MAX({column}) FROM {table}", new Hashtable()), 0) + 1;
 			ProcessId = NextId("WFPROCESS", "ID_PROCESS") + 1000;
 			UserId = NextId("USERS", "ID_USER");
 			ReviewerId = UserId + 1;
 			ApplicationId = NextId("WFAPPLICATION", "ID_APPLICATION");
 			int participantId = NextId("WFPARTICIPANT", "ID_PARTICIPANT");
-			AmountId = NextId("WFRELDATA", "ID_RELDATA");
-			SizeId = AmountId + 1;
 			string name = "ENGINE_TEST_" + ProcessId;
 
 			foreach (int id in new[] { UserId, ReviewerId }) {
@@ -46,10 +43,8 @@ namespace Selnotec.Tests.Engine {
 			}
 			Insert("WFAPPLICATION", ("ID_APPLICATION", ApplicationId), ("NAME", "CLASSIFY_" + ApplicationId), ("ID_APP_TYPE", "ASSEMBLY"),
 				("ASSEMBLY", typeof(EngineTestApplication).Assembly.Location), ("CLASS", typeof(EngineTestApplication).FullName), ("WEBMETHOD", "Classify"), ("ACTIVE", "Y"));
-			foreach (var data in new[] { (AmountId, "AMOUNT", "NUMERIC"), (SizeId, "SIZE", "TEXT") }) {
-				Insert("WFRELDATA", ("ID_RELDATA", data.Item1), ("ID_PROCESS", ProcessId), ("NAME", data.Item2), ("ID_DATATYPE", data.Item3));
-				Insert("WFPROCESS_RELDATA", ("ID_PROCESS", ProcessId), ("ID_RELDATA", data.Item1));
-			}
+			AmountId = Data("AMOUNT", "NUMERIC");
+			SizeId = Data("SIZE", "TEXT");
 			Activity(Submit, "SUBMIT", "MANUAL", "PUSH_AUTO_INITIATOR", participantId, null, "N");
 			Activity(Compute, "COMPUTE", "APPLICATION", "PUSH_AUTO_SYSTEM", null, ApplicationId, "N");
 			Activity(Review, "REVIEW", "MANUAL", "PUSH_AUTO_HUMAN", participantId + 1, null, "Y");
@@ -63,13 +58,23 @@ namespace Selnotec.Tests.Engine {
 			Settings = new Settings(Path.Combine(SitePath, "web.config"));
 		}
 
+		private int NextId(string table, string column) => DataAccess.GetInt32FieldValue(Db.ExecuteScalar($"SELECT MAX({column}) FROM {table}", new Hashtable()), 0) + 1;
+
+		/// <summary>Adds a data of the process and returns its id.</summary>
+		public int Data(string name, string dataType) {
+			int id = NextId("WFRELDATA", "ID_RELDATA");
+			Insert("WFRELDATA", ("ID_RELDATA", id), ("ID_PROCESS", ProcessId), ("NAME", name), ("ID_DATATYPE", dataType));
+			Insert("WFPROCESS_RELDATA", ("ID_PROCESS", ProcessId), ("ID_RELDATA", id));
+			return id;
+		}
+
 		private void Activity(int id, string name, string type, string assignType, int? participantId, int? applicationId, string notify) {
 			Insert("WFACTIVITY", ("ID_PROCESS", ProcessId), ("ID_ACTIVITY", id), ("NAME", name), ("DESCRIPTION", name.ToLowerInvariant()), ("ID_ACTIVITY_TYPE", type),
 				("ID_PARTICIPANT", (object)participantId ?? DBNull.Value), ("ID_APPLICATION", (object)applicationId ?? DBNull.Value),
 				("ID_ASSIGN_TYPE", assignType), ("NOTIFY_TODO", notify), ("NOTIFY_DELAY", notify), ("DISP_ORDER", id));
 		}
 
-		private void Param(int activityId, string name, string direction, int reldataId) {
+		public void Param(int activityId, string name, string direction, int reldataId) {
 			Insert("WFACTIVITY_PARAM", ("ID_PROCESS", ProcessId), ("ID_ACTIVITY", activityId), ("PARAM", name), ("DIRECTION", direction), ("MAPTO", "RELDATA"), ("ID_RELDATA", reldataId));
 		}
 

@@ -263,11 +263,6 @@ namespace DalviVio.My.Data
                     value = row["dateTimeValue"];
                     break;
                 case "FILE":
-                    if (row["filePath"] == DBNull.Value && row["fileName"] == DBNull.Value)
-                    {
-                        value = null;
-                        break;
-                    }
                     value = new ContextFileReference
                     {
                         Name = row["fileName"] as string,
