@@ -3,8 +3,6 @@ using System.Web.Services.Protocols;
 using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
-using Selnotec.Workflow.Web.Services.Entities;
-using g = Selnotec.My.Resources.Resources;
 
 namespace Selnotec.Workflow.Web.Services.Processes.Runtime {
     /// <summary>

@@ -45,7 +45,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Both names come from the optional SOAP header and default to null when it is absent,
             // which leaves the call acting as the current user.
             string delegateUsername =
-                this.GetWebMethodOptionalParameterStringValue(
+                GetWebMethodOptionalParameterStringValue(
                 /* webMethodParameterName */ "DelegateUsername",
                 /* webMethodSoapHeader */ this.AssignActivityInstanceHeader,
                 /* defaultValue */ null);
@@ -130,12 +130,12 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Read from this method's own header, so a header sent for assigning has no effect
             // here.
             string delegateUsername =
-                this.GetWebMethodOptionalParameterStringValue(
+                GetWebMethodOptionalParameterStringValue(
                 /* webMethodParameterName */ "DelegateUsername",
                 /* webMethodSoapHeader */ this.CancelActivityInstanceAssignmentHeader,
                 /* defaultValue */ null);
             string impersonateUsername =
-                this.GetWebMethodOptionalParameterStringValue(
+                GetWebMethodOptionalParameterStringValue(
                 /* webMethodParameterName */ "ImpersonateUsername",
                 /* webMethodSoapHeader */ this.CancelActivityInstanceAssignmentHeader,
                 /* defaultValue */ null);

@@ -3,7 +3,6 @@ using Selnotec.Workflow.Engine;
 using Selnotec.My.Data;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
-using Selnotec.My.Web.HttpModules;
 using Selnotec.Workflow.Processes.Design;
 using System.Data;
 using Selnotec.Security;

@@ -2,7 +2,6 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 {
     using Selnotec.Workflow.Processes.Runtime;
     using Selnotec.Security;
-    using Selnotec.Workflow.Services;
     using System;
     using System.Collections;
     using System.Data;
@@ -11,22 +10,12 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
     using Selnotec.My.Data;
     using Selnotec.My.Collections;
     using Selnotec.My.Globalization;
-    using Selnotec.My.Globalization.Formatting;
     using Selnotec.My.Text;
-    using Selnotec.My.Cryptography;
     using Selnotec.My.IO;
     using Selnotec.Workflow;
-    using Selnotec.Workflow.Cryptography;
     using Selnotec.Workflow.Engine;
-    using Selnotec.Workflow.Output;
-    using Selnotec.Workflow.Processes.Definition;
     using Selnotec.Workflow.Processes.Design;
-    using Selnotec.Workflow.Processes.Instances;
-    using Selnotec.Workflow.Processes.Output;
-    using Selnotec.Workflow.Processes.Runtime.Comments;
-    using Selnotec.Workflow.Processes.Runtime.Workflow;
     using Selnotec.Workflow.Security;
-    using Selnotec.Workflow.Security.Output;
     using System.Web;
     using System.Web.Services;
     using System.Web.Services.Protocols;
@@ -37,6 +26,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
     using System.Text;
     using Newtonsoft.Json.Linq;
     using System.Collections.Generic;
+    using Helper = Selnotec.Workflow.Web.Services.Helper;
     
     /// <summary>
     /// This interface is used by applications to interact with DalviVio while the groupware application is running.  This provides operations for processing activities (such as Claim, Complete), listing activities, processes and delegations, getting a process instance context information, and retrieving detailed information about current and archived activities.<br/><br/>In version 8, consider using the more modern API: <a href="/docs/developer-api.html">Developer API landing page</a>

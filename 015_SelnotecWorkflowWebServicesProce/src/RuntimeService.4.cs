@@ -397,7 +397,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 				Helper.AddXmlElement(xmlDocument, xmlNodeChannel, "wfg", "userTimeZoneName", rssUri, timeZoneInformation.DisplayName, null); 
 				Helper.AddXmlElement(xmlDocument, xmlNodeChannel, "wfg", "processInstanceId", rssUri, processInstanceId.ToString(), null);
 				Helper.AddXmlElement(xmlDocument, xmlNodeChannel, "wfg", "delegatorUserId", rssUri, (isXml ? idUser.ToString() : String.Empty), null);
-				Helper.AddXmlElement(xmlDocument, xmlNodeChannel, "wfg", "DalviVioServerVersion", rssUri, this.GetDalviVioVersion(), null);
+				Helper.AddXmlElement(xmlDocument, xmlNodeChannel, "wfg", "DalviVioServerVersion", rssUri, GetDalviVioVersion(), null);
 				
 				xmlAttributes.Clear();
 				xmlAttributes.Add("isPermaLink", "false");
@@ -448,7 +448,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 				parametersTable.Add("PROCESS_INST_COMMENT_LIST_LINK", Server.HtmlEncode(this.settings.PortalUrl + "?QUERY=CONTEXT&REQUEST_QUERY=PROCESS_INSTANCE_FORM&NO_REDIR=Y&ID_PROCESS_INST=" + processInstanceId + "&EXPAND_COMMENTS=Y" + (isXml ? "&ID_USER_DELEGATOR=" + idUser : String.Empty) + "&SORT_BY=" + sortBy + "&SORT_ORDER=" + sortOrder));
 				parametersTable.Add("PROCESS_INST_ID", processInstanceId.ToString());
 				parametersTable.Add("DELEGATOR_USER_ID", (isXml ? idUser.ToString() : String.Empty));
-				parametersTable.Add("DALVIVIO_SERVER_VERSION", this.GetDalviVioVersion());
+				parametersTable.Add("DALVIVIO_SERVER_VERSION", GetDalviVioVersion());
 				
 				foreach (DataRow dataRow in dataSetComment.Tables["WFPROCESS_INST_COMMENT"].Rows)
 				{

@@ -12,7 +12,6 @@ using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Web.Services;
 
-using Comment = Selnotec.Workflow.Processes.Runtime.Comment;
 
 namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 {

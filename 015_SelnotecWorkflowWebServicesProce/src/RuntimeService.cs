@@ -845,7 +845,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
             // Retrieve action data from the provided action id use it to check if action is still in open state
 
-            DataSet dsActionData = workflowsManager.GetAction(processInstanceId, activityInstanceId);
+            DataRow dsActionData = workflowsManager.GetAction(processInstanceId, activityInstanceId);
             string actionState = DataAccess.GetStringFieldValue(dsActionData, "ID_STATE", string.Empty);
 
             // if the action has been already done, we raise an exception and do nothing

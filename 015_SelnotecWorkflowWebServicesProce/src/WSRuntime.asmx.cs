@@ -11,7 +11,6 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
     using Selnotec.My.Globalization;
     using Selnotec.Workflow.Processes;
     using Selnotec.Workflow.Engine;
-    using Selnotec.Workflow.Engine.My.Data;
     using Selnotec.Workflow.Security;
     using Selnotec.Workflow.Processes.Design;
     using System.Collections;
