@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using System.Text;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;

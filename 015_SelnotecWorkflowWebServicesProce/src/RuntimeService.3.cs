@@ -6,6 +6,7 @@ using Selnotec.My.Text;
 using Selnotec.Security;
 using Selnotec.Workflow.Directories;
 using Selnotec.Workflow.Engine;
+using ProcessesManager = Selnotec.Workflow.Engine.ProcessesManager;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;
 using Selnotec.Workflow.Web.Services;

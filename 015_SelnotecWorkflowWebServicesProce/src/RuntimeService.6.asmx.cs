@@ -18,6 +18,7 @@ using Selnotec.My.Globalization;
 using Selnotec.My.Text;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Engine;
+using ProcessesManager = Selnotec.Workflow.Engine.ProcessesManager;
 using Selnotec.Workflow.Processes;
 using Selnotec.Workflow.Processes.Design;
 using Selnotec.Workflow.Processes.Runtime;

@@ -17,6 +17,7 @@ using Selnotec.My.Text;
 using Selnotec.Workflow.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Processes.Runtime;
+using Selnotec.Workflow.Processes.Design;
 
 namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 {
