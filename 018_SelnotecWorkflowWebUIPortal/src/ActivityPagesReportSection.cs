@@ -116,14 +116,14 @@ namespace Selnotec.Workflow.Web.UI.Portal
         }
         else if (pageController.CurrentUserIdentity.IsProcessFolderManager)
         {
-          folders = scoreboardManager.GetFoldersFromIds(StringsHelper.Join(",", (IEnumerable) pageController.CurrentUserIdentity.ProcessFoldersAsManager.Keys));
+          folders = scoreboardManager.GetFoldersFromIds(StringsHelper.Join(",", (ICollection) pageController.CurrentUserIdentity.ProcessFoldersAsManager.Keys));
           processes = scoreboardManager.GetProcessesInFolderOrCategory(folderFilter, categoryFilter, false, (Hashtable) null, true, folders, pageController.PortalDisplayCodeNames);
           // With no folder selected, a folder manager who is also a supervisor also sees the
           // processes they supervise outside their managed folders. Merge combines the two tables
           // into one. The temporary table is disposed once its rows are copied.
           if (folderFilter == "--" && pageController.CurrentUserIdentity.IsProcessSupervisor)
           {
-            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((UserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
             processes.Merge(processesInFolderOrCategory);
             processesInFolderOrCategory.Dispose();
           }
@@ -133,7 +133,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // A pure supervisor has no folders, so the folder filter is ignored ("--") and only
           // supervised processes are listed.
           folders = new Hashtable();
-          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((UserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
         }
         else
           folders = (Hashtable) null;
