@@ -1101,5 +1101,99 @@ namespace Selnotec.Workflow.Processes.Design
 
             return this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT", pageNumber, pageSize);
         }
+
+        /// <summary>
+        /// The participants the user may delegate in the processes listed in processIds (ids
+        /// joined by commas), one row per process and participant (table DELEGATION: ID_PROCESS,
+        /// PNAME, PDESCRIPTION, PVERSION, ID_PARTICIPANT, WNAME, WDESCRIPTION). A process of -1
+        /// does not restrict; the category restricts only when qualifyCategory. With activeState
+        /// "Y", only the participants the user delegates now (undated, or now within the dates).
+        /// Page 0 and size 0 return every row.
+        /// </summary>
+        public DataSet GetDelegations(int userId, int processId, int categoryId, KeyedList sortColumns, bool qualifyCategory, string activeState, string processIds, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable();
+            var query = "SELECT WFPROCESS.ID_PROCESS, WFPROCESS.NAME AS PNAME, WFPROCESS.DESCRIPTION AS PDESCRIPTION, WFPROCESS.VERSION AS PVERSION, WFPARTICIPANT.ID_PARTICIPANT, WFPARTICIPANT.NAME AS WNAME, WFPARTICIPANT.DESCRIPTION AS WDESCRIPTION"
+                      + this.GetDelegableProcessParticipantsQuery(userId, qualifyCategory ? (int?)categoryId : null, processId != -1 ? (int?)processId : null, null, parameters)
+                      + " AND WFPROCESS.ID_PROCESS IN (";
+            string[] ids = processIds.Split(',');
+
+            for (int i = 0; i < ids.Length; i++)
+            {
+                query += (i > 0 ? "," : string.Empty) + "@ID_PROCESS_" + i;
+                parameters.Add("@ID_PROCESS_" + i, Convert.ToInt32(ids[i].Trim()));
+            }
+
+            query += ")";
+
+            if (activeState == "Y")
+            {
+                query += " AND EXISTS (SELECT ID_DELEGATE FROM WFDELEGATE WHERE WFDELEGATE.ID_USER=@ID_USER AND WFDELEGATE.ID_PROCESS=WFPROCESS.ID_PROCESS AND WFDELEGATE.ID_PARTICIPANT=WFPARTICIPANT.ID_PARTICIPANT"
+                       + " AND ((DATE_BEGIN IS NULL AND DATE_END IS NULL) OR (DATE_BEGIN <= @FILTER_DATE_UTC_NOW AND @FILTER_DATE_UTC_NOW <= DATE_END)))";
+                parameters.Add("@FILTER_DATE_UTC_NOW", DateTime.UtcNow);
+            }
+
+            return this.myDataAccess.ExecuteQuery(query + this.myDataAccess.BuildOrderByStatement(sortColumns), parameters, "DELEGATION", pageNumber, pageSize);
+        }
+
+        /// <summary>
+        /// The user's delegation of a process participant (process and participant 0 for the
+        /// delegation of all processes), with the user and the delegate (table DELEGATION:
+        /// DELEGATION_ID, USER_ID, USER_USERNAME, USER_FIRSTNAME, USER_LASTNAME, USER_EMAIL,
+        /// DELEGATE_ID, DELEGATE_USERNAME, DELEGATE_FIRSTNAME, DELEGATE_LASTNAME, DELEGATE_EMAIL,
+        /// DATE_BEGIN, DATE_END); no row when the user has none.
+        /// </summary>
+        public DataSet GetDelegationDetails(int userId, int processId, int participantId)
+        {
+            var parameters = new Hashtable { { "@ID_USER", userId } };
+            var query = "SELECT D.ID_DELEGATE AS DELEGATION_ID, U.ID_USER AS USER_ID, U.USERNAME AS USER_USERNAME, U.FIRSTNAME AS USER_FIRSTNAME, U.LASTNAME AS USER_LASTNAME, U.EMAIL AS USER_EMAIL,"
+                      + " DU.ID_USER AS DELEGATE_ID, DU.USERNAME AS DELEGATE_USERNAME, DU.FIRSTNAME AS DELEGATE_FIRSTNAME, DU.LASTNAME AS DELEGATE_LASTNAME, DU.EMAIL AS DELEGATE_EMAIL, D.DATE_BEGIN, D.DATE_END"
+                      + " FROM WFDELEGATE D, USERS U, USERS DU WHERE D.ID_USER=U.ID_USER AND D.ID_USER_DELEGATE=DU.ID_USER AND D.ID_USER=@ID_USER";
+
+            if (processId == 0 && participantId == 0)
+            {
+                query += " AND D.ID_PROCESS IS NULL AND D.ID_PARTICIPANT IS NULL";
+            }
+            else
+            {
+                query += " AND D.ID_PROCESS=@ID_PROCESS AND D.ID_PARTICIPANT=@ID_PARTICIPANT";
+                parameters.Add("@ID_PROCESS", processId);
+                parameters.Add("@ID_PARTICIPANT", participantId);
+            }
+
+            return this.myDataAccess.ExecuteQuery(query + " ORDER BY D.ID_DELEGATE", parameters, "DELEGATION");
+        }
+
+        public DataSet GetUsers(string nameFilter, string sqlRestrict, int userId)
+        {
+            return this.GetUsers(nameFilter, sqlRestrict, userId, false, 0, 0);
+        }
+
+        /// <summary>
+        /// The active users other than the user, to whom the user may delegate (table USERS),
+        /// whose first name, last name or username contains nameFilter, further restricted by the
+        /// SQL condition sqlRestrict when given. The web services name the columns USER_ID,
+        /// USER_USERNAME, USER_FIRSTNAME, USER_LASTNAME, USER_EMAIL, USER_COMPANY, USER_DEPARTMENT;
+        /// otherwise they keep their USERS names. Page 0 and size 0 return every row.
+        /// </summary>
+        public DataSet GetUsers(string nameFilter, string sqlRestrict, int userId, bool webServiceColumns, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable { { "@ID_USER", userId } };
+            var query = webServiceColumns
+                ? "SELECT ID_USER AS USER_ID, USERNAME AS USER_USERNAME, FIRSTNAME AS USER_FIRSTNAME, LASTNAME AS USER_LASTNAME, EMAIL AS USER_EMAIL, COMPANY AS USER_COMPANY, DEPARTMENT AS USER_DEPARTMENT"
+                : "SELECT ID_USER, USERNAME, FIRSTNAME, LASTNAME, EMAIL, COMPANY, DEPARTMENT";
+            query += " FROM USERS WHERE ACTIVE='Y' AND ARCHIVE='N' AND ID_USER<>@ID_USER";
+
+            if (!string.IsNullOrEmpty(nameFilter))
+            {
+                query += " AND (UPPER(FIRSTNAME) LIKE @NAME OR UPPER(LASTNAME) LIKE @NAME OR UPPER(USERNAME) LIKE @NAME)";
+                parameters.Add("@NAME", "%" + nameFilter.ToUpper() + "%");
+            }
+
+            if (!string.IsNullOrEmpty(sqlRestrict))
+                query += " AND (" + sqlRestrict + ")";
+
+            return this.myDataAccess.ExecuteQuery(query + " ORDER BY LASTNAME, FIRSTNAME", parameters, "USERS", pageNumber, pageSize);
+        }
     }
 }
