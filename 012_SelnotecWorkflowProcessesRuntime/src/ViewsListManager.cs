@@ -123,5 +123,40 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         #endregion
+
+        #region List
+
+        /// <summary>
+        /// The views the user sees: their own, those shared with a participant the user is a member
+        /// of, and every view for an administrator; with their authors' USERS columns.
+        /// </summary>
+        private string ListOfViews(FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator, Hashtable parameters)
+        {
+            parameters["@ID_USER"] = userId;
+            parameters["@ID_DIRECTORY"] = directoryId;
+            return "FROM USERS_VIEWS UV LEFT JOIN USERS U ON U.ID_USER=UV.ID_USER WHERE (UV.ID_USER=@ID_USER" + (isAdministrator ? " OR 1=1" : string.Empty) +
+                " OR (UV.SHARED='Y' AND EXISTS (SELECT VM.ID_PARTICIPANT FROM USERS_VIEWS_MAPTO VM, WFPARTICIPANT_MAPTO M WHERE VM.ID_USER=UV.ID_USER AND VM.NUM_VIEW=UV.NUM_VIEW AND M.ID_PARTICIPANT=VM.ID_PARTICIPANT" +
+                " AND (M.ID_USER=@ID_USER OR M.ID_DIRECTORY=@ID_DIRECTORY OR M.ID_GROUP IN (SELECT ID_GROUP FROM USERS_GROUPS WHERE ID_USER=@ID_USER)))))" + Where(filterCriterias, parameters);
+        }
+
+        /// <summary>
+        /// A page of the views the user sees (table USERS_VIEWS); no column list selects every column
+        /// of the view and of its author.
+        /// </summary>
+        public DataSet GetListOfViews(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator)
+        {
+            Hashtable parameters = new Hashtable();
+            string fromWhere = ListOfViews(filterCriterias, userId, directoryId, isAdministrator, parameters);
+            return dataAccess.ExecuteQuery("SELECT " + (selectedColumns == null ? "UV.*, U.*" : dataAccess.BuildSelectStatement(selectedColumns)) + " " + fromWhere + dataAccess.BuildOrderByStatement(sortColumns),
+                parameters, "USERS_VIEWS", pageNumber, pageSize);
+        }
+
+        public int CountListOfView(FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator)
+        {
+            Hashtable parameters = new Hashtable();
+            return Count(ListOfViews(filterCriterias, userId, directoryId, isAdministrator, parameters), parameters);
+        }
+
+        #endregion
     }
 }
