@@ -1597,9 +1597,9 @@ namespace Selnotec.Workflow.Processes.Design
 
         private int GetNextGlobalListId()
         {
-            // max(ID_LIST)+1 as read at the moment of the call.
+            // max(ID_LIST)+1 as read at the moment of the call; 1 for the first list.
             var query = @"SELECT max(id_list)+1 FROM wflist";
-            return DataAccess.GetInt32FieldValue(myDataAccess.ExecuteScalar(query), -1);
+            return DataAccess.GetInt32FieldValue(myDataAccess.ExecuteScalar(query), 1);
         }
 
         private string BuildFetchListSelect(bool getDataBindInforation)
