@@ -79,7 +79,7 @@ namespace Selnotec.Tests.WebServices {
 			int data = Next("WFRELDATA", "ID_RELDATA");
 			Exec("INSERT INTO USERS (ID_USER, ID_DIRECTORY, USERNAME, FIRSTNAME, LASTNAME, ACTIVE, ARCHIVE, LANGUAGE, PASSWORD) VALUES (@U, 1, 'ws_outsider', 'Out', 'Sider', 'Y', 'N', 'en', @PWD)",
 				"@PWD", CryptographyHelper.MD5Encrypt("Outsider-pass1"));
-			Exec("INSERT INTO WFPROCESS (ID_PROCESS, NAME, DESCRIPTION, VERSION, ID_PROCESS_STATUS, ACCESSLEVEL, TEST, DATE_CREATION, DATE_UPDATE) VALUES (@P, @NAME, 'Web service test', 1, 'ACTIVE', 'PRIVATE', 'N', @NOW, @NOW)",
+			Exec("INSERT INTO WFPROCESS (ID_PROCESS, NAME, DESCRIPTION, VERSION, ID_PROCESS_STATUS, ACCESSLEVEL, SUBFLOW, TEST, DATE_CREATION, DATE_UPDATE) VALUES (@P, @NAME, 'Web service test', 1, 'ACTIVE', 'API', 'Y', 'N', @NOW, @NOW)",
 				"@NAME", processName, "@NOW", DateTime.UtcNow);
 			foreach (var participant in new[] { (requester, "REQUESTER"), (actor, "ACTOR") }) {
 				Exec("INSERT INTO WFPARTICIPANT (ID_PARTICIPANT, NAME, ID_PROCESS, ID_PARTICIPANT_TYPE, GLOBAL_SCOPE) VALUES (@ID, @ROLE, @P, 'HUMAN', 'N')", "@ID", participant.Item1, "@ROLE", participant.Item2);
@@ -106,6 +106,11 @@ namespace Selnotec.Tests.WebServices {
 			config = Regex.Replace(config, "connectionString=\"[^\"]*\"", "connectionString=\"" + TestDatabase.ConnectionString + "\"");
 			config = config.Replace("<appSettings>", "<appSettings>\n    <add key=\"ProcessesRuntimeWebServiceAllowedUsers\" value=\"admin\" />");
 			config = config.Replace("<system.web>", "<system.web>\n    <webServices><protocols><add name=\"HttpGet\" /><add name=\"HttpPost\" /></protocols></webServices>");
+			// Pages and App_GlobalResources compile against the bin assemblies but the two that
+			// define types mscorlib defines (CS1685, an error in the resources build).
+			string assemblies = string.Concat(Directory.GetFiles(Path.Combine(web, "bin"), "*.dll").Select(Path.GetFileNameWithoutExtension)
+				.Where(name => name != "System.Memory" && name != "System.Threading.Tasks.Extensions").Select(name => "<add assembly=\"" + name + "\" />"));
+			config = Regex.Replace(config, "<compilation ([^>]*) />", "<compilation $1><assemblies><remove assembly=\"*\" />" + assemblies + "</assemblies></compilation>");
 			File.WriteAllText(Path.Combine(site, "web.config"), config);
 			host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
 		}
@@ -167,7 +172,7 @@ namespace Selnotec.Tests.WebServices {
 
 		[Test]
 		public void DescriptionIsServed() {
-			string[] response = host.Send(Page, "WSDL", "GET", null, null, null, null);
+			string[] response = host.Send(Page, "WSDL", "GET", null, null, "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:Selnotec-admin1")), null);
 			Assert.That(response[0], Is.EqualTo("200"));
 			Assert.That(response[1], Does.Contain("<wsdl:operation name=\"GetProcessInstanceList\">"));
 		}
