@@ -60,7 +60,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             bool isWebServiceCall = false, string sqlQueryForUserAccess = null, WorkflowUserIdentity viewer = null)
         {
             Hashtable parameters = new Hashtable();
-            return Page(Columns, FromWhere(filters, state, sqlQueryForUserAccess, viewer, parameters), OrderBy(sortBy, order, "PI.DATE_OPEN") + ", PI.ID_PROCESS_INST",
+            // The web service names the process PNAME only (it renames PNAME to PROCESS_NAME).
+            return Page(isWebServiceCall ? Columns.Replace(" WFPROCESS.NAME AS PROCESS_NAME,", string.Empty) : Columns, FromWhere(filters, state, sqlQueryForUserAccess, viewer, parameters), OrderBy(sortBy, order, "PI.DATE_OPEN") + ", PI.ID_PROCESS_INST",
                 parameters, "WFPROCESS_INST", pageNumber, pageSize);
         }
 
