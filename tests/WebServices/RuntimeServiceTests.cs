@@ -65,7 +65,7 @@ namespace Selnotec.Tests.WebServices {
 		private readonly DataAccess db = new DataAccess(TestDatabase.ProviderName, TestDatabase.ConnectionString);
 		private readonly string site = Path.Combine(Path.GetTempPath(), "selnotec-ws-" + Guid.NewGuid().ToString("N"));
 		private SiteHost host;
-		private int processId, requester, actor, outsider;
+		private int processId, requester, actor, outsider, form;
 		private string processName;
 
 		[OneTimeSetUp]
@@ -77,6 +77,8 @@ namespace Selnotec.Tests.WebServices {
 			requester = Next("WFPARTICIPANT", "ID_PARTICIPANT");
 			actor = requester + 1;
 			int data = Next("WFRELDATA", "ID_RELDATA");
+			form = Next("WFAPPLICATION", "ID_APPLICATION");
+			Exec("INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, DESCRIPTION, ID_APP_TYPE, URL, ACTIVE) VALUES (@A, @NAME, 'Web service test form', 'WEBAPP', 'form.aspx', 'Y')", "@A", form, "@NAME", "WS_FORM_" + processId);
 			Exec("INSERT INTO USERS (ID_USER, ID_DIRECTORY, USERNAME, FIRSTNAME, LASTNAME, ACTIVE, ARCHIVE, LANGUAGE, PASSWORD) VALUES (@U, 1, 'ws_outsider', 'Out', 'Sider', 'Y', 'N', 'en', @PWD)",
 				"@PWD", CryptographyHelper.MD5Encrypt("Outsider-pass1"));
 			Exec("INSERT INTO WFPROCESS (ID_PROCESS, NAME, DESCRIPTION, VERSION, ID_PROCESS_STATUS, ACCESSLEVEL, SUBFLOW, TEST, DATE_CREATION, DATE_UPDATE) VALUES (@P, @NAME, 'Web service test', 1, 'ACTIVE', 'API', 'Y', 'N', @NOW, @NOW)",
@@ -90,9 +92,10 @@ namespace Selnotec.Tests.WebServices {
 				Exec("INSERT INTO WFRELDATA (ID_RELDATA, ID_PROCESS, NAME, ID_DATATYPE) VALUES (@D, @P, @NAME, @TYPE)", "@D", item.Item1, "@NAME", item.Item2, "@TYPE", item.Item3);
 				Exec("INSERT INTO WFPROCESS_RELDATA (ID_PROCESS, ID_RELDATA) VALUES (@P, @D)", "@D", item.Item1);
 			}
-			foreach (var activity in new[] { (1, "SUBMIT", requester, "PUSH_AUTO_INITIATOR"), (2, "REVIEW", actor, "PUSH_AUTO_HUMAN") })
-				Exec("INSERT INTO WFACTIVITY (ID_PROCESS, ID_ACTIVITY, NAME, DESCRIPTION, ID_ACTIVITY_TYPE, ID_PARTICIPANT, ID_ASSIGN_TYPE, DISP_ORDER) VALUES (@P, @A, @NAME, @NAME, 'MANUAL', @PART, @ASSIGN, @A)",
-					"@A", activity.Item1, "@NAME", activity.Item2, "@PART", activity.Item3, "@ASSIGN", activity.Item4);
+			// SUBMIT is filled in through a web form by the requester; REVIEW is done by hand.
+			foreach (var activity in new[] { (1, "SUBMIT", "APPLICATION", requester, (object)form, "PUSH_AUTO_INITIATOR"), (2, "REVIEW", "MANUAL", actor, DBNull.Value, "PUSH_AUTO_HUMAN") })
+				Exec("INSERT INTO WFACTIVITY (ID_PROCESS, ID_ACTIVITY, NAME, DESCRIPTION, ID_ACTIVITY_TYPE, ID_PARTICIPANT, ID_APPLICATION, ID_ASSIGN_TYPE, DISP_ORDER) VALUES (@P, @A, @NAME, @NAME, @TYPE, @PART, @APP, @ASSIGN, @A)",
+					"@A", activity.Item1, "@NAME", activity.Item2, "@TYPE", activity.Item3, "@PART", activity.Item4, "@APP", activity.Item5, "@ASSIGN", activity.Item6);
 			Exec("INSERT INTO WFACTIVITY_PARAM (ID_PROCESS, ID_ACTIVITY, PARAM, DIRECTION, MAPTO, ID_RELDATA) VALUES (@P, 1, 'DECISION', 'OUT', 'RELDATA', @D)", "@D", data + 1);
 			Exec("INSERT INTO WFPROCESS_TRANSITION (ID_PROCESS, ID_TRANSITION, ID_PROCESS_FROM, ID_ACTIVITY_FROM, ID_PROCESS_TO, ID_ACTIVITY_TO) VALUES (@P, 1, @P, 1, @P, 2)");
 
@@ -124,6 +127,7 @@ namespace Selnotec.Tests.WebServices {
 			db.ExecuteNonQueryDirect("DELETE FROM WFDELEGATE WHERE ID_PROCESS=" + processId);
 			foreach (string table in new[] { "WFPROCESS_TRANSITION", "WFACTIVITY_PARAM", "WFACTIVITY", "WFPROCESS_RELDATA", "WFRELDATA", "WFPROCESS_PARTICIPANT", "WFPARTICIPANT", "WFPROCESS" })
 				db.ExecuteNonQueryDirect("DELETE FROM " + table + " WHERE ID_PROCESS=" + processId);
+			db.ExecuteNonQueryDirect("DELETE FROM WFAPPLICATION WHERE ID_APPLICATION=" + form);
 			db.ExecuteNonQueryDirect("DELETE FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT IN (" + requester + "," + actor + ")");
 			Exec("DELETE FROM WFLIST_ITEMS WHERE ID_LIST IN (SELECT ID_LIST FROM WFLIST WHERE NAME=@NAME)", "@NAME", processName);
 			Exec("DELETE FROM WFLIST WHERE NAME=@NAME", "@NAME", processName);
@@ -162,10 +166,10 @@ namespace Selnotec.Tests.WebServices {
 
 		private XmlElement Admin(string method, params object[] nameValues) => Soap("admin", "Selnotec-admin1", method, nameValues);
 
-		private static string Context(string name, string dataType, string column, string value) =>
-			$"<NewDataSet><parameter><name>{name}</name><dataType>{dataType}</dataType><direction>IN</direction><{column}>{value}</{column}></parameter></NewDataSet>";
+		private static string Context(string name, string dataType, string direction, string column, string value) =>
+			$"<NewDataSet><parameter><name>{name}</name><dataType>{dataType}</dataType><direction>{direction}</direction><{column}>{value}</{column}></parameter></NewDataSet>";
 
-		private int StartRequest() => int.Parse(Admin("StartProcess", "processName", processName, "test", false, "context", Context("AMOUNT", "NUMERIC", "numericValue", "150")).InnerText);
+		private int StartRequest() => int.Parse(Admin("StartProcess", "processName", processName, "test", false, "context", Context("AMOUNT", "NUMERIC", "IN", "numericValue", "150")).InnerText);
 
 		private static string[] Items(XmlElement list, string element) =>
 			list.GetElementsByTagName("item").Cast<XmlElement>().Select(item => item[element]?.InnerText).ToArray();
@@ -184,7 +188,7 @@ namespace Selnotec.Tests.WebServices {
 			Assert.That(Items(Admin("GetProcessInstanceList", "query", "inprogress"), "guid"), Does.Contain(request.ToString()));
 			Assert.That(Admin("GetProcessInstanceContext", "processInstanceId", request, "workflowContext", "").InnerText, Does.Contain("150"));
 
-			Admin("CompleteActivityInstance", "processInstanceId", request, "activityInstanceId", 1, "workflowContext", Context("DECISION", "TEXT", "textValue", "approved"));
+			Admin("CompleteActivityInstance", "processInstanceId", request, "activityInstanceId", 1, "workflowContext", Context("DECISION", "TEXT", "OUT", "textValue", "approved"));
 
 			Assert.That(Admin("GetProcessInstanceContext", "processInstanceId", request, "workflowContext", "").InnerText, Does.Contain("approved"));
 			Assert.That(db.ExecuteScalar("SELECT ID_STATE FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@R AND ID_ACTIVITY_INST=1", new Hashtable { { "@R", request } }), Is.EqualTo("closed"));
