@@ -19,6 +19,7 @@ using Selnotec.My.Security;
 using Selnotec.Workflow.Web.Services;
 using Newtonsoft.Json;
 using Selnotec.Workflow.Processes.Runtime;
+using DynamicProxy = Selnotec.Workflow.Web.Services.DynamicProxy;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {
@@ -748,7 +749,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
               if (isWebServices)
               {
                 string proxyDefaultDLLName =
-                  ((AbstractPageController)pageController).ApplicationWebServicesProxiesPath + "\\"
+                  ((AbstractPageController)pageController).ApplicationWebServicesProxiesPath + "/"
                   + "WebService_" + selectedApplicationId
                   + "_" + GetLatestProxyVersion(selectedApplicationId, pageController);
 

@@ -20,6 +20,22 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
       private const string Iso8601Pattern = "yyyy-MM-dd'T'HH:mm:ss'Z'";
 
       /// <summary>
+      /// Writes a message with no exception and no level filter.
+      /// </summary>
+      public static void WriteLog(string appRootPath, string customMsg, Int32 logTraceLevel)
+      {
+         WriteLog(appRootPath, customMsg, logTraceLevel, 0, null);
+      }
+
+      /// <summary>
+      /// Writes a message with no exception when minLogLevel passes the filter.
+      /// </summary>
+      public static void WriteLog(string appRootPath, string customMsg, Int32 logTraceLevel, Int32 minLogLevel)
+      {
+         WriteLog(appRootPath, customMsg, logTraceLevel, minLogLevel, null);
+      }
+
+      /// <summary>
       /// A minLogLevel of 0 logs every level.
       /// </summary>
       public static void WriteLog(string appRootPath, string customMsg, Int32 logTraceLevel, Exception exception)
