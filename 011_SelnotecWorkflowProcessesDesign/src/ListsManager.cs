@@ -1597,11 +1597,7 @@ namespace Selnotec.Workflow.Processes.Design
 
         private int GetNextGlobalListId()
         {
-<<<<<<< HEAD
-            // max(ID_LIST)+1 as read at the moment of the call, 1 for the first list.
-=======
             // max(ID_LIST)+1 as read at the moment of the call; 1 for the first list.
->>>>>>> main
             var query = @"SELECT max(id_list)+1 FROM wflist";
             return DataAccess.GetInt32FieldValue(myDataAccess.ExecuteScalar(query), 1);
         }

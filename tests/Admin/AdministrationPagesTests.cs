@@ -95,7 +95,7 @@ namespace Selnotec.Tests.Admin {
 			Post("QUERY", "GROUP_SAVE", "WFGEN_CSRF_TOKEN", Token, "ID_GROUP", "-1", "ID_DIRECTORY", "1", "GROUPNAME", "ADM_" + suffix, "DESCRIPTION", "Admin group");
 			Assert.That(Count("SELECT COUNT(*) FROM GROUPS WHERE GROUPNAME=@P0", "ADM_" + suffix), Is.EqualTo(0));
 
-			Post("QUERY", "GROUP_USERS", "WFGEN_CSRF_TOKEN", Token, "ID_GROUP", context.GroupId.ToString(), "ID_DIRECTORY", "1", "SAVE", "Y", "SELECTION", "1");
+			Post("QUERY", "GROUP_USERS", "WFGEN_CSRF_TOKEN", Token, "ID_GROUP", context.GroupId.ToString(), "ID_DIRECTORY", "1", "SAVE_REQUEST", "Y", "ITEM", "1," + context.MemberId);
 			Assert.That(Count("SELECT COUNT(*) FROM USERS_GROUPS WHERE ID_GROUP=@P0", context.GroupId), Is.EqualTo(1));
 		}
 
