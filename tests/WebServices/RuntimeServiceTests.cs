@@ -107,8 +107,6 @@ namespace Selnotec.Tests.WebServices {
 			File.Copy(typeof(SiteHost).Assembly.Location, Path.Combine(site, "bin", Path.GetFileName(typeof(SiteHost).Assembly.Location)));
 			string config = File.ReadAllText(Path.Combine(web, "web.config"));
 			config = Regex.Replace(config, "connectionString=\"[^\"]*\"", "connectionString=\"" + TestDatabase.ConnectionString + "\"");
-			config = config.Replace("<appSettings>", "<appSettings>\n    <add key=\"ProcessesRuntimeWebServiceAllowedUsers\" value=\"admin\" />");
-			config = config.Replace("<system.web>", "<system.web>\n    <webServices><protocols><add name=\"HttpGet\" /><add name=\"HttpPost\" /></protocols></webServices>");
 			// Pages and App_GlobalResources compile against the bin assemblies but the two that
 			// define types mscorlib defines (CS1685, an error in the resources build).
 			string assemblies = string.Concat(Directory.GetFiles(Path.Combine(web, "bin"), "*.dll").Select(Path.GetFileNameWithoutExtension)
