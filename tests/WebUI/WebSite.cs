@@ -21,11 +21,12 @@ namespace Selnotec.Tests.WebUI {
 			Directory.CreateDirectory(Path.Combine(PhysicalPath, "bin"));
 			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
 				File.Copy(file, Path.Combine(PhysicalPath, "bin", Path.GetFileName(file)));
-			foreach (string file in Directory.GetFiles(Path.Combine(web, "App_Data"), "*", SearchOption.AllDirectories)) {
-				string copy = PhysicalPath + file.Substring(web.Length);
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
+			foreach (string folder in new[] { "App_Data", "App_GlobalResources" })
+				foreach (string file in Directory.GetFiles(Path.Combine(web, folder), "*", SearchOption.AllDirectories)) {
+					string copy = PhysicalPath + file.Substring(web.Length);
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
 			foreach (string page in new[] { "chartrender.aspx", "ChartRender.aspx" })
 				File.Copy(Path.Combine(web, page), Path.Combine(PhysicalPath, page));
 			foreach (Type page in pages)
