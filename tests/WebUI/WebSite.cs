@@ -32,8 +32,14 @@ namespace Selnotec.Tests.WebUI {
 			foreach (Type page in pages)
 				File.WriteAllText(Path.Combine(PhysicalPath, page.Name + ".aspx"),
 					"<%@ Page Language=\"C#\" AutoEventWireup=\"false\" Inherits=\"" + page.FullName + "\" %>");
+			// A test page's own base pages (outside Selnotec.Web.UI) join the site's short list of compile references.
+			var references = new StringBuilder();
+			foreach (Type page in pages)
+				for (Type type = page.BaseType; type != null && type.Assembly != typeof(System.Web.UI.Page).Assembly; type = type.BaseType)
+					references.Append("<add assembly=\"" + type.Assembly.GetName().Name + "\" />");
 			File.WriteAllText(Path.Combine(PhysicalPath, "web.config"), editConfig(File.ReadAllText(Path.Combine(web, "web.config"))
-				.Replace("Data Source=127.0.0.1,3307;Initial Catalog=SELNOTEC;User ID=selnotec;Password=selnotec", TestDatabase.ConnectionString)));
+				.Replace("Data Source=127.0.0.1,3307;Initial Catalog=SELNOTEC;User ID=selnotec;Password=selnotec", TestDatabase.ConnectionString)
+				.Replace("<add assembly=\"Selnotec.Web.UI\" />", "<add assembly=\"Selnotec.Web.UI\" />" + references)));
 			host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", PhysicalPath);
 		}
 
