@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" EnableSessionState="True" %>
+<%@ Assembly Name="Prexens.Web.Handlers" %>
 <%@ Register Assembly="DalviVio.My.Web.Handlers" Namespace="DalviVio.My.Web.Handlers" TagPrefix="wfg" %>
 <script runat="server">
 	// Example of the workflow upload control: the session holds the workflow form's WFGEN_* values
