@@ -279,6 +279,20 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
+        /// The sort columns (name and ASC or DESC) that are column names, then the given columns.
+        /// </summary>
+        protected static string OrderBy(KeyedList sortColumns, string lastColumns)
+        {
+            List<string> orderBy = new List<string>();
+            if (sortColumns != null)
+                foreach (DictionaryEntry column in sortColumns)
+                    if (SortColumn(Convert.ToString(column.Key), null) != null)
+                        orderBy.Add(OrderBy(Convert.ToString(column.Key), Convert.ToString(column.Value), null));
+            orderBy.Add(lastColumns);
+            return string.Join(", ", orderBy.ToArray());
+        }
+
+        /// <summary>
         /// A comma-separated list of numbers as it is; "-1" when it is empty or holds anything else.
         /// </summary>
         protected static string IdList(string ids)
