@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Data;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
+using Selnotec.My.Security;
 using Selnotec.My.Text;
+using Selnotec.Security;
 using Selnotec.Workflow.Engine;
 using Selnotec.Workflow.Security;
 
@@ -20,6 +22,16 @@ namespace Selnotec.Workflow.Processes.Runtime
     /// </remarks>
     public class PortalsManager : RuntimeListManager
     {
+        #region Constants
+
+        private const string RequestColumns =
+            "PI.ID_PROCESS_INST, PI.ID_PROCESS, PI.NAME, PI.DESCRIPTION, PI.ID_STATE, PI.ID_SUBSTATE, PI.DATE_OPEN, PI.DATE_LIMIT, PI.DATE_CLOSE, PI.TEST," +
+            " P.NAME AS PNAME, P.DESCRIPTION AS PDESCRIPTION, P.VERSION";
+
+        private const string RequestFrom = "FROM WFPROCESS_INST PI, WFPROCESS P WHERE PI.ID_PROCESS=P.ID_PROCESS";
+
+        #endregion
+
         #region Types
 
         /// <summary>
@@ -132,9 +144,15 @@ namespace Selnotec.Workflow.Processes.Runtime
         /// </summary>
         public int CountProcessInstances(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, bool overdueOnly)
         {
-            Hashtable parameters = new Hashtable { { "@ID_USER", userId } };
-            return Count("FROM WFPROCESS_INST PI WHERE PI.ID_USER_REQUESTER=@ID_USER AND PI.ID_STATE='open' " +
-                Filters(processIds, categoryProcessIds, "PI.ID_PROCESS", overdueOnly, "PI.DATE_LIMIT", parameters) + Delegation(isDelegationMode, userId, delegateUserId, "PI.ID_PROCESS", parameters), parameters);
+            Hashtable parameters = new Hashtable();
+            return Count(RequestsInProgress(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, overdueOnly, parameters), parameters);
+        }
+
+        private static string RequestsInProgress(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, bool overdueOnly, Hashtable parameters)
+        {
+            parameters["@ID_USER"] = userId;
+            return RequestFrom + " AND PI.ID_USER_REQUESTER=@ID_USER AND PI.ID_STATE='open' " +
+                Filters(processIds, categoryProcessIds, "PI.ID_PROCESS", overdueOnly, "PI.DATE_LIMIT", parameters) + Delegation(isDelegationMode, userId, delegateUserId, "PI.ID_PROCESS", parameters);
         }
 
         /// <summary>
@@ -143,10 +161,17 @@ namespace Selnotec.Workflow.Processes.Runtime
         /// </summary>
         public int CountLastVisitRequest(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, DateTime lastVisitDate, bool overdueOnly)
         {
-            Hashtable parameters = new Hashtable { { "@ID_USER", userId }, { "@DATE_LAST_VISIT", lastVisitDate } };
-            return Count("FROM WFPROCESS_INST PI WHERE PI.ID_USER_REQUESTER=@ID_USER AND PI.ID_STATE='closed' AND PI.DATE_CLOSE>=@DATE_LAST_VISIT " +
+            Hashtable parameters = new Hashtable();
+            return Count(RequestsClosedSinceLastVisit(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, lastVisitDate, overdueOnly, parameters), parameters);
+        }
+
+        private static string RequestsClosedSinceLastVisit(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, DateTime lastVisitDate, bool overdueOnly, Hashtable parameters)
+        {
+            parameters["@ID_USER"] = userId;
+            parameters["@DATE_LAST_VISIT"] = lastVisitDate;
+            return RequestFrom + " AND PI.ID_USER_REQUESTER=@ID_USER AND PI.ID_STATE='closed' AND PI.DATE_CLOSE>=@DATE_LAST_VISIT " +
                 Filters(processIds, categoryProcessIds, "PI.ID_PROCESS", false, null, parameters) + (overdueOnly ? " AND PI.DATE_CLOSE>PI.DATE_LIMIT " : string.Empty) +
-                Delegation(isDelegationMode, userId, delegateUserId, "PI.ID_PROCESS", parameters), parameters);
+                Delegation(isDelegationMode, userId, delegateUserId, "PI.ID_PROCESS", parameters);
         }
 
         /// <summary>
@@ -154,9 +179,15 @@ namespace Selnotec.Workflow.Processes.Runtime
         /// </summary>
         public int CountActionsToDo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, bool overdueOnly)
         {
-            Hashtable parameters = new Hashtable { { "@ID_USER", userId } };
-            return Count(ActionsListManager.From + " AND AI.ID_USER_ASSIGNEE=@ID_USER AND AI.ID_STATE='open' " +
-                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + Delegation(isDelegationMode, userId, delegateUserId, "AI.ID_PROCESS", parameters), parameters);
+            Hashtable parameters = new Hashtable();
+            return Count(ActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, overdueOnly, parameters), parameters);
+        }
+
+        private static string ActionsToDo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, bool overdueOnly, Hashtable parameters)
+        {
+            parameters["@ID_USER"] = userId;
+            return ActionsListManager.From + " AND AI.ID_USER_ASSIGNEE=@ID_USER AND AI.ID_STATE='open' " +
+                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + Delegation(isDelegationMode, userId, delegateUserId, "AI.ID_PROCESS", parameters);
         }
 
         /// <summary>
@@ -165,9 +196,14 @@ namespace Selnotec.Workflow.Processes.Runtime
         public int CountTeamActionToDo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, int directoryId, bool overdueOnly, bool displayAssignedTeamAction)
         {
             Hashtable parameters = new Hashtable();
+            return Count(TeamActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, directoryId, overdueOnly, displayAssignedTeamAction, parameters), parameters);
+        }
+
+        private static string TeamActionsToDo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, int directoryId, bool overdueOnly, bool displayAssignedTeamAction, Hashtable parameters)
+        {
             Hashtable criteria = new Hashtable { { "ID_USER", userId }, { "ID_DIRECTORY", directoryId }, { "ID_STATE", "open" }, { "ID_USER_DELEGATE", delegateUserId } };
-            return Count(TeamListManager.FromWhere(isDelegationMode, null, criteria, displayAssignedTeamAction, null, parameters) +
-                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + (isDelegationMode ? " AND PI.TEST<>'Y' " : string.Empty), parameters);
+            return TeamListManager.FromWhere(isDelegationMode, null, criteria, displayAssignedTeamAction, null, parameters) +
+                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + (isDelegationMode ? " AND PI.TEST<>'Y' " : string.Empty);
         }
 
         /// <summary>
@@ -177,9 +213,14 @@ namespace Selnotec.Workflow.Processes.Runtime
         public int CountActionToAssign(bool isDelegationMode, string processIds, string categoryProcessIds, bool isCoordinator, int userId, string delegatedProcessIds, bool overdueOnly)
         {
             Hashtable parameters = new Hashtable();
+            return Count(ActionsToAssign(isDelegationMode, processIds, categoryProcessIds, isCoordinator, userId, delegatedProcessIds, overdueOnly, parameters), parameters);
+        }
+
+        private static string ActionsToAssign(bool isDelegationMode, string processIds, string categoryProcessIds, bool isCoordinator, int userId, string delegatedProcessIds, bool overdueOnly, Hashtable parameters)
+        {
             Hashtable criteria = new Hashtable { { "ID_USER", userId }, { "ID_STATE", "open" } };
-            return Count(AssignmentListManager.FromWhere(isCoordinator, null, criteria, null, parameters) + ProcessFilter(delegatedProcessIds, "AI.ID_PROCESS") +
-                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + (isDelegationMode ? " AND PI.TEST<>'Y' " : string.Empty), parameters);
+            return AssignmentListManager.FromWhere(isCoordinator, null, criteria, null, parameters) + ProcessFilter(delegatedProcessIds, "AI.ID_PROCESS") +
+                Filters(processIds, categoryProcessIds, "AI.ID_PROCESS", overdueOnly, "AI.DATE_LIMIT", parameters) + (isDelegationMode ? " AND PI.TEST<>'Y' " : string.Empty);
         }
 
         /// <summary>
@@ -226,6 +267,224 @@ namespace Selnotec.Workflow.Processes.Runtime
 
         #endregion
 
+        #region Home page lists
+
+        /// <summary>
+        /// The home page's lists, in the order they were opened, and their request ids as a
+        /// sub-query with its values (to read the requests' process data).
+        /// </summary>
+        private DataSet HomeList(string columns, string fromWhere, string orderBy, Hashtable parameters, string tableName)
+        {
+            return dataAccess.ExecuteQuery("SELECT " + columns + " " + fromWhere + " ORDER BY " + orderBy, parameters, tableName);
+        }
+
+        public DataSet GetProcessInstances(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId)
+        {
+            Hashtable parameters = new Hashtable();
+            return HomeList(RequestColumns, RequestsInProgress(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, false, parameters), "PI.DATE_OPEN, PI.ID_PROCESS_INST", parameters, "PROCESS_INST");
+        }
+
+        public string GetSQLQueryForRequestIdOfMyRequestsInProgress(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, out Hashtable parameters)
+        {
+            parameters = new Hashtable();
+            return "SELECT PI.ID_PROCESS_INST " + RequestsInProgress(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, false, parameters);
+        }
+
+        public DataSet GetLastVisitRequestDataSet(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, DateTime lastVisitDate)
+        {
+            Hashtable parameters = new Hashtable();
+            return HomeList(RequestColumns, RequestsClosedSinceLastVisit(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, lastVisitDate, false, parameters),
+                "PI.DATE_CLOSE, PI.ID_PROCESS_INST", parameters, "LAST_VISIT");
+        }
+
+        public string GetSQLQueryForRequestIdOfMyRequestsClosedSinceLastVisit(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, DateTime lastVisitDate, out Hashtable parameters)
+        {
+            parameters = new Hashtable();
+            return "SELECT PI.ID_PROCESS_INST " + RequestsClosedSinceLastVisit(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, lastVisitDate, false, parameters);
+        }
+
+        public DataSet GetActionTodoDataSet(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId)
+        {
+            Hashtable parameters = new Hashtable();
+            return HomeList(ActionsListManager.Columns, ActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, false, parameters), ActionOrder, parameters, "ACTION_TODO");
+        }
+
+        public string GetSQLQueryForRequestIdOfMyActionsTodo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, out Hashtable parameters)
+        {
+            parameters = new Hashtable();
+            return "SELECT AI.ID_PROCESS_INST " + ActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, false, parameters);
+        }
+
+        public DataSet GetTeamActionsToDoDataSet(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, int directoryId, bool displayAssignedTeamAction)
+        {
+            Hashtable parameters = new Hashtable();
+            return HomeList(ActionsListManager.Columns, TeamActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, directoryId, false, displayAssignedTeamAction, parameters),
+                ActionOrder, parameters, "TEAM_ACTION_TODO");
+        }
+
+        public string GetSQLQueryForRequestIdOfMyTeamActionsTodo(bool isDelegationMode, string processIds, string categoryProcessIds, int userId, int delegateUserId, int directoryId, out Hashtable parameters, bool displayAssignedTeamAction)
+        {
+            parameters = new Hashtable();
+            return "SELECT AI.ID_PROCESS_INST " + TeamActionsToDo(isDelegationMode, processIds, categoryProcessIds, userId, delegateUserId, directoryId, false, displayAssignedTeamAction, parameters);
+        }
+
+        public DataSet GetActionsToAssignDataSet(bool isDelegationMode, string processIds, string categoryProcessIds, bool isCoordinator, int userId, string delegatedProcessIds, bool overdueOnly)
+        {
+            Hashtable parameters = new Hashtable();
+            return HomeList(ActionsListManager.Columns, ActionsToAssign(isDelegationMode, processIds, categoryProcessIds, isCoordinator, userId, delegatedProcessIds, overdueOnly, parameters),
+                ActionOrder, parameters, "ACTIONS_ASSIGN");
+        }
+
+        public string GetSQLQueryForRequestIdOfMyActionsToAssign(bool isDelegationMode, string processIds, string categoryProcessIds, bool isCoordinator, int userId, string delegatedProcessIds, out Hashtable parameters)
+        {
+            parameters = new Hashtable();
+            return "SELECT AI.ID_PROCESS_INST " + ActionsToAssign(isDelegationMode, processIds, categoryProcessIds, isCoordinator, userId, delegatedProcessIds, false, parameters);
+        }
+
+        private const string ActionOrder = "AI.DATE_OPEN, AI.ID_PROCESS_INST, AI.ID_ACTIVITY_INST";
+
+        #endregion
+
+        #region Home popup
+
+        /// <summary>
+        /// The user's default home popup (the USERS_PREFS value HOME_POPUP), empty when none.
+        /// </summary>
+        public string GetDefaultHomePopup(int userId)
+        {
+            return new UserIdentity.PreferencesCollection(dataAccess, userId)[HomePopupPreference] ?? string.Empty;
+        }
+
+        public void UpdateDefaultHomePopup(int userId, string value)
+        {
+            new UserIdentity.PreferencesCollection(dataAccess, userId)[HomePopupPreference] = value;
+        }
+
+        private const string HomePopupPreference = "HOME_POPUP";
+
+        /// <summary>
+        /// The user's home page view (VALUE, DESCRIPTION, PORTAL), null when there is none.
+        /// </summary>
+        public DataRow GetHomePopupValue(int viewNumber, int userId)
+        {
+            DataTable views = dataAccess.ExecuteQuery("SELECT NUM_VIEW, DESCRIPTION, VALUE, PORTAL FROM USERS_VIEWS WHERE ID_USER=@ID_USER AND NUM_VIEW=@NUM_VIEW AND QUERY='WELCOME'",
+                new Hashtable { { "@ID_USER", userId }, { "@NUM_VIEW", viewNumber } }, "USERS_VIEWS").Tables[0];
+            return views.Rows.Count == 0 ? null : views.Rows[0];
+        }
+
+        /// <summary>
+        /// Saves the home popup as a new home page view of the user (and as the default popup
+        /// when asked).
+        /// </summary>
+        public void SaveHomePopupAsView(int userId, string value, string title, bool showOnHome, bool setDefault)
+        {
+            new ViewsListManager(dataAccess).SaveView(userId, title, "WELCOME", value, -1, showOnHome, false, null);
+            if (setDefault)
+                UpdateDefaultHomePopup(userId, value);
+        }
+
+        public void UpdateHomePopupAsView(int userId, string value, string title, bool showOnHome, bool setDefault, int viewNumber)
+        {
+            dataAccess.ExecuteNonQuery("UPDATE USERS_VIEWS SET DESCRIPTION=@DESCRIPTION, VALUE=@VALUE, PORTAL=@PORTAL WHERE ID_USER=@ID_USER AND NUM_VIEW=@NUM_VIEW AND QUERY='WELCOME'",
+                new Hashtable { { "@DESCRIPTION", title }, { "@VALUE", value }, { "@PORTAL", showOnHome ? "Y" : "N" }, { "@ID_USER", userId }, { "@NUM_VIEW", viewNumber } });
+            if (setDefault)
+                UpdateDefaultHomePopup(userId, value);
+        }
+
+        #endregion
+
+        #region User settings
+
+        /// <summary>
+        /// Saves the user's language and time zone preferences (when given) and, when a new
+        /// password is given, checks the old one and stores the new one hashed as the password
+        /// mode says (OWH, OWH_FIPS, else MD5).
+        /// </summary>
+        public int SaveUserSettings(int userId, int timeZoneId, string oldPassword, string newPassword, string language, string passwordManagementMode, int minimumPasswordLength)
+        {
+            UserIdentity.PreferencesCollection preferences = new UserIdentity.PreferencesCollection(dataAccess, userId);
+            try
+            {
+                if (!string.IsNullOrEmpty(language))
+                    preferences["LANGUAGE_PREF"] = language;
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorUpdatingLanguage;
+            }
+            try
+            {
+                if (timeZoneId > 0)
+                    preferences["ID_TIMEZONE_PREF"] = timeZoneId.ToString();
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorUpdatingTimezone;
+            }
+            if (string.IsNullOrEmpty(newPassword))
+                return (int)SaveUserSettingsReturnCode.Success;
+            if (newPassword.Length < minimumPasswordLength)
+                return (int)SaveUserSettingsReturnCode.NewPasswordIsTooShort;
+            Hashtable parameters = new Hashtable { { "@ID_USER", userId } };
+            try
+            {
+                DataTable user = dataAccess.ExecuteQuery("SELECT PASSWORD, SALT FROM USERS WHERE ID_USER=@ID_USER", parameters, "USERS").Tables[0];
+                if (user.Rows.Count == 0 || HashPassword(oldPassword ?? string.Empty, DataAccess.GetStringFieldValue(user.Rows[0], "SALT", string.Empty), passwordManagementMode) != DataAccess.GetStringFieldValue(user.Rows[0], "PASSWORD", string.Empty))
+                    return (int)SaveUserSettingsReturnCode.OutdatedPassword;
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorVerifyingOldPassword;
+            }
+            try
+            {
+                string salt = passwordManagementMode == "OWH" || passwordManagementMode == "OWH_FIPS" ? CryptographyHelper.CreateSalt32Bytes() : null;
+                parameters["@PASSWORD"] = HashPassword(newPassword, salt, passwordManagementMode);
+                parameters["@SALT"] = salt;
+                parameters["@DATE_UPDATE"] = DateTime.UtcNow;
+                dataAccess.ExecuteNonQuery("UPDATE USERS SET PASSWORD=@PASSWORD, SALT=@SALT, DATE_UPDATE=@DATE_UPDATE WHERE ID_USER=@ID_USER", parameters);
+            }
+            catch (Exception)
+            {
+                return (int)SaveUserSettingsReturnCode.ErrorCreatingNewPassword;
+            }
+            return (int)SaveUserSettingsReturnCode.Success;
+        }
+
+        private static string HashPassword(string password, string salt, string passwordManagementMode)
+        {
+            switch (passwordManagementMode)
+            {
+                case "OWH":
+                    return CryptographyHelper.EncryptSHA256(salt + password);
+                case "OWH_FIPS":
+                    return CryptographyHelper.EncryptSHA256FIPS(salt + password);
+                default:
+                    return CryptographyHelper.MD5Encrypt(password);
+            }
+        }
+
+        /// <summary>
+        /// True when the product checks the passwords of the directory's users (AUTH).
+        /// </summary>
+        public bool IsPasswordManagedByWfgen(int directoryId)
+        {
+            return DataAccess.GetStringFieldValue(dataAccess.ExecuteScalar("SELECT AUTH FROM DIRECTORY WHERE ID_DIRECTORY=@ID_DIRECTORY", new Hashtable { { "@ID_DIRECTORY", directoryId } }), "N") == "Y";
+        }
+
+        /// <summary>
+        /// The users who delegate to the user now (table WFDELEGATE_USERS: ID_USER, FIRSTNAME,
+        /// LASTNAME), by name.
+        /// </summary>
+        public DataSet GetUserDelegators(int userId)
+        {
+            return dataAccess.ExecuteQuery("SELECT DISTINCT U.ID_USER, U.FIRSTNAME, U.LASTNAME FROM WFDELEGATE D, USERS U WHERE D.ID_USER=U.ID_USER AND D.ID_USER_DELEGATE=@ID_USER" +
+                " AND (D.DATE_BEGIN IS NULL OR D.DATE_BEGIN<=@NOW) AND (D.DATE_END IS NULL OR D.DATE_END>=@NOW) ORDER BY U.LASTNAME, U.FIRSTNAME",
+                new Hashtable { { "@ID_USER", userId }, { "@NOW", DateTime.UtcNow } }, "WFDELEGATE_USERS");
+        }
+
+        #endregion
+
         #region Processes
 
         /// <summary>
@@ -242,6 +501,55 @@ namespace Selnotec.Workflow.Processes.Runtime
                 sql += includeTest ? " AND P.ID_PROCESS_STATUS IN ('ACTIVE','TEST') " : " AND P.ID_PROCESS_STATUS='ACTIVE' ";
             string name = displayCodeNames ? "P.NAME" : "P.DESCRIPTION";
             return dataAccess.ExecuteQuery(sql + " ORDER BY " + (groupByCategory ? "C.NAME, " : string.Empty) + name + ", P.VERSION", null, "WFPROCESS_CATEGORY");
+        }
+
+        /// <summary>
+        /// The processes of the header's filter: the newest version of each process the user
+        /// takes part in (of every process for an administrator or manager), table
+        /// WFPROCESS_CATEGORY as GetProcesses.
+        /// </summary>
+        public DataSet GetHeaderProcesses(string participantProcessIds, bool isAdministratorOrManager, bool groupByCategory, bool displayCodeNames)
+        {
+            string processes = isAdministratorOrManager ? string.Empty : " AND P2.ID_PROCESS IN (" + IdList(participantProcessIds) + ")";
+            string sql = "SELECT P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.VERSION, P.ID_PROCESS_STATUS, C.ID_CATEGORY, C.NAME AS CATEGORY_NAME, C.DESCRIPTION AS CATEGORY_DESCRIPTION" +
+                         " FROM WFPROCESS P LEFT JOIN WFPROCESS_CATEGORY PC ON PC.ID_PROCESS=P.ID_PROCESS LEFT JOIN WFCATEGORY C ON C.ID_CATEGORY=PC.ID_CATEGORY" +
+                         " WHERE P.VERSION=(SELECT MAX(P2.VERSION) FROM WFPROCESS P2 WHERE P2.NAME=P.NAME" + processes + ")";
+            return dataAccess.ExecuteQuery(sql + " ORDER BY " + (groupByCategory ? "C.NAME, " : string.Empty) + (displayCodeNames ? "P.NAME" : "P.DESCRIPTION"), null, "WFPROCESS_CATEGORY");
+        }
+
+        /// <summary>
+        /// The given columns of the process (table WFPROCESS).
+        /// </summary>
+        public DataSet GetProcessById(int processId, string[] selectedColumns)
+        {
+            return dataAccess.ExecuteQuery("SELECT " + Columns(selectedColumns) + " FROM WFPROCESS WHERE ID_PROCESS=@ID_PROCESS", new Hashtable { { "@ID_PROCESS", processId } }, "WFPROCESS");
+        }
+
+        /// <summary>
+        /// The versions of the process (table WFPROCESS) within the criteria, sorted.
+        /// </summary>
+        public DataSet GetProcesses(int processId, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filters)
+        {
+            Hashtable parameters = new Hashtable { { "@ID_PROCESS", processId } };
+            string where = Where(filters, parameters);
+            return dataAccess.ExecuteQuery("SELECT " + Columns(selectedColumns) + " FROM WFPROCESS WHERE NAME=(SELECT P.NAME FROM WFPROCESS P WHERE P.ID_PROCESS=@ID_PROCESS)" + where +
+                " ORDER BY " + OrderBy(sortColumns, "ID_PROCESS"), parameters, "WFPROCESS");
+        }
+
+        private static string Columns(string[] selectedColumns)
+        {
+            List<string> columns = new List<string>();
+            foreach (string column in selectedColumns ?? new string[0])
+                if (SortColumn(column, null) != null) columns.Add(column);
+            return columns.Count == 0 ? "*" : string.Join(", ", columns.ToArray());
+        }
+
+        /// <summary>
+        /// The process data of the quick search of a process (table WFRELDATA).
+        /// </summary>
+        public DataSet GetProcessDataListForQuickSearch(int processId)
+        {
+            return GetProcessData(" AND PR.ID_PROCESS=@ID_PROCESS AND PR.DISP_SEARCH='Y'", new Hashtable { { "@ID_PROCESS", processId } });
         }
 
         public bool IsProcessInstanceExists(int processInstanceId)

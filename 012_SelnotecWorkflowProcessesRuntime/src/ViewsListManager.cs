@@ -154,16 +154,11 @@ namespace Selnotec.Workflow.Processes.Runtime
         {
             parameters["@ID_USER"] = userId;
             parameters["@ID_DIRECTORY"] = directoryId;
-            return "FROM USERS_VIEWS UV LEFT JOIN USERS U ON U.ID_USER=UV.ID_USER WHERE UV.QUERY<>'" + HomePopupQuery + "'" + (isAdministrator ? string.Empty :
+            return "FROM USERS_VIEWS UV LEFT JOIN USERS U ON U.ID_USER=UV.ID_USER WHERE 1=1" + (isAdministrator ? string.Empty :
                 " AND (UV.ID_USER=@ID_USER OR (UV.SHARED='Y' AND EXISTS (SELECT UVM.ID_USER FROM USERS_VIEWS_MAPTO UVM, WFPARTICIPANT_MAPTO PM" +
                 " WHERE UVM.ID_USER=UV.ID_USER AND UVM.NUM_VIEW=UV.NUM_VIEW AND PM.ID_PARTICIPANT=UVM.ID_PARTICIPANT" +
                 " AND (PM.ID_USER=@ID_USER OR PM.ID_DIRECTORY=@ID_DIRECTORY OR PM.ID_GROUP IN (SELECT UG.ID_GROUP FROM USERS_GROUPS UG WHERE UG.ID_USER=@ID_USER)))))") + " ";
         }
-
-        /// <summary>
-        /// The QUERY of the row that keeps a user's default home popup: it is no view.
-        /// </summary>
-        internal const string HomePopupQuery = "HOME_POPUP";
 
         /// <summary>
         /// One page of the views the user sees (table USERS_VIEWS), the given columns (UV the
