@@ -16,9 +16,7 @@ using Selnotec.Workflow.Directories;
 using Processes = Selnotec.Workflow.Processes;
 using Workflow = Selnotec.Workflow;
 using WorkflowDesign = Selnotec.Workflow.Processes.Design;
-using Selnotec.Workflow.Engine.Runtime;
 
-using Selnotec.Workflow.Directories.Synchronization;
 
 namespace Selnotec.Workflow.Web.UI.Administration
 {
@@ -1556,7 +1554,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                             // Groups the rules refuse to delete are collected as "id," pairs. The
                             // last comma is trimmed before the names are looked up for the
                             // warning.
-                            if (del == DirectoryDeletionLevels.Undeletable)
+                            if (del == DirectoryDeletionLevels.None)
                             {
                                 strIdGroups += intGroupToDelete + ",";
                             }
@@ -1754,7 +1752,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     try
                     {
                         DirectoryDeletionLevels del = directoriesManager.TryToDeleteGroup(intIdGroup, wfRules);
-                        if (del == DirectoryDeletionLevels.Undeletable)
+                        if (del == DirectoryDeletionLevels.None)
                         {
                             strGroupsUndeletableMsg = pageController.GetLabel("WarningUndeletableGroups") + "\n- " + strGroupName;
                         }
