@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using Selnotec.My.Data;
 
-namespace Selnotec.Workflow.Web.UI.Configuration
+namespace Selnotec.Workflow.Processes.Runtime
 {
     /// <summary>
     /// Queries of the diagnostic tab (DiagnosticConfigPages): sizes of the stored files, requests
