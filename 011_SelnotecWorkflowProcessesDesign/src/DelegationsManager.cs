@@ -1116,5 +1116,171 @@ namespace Selnotec.Workflow.Processes.Design
 
             return this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT", pageNumber, pageSize);
         }
+    
+        #region Portal and web service forms
+
+        /// <summary>
+        /// The active processes among the given ids (table WFPROCESS: ID_PROCESS, NAME,
+        /// DESCRIPTION, VERSION), sorted.
+        /// </summary>
+        public DataSet GetProcesses(ICollection processIds, KeyedList sortColumns)
+        {
+            var parameters = new Hashtable();
+            var names = new List<string>();
+            foreach (object processId in processIds)
+            {
+                names.Add("@ID_PROCESS_" + names.Count);
+                parameters.Add(names[names.Count - 1], Convert.ToInt32(processId));
+            }
+            return this.myDataAccess.ExecuteQuery("SELECT ID_PROCESS, NAME, DESCRIPTION, VERSION FROM WFPROCESS WHERE ID_PROCESS_STATUS='ACTIVE' AND ID_PROCESS IN (" +
+                (names.Count == 0 ? "NULL" : string.Join(",", names.ToArray())) + ")" + this.myDataAccess.BuildOrderByStatement(sortColumns), parameters, "WFPROCESS");
+        }
+
+        /// <summary>
+        /// The user's delegations, with the process, participant and delegatee, in the category
+        /// or of the process when given; active ones only when asked (undated, or now within
+        /// their dates).
+        /// </summary>
+        private static string GetUserDelegationsQuery(int userId, int? categoryId, int? processId, bool activeOnly, Hashtable parameters)
+        {
+            var query = " FROM WFDELEGATE D INNER JOIN USERS DU ON DU.ID_USER=D.ID_USER_DELEGATE LEFT JOIN WFPROCESS P ON P.ID_PROCESS=D.ID_PROCESS" +
+                        " LEFT JOIN WFPARTICIPANT PA ON PA.ID_PARTICIPANT=D.ID_PARTICIPANT WHERE D.ID_USER=@ID_USER";
+            parameters.Add("@ID_USER", userId);
+            if (categoryId != null)
+            {
+                query += " AND D.ID_PROCESS IN (SELECT ID_PROCESS FROM WFPROCESS_CATEGORY WHERE ID_CATEGORY=@ID_CATEGORY)";
+                parameters.Add("@ID_CATEGORY", categoryId);
+            }
+            if (processId != null)
+            {
+                query += " AND D.ID_PROCESS=@ID_PROCESS";
+                parameters.Add("@ID_PROCESS", processId);
+            }
+            if (activeOnly)
+            {
+                query += " AND ((D.DATE_BEGIN IS NULL AND D.DATE_END IS NULL) OR (D.DATE_BEGIN<=@NOW AND @NOW<=D.DATE_END))";
+                parameters.Add("@NOW", DateTime.UtcNow);
+            }
+            return query;
+        }
+
+        public int CountDelegations(int userId, int? categoryId, int? processId, bool activeOnly)
+        {
+            var parameters = new Hashtable();
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(D.ID_DELEGATE)" + GetUserDelegationsQuery(userId, categoryId, processId, activeOnly, parameters), parameters), 0);
+        }
+
+        /// <summary>
+        /// One page of the user's delegations (table WFDELEGATE), sorted on PROCESS_ and
+        /// PARTICIPANT_ NAME or DESCRIPTION.
+        /// </summary>
+        public DataSet GetDelegations(int userId, int? categoryId, int? processId, bool activeOnly, KeyedList sortColumns, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable();
+            var orderBy = this.myDataAccess.BuildOrderByStatement(SortOn(sortColumns, "PROCESS_NAME", "PROCESS_DESCRIPTION", "PARTICIPANT_NAME", "PARTICIPANT_DESCRIPTION"));
+            return this.myDataAccess.ExecuteQuery("SELECT D.ID_DELEGATE, D.ID_USER, D.ID_USER_DELEGATE, D.ID_PROCESS, D.ID_PARTICIPANT, D.DATE_BEGIN, D.DATE_END," +
+                " P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PROCESS_DESCRIPTION, PA.NAME AS PARTICIPANT_NAME, PA.DESCRIPTION AS PARTICIPANT_DESCRIPTION," +
+                " DU.FIRSTNAME AS DELEGATEE_FIRSTNAME, DU.LASTNAME AS DELEGATEE_LASTNAME" + GetUserDelegationsQuery(userId, categoryId, processId, activeOnly, parameters) +
+                (orderBy.Length == 0 ? " ORDER BY" : orderBy + ",") + " D.ID_DELEGATE", parameters, "WFDELEGATE", pageNumber, pageSize);
+        }
+
+        /// <summary>
+        /// The sort columns whose name is one of the given ones.
+        /// </summary>
+        private static KeyedList SortOn(KeyedList sortColumns, params string[] columns)
+        {
+            var result = new KeyedList();
+            if (sortColumns != null)
+                foreach (DictionaryEntry column in sortColumns)
+                    if (Array.IndexOf(columns, Convert.ToString(column.Key)) != -1)
+                        result.Add(column.Key, string.Equals(Convert.ToString(column.Value), "DESC", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC");
+            return result;
+        }
+
+        /// <summary>
+        /// The process participants the user may delegate (table DELEGATION: ID_PROCESS, PNAME,
+        /// PDESCRIPTION, PVERSION, ID_PARTICIPANT, WNAME, WDESCRIPTION) among the given processes
+        /// (comma-separated ids), of the process (-1 for all) or of the category when
+        /// hasCategory; activeFlag "Y" keeps those with an active delegation.
+        /// </summary>
+        public DataSet GetDelegations(int userId, int processId, int categoryId, KeyedList sortColumns, bool hasCategory, string activeFlag, string processIds, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable();
+            var ids = new List<string>();
+            foreach (string id in (processIds ?? string.Empty).Split(','))
+            {
+                int value;
+                if (int.TryParse(id.Trim(), out value))
+                {
+                    ids.Add("@ID_PROCESS_" + ids.Count);
+                    parameters.Add(ids[ids.Count - 1], value);
+                }
+            }
+            var query = "SELECT WFPROCESS.ID_PROCESS, WFPROCESS.NAME AS PNAME, WFPROCESS.DESCRIPTION AS PDESCRIPTION, WFPROCESS.VERSION AS PVERSION, WFPARTICIPANT.ID_PARTICIPANT," +
+                        " WFPARTICIPANT.NAME AS WNAME, WFPARTICIPANT.DESCRIPTION AS WDESCRIPTION" +
+                        this.GetDelegableProcessParticipantsQuery(userId, hasCategory ? categoryId : (int?)null, processId > 0 ? processId : (int?)null, null, parameters) +
+                        " AND WFPROCESS.ID_PROCESS IN (" + (ids.Count == 0 ? "NULL" : string.Join(",", ids.ToArray())) + ")";
+            if (activeFlag == "Y")
+            {
+                query += " AND EXISTS (SELECT D.ID_DELEGATE FROM WFDELEGATE D WHERE D.ID_USER=@ID_USER AND D.ID_PROCESS=WFPROCESS.ID_PROCESS AND D.ID_PARTICIPANT=WFPARTICIPANT.ID_PARTICIPANT" +
+                         " AND ((D.DATE_BEGIN IS NULL AND D.DATE_END IS NULL) OR (D.DATE_BEGIN<=@NOW AND @NOW<=D.DATE_END)))";
+                parameters.Add("@NOW", DateTime.UtcNow);
+            }
+            var orderBy = this.myDataAccess.BuildOrderByStatement(SortOn(sortColumns, "PNAME", "PDESCRIPTION", "PVERSION", "WNAME", "WDESCRIPTION"));
+            return this.myDataAccess.ExecuteQuery(query + (orderBy.Length == 0 ? " ORDER BY" : orderBy + ",") + " WFPROCESS.ID_PROCESS, WFPARTICIPANT.ID_PARTICIPANT", parameters, "DELEGATION", pageNumber, pageSize);
+        }
+
+        /// <summary>
+        /// The user's delegation of the process participant (of every process for 0 and 0), with
+        /// the user and the delegatee (table DELEGATION_DETAILS).
+        /// </summary>
+        public DataSet GetDelegationDetails(int userId, int processId, int participantId)
+        {
+            var parameters = new Hashtable { { "@ID_USER", userId }, { "@ID_PROCESS", processId }, { "@ID_PARTICIPANT", participantId } };
+            return this.myDataAccess.ExecuteQuery("SELECT D.ID_DELEGATE AS DELEGATION_ID, U.ID_USER AS USER_ID, U.USERNAME AS USER_USERNAME, U.FIRSTNAME AS USER_FIRSTNAME, U.LASTNAME AS USER_LASTNAME," +
+                " U.EMAIL AS USER_EMAIL, DU.ID_USER AS DELEGATE_ID, DU.USERNAME AS DELEGATE_USERNAME, DU.FIRSTNAME AS DELEGATE_FIRSTNAME, DU.LASTNAME AS DELEGATE_LASTNAME," +
+                " DU.EMAIL AS DELEGATE_EMAIL, D.DATE_BEGIN, D.DATE_END FROM WFDELEGATE D, USERS U, USERS DU WHERE D.ID_USER=U.ID_USER AND D.ID_USER_DELEGATE=DU.ID_USER AND D.ID_USER=@ID_USER" +
+                (processId == 0 && participantId == 0 ? " AND D.ID_PROCESS IS NULL AND D.ID_PARTICIPANT IS NULL" : " AND D.ID_PROCESS=@ID_PROCESS AND D.ID_PARTICIPANT=@ID_PARTICIPANT") +
+                " ORDER BY D.ID_DELEGATE", parameters, "DELEGATION_DETAILS");
+        }
+
+        /// <summary>
+        /// The active users other than the user whose name contains the filter. sqlRestrict
+        /// (SQL text the request would bring) is not put into the query.
+        /// </summary>
+        private static string GetDelegateUsersQuery(string filter, int userId, Hashtable parameters)
+        {
+            parameters.Add("@ID_USER", userId);
+            var query = " FROM USERS WHERE ACTIVE='Y' AND ARCHIVE='N' AND ID_USER<>@ID_USER";
+            if (!string.IsNullOrEmpty(filter))
+            {
+                query += " AND (UPPER(LASTNAME) LIKE @FILTER OR UPPER(FIRSTNAME) LIKE @FILTER OR UPPER(USERNAME) LIKE @FILTER)";
+                parameters.Add("@FILTER", "%" + filter.Trim().ToUpperInvariant() + "%");
+            }
+            return query;
+        }
+
+        public int CountUsers(string filter, string sqlRestrict, int userId)
+        {
+            var parameters = new Hashtable();
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(ID_USER)" + GetDelegateUsersQuery(filter, userId, parameters), parameters), 0);
+        }
+
+        public DataSet GetUsers(string filter, string sqlRestrict, int userId)
+        {
+            return this.GetUsers(filter, sqlRestrict, userId, false, 0, 0);
+        }
+
+        /// <summary>
+        /// The users the user may delegate to (table USERS), by name; one page when paged.
+        /// </summary>
+        public DataSet GetUsers(string filter, string sqlRestrict, int userId, bool paged, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable();
+            return this.myDataAccess.ExecuteQuery("SELECT ID_USER, USERNAME, FIRSTNAME, LASTNAME, EMAIL" + GetDelegateUsersQuery(filter, userId, parameters) + " ORDER BY LASTNAME, FIRSTNAME, ID_USER",
+                parameters, "USERS", paged ? pageNumber : 0, paged ? pageSize : 0);
+        }
+
+        #endregion
     }
 }
