@@ -342,11 +342,11 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
-        /// The participants of the filter list (NAME shown and kept): those of the chosen process
-        /// and version, else of the given processes, else all; "1" (requests) lists the process
-        /// participants, otherwise those that perform actions.
+        /// The participants of the filter list (each NAME shown and kept): those of the chosen
+        /// process and version, else of the given processes, else all; "1" (requests) lists the
+        /// process participants, otherwise those that perform actions.
         /// </summary>
-        public DataTable GetParticipantList(string type, string restrictedProcessList, string allLabel, string processName, string version)
+        public KeyedList GetParticipantList(string type, string restrictedProcessList, string allLabel, string processName, string version)
         {
             Hashtable parameters = new Hashtable();
             string sql = type == "1"
@@ -365,8 +365,10 @@ namespace Selnotec.Workflow.Processes.Runtime
             }
             else if (!string.IsNullOrEmpty(restrictedProcessList))
                 sql += " AND P.ID_PROCESS IN (" + IdList(restrictedProcessList) + ")";
-            DataTable table = dataAccess.ExecuteQuery(sql + " ORDER BY PA.NAME", parameters, "WFPARTICIPANT").Tables[0];
-            return table;
+            KeyedList participants = new KeyedList();
+            foreach (DataRow row in dataAccess.ExecuteQuery(sql + " ORDER BY PA.NAME", parameters, "WFPARTICIPANT").Tables[0].Rows)
+                participants.Add(Convert.ToString(row["NAME"]), Convert.ToString(row["NAME"]));
+            return participants;
         }
 
         /// <summary>
