@@ -1116,6 +1116,94 @@ namespace Selnotec.Workflow.Processes.Design
 
             return this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT", pageNumber, pageSize);
         }
+    
+        #region Portal and web service forms
+
+        /// <summary>
+        /// The active processes among the given ids (table WFPROCESS: ID_PROCESS, NAME,
+        /// DESCRIPTION, VERSION), sorted.
+        /// </summary>
+        public DataSet GetProcesses(ICollection processIds, KeyedList sortColumns)
+        {
+            var parameters = new Hashtable();
+            var names = new List<string>();
+            foreach (object processId in processIds)
+            {
+                names.Add("@ID_PROCESS_" + names.Count);
+                parameters.Add(names[names.Count - 1], Convert.ToInt32(processId));
+            }
+            return this.myDataAccess.ExecuteQuery("SELECT ID_PROCESS, NAME, DESCRIPTION, VERSION FROM WFPROCESS WHERE ID_PROCESS_STATUS='ACTIVE' AND ID_PROCESS IN (" +
+                (names.Count == 0 ? "NULL" : string.Join(",", names.ToArray())) + ")" + this.myDataAccess.BuildOrderByStatement(sortColumns), parameters, "WFPROCESS");
+        }
+
+        /// <summary>
+        /// The user's delegations, with the process, participant and delegatee, in the category
+        /// or of the process when given; active ones only when asked (undated, or now within
+        /// their dates).
+        /// </summary>
+        private static string GetUserDelegationsQuery(int userId, int? categoryId, int? processId, bool activeOnly, Hashtable parameters)
+        {
+            var query = " FROM WFDELEGATE D INNER JOIN USERS DU ON DU.ID_USER=D.ID_USER_DELEGATE LEFT JOIN WFPROCESS P ON P.ID_PROCESS=D.ID_PROCESS" +
+                        " LEFT JOIN WFPARTICIPANT PA ON PA.ID_PARTICIPANT=D.ID_PARTICIPANT WHERE D.ID_USER=@ID_USER";
+            parameters.Add("@ID_USER", userId);
+            if (categoryId != null)
+            {
+                query += " AND D.ID_PROCESS IN (SELECT ID_PROCESS FROM WFPROCESS_CATEGORY WHERE ID_CATEGORY=@ID_CATEGORY)";
+                parameters.Add("@ID_CATEGORY", categoryId);
+            }
+            if (processId != null)
+            {
+                query += " AND D.ID_PROCESS=@ID_PROCESS";
+                parameters.Add("@ID_PROCESS", processId);
+            }
+            if (activeOnly)
+            {
+                query += " AND ((D.DATE_BEGIN IS NULL AND D.DATE_END IS NULL) OR (D.DATE_BEGIN<=@NOW AND @NOW<=D.DATE_END))";
+                parameters.Add("@NOW", DateTime.UtcNow);
+            }
+            return query;
+        }
+
+        public int CountDelegations(int userId, int? categoryId, int? processId, bool activeOnly)
+        {
+            var parameters = new Hashtable();
+            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(D.ID_DELEGATE)" + GetUserDelegationsQuery(userId, categoryId, processId, activeOnly, parameters), parameters), 0);
+        }
+
+        /// <summary>
+        /// One page of the user's delegations (table WFDELEGATE), sorted on PROCESS_ and
+        /// PARTICIPANT_ NAME or DESCRIPTION.
+        /// </summary>
+        public DataSet GetDelegations(int userId, int? categoryId, int? processId, bool activeOnly, KeyedList sortColumns, int pageNumber, int pageSize)
+        {
+            var parameters = new Hashtable();
+            var orderBy = this.myDataAccess.BuildOrderByStatement(SortOn(sortColumns, "PROCESS_NAME", "PROCESS_DESCRIPTION", "PARTICIPANT_NAME", "PARTICIPANT_DESCRIPTION"));
+            return this.myDataAccess.ExecuteQuery("SELECT D.ID_DELEGATE, D.ID_USER, D.ID_USER_DELEGATE, D.ID_PROCESS, D.ID_PARTICIPANT, D.DATE_BEGIN, D.DATE_END," +
+                " P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PROCESS_DESCRIPTION, PA.NAME AS PARTICIPANT_NAME, PA.DESCRIPTION AS PARTICIPANT_DESCRIPTION," +
+                " DU.FIRSTNAME AS DELEGATEE_FIRSTNAME, DU.LASTNAME AS DELEGATEE_LASTNAME" + GetUserDelegationsQuery(userId, categoryId, processId, activeOnly, parameters) +
+                (orderBy.Length == 0 ? " ORDER BY" : orderBy + ",") + " D.ID_DELEGATE", parameters, "WFDELEGATE", pageNumber, pageSize);
+        }
+
+        /// <summary>
+        /// The sort columns whose name is one of the given ones.
+        /// </summary>
+        private static KeyedList SortOn(KeyedList sortColumns, params string[] columns)
+        {
+            var result = new KeyedList();
+            if (sortColumns != null)
+                foreach (DictionaryEntry column in sortColumns)
+                    if (Array.IndexOf(columns, Convert.ToString(column.Key)) != -1)
+                        result.Add(column.Key, string.Equals(Convert.ToString(column.Value), "DESC", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC");
+            return result;
+        }
+
+        /// <summary>
+        /// The number of users GetUsers lists.
+        /// </summary>
+        public int CountUsers(string nameFilter, string sqlRestrict, int userId)
+        {
+            return this.GetUsers(nameFilter, sqlRestrict, userId).Tables["USERS"].Rows.Count;
+        }
 
         /// <summary>
         /// The participants the user may delegate in the processes listed in processIds (ids
@@ -1210,5 +1298,7 @@ namespace Selnotec.Workflow.Processes.Design
 
             return this.myDataAccess.ExecuteQuery(query + " ORDER BY LASTNAME, FIRSTNAME", parameters, "USERS", pageNumber, pageSize);
         }
+
+        #endregion
     }
 }
