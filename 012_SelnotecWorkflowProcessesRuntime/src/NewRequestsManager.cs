@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
@@ -7,8 +8,7 @@ using Selnotec.My.Data;
 namespace Selnotec.Workflow.Processes.Runtime
 {
     /// <summary>
-    /// The processes a user may start a new request of (WFPROCESS, active or test versions) and
-    /// their categories (WFCATEGORY through WFPROCESS_CATEGORY).
+    /// The processes a user may start a new request of, and their categories.
     /// </summary>
     public class NewRequestsManager : RuntimeListManager
     {
@@ -22,57 +22,79 @@ namespace Selnotec.Workflow.Processes.Runtime
 
         #endregion
 
-        #region Categories
+        #region Processes
 
         /// <summary>
-        /// The category's id, -1 when no category has that name.
+        /// The active and test processes: all of them for an administrator, else those of the
+        /// requester ids; of the category when one is selected.
         /// </summary>
-        public int GetCategoryIdByName(string categoryName)
+        private static string FromWhere(bool isAdministrator, string requesterProcessIds, bool isCategorySelected, string categoryId, Hashtable parameters)
         {
-            return DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar("SELECT ID_CATEGORY FROM WFCATEGORY WHERE NAME=@NAME", new Hashtable { { "@NAME", categoryName } }), -1);
+            string sql = "FROM WFPROCESS P WHERE P.ID_PROCESS_STATUS IN ('ACTIVE','TEST')" + (isAdministrator ? string.Empty : " AND P.ID_PROCESS IN (" + IdList(requesterProcessIds) + ")");
+            if (isCategorySelected)
+            {
+                sql += " AND EXISTS (SELECT PC.ID_PROCESS FROM WFPROCESS_CATEGORY PC WHERE PC.ID_PROCESS=P.ID_PROCESS AND PC.ID_CATEGORY=@ID_CATEGORY)";
+                int id;
+                parameters["@ID_CATEGORY"] = int.TryParse(categoryId, out id) ? id : -1;
+            }
+            return sql + " ";
+        }
+
+        public int CountNewProcesses(bool isAdministrator, string requesterProcessIds, bool isCategorySelected, string categoryId)
+        {
+            Hashtable parameters = new Hashtable();
+            return Count(FromWhere(isAdministrator, requesterProcessIds, isCategorySelected, categoryId, parameters), parameters);
+        }
+
+        public DataSet GetProcesses(bool isAdministrator, string requesterProcessIds, bool isCategorySelected, string categoryId, KeyedList sortColumns)
+        {
+            return GetProcesses(isAdministrator, requesterProcessIds, isCategorySelected, categoryId, sortColumns, 0, 0);
         }
 
         /// <summary>
-        /// One row per process and category it belongs to (table CATEGORY: ID_PROCESS, ID_CATEGORY,
-        /// NAME, DESCRIPTION), by category name.
+        /// One page of the processes (table WFPROCESS_CATEGORY), every row for page 0.
         /// </summary>
-        public DataSet GetProcessCategories()
+        public DataSet GetProcesses(bool isAdministrator, string requesterProcessIds, bool isCategorySelected, string categoryId, KeyedList sortColumns, int pageNumber, int pageSize)
         {
-            return dataAccess.ExecuteQuery("SELECT PC.ID_PROCESS, C.ID_CATEGORY, C.NAME, C.DESCRIPTION FROM WFPROCESS_CATEGORY PC, WFCATEGORY C WHERE PC.ID_CATEGORY=C.ID_CATEGORY ORDER BY C.NAME",
-                new Hashtable(), "CATEGORY");
+            Hashtable parameters = new Hashtable();
+            return Page("P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.VERSION, P.ID_PROCESS_STATUS, P.HELP, P.HELP_LINK, P.TEST",
+                FromWhere(isAdministrator, requesterProcessIds, isCategorySelected, categoryId, parameters), OrderBy(sortColumns, "P.VERSION, P.ID_PROCESS"),
+                parameters, "WFPROCESS_CATEGORY", pageNumber, pageSize);
         }
 
         #endregion
 
-        #region Processes
+        #region Categories
 
         /// <summary>
-        /// The active and test processes the user may start (table WFPROCESS_CATEGORY): every one
-        /// under full administration, else those of processIds (ids joined by commas, the
-        /// processes where the user is a requester); of the category when qualifyCategory. Page 0
-        /// and size 0 return every row.
+        /// One page of the categories (table WFCATEGORY) with the given columns, within the
+        /// criteria.
         /// </summary>
-        public DataSet GetProcesses(bool isFullAdministration, string processIds, bool qualifyCategory, string categoryId, KeyedList sortColumns, int pageNumber = 0, int pageSize = 0)
+        public DataSet GetCategories(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filters)
         {
             Hashtable parameters = new Hashtable();
-            string sql = "SELECT P.ID_PROCESS, P.ID_FOLDER, P.NAME, P.DESCRIPTION, P.VERSION, P.ID_PROCESS_STATUS, P.HELP, P.HELP_LINK, P.HELP_MAIL FROM WFPROCESS P WHERE P.ID_PROCESS_STATUS IN ('ACTIVE','TEST')";
-            if (!isFullAdministration)
-            {
-                string[] ids = processIds.Split(',');
-                sql += " AND P.ID_PROCESS IN (";
-                for (int i = 0; i < ids.Length; i++)
-                {
-                    sql += (i > 0 ? "," : string.Empty) + "@ID_PROCESS_" + i;
-                    parameters.Add("@ID_PROCESS_" + i, Convert.ToInt32(ids[i].Trim()));
-                }
-                sql += ")";
-            }
-            if (qualifyCategory)
-            {
-                sql += " AND P.ID_PROCESS IN (SELECT ID_PROCESS FROM WFPROCESS_CATEGORY WHERE ID_CATEGORY=@ID_CATEGORY)";
-                parameters.Add("@ID_CATEGORY", Convert.ToInt32(categoryId));
-            }
-            return dataAccess.ExecuteQuery(sql + dataAccess.BuildOrderByStatement(sortColumns), parameters, "WFPROCESS_CATEGORY", pageNumber, pageSize);
+            List<string> columns = new List<string>();
+            foreach (string column in selectedColumns ?? new[] { "ID_CATEGORY", "NAME", "DESCRIPTION" })
+                if (SortColumn(column, null) != null) columns.Add(column);
+            return Page(string.Join(", ", columns.ToArray()), "FROM WFCATEGORY WHERE 1=1 " + Where(filters, parameters), OrderBy(sortColumns, "ID_CATEGORY"), parameters, "WFCATEGORY", pageNumber, pageSize);
+        }
+
+        /// <summary>
+        /// The categories of every process (table CATEGORY: ID_PROCESS, ID_CATEGORY, NAME,
+        /// DESCRIPTION).
+        /// </summary>
+        public DataSet GetProcessCategories()
+        {
+            return dataAccess.ExecuteQuery("SELECT PC.ID_PROCESS, C.ID_CATEGORY, C.NAME, C.DESCRIPTION FROM WFPROCESS_CATEGORY PC, WFCATEGORY C WHERE PC.ID_CATEGORY=C.ID_CATEGORY ORDER BY PC.ID_PROCESS, C.NAME",
+                null, "CATEGORY");
+        }
+
+        /// <summary>
+        /// The category of that name, -1 when there is none.
+        /// </summary>
+        public int GetCategoryIdByName(string categoryName)
+        {
+            return DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar("SELECT ID_CATEGORY FROM WFCATEGORY WHERE NAME=@NAME", new Hashtable { { "@NAME", categoryName } }), -1);
         }
 
         #endregion
