@@ -162,15 +162,15 @@ namespace Selnotec.Workflow.Processes.Runtime
 
         /// <summary>
         /// One page of the views the user sees (table USERS_VIEWS), the given columns (UV the
-        /// view, U its owner), sorted on the given columns.
+        /// view, U its owner; every column of both when none are given), sorted on the given columns.
         /// </summary>
         public DataSet GetListOfViews(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filters, int userId, int directoryId, bool isAdministrator)
         {
             Hashtable parameters = new Hashtable();
             List<string> columns = new List<string>();
-            foreach (string column in selectedColumns ?? new[] { "UV.ID_USER", "UV.NUM_VIEW", "UV.DESCRIPTION", "UV.QUERY", "UV.PORTAL", "UV.SHARED", "UV.VALUE", "UV.FILTER_ID_PROCESS" })
+            foreach (string column in selectedColumns ?? new string[0])
                 if (SortColumn(column, null) != null) columns.Add(column);
-            return Page(string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
+            return Page(selectedColumns == null ? "UV.*, U.*" : string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
                 OrderBy(sortColumns, "UV.ID_USER, UV.NUM_VIEW"), parameters, "USERS_VIEWS", pageNumber, pageSize);
         }
 
@@ -312,41 +312,6 @@ namespace Selnotec.Workflow.Processes.Runtime
         private static string Text(XmlNode root, string name)
         {
             return root.SelectSingleNode(name)?.InnerText ?? string.Empty;
-        }
-
-        #endregion
-
-        #region List
-
-        /// <summary>
-        /// The views the user sees: their own, those shared with a participant the user is a member
-        /// of, and every view for an administrator; with their authors' USERS columns.
-        /// </summary>
-        private string ListOfViews(FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator, Hashtable parameters)
-        {
-            parameters["@ID_USER"] = userId;
-            parameters["@ID_DIRECTORY"] = directoryId;
-            return "FROM USERS_VIEWS UV LEFT JOIN USERS U ON U.ID_USER=UV.ID_USER WHERE (UV.ID_USER=@ID_USER" + (isAdministrator ? " OR 1=1" : string.Empty) +
-                " OR (UV.SHARED='Y' AND EXISTS (SELECT VM.ID_PARTICIPANT FROM USERS_VIEWS_MAPTO VM, WFPARTICIPANT_MAPTO M WHERE VM.ID_USER=UV.ID_USER AND VM.NUM_VIEW=UV.NUM_VIEW AND M.ID_PARTICIPANT=VM.ID_PARTICIPANT" +
-                " AND (M.ID_USER=@ID_USER OR M.ID_DIRECTORY=@ID_DIRECTORY OR M.ID_GROUP IN (SELECT ID_GROUP FROM USERS_GROUPS WHERE ID_USER=@ID_USER)))))" + Where(filterCriterias, parameters);
-        }
-
-        /// <summary>
-        /// A page of the views the user sees (table USERS_VIEWS); no column list selects every column
-        /// of the view and of its author.
-        /// </summary>
-        public DataSet GetListOfViews(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator)
-        {
-            Hashtable parameters = new Hashtable();
-            string fromWhere = ListOfViews(filterCriterias, userId, directoryId, isAdministrator, parameters);
-            return dataAccess.ExecuteQuery("SELECT " + (selectedColumns == null ? "UV.*, U.*" : dataAccess.BuildSelectStatement(selectedColumns)) + " " + fromWhere + dataAccess.BuildOrderByStatement(sortColumns),
-                parameters, "USERS_VIEWS", pageNumber, pageSize);
-        }
-
-        public int CountListOfView(FilterCriteriaCollection filterCriterias, int userId, int directoryId, bool isAdministrator)
-        {
-            Hashtable parameters = new Hashtable();
-            return Count(ListOfViews(filterCriterias, userId, directoryId, isAdministrator, parameters), parameters);
         }
 
         #endregion
