@@ -916,7 +916,7 @@ namespace Selnotec.Workflow.Web.UI.Portal {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} / {1} / {2}.
+        ///   Looks up a localized string similar to {0},{1}.
         /// </summary>
         internal static string FullNameOrderPattern {
             get {
@@ -925,7 +925,7 @@ namespace Selnotec.Workflow.Web.UI.Portal {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} {1} {2}.
+        ///   Looks up a localized string similar to {0} {1}.
         /// </summary>
         internal static string FullNamePattern {
             get {
