@@ -68,7 +68,7 @@ namespace Selnotec.Tests.Runtime {
 			DataTable actions = new PortalsManager(data.Da).GetActionTodoDataSet(false, "-1", "-1", data.Assignee, data.Assignee).Tables["ACTION_TODO"];
 			Assert.That(actions.Rows.Count, Is.EqualTo(2));
 			var requests = new List<int> { RuntimeTestData.FirstRequest };
-			DataTable values = new Helper(TestDatabase.ProviderName, TestDatabase.ConnectionString).GetRequestData(null, null, "AMOUNT", requests).Tables[0];
+			DataTable values = new Selnotec.Workflow.Processes.Runtime.Helper(TestDatabase.ProviderName, TestDatabase.ConnectionString).GetRequestData(null, null, "AMOUNT", requests).Tables[0];
 			Assert.That(values.Rows.Count, Is.EqualTo(1));
 			Assert.That(values.Rows[0]["DATA_VALUE_NUMERIC"], Is.EqualTo((double)RuntimeTestData.FirstRequest));
 		}

@@ -46,15 +46,18 @@ namespace Selnotec.Tests.WebUI {
 		/// <summary>The administrator of the seed (db/seed.sql), "login:password" for HTTP Basic.</summary>
 		public const string SignedInUser = "admin:Selnotec-admin1";
 
+		/// <summary>The Cookie header the requests send, as the browser sends the cookies the site set.</summary>
+		public string Cookie;
+
 		public Response Get(string page, string query = "") {
-			return host.Process(page, query, null, SignedInUser);
+			return host.Process(page, query, null, SignedInUser, Cookie);
 		}
 
 		public Response Post(string page, IDictionary<string, string> form) {
 			var body = new StringBuilder();
 			foreach (var field in form)
 				body.Append(body.Length > 0 ? "&" : "").Append(field.Key).Append('=').Append(HttpUtility.UrlEncode(field.Value));
-			return host.Process(page, "", body.ToString(), SignedInUser);
+			return host.Process(page, "", body.ToString(), SignedInUser, Cookie);
 		}
 
 		public void Delete() {
@@ -74,8 +77,8 @@ namespace Selnotec.Tests.WebUI {
 		public sealed class Host : MarshalByRefObject {
 			public AppDomain Domain => AppDomain.CurrentDomain;
 
-			public Response Process(string page, string query, string form, string user) {
-				var request = new Request(page, query, form, user);
+			public Response Process(string page, string query, string form, string user, string cookie) {
+				var request = new Request(page, query, form, user, cookie);
 				// On a thread of its own, as under the web server: Response.End aborts the thread that runs the page.
 				new Thread(() => HttpRuntime.ProcessRequest(request)).Start();
 				request.Done.WaitOne(TimeSpan.FromMinutes(2));
@@ -86,14 +89,16 @@ namespace Selnotec.Tests.WebUI {
 		private sealed class Request : SimpleWorkerRequest {
 			private readonly byte[] form;
 			private readonly string user;
+			private readonly string cookie;
 			public readonly MemoryStream Output = new MemoryStream();
 			public readonly ManualResetEvent Done = new ManualResetEvent(false);
 			public int Status;
 			public string ContentType;
 
-			public Request(string page, string query, string form, string user) : base(page, query, TextWriter.Null) {
+			public Request(string page, string query, string form, string user, string cookie) : base(page, query, TextWriter.Null) {
 				this.form = form == null ? null : Encoding.UTF8.GetBytes(form);
 				this.user = user;
+				this.cookie = cookie;
 			}
 
 			public override string GetHttpVerbName() => form == null ? "GET" : "POST";
@@ -103,6 +108,8 @@ namespace Selnotec.Tests.WebUI {
 			public override string GetKnownRequestHeader(int index) {
 				if (form != null && index == HeaderContentType) return "application/x-www-form-urlencoded";
 				if (form != null && index == HeaderContentLength) return form.Length.ToString();
+				if (index == HeaderUserAgent) return "Mozilla/5.0 (X11; Linux x86_64)";
+				if (cookie != null && index == HeaderCookie) return cookie;
 				if (user != null && index == HeaderAuthorization)
 					return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
 				return base.GetKnownRequestHeader(index);
