@@ -37,13 +37,12 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
-        /// The open requests started by the actions of the request.
+        /// The open actions of the request that run a sub-request (table WFACTIVITY_INST).
         /// </summary>
         public DataSet GetCurrentSubRequests(int processInstanceId)
         {
-            return dataAccess.ExecuteQuery("SELECT PI.*, P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PDESCRIPTION FROM WFPROCESS_INST PI, WFPROCESS P" +
-                " WHERE P.ID_PROCESS=PI.ID_PROCESS AND PI.ID_PARENTPROCESS_INST=@ID_PROCESS_INST AND PI.ID_STATE='open' ORDER BY PI.ID_PROCESS_INST",
-                new Hashtable { { "@ID_PROCESS_INST", processInstanceId } }, "WFPROCESS_INST");
+            return dataAccess.ExecuteQuery("SELECT AI.* FROM WFACTIVITY_INST AI WHERE AI.ID_PROCESS_INST=@ID_PROCESS_INST AND AI.ID_SUBPROCESS_INST IS NOT NULL AND AI.ID_STATE='open' ORDER BY AI.ID_ACTIVITY_INST",
+                new Hashtable { { "@ID_PROCESS_INST", processInstanceId } }, "WFACTIVITY_INST");
         }
 
         /// <summary>
