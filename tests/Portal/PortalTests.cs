@@ -41,7 +41,6 @@ namespace Selnotec.Tests.Portal {
 					.Replace("<add key=\"ApplicationSmtpDeliveryMethod\" value=\"SmtpServer\" />", "<add key=\"ApplicationSmtpDeliveryMethod\" value=\"PickupDirectory\" />")
 					.Replace("<add key=\"ApplicationSmtpPickupDirectory\" value=\"\" />", "<add key=\"ApplicationSmtpPickupDirectory\" value=\"" + pickup + "\" />"),
 				typeof(PageController), typeof(ForgotPasswordController));
-			site.Cookie = "WFGEN_CSRF_TOKEN=" + Token + "; WFGEN_DATELASTVISIT=2020-01-01T00:00:00";
 		}
 
 		[OneTimeTearDown]
@@ -72,7 +71,7 @@ namespace Selnotec.Tests.Portal {
 		private WebSite.Response Show(params string[] fields) {
 			var form = new Dictionary<string, string> { { "WFGEN_CSRF_TOKEN", Token } };
 			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			WebSite.Response response = site.Post("PageController.aspx", form);
+			WebSite.Response response = site.Post("PageController.aspx", form, "WFGEN_CSRF_TOKEN=" + Token + "; WFGEN_DATELASTVISIT=2020-01-01T00:00:00");
 			Assert.That(response.Status, Is.EqualTo(200), response.Text);
 			return response;
 		}
