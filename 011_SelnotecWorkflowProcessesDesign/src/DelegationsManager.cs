@@ -1206,60 +1206,6 @@ namespace Selnotec.Workflow.Processes.Design
         }
 
         /// <summary>
-<<<<<<< HEAD
-        /// The user's delegation of the process participant (of every process for 0 and 0), with
-        /// the user and the delegatee (table DELEGATION_DETAILS).
-        /// </summary>
-        public DataSet GetDelegationDetails(int userId, int processId, int participantId)
-        {
-            var parameters = new Hashtable { { "@ID_USER", userId }, { "@ID_PROCESS", processId }, { "@ID_PARTICIPANT", participantId } };
-            return this.myDataAccess.ExecuteQuery("SELECT D.ID_DELEGATE AS DELEGATION_ID, U.ID_USER AS USER_ID, U.USERNAME AS USER_USERNAME, U.FIRSTNAME AS USER_FIRSTNAME, U.LASTNAME AS USER_LASTNAME," +
-                " U.EMAIL AS USER_EMAIL, DU.ID_USER AS DELEGATE_ID, DU.USERNAME AS DELEGATE_USERNAME, DU.FIRSTNAME AS DELEGATE_FIRSTNAME, DU.LASTNAME AS DELEGATE_LASTNAME," +
-                " DU.EMAIL AS DELEGATE_EMAIL, D.DATE_BEGIN, D.DATE_END FROM WFDELEGATE D, USERS U, USERS DU WHERE D.ID_USER=U.ID_USER AND D.ID_USER_DELEGATE=DU.ID_USER AND D.ID_USER=@ID_USER" +
-                (processId == 0 && participantId == 0 ? " AND D.ID_PROCESS IS NULL AND D.ID_PARTICIPANT IS NULL" : " AND D.ID_PROCESS=@ID_PROCESS AND D.ID_PARTICIPANT=@ID_PARTICIPANT") +
-                " ORDER BY D.ID_DELEGATE", parameters, "DELEGATION_DETAILS");
-        }
-
-        /// <summary>
-        /// The active users other than the user whose name contains the filter. sqlRestrict
-        /// (SQL text the request would bring) is not put into the query.
-        /// </summary>
-        private static string GetDelegateUsersQuery(string filter, int userId, Hashtable parameters)
-        {
-            parameters.Add("@ID_USER", userId);
-            var query = " FROM USERS WHERE ACTIVE='Y' AND ARCHIVE='N' AND ID_USER<>@ID_USER";
-            if (!string.IsNullOrEmpty(filter))
-            {
-                query += " AND (UPPER(LASTNAME) LIKE @FILTER OR UPPER(FIRSTNAME) LIKE @FILTER OR UPPER(USERNAME) LIKE @FILTER)";
-                parameters.Add("@FILTER", "%" + filter.Trim().ToUpperInvariant() + "%");
-            }
-            return query;
-        }
-
-        public int CountUsers(string filter, string sqlRestrict, int userId)
-        {
-            var parameters = new Hashtable();
-            return DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT COUNT(ID_USER)" + GetDelegateUsersQuery(filter, userId, parameters), parameters), 0);
-        }
-
-        public DataSet GetUsers(string filter, string sqlRestrict, int userId)
-        {
-            return this.GetUsers(filter, sqlRestrict, userId, false, 0, 0);
-        }
-
-        /// <summary>
-        /// The users the user may delegate to (table USERS), by name. The web services name the
-        /// columns USER_ID, USER_USERNAME, USER_FIRSTNAME, USER_LASTNAME, USER_EMAIL, USER_COMPANY,
-        /// USER_DEPARTMENT; otherwise they keep their USERS names. Page 0 and size 0 return every row.
-        /// </summary>
-        public DataSet GetUsers(string filter, string sqlRestrict, int userId, bool webServiceColumns, int pageNumber, int pageSize)
-        {
-            var parameters = new Hashtable();
-            return this.myDataAccess.ExecuteQuery((webServiceColumns
-                    ? "SELECT ID_USER AS USER_ID, USERNAME AS USER_USERNAME, FIRSTNAME AS USER_FIRSTNAME, LASTNAME AS USER_LASTNAME, EMAIL AS USER_EMAIL, COMPANY AS USER_COMPANY, DEPARTMENT AS USER_DEPARTMENT"
-                    : "SELECT ID_USER, USERNAME, FIRSTNAME, LASTNAME, EMAIL, COMPANY, DEPARTMENT") + GetDelegateUsersQuery(filter, userId, parameters) + " ORDER BY LASTNAME, FIRSTNAME, ID_USER",
-                parameters, "USERS", pageNumber, pageSize);
-=======
         /// The participants the user may delegate in the processes listed in processIds (ids
         /// joined by commas), one row per process and participant (table DELEGATION: ID_PROCESS,
         /// PNAME, PDESCRIPTION, PVERSION, ID_PARTICIPANT, WNAME, WDESCRIPTION). A process of -1
@@ -1351,7 +1297,6 @@ namespace Selnotec.Workflow.Processes.Design
                 query += " AND (" + sqlRestrict + ")";
 
             return this.myDataAccess.ExecuteQuery(query + " ORDER BY LASTNAME, FIRSTNAME", parameters, "USERS", pageNumber, pageSize);
->>>>>>> main
         }
 
         #endregion

@@ -162,15 +162,15 @@ namespace Selnotec.Workflow.Processes.Runtime
 
         /// <summary>
         /// One page of the views the user sees (table USERS_VIEWS), the given columns (UV the
-        /// view, U its owner; every column of both when none are given), sorted on the given columns.
+        /// view, U its owner), sorted on the given columns.
         /// </summary>
         public DataSet GetListOfViews(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filters, int userId, int directoryId, bool isAdministrator)
         {
             Hashtable parameters = new Hashtable();
             List<string> columns = new List<string>();
-            foreach (string column in selectedColumns ?? new string[0])
+            foreach (string column in selectedColumns ?? new[] { "UV.ID_USER", "UV.NUM_VIEW", "UV.DESCRIPTION", "UV.QUERY", "UV.PORTAL", "UV.SHARED", "UV.VALUE", "UV.FILTER_ID_PROCESS" })
                 if (SortColumn(column, null) != null) columns.Add(column);
-            return Page(selectedColumns == null ? "UV.*, U.*" : string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
+            return Page(string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
                 OrderBy(sortColumns, "UV.ID_USER, UV.NUM_VIEW"), parameters, "USERS_VIEWS", pageNumber, pageSize);
         }
 
