@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using NUnit.Framework;
 using Selnotec.My.Data;
 using Selnotec.Tests.Engine;
@@ -95,6 +94,109 @@ namespace Selnotec.Tests.Portal {
 			int requestId = Submitted();
 			WebSite.Response response = Show("QUERY", query, "ID_PROCESS_INST", requestId.ToString(), "ID_ACTIVITY_INST", Action(requestId, "REVIEW").ToString());
 			AssertLicencePage(response);
+		}
+
+		[Test]
+		public void ActionOfTheListIsStartedAndCompleted() {
+			int requestId = Submitted();
+			int reviewId = Action(requestId, "REVIEW");
+
+			AssertLicencePage(Show("QUERY", "ACTIVITY_INSTANCE_ACTION", "ID_PROCESS_INST", requestId.ToString(), "ID_ACTIVITY_INST", reviewId.ToString(), "DOACTION", "START-COMPLETE"));
+
+			Assert.That(Scalar("SELECT ID_STATE FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@P0 AND ID_ACTIVITY_INST=@P1", requestId, reviewId), Is.EqualTo("closed"));
+			Assert.That(engine.GetRequestState(requestId), Is.EqualTo("closed"));
+		}
+
+		[Test]
+		public void AdvancedSearchFindsTheActionBeforeTheLicencePage() {
+			int requestId = Submitted();
+
+			WebSite.Response response = Show("QUERY", "ADVANCED_SEARCH_LIST", "TYPE", "2", "ADVANCED_GRID_MODE", "Y", "ID_PROCESS_INST", requestId.ToString());
+
+			// The one action found is opened at once.
+			StringAssert.Contains("editActivity(" + requestId + ", " + Action(requestId, "REVIEW") + ");", response.Text);
+			AssertLicencePage(response);
+		}
+
+		[Test]
+		public void StatisticsReportCountsTheProcessBeforeTheLicencePage() {
+			Submitted();
+
+			WebSite.Response response = Show("QUERY", "ACTIVITY_REPORTS", "FILTER_PROCESSID", process.ProcessId.ToString());
+
+			StringAssert.Contains("<span class=\"Label\"> (ENGINE_TEST_" + process.ProcessId + ")</span>", response.Text);
+			AssertLicencePage(response);
+		}
+
+		[Test]
+		public void SearchIsSavedAsAViewWhoseNumberReachesTheClient() {
+			string search = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes("QUERY=ADVANCED_SEARCH_LIST&TYPE=2&FILTER_PROCESSID=" + process.ProcessId));
+
+			WebSite.Response response = Show("QUERY", "SEARCH_VIEW_SAVE", "ORIGINAL_QUERY", "ADVANCED_SEARCH_LIST", "VIEW_DESCRIPTION", "Reviews " + process.ProcessId, "PORTAL", "Y", "REQUEST_PARAMS", search);
+
+			DataRow view = process.Db.ExecuteQuery("SELECT * FROM USERS_VIEWS WHERE ID_USER=1 AND DESCRIPTION=@P0", new Hashtable { { "@P0", "Reviews " + process.ProcessId } }, "USERS_VIEWS").Tables[0].Rows[0];
+			Assert.That(response.Text.Trim(), Is.EqualTo(view["NUM_VIEW"].ToString()));
+			Assert.That(view["QUERY"], Is.EqualTo("ADVANCED_SEARCH_LIST"));
+			Assert.That(view["FILTER_ID_PROCESS"], Is.EqualTo(process.ProcessId));
+			Assert.That(view["PORTAL"], Is.EqualTo("Y"));
+		}
+
+		[Test]
+		public void CommentIsPostedOnTheRequest() {
+			int requestId = Submitted();
+
+			AssertLicencePage(Show("QUERY", "SAVE_COMMENT", "ID_PROCESS_INST", requestId.ToString(), "MESSAGE", "Looks fine"));
+
+			Assert.That(Scalar("SELECT ID_USER_AUTHOR FROM WFPROCESS_INST_COMMENT WHERE ID_PROCESS_INST=@P0 AND MESSAGE=@P1", requestId, "Looks fine"), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void FavouriteProcessIsStored() {
+			AssertLicencePage(Show("QUERY", "INSERT_FAVORITE_INTO_DB", "IS_VIEW", "false", "ID_USER_FAVORITE", "1", "ID_PROCESS", process.ProcessId.ToString()));
+
+			Assert.That(Scalar("SELECT COUNT(*) FROM USERS_FAVORITES WHERE ID_USER_FAVORITE=1 AND ID_PROCESS=@P0", process.ProcessId), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void DelegationIsRefusedByTheLicence() {
+			AssertLicencePage(Show("QUERY", "DELEGATE_SAVE", "ID_USER_DELEGATE", process.UserId.ToString()));
+
+			Assert.That(Scalar("SELECT COUNT(*) FROM WFDELEGATE WHERE ID_USER=1"), Is.EqualTo(0));
+		}
+
+		[Test]
+		public void RequestCancellationIsRefusedByTheLicence() {
+			int requestId = Submitted();
+
+			AssertLicencePage(Show("QUERY", "PROCESS_INSTANCE_CANCEL", "ID_PROCESS_INST", requestId.ToString(), "ACTION", "CANCEL", "SUPERUSER", "Y"));
+
+			Assert.That(engine.GetRequestState(requestId), Is.EqualTo("open"));
+		}
+
+		[Test]
+		public void NewRequestIsRefusedByTheLicence() {
+			object before = Scalar("SELECT COUNT(*) FROM WFPROCESS_INST WHERE ID_PROCESS=@P0", process.ProcessId);
+
+			AssertLicencePage(Show("QUERY", "PROCESS_START", "ID_PROCESS", process.ProcessId.ToString()));
+
+			Assert.That(Scalar("SELECT COUNT(*) FROM WFPROCESS_INST WHERE ID_PROCESS=@P0", process.ProcessId), Is.EqualTo(before));
+		}
+
+		[Test]
+		public void ForgottenPasswordSendsTheResetLinkByMail() {
+			int userId = process.UserId + 10;
+			process.Db.ExecuteNonQuery("INSERT INTO USERS (ID_USER, ID_DIRECTORY, USERNAME, FIRSTNAME, LASTNAME, EMAIL, ACTIVE, ARCHIVE, LANGUAGE) VALUES (@P0, 2, @P1, 'Forgetful', 'User', @P2, 'Y', 'N', 'en')",
+				new Hashtable { { "@P0", userId }, { "@P1", "forgetful_" + userId }, { "@P2", "forgetful" + userId + "@example.test" } });
+
+			WebSite.Response response = site.Post("ForgotPasswordController.aspx", new Dictionary<string, string> { { "QUERY", "SEND_REQUEST_RESET" }, { "RESET_EMAIL", "forgetful" + userId + "@example.test" } });
+
+			Assert.That(response.Status, Is.EqualTo(200), response.Text);
+			string token = Convert.ToString(Scalar("SELECT RESETPWD_TOKEN FROM USERS WHERE ID_USER=@P0", userId));
+			Assert.That(token, Is.Not.Empty);
+			string mail = File.ReadAllText(Directory.GetFiles(pickup, "*.eml").Single());
+			StringAssert.Contains("To: \"Forgetful User\" <forgetful" + userId + "@example.test>", mail);
+			string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
+			StringAssert.Contains("/forgotpassword.aspx?QUERY=RESET&TOKEN=" + token, body);
 		}
 	}
 }
