@@ -412,7 +412,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				}
 
 				optionsFolder.Sort(KeyedListSortOrder.Descending);
-				optionsFolder.Replace(0, "--", pageController.GetLabel("ActivityFolderAllSelectOption"));
+				// The "all" entry sorts after the folder ids, so it is moved back to the top.
+				optionsFolder.Remove("--");
+				optionsFolder.Insert(0, "--", pageController.GetLabel("ActivityFolderAllSelectOption"));
 				pageController.Write("<td class=\"CellValue\">", false);
 				pageController.Write("<select class=\"Select\" name=\"FILTER_FOLDER\" onChange=\"onFolderOrCategoryChange();\">", false);
 				pageController.BuildSelectOptions(optionsFolder, filterFolder);

@@ -32,6 +32,9 @@ namespace Selnotec.Tests.Portal {
 			process = new EngineTestProcess();
 			process.Load();
 			process.Db.ExecuteNonQuery("UPDATE WFPARTICIPANT_MAPTO SET ID_USER=1 WHERE ID_USER=@ID_USER", new Hashtable { { "@ID_USER", process.ReviewerId } });
+			// The process in a folder of its own: the statistics form lists the folders.
+			process.Db.ExecuteNonQuery("INSERT INTO WFFOLDER (ID_FOLDER, NAME) SELECT COALESCE(MAX(ID_FOLDER), 0) + 1, 'PORTAL_TEST' FROM WFFOLDER", new Hashtable());
+			process.Db.ExecuteNonQuery("UPDATE WFPROCESS SET ID_FOLDER=(SELECT MAX(ID_FOLDER) FROM WFFOLDER) WHERE ID_PROCESS=@ID_PROCESS", new Hashtable { { "@ID_PROCESS", process.ProcessId } });
 			engine = new WorkflowsManager(process.Settings);
 			requester = new WorkflowUserIdentity(process.UserId, process.Db);
 			pickup = Path.Combine(process.SitePath, "portal-pickup");
