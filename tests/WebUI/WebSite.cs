@@ -123,6 +123,7 @@ namespace Selnotec.Tests.WebUI {
 			public override string GetKnownRequestHeader(int index) {
 				if (form != null && index == HeaderContentType) return type;
 				if (form != null && index == HeaderContentLength) return form.Length.ToString();
+				if (index == HeaderUserAgent) return "Mozilla/5.0 (X11; Linux x86_64)";
 				if (cookie != null && index == HeaderCookie) return cookie;
 				if (user != null && index == HeaderAuthorization)
 					return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user));
