@@ -15,7 +15,7 @@ namespace Selnotec.Tests.Directories {
 		}
 
 		private int CreateUser(string username) {
-			return manager.CreateUserWithBusinessLogic(new Hashtable { { "UserName", username }, { "LastName", "Tester" }, { "FirstName", "Dir" }, { "Email", username + "@example.com" }, { "DirectoryId", 1 } }, 1, "en-US", 9, 0, "");
+			return manager.CreateUserWithBusinessLogic(new Hashtable { { "UserName", username }, { "LastName", "Tester" }, { "FirstName", "Dir" }, { "Email", username + "@example.com" }, { "Password", "Tester-pass1" }, { "DirectoryId", 1 } }, 1, "en-US", 9, 0, "V5");
 		}
 
 		private int CreateGroup(string name, string query) {

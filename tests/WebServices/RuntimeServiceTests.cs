@@ -211,7 +211,7 @@ namespace Selnotec.Tests.WebServices {
 		[Test]
 		public void UserIsCreatedAndAddedToAGroup() {
 			Admin("CreateGroup", "groupDefinition", "<Group><Name>ws_group</Name><Directory><Name>SELNOTEC</Name></Directory></Group>");
-			int user = int.Parse(Admin("CreateUser", "userDefinition", "<User><Username>ws_created</Username><LastName>Created</LastName><Directory><Name>SELNOTEC</Name></Directory></User>").InnerText);
+			int user = int.Parse(Admin("CreateUser", "userDefinition", "<User><Username>ws_created</Username><LastName>Created</LastName><Password>Created-pass1</Password><Directory><Name>SELNOTEC</Name></Directory></User>").InnerText);
 
 			Admin("AddUsersToGroup", "groupName", "ws_group", "usersDefinition", "<Users><User><Username>ws_created</Username></User></Users>");
 
