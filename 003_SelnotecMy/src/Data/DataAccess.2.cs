@@ -252,8 +252,7 @@ namespace Selnotec.My.Data
         /// </summary>
         public void ExecuteUpdates(KeyedList adapters, DataSet dataSet, bool useTransaction)
         {
-            bool ownTransaction = useTransaction && this.BeginTransaction();
-            try
+            this.RunInTransaction(useTransaction, () =>
             {
                 foreach (DictionaryEntry entry in adapters)
                 {
@@ -262,6 +261,19 @@ namespace Selnotec.My.Data
                         this.ExecuteUpdates((DbDataAdapter)entry.Value, dataSet, (string)entry.Key);
                     }
                 }
+            });
+        }
+
+        /// <summary>
+        /// Runs the work; with useTransaction, inside a transaction opened here when none is, and
+        /// committed or rolled back here only when opened here.
+        /// </summary>
+        private void RunInTransaction(bool useTransaction, Action work)
+        {
+            bool ownTransaction = useTransaction && this.BeginTransaction();
+            try
+            {
+                work();
                 if (ownTransaction)
                 {
                     this.CommitTransaction();
@@ -321,8 +333,7 @@ namespace Selnotec.My.Data
             keyColumns.CopyTo(columns, 0);
             columns[keyColumns.Length] = orderColumn;
 
-            bool ownTransaction = useTransaction && this.BeginTransaction();
-            try
+            this.RunInTransaction(useTransaction, () =>
             {
                 DataRowCollection rows = this.SelectOrder(columns, keyColumns, tableName, filterCriterias, sortColumns).Tables[0].Rows;
                 int index = 0;
@@ -337,19 +348,7 @@ namespace Selnotec.My.Data
                     this.SetOrder(orderColumn, keyColumns, tableName, rows[index], rows[other][orderColumn]);
                     this.SetOrder(orderColumn, keyColumns, tableName, rows[other], order);
                 }
-                if (ownTransaction)
-                {
-                    this.CommitTransaction();
-                }
-            }
-            catch
-            {
-                if (ownTransaction)
-                {
-                    this.RollbackTransaction();
-                }
-                throw;
-            }
+            });
         }
 
         public void MoveRow(int identifier, RowMoveAction moveAction, string orderColumn, string[] keyColumns, string tableName, KeyedList sortColumns)
