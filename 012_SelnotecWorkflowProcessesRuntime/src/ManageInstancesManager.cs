@@ -17,8 +17,9 @@ namespace Selnotec.Workflow.Processes.Runtime
         #region Constants
 
         private const string RequestColumns =
-            "PI.ID_PROCESS_INST, PI.ID_PROCESS, PI.NAME, PI.DESCRIPTION, PI.ID_STATE, PI.ID_SUBSTATE, PI.DATE_OPEN, PI.DATE_LIMIT, PI.DATE_CLOSE, PI.TEST," +
-            " P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PDESCRIPTION, P.VERSION, U.ID_USER, U.USERNAME, U.FIRSTNAME, U.LASTNAME";
+            "PI.ID_PROCESS_INST, PI.ID_PROCESS, PI.NAME, PI.DESCRIPTION, PI.ID_STATE, PI.ID_SUBSTATE, PI.DATE_OPEN, PI.DATE_START, PI.DATE_LIMIT, PI.DATE_CLOSE, PI.TEST," +
+            " PI.ID_USER_REQUESTER, PI.ID_USER_REQUESTER_REAL, PI.ID_USER_ABORTED, PI.ID_PARENTPROCESS_INST, PI.ID_PARENTACTIVITY_INST," +
+            " P.NAME AS PROCESS_NAME, P.NAME AS PNAME, P.DESCRIPTION AS PDESCRIPTION, P.VERSION, U.ID_USER, U.USERNAME, U.FIRSTNAME, U.LASTNAME";
 
         private const string RequestFrom =
             "FROM WFPROCESS_INST PI INNER JOIN WFPROCESS P ON PI.ID_PROCESS=P.ID_PROCESS LEFT JOIN USERS U ON U.ID_USER=PI.ID_USER_REQUESTER WHERE 1=1 ";
@@ -26,7 +27,7 @@ namespace Selnotec.Workflow.Processes.Runtime
         private const string ActionColumns =
             "AI.ID_PROCESS_INST, AI.ID_ACTIVITY_INST, AI.ID_PROCESS, AI.ID_ACTIVITY, AI.NAME, AI.DESCRIPTION, AI.ID_STATE, AI.ID_SUBSTATE, AI.DATE_OPEN, AI.DATE_ASSIGN," +
             " AI.DATE_LIMIT, AI.DATE_CLOSE, AI.ID_USER_ASSIGNEE, A.ID_APPLICATION, A.ID_PARTICIPANT, A.ID_ASSIGN_TYPE, PI.TEST, PI.ID_USER_REQUESTER," +
-            " P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PDESCRIPTION, P.VERSION, U.ID_USER, U.USERNAME, U.FIRSTNAME, U.LASTNAME";
+            " P.NAME AS PROCESS_NAME, P.NAME AS PNAME, P.DESCRIPTION AS PDESCRIPTION, P.DESCRIPTION AS PROCESS_DESCRIPTION, AI.NAME AS AI_NAME, P.VERSION, U.ID_USER, U.USERNAME, U.FIRSTNAME, U.LASTNAME";
 
         private const string ActionFrom =
             "FROM WFACTIVITY_INST AI INNER JOIN WFACTIVITY A ON AI.ID_PROCESS=A.ID_PROCESS AND AI.ID_ACTIVITY=A.ID_ACTIVITY" +
@@ -439,21 +440,21 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
-        /// The process data of a process (table WFRELDATA).
+        /// The process data of a process (table RelevantData).
         /// </summary>
         public DataSet GetRelevantData(int processId)
         {
-            return GetProcessData(" AND PR.ID_PROCESS=@ID_PROCESS", new Hashtable { { "@ID_PROCESS", processId } });
+            return GetProcessData(" AND PR.ID_PROCESS=@ID_PROCESS", new Hashtable { { "@ID_PROCESS", processId } }, "RelevantData");
         }
 
         /// <summary>
         /// The common process data of the search form: the given names that are text, numeric or
-        /// date data.
+        /// date data (table RelevantData).
         /// </summary>
         public DataSet GetCommonProcessDataListForSearch(List<string> dataNames)
         {
             Hashtable parameters = new Hashtable();
-            return GetProcessData(" AND R.NAME IN (" + ParameterList(parameters, "NAME", dataNames) + ") AND R.ID_DATATYPE IN ('TEXT','NUMERIC','DATETIME')", parameters);
+            return GetProcessData(" AND R.NAME IN (" + ParameterList(parameters, "NAME", dataNames) + ") AND R.ID_DATATYPE IN ('TEXT','NUMERIC','DATETIME')", parameters, "RelevantData");
         }
 
         #endregion

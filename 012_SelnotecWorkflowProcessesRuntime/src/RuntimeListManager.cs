@@ -115,12 +115,12 @@ namespace Selnotec.Workflow.Processes.Runtime
             return GetProcessData(" AND R.NAME IN (" + ParameterList(parameters, "NAME", dataNames) + ")", parameters);
         }
 
-        protected DataSet GetProcessData(string condition, Hashtable parameters)
+        protected DataSet GetProcessData(string condition, Hashtable parameters, string tableName = "WFRELDATA")
         {
-            string sql = "SELECT R.ID_RELDATA, R.NAME, R.DESCRIPTION, R.ID_DATATYPE, PR.ID_PROCESS, PR.DISP_SIZE, PR.DISP_ORDER" +
+            string sql = "SELECT R.ID_RELDATA, R.NAME, R.DESCRIPTION, R.ID_DATATYPE, PR.ID_PROCESS, PR.DISP_SIZE, PR.DISP_ORDER, PR.DISP_SEARCH" +
                          " FROM WFRELDATA R, WFPROCESS_RELDATA PR WHERE R.ID_RELDATA=PR.ID_RELDATA" + condition +
                          " ORDER BY PR.DISP_ORDER, R.NAME";
-            DataSet rows = dataAccess.ExecuteQuery(sql, parameters, "WFRELDATA");
+            DataSet rows = dataAccess.ExecuteQuery(sql, parameters, tableName);
             // One row per name: the same data name in several processes is one column.
             Hashtable seen = new Hashtable(StringComparer.OrdinalIgnoreCase);
             foreach (DataRow row in rows.Tables[0].Rows)

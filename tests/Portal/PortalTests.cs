@@ -122,6 +122,22 @@ namespace Selnotec.Tests.Portal {
 		}
 
 		[Test]
+		public void AdvancedSearchGridNamesTheProcessBeforeTheLicencePage() {
+			Submitted();
+
+			WebSite.Response response = Show("QUERY", "ADVANCED_SEARCH_LIST", "TYPE", "2", "ADVANCED_GRID_MODE", "Y", "FILTER_PROCESSID", process.ProcessId.ToString());
+
+			StringAssert.Contains("\"monoProcess\":\"Engine test\"", response.Text);
+			AssertLicencePage(response);
+		}
+
+		[TestCase("ADVANCED_SEARCH_FORM")]
+		[TestCase("MANAGE_INSTANCE_FORM")]
+		public void SearchFormOfTheProcessRunsThenGivesWayToTheLicencePage(string query) {
+			AssertLicencePage(Show("QUERY", query, "FILTER_PROCESSID", process.ProcessId.ToString()));
+		}
+
+		[Test]
 		public void StatisticsReportCountsTheProcessBeforeTheLicencePage() {
 			Submitted();
 
