@@ -161,6 +161,15 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
+        /// Without selected columns: the view's columns and its owner's user columns, as the web
+        /// service lists them.
+        /// </summary>
+        private const string ViewAndOwnerColumns =
+            "UV.ID_USER, UV.NUM_VIEW, UV.NAME, UV.DESCRIPTION, UV.[DEFAULT], UV.QUERY, UV.VALUE, UV.PORTAL, UV.SHARED, UV.FILTER_ID_PROCESS, U.ACTIVE, U.ARCHIVE, U.DATE_CREATION, U.DATE_UPDATE," +
+            " U.USERNAME, U.PASSWORD, U.FIRSTNAME, U.LASTNAME, U.EMAIL, U.PHONE, U.MOBILE, U.PAGER, U.FAX, U.OFFICE, U.COMPANY, U.DEPARTMENT, U.JOBTITLE, U.INITIALS, U.PERSONALTITLE," +
+            " U.EMPLOYEENUMBER, U.EMPLOYEETYPE, U.POSTALADDRESS, U.POSTALCODE, U.CITY, U.STATE, U.COUNTRY, U.EXTATT_1, U.EXTATT_2, U.EXTATT_3, U.EXTATT_4, U.EXTATT_5, U.LANGUAGE, U.LANGUAGE_PREF";
+
+        /// <summary>
         /// One page of the views the user sees (table USERS_VIEWS), the given columns (UV the
         /// view, U its owner), sorted on the given columns.
         /// </summary>
@@ -168,9 +177,9 @@ namespace Selnotec.Workflow.Processes.Runtime
         {
             Hashtable parameters = new Hashtable();
             List<string> columns = new List<string>();
-            foreach (string column in selectedColumns ?? new[] { "UV.ID_USER", "UV.NUM_VIEW", "UV.DESCRIPTION", "UV.QUERY", "UV.PORTAL", "UV.SHARED", "UV.VALUE", "UV.FILTER_ID_PROCESS" })
+            foreach (string column in selectedColumns ?? new string[0])
                 if (SortColumn(column, null) != null) columns.Add(column);
-            return Page(string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
+            return Page(selectedColumns == null ? ViewAndOwnerColumns : string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
                 OrderBy(sortColumns, "UV.ID_USER, UV.NUM_VIEW"), parameters, "USERS_VIEWS", pageNumber, pageSize);
         }
 

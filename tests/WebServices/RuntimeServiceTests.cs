@@ -13,6 +13,7 @@ using NUnit.Framework;
 using Selnotec.My.Data;
 using Selnotec.My.Security;
 using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Processes.Runtime;
 
 namespace Selnotec.Tests.WebServices {
 	/// <summary>
@@ -123,6 +124,7 @@ namespace Selnotec.Tests.WebServices {
 				db.ExecuteNonQueryDirect("DELETE FROM " + table + " WHERE ID_PROCESS_INST IN (" + requests + ")");
 			db.ExecuteNonQueryDirect("DELETE FROM WFPROCESS_INST WHERE ID_PROCESS=" + processId);
 			db.ExecuteNonQueryDirect("DELETE FROM WFDELEGATE WHERE ID_PROCESS=" + processId);
+			db.ExecuteNonQueryDirect("DELETE FROM USERS_VIEWS WHERE FILTER_ID_PROCESS=" + processId);
 			foreach (string table in new[] { "WFPROCESS_TRANSITION", "WFACTIVITY_PARAM", "WFACTIVITY", "WFPROCESS_RELDATA", "WFRELDATA", "WFPROCESS_PARTICIPANT", "WFPARTICIPANT", "WFPROCESS" })
 				db.ExecuteNonQueryDirect("DELETE FROM " + table + " WHERE ID_PROCESS=" + processId);
 			db.ExecuteNonQueryDirect("DELETE FROM WFAPPLICATION WHERE ID_APPLICATION=" + form);
@@ -206,6 +208,13 @@ namespace Selnotec.Tests.WebServices {
 			int delegation = int.Parse(Admin("AddDelegation", "processId", processId, "participantId", actor, "delegateUserId", outsider).InnerText);
 
 			Assert.That(Items(Admin("GetDelegationList"), "guid"), Does.Contain(delegation.ToString()));
+		}
+
+		[Test]
+		public void SavedViewIsListed() {
+			new ViewsListManager(db).SaveView(1, processName + " view", "ADVANCED_SEARCH_LIST", string.Empty, processId, true, false, null);
+
+			Assert.That(Items(Admin("GetViewList"), "title"), Does.Contain(processName + " view"));
 		}
 
 		[Test]
