@@ -57,7 +57,8 @@ namespace Selnotec.Workflow.Processes.Runtime
         public DataSet GetProcesses(bool isAdministrator, string requesterProcessIds, bool isCategorySelected, string categoryId, KeyedList sortColumns, int pageNumber, int pageSize)
         {
             Hashtable parameters = new Hashtable();
-            return Page("P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.VERSION, P.ID_PROCESS_STATUS, P.HELP, P.HELP_LINK, P.TEST",
+            return Page("P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.VERSION, P.ID_PROCESS_STATUS, P.HELP, P.HELP_LINK, P.HELP_MAIL, P.TEST, P.DATE_UPDATE, P.ID_USER_UPDATE, P.ACCESSLEVEL, P.ID_FOLDER," +
+                " P.ARCHIVE_ACTIVITY_RESULT, P.BUILTIN_FORM, P.RELDATA_STOREINDB, P.SUBFLOW, P.LIMIT, P.ID_DURATION_UNIT, P.DURATION_WORKHOUR, P.NOTIFY_COMPLETE",
                 FromWhere(isAdministrator, requesterProcessIds, isCategorySelected, categoryId, parameters), OrderBy(sortColumns, "P.VERSION, P.ID_PROCESS"),
                 parameters, "WFPROCESS_CATEGORY", pageNumber, pageSize);
         }

@@ -79,6 +79,30 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void LaunchableProcessIsListed() {
+			JToken page = Dispatch("getLaunchableProcesses", new { page = new { number = 1, size = 1 } }, requester);
+			Assert.That((string)page["responseList"].Single()["name"], Is.EqualTo("ENGINE_TEST_" + process.ProcessId));
+		}
+
+		[Test]
+		public void MyRequestIsListedWithItsStartDate() {
+			string id = StartRequest();
+			JToken request = Dispatch("getRequests", new { }, requester)["responseList"].Single(r => (string)r["requestId"] == id);
+			DateTime start = (DateTime)process.Db.ExecuteScalar("SELECT DATE_START FROM WFPROCESS_INST WHERE ID_PROCESS_INST=@ID", new Hashtable { { "@ID", (int)request["instanceId"] } });
+			Assert.That((string)request["dateStart"], Does.StartWith(start.ToString("yyyy-MM-dd'T'HH:mm:ss")));
+		}
+
+		[Test]
+		public void FileDataOfTheRequestReadsBack() {
+			int receipt = process.Data("RECEIPT", "FILE");
+			string requestId = StartRequest();
+			process.Db.ExecuteNonQuery("INSERT INTO WFDATASET_VALUE (ID_DATASET, NUM_VALUE, VALUE_FILE_NAME) SELECT ID_DATASET, 1, 'receipt.pdf' FROM WFPROCESS_INST_RELDATA WHERE ID_RELDATA=@D AND ID_PROCESS_INST=@R",
+				new Hashtable { { "@D", receipt }, { "@R", int.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(requestId)).Split(':')[1]) } });
+			JToken data = Dispatch("getRequestDataset", new { requestId }, requester);
+			Assert.That((string)data["responseList"].Single(d => (string)d["name"] == "RECEIPT")["filevalue"]["name"], Is.EqualTo("receipt.pdf"));
+		}
+
+		[Test]
 		public void CommentIsAddedToRequest() {
 			string requestId = StartRequest();
 			Dispatch("addComment", new { input = new { subjectId = requestId, message = "Please review" } }, requester);
