@@ -46,8 +46,8 @@ namespace Selnotec.Tests.WebUI {
 		/// <summary>The administrator of the seed (db/seed.sql), "login:password" for HTTP Basic.</summary>
 		public const string SignedInUser = "admin:Selnotec-admin1";
 
-		public Response Get(string page, string query = "") {
-			return host.Process(page, query, null, SignedInUser, null, null);
+		public Response Get(string page, string query = "", string user = SignedInUser) {
+			return host.Process(page, query, null, user, null, null);
 		}
 
 		/// <summary>A form post; cookie ("name=value") goes in the Cookie header, file (field, name, content) makes it multipart.</summary>
