@@ -9,8 +9,8 @@ using Selnotec.Workflow.Engine;
 
 namespace Selnotec.Tests.Engine {
 	/// <summary>
-	/// A small process loaded in the test database, and a site folder (web.config, labels, mail template,
-	/// pickup folder) the engine's settings are read from.
+	/// A small process loaded in the test database, and a site folder (web.config, labels, the site's mail
+	/// templates, pickup folder) the engine's settings are read from.
 	/// SUBMIT (requester) -> COMPUTE (ASSEMBLY application) when the JavaScript condition holds, else -> REVIEW;
 	/// COMPUTE -> REVIEW. REVIEW goes to the reviewer, notifies the assignee and tells when overdue.
 	/// </summary>
@@ -95,8 +95,8 @@ namespace Selnotec.Tests.Engine {
 			Directory.CreateDirectory(Path.Combine(dataPath, "Templates", "Emails", "EN"));
 			Directory.CreateDirectory(Path.Combine(SitePath, "App_GlobalResources"));
 			Directory.CreateDirectory(PickupPath);
-			File.WriteAllText(Path.Combine(dataPath, "Templates", "Emails", "EN", "NOTIFY_ASSIGN_TEMPLATE.txt"),
-				"Please open <WF_LINK_ACTIVITY_INST_LAUNCH>");
+			foreach (string template in Directory.GetFiles(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "web", "App_Data", "Templates", "Emails", "EN")))
+				File.Copy(template, Path.Combine(dataPath, "Templates", "Emails", "EN", Path.GetFileName(template)));
 			string labels = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "010_SelnotecWorkflowEngine", "src", "Resource.resx");
 			File.Copy(labels, Path.Combine(SitePath, "App_GlobalResources", "Selnotec.Workflow.Engine.resx"));
 			var settings = new Dictionary<string, string> {

@@ -104,7 +104,7 @@ namespace Selnotec.Tests.Engine {
 			string mail = Directory.GetFiles(process.PickupPath, "*.eml").Select(ReadMail)
 				.SingleOrDefault(text => text.Contains("&ID_ACTIVITY_INST=" + reviewId + "&") && text.Contains("ID_PROCESS_INST=" + requestId + "&"));
 			Assert.That(mail, Does.Contain($"<engine{process.ReviewerId}@example.test>"));
-			Assert.That(mail, Does.Contain("Please open http://localhost/wfgen/show.aspx?QUERY=CONTEXT"));
+			Assert.That(mail, Does.Contain("Action: review").And.Contain("open this link:\nhttp://localhost/wfgen/show.aspx?QUERY=CONTEXT"));
 		}
 
 		/// <summary>A mail of the pickup folder: its headers and its decoded body.</summary>
