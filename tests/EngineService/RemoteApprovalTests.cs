@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using MimeKit;
 using NUnit.Framework;
 using Selnotec.My.Data;
 using Selnotec.Tests.Engine;
@@ -21,6 +22,26 @@ namespace Selnotec.Tests.EngineService {
 	public class RemoteApprovalTests {
 		[Test]
 		public void ReplyMailCompletesTheActionItNamesWithTheAnswerOfItsKeyword() {
+			ApproveByReply((process, requestId, reviewId) => $"Subject: RE: Review #{requestId}-{reviewId}\r\n", ("RemoteApprovalEnableSubjectLineValidation", "Y"));
+		}
+
+		[Test]
+		public void ReplyToTheNotificationCompletesTheActionOfItsThreadIndex() {
+			ApproveByReply((process, requestId, reviewId) => {
+				// A mail client's reply: the notification's subject after "RE: ", its thread index extended by five bytes.
+				MimeMessage notification = Directory.GetFiles(process.PickupPath, "*.eml").Select(path => MimeMessage.Load(path))
+					.Single(mail => mail.TextBody.Contains("&ID_ACTIVITY_INST=" + reviewId + "&"));
+				byte[] threadIndex = Convert.FromBase64String(notification.Headers["Thread-Index"]).Concat(new byte[] { 1, 2, 3, 4, 5 }).ToArray();
+				return $"Subject: RE: {notification.Subject}\r\nThread-Index: {Convert.ToBase64String(threadIndex)}\r\n";
+			});
+		}
+
+		/// <summary>
+		/// REVIEW made a web form asking one question, a request whose REVIEW is open, then the reviewer's reply
+		/// "Q1: [yes]" (with the given subject and headers) read from a POP3 mailbox by the engine service's remote
+		/// approval: the mail is taken, REVIEW closed and the keyword's answer stored.
+		/// </summary>
+		private static void ApproveByReply(Func<EngineTestProcess, int, int, string> replyHeaders, params (string Key, string Value)[] settings) {
 			var process = new EngineTestProcess();
 			process.Load();
 			var manager = new WorkflowsManager(process.Settings);
@@ -37,12 +58,12 @@ namespace Selnotec.Tests.EngineService {
 								{ "@MAPTO", parameter.Item3 }, { "@ID_RELDATA", parameter.Item4 == null ? (object)process.SizeId : DBNull.Value }, { "@VALUE_TEXT", (object)parameter.Item4 ?? DBNull.Value } });
 					int requestId = EngineServiceTestRequests.Submit(manager, process, new WorkflowUserIdentity(process.UserId, process.Db), 50);
 					int reviewId = DataAccess.GetInt32FieldValue(manager.GetAction(requestId, "REVIEW"), "ID_ACTIVITY_INST");
-					mailbox.Messages.Add($"From: Reviewer <engine{process.ReviewerId}@example.test>\r\nTo: approval@example.test\r\nSubject: RE: Review #{requestId}-{reviewId}\r\n" +
+					mailbox.Messages.Add($"From: Reviewer <engine{process.ReviewerId}@example.test>\r\nTo: approval@example.test\r\n{replyHeaders(process, requestId, reviewId)}" +
 						"Date: Mon, 01 Jan 2024 10:00:00 +0000\r\nMessage-ID: <reply@example.test>\r\n\r\nQ1: [yes]\r\n");
-					EngineServiceConsoleTests.AddSettings(process.SitePath, ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "POP"),
+					EngineServiceConsoleTests.AddSettings(process.SitePath, settings.Concat(new[] { ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "POP"),
 						("RemoteApprovalIncomingServerAddress", "127.0.0.1"), ("RemoteApprovalMailServerPort", mailbox.Port.ToString()),
 						("RemoteApprovalIncomingServerUsername", "approval"), ("RemoteApprovalIncomingServerPassword", "secret"),
-						("RemoteApprovalEnableSubjectLineValidation", "Y"), ("RemoteApprovalLogTraceLevel", "4"));
+						("RemoteApprovalLogTraceLevel", "4") }).ToArray());
 
 					// The service reads the site's web.config from its own WebConfigPath setting, so it runs in a domain of its own.
 					string serviceConfig = Path.Combine(process.SitePath, "service.config");

@@ -117,7 +117,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                 FilterCriteriaCollection filters = new FilterCriteriaCollection();
 
                 filters.Add(new FilterCriteria("MSG_THREAD_INDEX", threadIndex.Substring(0, 29), "MSG_THREAD_INDEX",
-                    ComparisonOperators.Equality));
+                    ComparisonOperators.BeginsWith));
 
                 Hashtable parameters = new Hashtable();
                 string query = "SELECT ID_PROCESS_INST, ID_ACTIVITY_INST FROM WFACTIVITY_INST" +
