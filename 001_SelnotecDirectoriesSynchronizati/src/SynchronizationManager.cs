@@ -1943,7 +1943,7 @@ namespace Selnotec.Directories.Synchronization
 					string deleteUsername = DataAccess.GetStringFieldValue(row["USERNAME"]);
 
 					log.XsdDate = DateTimesHelper.UniversalXsdNow;
-					log.Message = string.Format(this.GetLabel("SynchronizationUserLogPattern"), deleteUsername, DataAccess.GetStringFieldValue(row["SYNC_FIELD_NAME"]));
+					log.Message = string.Format(this.GetLabel("SynchronizationUserLogPattern"), deleteUsername, DataAccess.GetStringFieldValue(row["SYNC_FIELD_NAME"]), localTable.Rows.Find(row["SYNC_FIELD_NAME"])["ID_USER"]);
 					log.Color = "black";
 					log.Error = false;
 					log.Warning = false;

@@ -8,8 +8,8 @@ using Selnotec.Workflow.Directories;
 namespace Selnotec.Tests.Directories {
 	[TestFixture]
 	public class SynchronizationServiceTests {
-		[Test]
-		public void TextDirectoryTestRunLogsWhatItWouldCreateAndCommitsNothing() {
+		/// <summary>The seeded text directory synchronized in test mode with detailed logs by the service's console mode; returns its log.</summary>
+		private static string SynchronizeTextDirectory() {
 			string root = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", ".."));
 			string site = Path.Combine(Path.GetTempPath(), "selnotec-sync-" + Path.GetRandomFileName());
 			Directory.CreateDirectory(site);
@@ -24,11 +24,30 @@ namespace Selnotec.Tests.Directories {
 				Assert.That(process.ExitCode, Is.EqualTo(0));
 			}
 
-			string log = File.ReadAllText(Directory.GetFiles(Path.Combine(site, "LogFiles", "Dir", "Synchro"), "*_TEXTDIR.log").Single());
+			return File.ReadAllText(Directory.GetFiles(Path.Combine(site, "LogFiles", "Dir", "Synchro"), "*_TEXTDIR.log").Single());
+		}
+
+		[Test]
+		public void TextDirectoryTestRunLogsWhatItWouldCreateAndCommitsNothing() {
+			string log = SynchronizeTextDirectory();
 			Assert.That(log, Does.Contain("GROUP/ADDED").And.Contain(";Sales: Group=Sales"));
 			Assert.That(log, Does.Contain("USER/ADDED").And.Contain(";jdoe: User=jdoe"));
 			Assert.That(log, Does.Contain("The license file is missing, invalid or your trial period has expired."));
 			Assert.That(new DirectoriesManager(TestDatabase.ProviderName, TestDatabase.ConnectionString).UserExists("jdoe"), Is.False);
+		}
+
+		[Test]
+		public void UserMissingFromTheTextFileIsLoggedAsDeletedWithItsId() {
+			DirectoriesManager manager = new DirectoriesManager(TestDatabase.ProviderName, TestDatabase.ConnectionString);
+			Hashtable user = new Hashtable { { "@ID_USER", manager.GetNewUserIdentifier() } };
+			manager.InnerDataAccess.ExecuteNonQuery("INSERT INTO USERS (ID_USER, USERNAME, ID_DIRECTORY, SYNCHRO, ACTIVE, ARCHIVE) VALUES (@ID_USER, 'textdir.gone', 2, 'Y', 'Y', 'N')", user);
+			try {
+				string log = SynchronizeTextDirectory();
+				Assert.That(log, Does.Contain($"USER/DELETE;textdir.gone: User=textdir.gone (UserId={user["@ID_USER"]})"));
+				Assert.That(log, Does.Not.Contain("USER/END WITH ERROR;Index"));
+			} finally {
+				manager.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS WHERE ID_USER=@ID_USER", user);
+			}
 		}
 	}
 }
