@@ -35,7 +35,9 @@ namespace Selnotec.My.Configuration
             // configuration outside a hosted application (it returns machine.config). Hosting is
             // told by the ".appVPath" an ASP.NET host sets, as touching HostingEnvironment outside
             // a host makes Mono swap the process's own configuration (its appSettings) for System.Web's.
-            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            // Hosted, Mono's mapped web configuration reads only web.config, so a file of another
+            // name is opened as a plain configuration file as well.
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null || !fileInfo.Name.Equals("web.config", StringComparison.OrdinalIgnoreCase))
                 return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = fileInfo.FullName }, ConfigurationUserLevel.None);
             else
                 return WebConfigurationManager.OpenMappedWebConfiguration(webConfigurationFileMap, "/", HostingEnvironment.SiteName);
