@@ -14,9 +14,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
         public static string EFormPath(HttpServerUtility server, int processInstId, int activityInstId, string filePath, bool isCreate, bool isSecureMode)
         {
-            // A path starting with "/" is treated as web-relative: '/' separators and MapPath
-            // before touching disk. Anything else is a file-system path joined with '\\'.
-            char sperator = filePath.StartsWith("/") ? '/' : '\\';
+            // On Windows, a path starting with "/" is treated as web-relative: '/' separators and
+            // MapPath before touching disk. Anything else (and, elsewhere, a path starting with "/",
+            // which is physical) is a file-system path joined with '\\'.
+            char sperator = filePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? '/' : '\\';
             // The base folder is always created, even when isCreate is false; only the dated
             // subfolders depend on isCreate.
             BuildPath(server, filePath);
@@ -49,7 +50,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             {
                 return path;
             }
-            Directory.CreateDirectory(filePath.StartsWith("/") ? server.MapPath(path) : path);
+            Directory.CreateDirectory(filePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? server.MapPath(path) : path);
             return path;
         }
 
@@ -61,7 +62,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
         {
             int iBeginIndex = 0;
             string sCurrentPath = null;
-            string realPath = (folderPath.StartsWith("/")) ? server.MapPath(folderPath) : folderPath;
+            string realPath = (folderPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\') ? server.MapPath(folderPath) : folderPath;
             realPath = realPath.Replace('/', '\\');
             DirectoryInfo currentFolderInfo = new DirectoryInfo(realPath);
 
@@ -87,9 +88,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 sCurrentPath = sCurrentPath + folderArray[2] + "\\";
                 iBeginIndex = 3;
             }
-            // A drive letter such as "C:" replaces any root set above and creation starts at
-            // segment 1.
-            if (folderArray.Count > 0 && Convert.ToString(folderArray[0]).Contains(":"))
+            // A drive letter such as "C:" (off Windows, the root of a path starting with "/")
+            // replaces any root set above and creation starts at segment 1.
+            if (folderArray.Count > 0 && (Convert.ToString(folderArray[0]).Contains(":") || Path.DirectorySeparatorChar != '\\'))
             {
                 sCurrentPath = folderArray[0] + "\\";
                 iBeginIndex = 1;

@@ -48,9 +48,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 eFormPath = pageController.GetHttpParameter("FOLDER_PATH", string.Empty);
             }
 
-            // Paths starting with "/" are virtual paths and are mapped to disk. Anything else is
-            // used as a physical path.
-            var localPath = eFormPath.StartsWith("/") ? pageController.MapPath(eFormPath) : eFormPath;
+            // On Windows, paths starting with "/" are virtual paths and are mapped to disk. Anything
+            // else (and, elsewhere, a path starting with "/") is used as a physical path.
+            var localPath = eFormPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(eFormPath) : eFormPath;
 
             var filesBasePath = pageController.EFormAspxApplicationFilesPath;
 
@@ -58,7 +58,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             // folder the request names is read from.
             if (!string.IsNullOrEmpty(filesBasePath))
             {
-                var localBasePath = filesBasePath.StartsWith("/") ? pageController.MapPath(filesBasePath) : filesBasePath;
+                var localBasePath = filesBasePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(filesBasePath) : filesBasePath;
 
                 if (!IsWithinFolder(localPath, localBasePath))
                 {
@@ -518,7 +518,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 }
 
                 //Convert file path 
-                string file2Delete = webPath.StartsWith("/") ? pageController.MapPath(webPath) : webPath;
+                string file2Delete = webPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(webPath) : webPath;
 
                 var directory2Delete = new DirectoryInfo(file2Delete);
 
@@ -553,10 +553,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 return;
             }
             // Convert folder name into real path
-            string localPath = webPath.StartsWith("/") ? pageController.MapPath(webPath) : webPath;
+            string localPath = webPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(webPath) : webPath;
 
             // convert path name into real path if necesary
-            if (!String.IsNullOrEmpty(formInPath) && formInPath.StartsWith("/"))
+            if (!String.IsNullOrEmpty(formInPath) && formInPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
             {
                 formInPath = pageController.MapPath(formInPath);
             }
@@ -924,8 +924,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 // Both sides are normalized and given one trailing separator before the prefix
                 // test, so a sibling such as "C:\Files\EForm2" is not taken as inside
                 // "C:\Files\EForm". Any path that GetFullPath rejects counts as outside.
-                var fullBase = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
-                var fullPath = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+                var fullBase = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+                var fullPath = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                 return fullPath.StartsWith(fullBase, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using DalviVio.My.Data;
 using NUnit.Framework;
 using Selnotec.My.Data;
 using Selnotec.Tests.Engine;
@@ -108,6 +109,36 @@ namespace Selnotec.Tests.Portal {
 
 			Assert.That(Scalar("SELECT ID_STATE FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@P0 AND ID_ACTIVITY_INST=@P1", requestId, reviewId), Is.EqualTo("closed"));
 			Assert.That(engine.GetRequestState(requestId), Is.EqualTo("closed"));
+		}
+
+		[Test]
+		public void EFormPostCompletesTheActionWithTheFormsValues() {
+			// A process of its own whose SUBMIT is the administrator's e-form, returning AMOUNT and its data file.
+			var eform = new EngineTestProcess();
+			eform.Load();
+			var admin = new WorkflowUserIdentity(1, eform.Db);
+			var ids = new Hashtable { { "@ID_USER", eform.UserId }, { "@ID_PROCESS", eform.ProcessId } };
+			eform.Db.ExecuteNonQuery("UPDATE WFPARTICIPANT_MAPTO SET ID_USER=1 WHERE ID_USER=@ID_USER", ids);
+			eform.Db.ExecuteNonQuery("INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, ID_APP_TYPE, ACTIVE) SELECT MAX(ID_APPLICATION) + 1, 'EFORMASPX', 'WEBAPP', 'Y' FROM WFAPPLICATION", ids);
+			eform.Db.ExecuteNonQuery("UPDATE WFACTIVITY SET ID_ACTIVITY_TYPE='APPLICATION', ID_APPLICATION=(SELECT MAX(ID_APPLICATION) FROM WFAPPLICATION) WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=1", ids);
+			eform.Param(EngineTestProcess.Submit, "AMOUNT", "OUT", eform.AmountId);
+			eform.Param(EngineTestProcess.Submit, "FORM_DATA", "INOUT", eform.Data("FORM_DATA", "FILE"));
+			int requestId = engine.CreateRequest(eform.ProcessId, admin, admin);
+			int submitId = Action(requestId, "SUBMIT");
+			engine.StartAction(requestId, submitId, admin);
+			// The work folder as ShowForm makes it for the action (APPLICATION_START gives way to the licence), with the form's values in dataOUT.xml.
+			string folder = EFormAspxHelper.EFormPath(null, requestId, submitId, site.PhysicalPath + "/App_Data\\Files\\EFormAspx", true);
+			new ContextParameters(engine.GetActionContext(requestId, submitId, admin).GetXml()).Save(folder + "\\context.xml");
+			File.WriteAllText(folder + "\\session.xml", "<Session><Path>" + folder + "</Path><ReplyTo /><Lang>en-US</Lang><EncType /><ParamsXPath>NewDataSet/Table1</ParamsXPath>"
+				+ "<FilterProcessId>-1</FilterProcessId><IdUserDelegator>-1</IdUserDelegator><BackUrlSubmit /><BackTargetSubmit /></Session>");
+			File.WriteAllText(folder + "\\dataOUT.xml", "<NewDataSet><Table1><AMOUNT>42.5</AMOUNT></Table1></NewDataSet>");
+
+			Show("QUERY", "EFORMASPX_DO_FORM", "FOLDER_PATH", folder, "WFGEN_ID_PROCESS_INST", requestId.ToString(), "WFGEN_ID_ACTIVITY_INST", submitId.ToString());
+
+			Assert.That(Scalar("SELECT ID_STATE FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@P0 AND ID_ACTIVITY_INST=@P1", requestId, submitId), Is.EqualTo("closed"));
+			Assert.That(new ContextParameters(engine.GetRequestContext(requestId).GetXml())["AMOUNT"].Value, Is.EqualTo(42.5));
+			Assert.That(engine.GetAction(requestId, "REVIEW")["ID_STATE"], Is.EqualTo("open"));
+			Directory.Delete(eform.SitePath, true);
 		}
 
 		[Test]
