@@ -330,14 +330,19 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 
         private static string GetExecutingAssemblyLocation()
         {
-            var location = Assembly.GetExecutingAssembly().CodeBase.Substring(0, Assembly.GetExecutingAssembly().CodeBase.LastIndexOf("/", StringComparison.Ordinal));
-            return location.Substring(location.IndexOf("//", StringComparison.Ordinal) + 3).Replace("/", "\\");
+            return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         }
         private static KeyedList GetAllAssembliesVersions(string assembliesLocation, string searchPattern, SearchOption searchOption)
         {
             var kl = new KeyedList();
             foreach (var file in Directory.GetFiles(assembliesLocation, searchPattern, searchOption))
             {
+                // Only assembly files are loaded: under Mono, loading a file of another kind (such as
+                // a .exe.config) from the shadow-copied bin ends the process instead of throwing.
+                if (!file.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) && !file.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
                 try
                 {
                     var assembly = Assembly.LoadFile(file);

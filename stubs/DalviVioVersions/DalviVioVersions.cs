@@ -10,6 +10,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration.VersionsListService
 	/// <summary>
 	/// Proxy of the service at Url that lists the latest versions of the product's assemblies.
 	/// </summary>
+	[System.Web.Services.WebServiceBinding(Name = "DalviVioVersionsSoap")]
 	public class DalviVioVersions : SoapHttpClientProtocol
 	{
 		public XmlNode GetAssembliesVersionList()

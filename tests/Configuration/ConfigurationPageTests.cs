@@ -76,6 +76,19 @@ namespace Selnotec.Tests.Configuration {
 		}
 
 		[Test]
+		public void ProductTabShowsTheLocalVersionsWithoutTheRemoteOnes() {
+			var site = new WebSite(config => config.Replace("<appSettings>", "<appSettings><add key=\"AssembliesWebServiceLocation\" value=\"http://localhost/versions.asmx\" />"), typeof(RecordedConfigPage));
+			try {
+				WebSite.Response response = site.Get(Page, "QUERY=PRODUCT_FORM");
+				StringAssert.Contains("License Check", response.Text);
+				StringAssert.Contains("<span class=\"Label\">Selnotec.Workflow.Web.UI.Configuration : </span>", Recorded(site));
+			}
+			finally {
+				site.Delete();
+			}
+		}
+
+		[Test]
 		public void ConnectionChecksReportSuccessAndFailure() {
 			int closedPort = FreePort();
 			var site = new WebSite(config => config, typeof(RecordedConfigPage));
