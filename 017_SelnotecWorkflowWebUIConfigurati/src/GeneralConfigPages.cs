@@ -322,7 +322,9 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 
                         if (httpModuleAction != null && httpModuleAction.Type == httpModule)
                         {
-                            // Don't do anything: the existing module is the one needed.
+                            // The existing module is the one needed. Its type is set again, as it is,
+                            // so that a save writing only what changed (Mono) keeps the section.
+                            httpModuleAction.Type = httpModule;
                         }
                         else
                         {

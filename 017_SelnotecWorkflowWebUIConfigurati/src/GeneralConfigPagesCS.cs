@@ -380,8 +380,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             DirectoryInfo appThemePath = new DirectoryInfo(pageController.MapPath("~/App_Themes"));
             foreach (string skinDirectory in Directory.GetDirectories(appThemePath.ToString()))
             {
-                string[] split = skinDirectory.Split('\\');
-                string skin = split.GetValue(split.Length - 1).ToString();
+                string skin = Path.GetFileName(skinDirectory);
                 skinList.Add(skin, skin);
             }
             return skinList;

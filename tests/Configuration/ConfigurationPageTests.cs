@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using netDumbster.smtp;
 using NUnit.Framework;
 using Selnotec.Tests.WebUI;
@@ -73,6 +74,29 @@ namespace Selnotec.Tests.Configuration {
 			finally {
 				reopened.Delete();
 			}
+		}
+
+		[Test]
+		public void GeneralSaveKeepsTheSignInModuleAndTheSkinName() {
+			string saved;
+			var site = new WebSite(config => config, typeof(RecordedConfigPage));
+			try {
+				Directory.CreateDirectory(Path.Combine(site.PhysicalPath, "App_Themes", "Default"));
+				site.Get(Page, "QUERY=GENERAL_FORM");
+				string form = Recorded(site);
+				StringAssert.Contains("<option  value=\"WFG\"  selected>", form);
+				string skin = Regex.Match(form, "name=\"SKIN\".*?<option value=\"([^\"]*)\"", RegexOptions.Singleline).Groups[1].Value;
+				site.Post(Page, new Dictionary<string, string> { { "QUERY", "GENERAL_SAVE" }, { "AUTHENTICATION_MODE", "WFG" }, { "SKIN", skin },
+					{ "SMTP_DELIVERY_METHOD", "SmtpServer" }, { "SMTP_SERVER_TIMEOUT", "3" }, { "DEFAULT_TIME_ZONE", "9" } });
+				saved = File.ReadAllText(Path.Combine(site.PhysicalPath, "web.config"));
+			}
+			finally {
+				try { site.Delete(); }
+				catch (CannotUnloadAppDomainException) { Directory.Delete(site.PhysicalPath, true); }
+			}
+			StringAssert.Contains("<add name=\"ApplicationSecurityAuthenticationModule\" type=\"Selnotec.Security.Http.AuthenticationModule\" />", saved);
+			StringAssert.Contains("<add key=\"ApplicationSkinName\" value=\"Default\" />", saved);
+			Assert.That(Regex.Matches(saved, "key=\"ApplicationSmtpEnableSsl\"", RegexOptions.IgnoreCase).Count, Is.EqualTo(1));
 		}
 
 		[Test]
