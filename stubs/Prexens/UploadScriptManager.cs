@@ -20,11 +20,12 @@ namespace Prexens.Web.Handlers
 		}
 
 		/// <summary>
-		/// Query string of the upload request: "?" followed by the page's own query string.
+		/// Query string of the upload request: "?" followed by the page's own query string, encoded as it came.
 		/// </summary>
 		protected virtual string formatQueryString()
 		{
-			return "?" + this.Page.Request.QueryString;
+			int query = this.Page.Request.RawUrl.IndexOf('?');
+			return "?" + (query < 0 ? string.Empty : this.Page.Request.RawUrl.Substring(query + 1));
 		}
 
 		/// <summary>

@@ -9,11 +9,11 @@ using NUnit.Framework;
 namespace Selnotec.Tests.Upload {
 	[TestFixture]
 	public class WorkflowUploadScriptManagerTests {
-		[Test]
-		public void OutputCarriesTheSessionWorkflowValuesEncoded() {
+		/// <summary>The control's output on a page whose request has this query string.</summary>
+		private static string Render(string query) {
 			Page page = new Page();
 			StringWriter output = new StringWriter();
-			HttpContext context = new HttpContext(new HttpRequest("form.aspx", "http://localhost/form.aspx", "ID=7"), new HttpResponse(output));
+			HttpContext context = new HttpContext(new HttpRequest("form.aspx", "http://localhost/form.aspx", query), new HttpResponse(output));
 			SessionStateItemCollection items = new SessionStateItemCollection();
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", items, null, 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
 			items["WFGEN_INSTANCE_PATH"] = @"C:\Data\1";
@@ -29,10 +29,22 @@ namespace Selnotec.Tests.Upload {
 				HttpContext.Current = null;
 			}
 
-			string rendered = output.ToString();
+			return output.ToString();
+		}
+
+		[Test]
+		public void OutputCarriesTheSessionWorkflowValuesEncoded() {
+			string rendered = Render("ID=7");
 			Assert.That(rendered, Does.Contain("input1.setAttribute('value', 'C\\u003a\\u005cData\\u005c1')"));
 			Assert.That(rendered, Does.Contain("input4.setAttribute('value', 'fr\\u002dCA')"));
 			Assert.That(rendered, Does.Contain("?ID=7&WFGEN_INSTANCE_PATH=C%3a%5cData%5c1&WFGEN_LANG=fr-CA"));
+		}
+
+		[Test]
+		public void UploadUrlAfterAPostKeepsItsQueryEncoded() {
+			// The post went to the upload URL, whose WFGEN_REPLY_TO is itself a URL with a query.
+			string rendered = Render("ID=7&WFGEN_REPLY_TO=%2fshow.aspx%3fQUERY%3dREPLY%26ID%3d1");
+			Assert.That(rendered, Does.Contain("?ID=7&WFGEN_REPLY_TO=%2fshow.aspx%3fQUERY%3dREPLY%26ID%3d1&WFGEN_INSTANCE_PATH="));
 		}
 	}
 }
