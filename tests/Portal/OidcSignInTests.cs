@@ -24,7 +24,7 @@ namespace Selnotec.Tests.Portal {
 			db.ExecuteNonQuery("INSERT INTO DIRECTORY (ID_DIRECTORY, DIRNAME, TYPE, FIELDS_MAPPING_USERS) VALUES (@ID_DIRECTORY, 'OIDC_TEST', 'SELF_PROVISIONING', @MAPPING)", ids);
 			db.ExecuteNonQuery("INSERT INTO USERS (ID_USER, USERNAME, LASTNAME, EMAIL, SYNCHRO, ID_DIRECTORY) VALUES (@ID_USER, 'kwilson', 'Old', 'old@example.com', 'Y', @ID_DIRECTORY)", ids);
 			db.ExecuteNonQuery("INSERT INTO USERS_PROFILE (ID_USER, ID_PROFILE) VALUES (@ID_USER, 2)", ids);
-			var site = new WebSite(config => config.Replace("Selnotec.Security.Http.AuthenticationModule, Selnotec.Security", "OidcSignInStandIn.OidcSignInModule, OidcSignInStandIn"),
+			var site = new WebSite(config => config.Replace("\"Selnotec.Security.Http.AuthenticationModule\"", "\"OidcSignInStandIn.OidcSignInModule, OidcSignInStandIn\""),
 				typeof(PageController));
 			try {
 				site.Get("PageController.aspx", user: "kwilson:any");
