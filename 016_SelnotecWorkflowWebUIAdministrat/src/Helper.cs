@@ -8,6 +8,7 @@ using System.Web;
 using Selnotec.My.Collections;
 using Selnotec.My.Data;
 using Selnotec.Security;
+using Selnotec.Web.UI;
 using Selnotec.Workflow.Engine;
 using System.Data;
 
@@ -548,7 +549,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
             // The cookie is HttpOnly with SameSite Lax, so page scripts cannot read it. Its expiry
             // uses local server time.
-            HttpCookie currentCookie = new HttpCookie(cookieName, cookieValue) { Expires = DateTime.Now.AddDays(daysToExpire), HttpOnly = true, SameSite = SameSiteMode.Lax };
+            HttpCookie currentCookie = new HttpCookie(cookieName, cookieValue) { Expires = DateTime.Now.AddDays(daysToExpire), HttpOnly = true }.WithSameSite("Lax");
 
             pageController.Response.Cookies.Add(currentCookie);
         }

@@ -39,7 +39,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       var idParticipantType = pageController.GetHttpParameter( "ID_PARTICIPANT_TYPE" );
       // Any non-empty SAVE_REQUEST value selects the save path; the rendered form posts it empty,
       // and verifOpener sets it to 'Y' just before submitting.
-      var saveRequest = pageController.GetHttpParameter( "SAVE_REQUEST" ) != string.Empty;
+      var saveRequest = pageController.GetHttpParameter( "SAVE_REQUEST", string.Empty ) != string.Empty;
       var filterValue = pageController.GetHttpParameter( "FILTER_VALUE", string.Empty, true );
       var userItem = pageController.GetHttpParameter( "USER_ITEM" );
 

@@ -281,7 +281,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à The mapping file does not contain all the required fields for this directory type. The required fields are: &quot;{0}&quot;, &quot;{1}&quot;, &quot;{2}&quot; and &quot;{3}&quot;. Please update your mapping file..
+        ///   Recherche une chaîne localisée semblable à The required field &quot;{0}&quot; is missing from the mapping. Please fill it in..
         /// </summary>
         internal static string ErrorMappingFieldMissing {
             get {
