@@ -230,7 +230,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					pageController.DatabaseProviderName,
 					pageController.DatabaseConnectionString,
 					pageController.Response.Output,
-					TimeZoneInformation.GetTimeZone(pageController.CurrentUserIdentity.TimeZoneId),
+					pageController.CurrentUserTimeZone,
 					properties,
 					SynchronizationManager.LaunchingMode.Manual);
 				synchronizationManager.Synchronize(directoryId, testMode);
@@ -278,7 +278,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			{
 				date = file.CreationTimeUtc;
 			}
-			return TimeZoneInformation.GetTimeZone(pageController.CurrentUserIdentity.TimeZoneId).ToLocalTime(date).ToString("g");
+			return pageController.CurrentUserTimeZone.ToLocalTime(date).ToString("g");
 		}
 
 		private static void WriteSortHeader(PageController pageController, string column, string labelKey, string sortBy, string order)

@@ -7,21 +7,22 @@ using System.Xml;
 namespace Selnotec.My.Globalization
 {
     /// <summary>
-    /// A time zone users can choose, known by the Windows time zone index as identifier (the number stored in
-    /// USERS.ID_TIMEZONE and the time zone settings). Conversions use the system's time zone rules.
+    /// A time zone users can choose, known by its number (stored in USERS.ID_TIMEZONE and the time zone settings):
+    /// the Windows time zone index, except that 0 stands for none (the first zone is 1) and 9, the default of
+    /// new users, is Mountain Time. Conversions use the system's time zone rules.
     /// </summary>
     public class TimeZoneInformation
     {
         #region Fields
 
-        // Windows time zone index, system (IANA) zone id, English name.
+        // Number, system (IANA) zone id, English name.
         private static readonly object[,] zoneTable =
         {
-            { 0, "Etc/GMT+12", "International Date Line West" },
+            { 1, "Etc/GMT+12", "International Date Line West" },
             { 2, "Pacific/Honolulu", "Hawaii" },
             { 3, "America/Anchorage", "Alaska" },
             { 4, "America/Los_Angeles", "Pacific Time (US & Canada)" },
-            { 10, "America/Denver", "Mountain Time (US & Canada)" },
+            { 9, "America/Denver", "Mountain Time (US & Canada)" },
             { 15, "America/Phoenix", "Arizona" },
             { 20, "America/Chicago", "Central Time (US & Canada)" },
             { 25, "America/Regina", "Saskatchewan" },
@@ -113,7 +114,7 @@ namespace Selnotec.My.Globalization
         #region Properties
 
         /// <summary>
-        /// The Windows time zone index.
+        /// The zone's number.
         /// </summary>
         public int Identifier { get; private set; }
 
