@@ -145,7 +145,7 @@ namespace Selnotec.Workflow.Processes.Design
         /// </summary>
         private void SynchronizeDelegation(DataSet delegations, string mode)
         {
-            int userId = -1;
+            int userId = DataAccess.GetInt32FieldValue(delegations.Tables[0].Rows[0], "ID_USER", -1);
             int processId = DataAccess.GetInt32FieldValue(delegations.Tables[0].Rows[0], "ID_PROCESS", -1);
             int participantId = DataAccess.GetInt32FieldValue(delegations.Tables[0].Rows[0], "ID_PARTICIPANT", -1);
 
@@ -204,13 +204,15 @@ namespace Selnotec.Workflow.Processes.Design
                     continue;
 
                 var propagatedDelegations = delegationsInsert.Tables[0].Rows[0];
+                // The row was just written: it is written again as a new row, the copy.
+                propagatedDelegations.SetAdded();
                 // Each copy takes a fresh MAX+1 id. The read runs inside the same transaction as
                 // the earlier writes, so it sees the ids just written.
                 propagatedDelegations["ID_DELEGATE"] = this.GetNewDelegationIdentifier();
                 propagatedDelegations["ID_PROCESS"] = propagatedProcessId;
                 propagatedDelegations["ID_PARTICIPANT"] = propagatedParticipantId;
 
-                this.CreateOrUpdateDelegation(processes, false);
+                this.CreateOrUpdateDelegation(delegationsInsert, false);
             }
         }
 
@@ -221,7 +223,7 @@ namespace Selnotec.Workflow.Processes.Design
         private void SynchronizeDelegationUpdate(int processId, int userId, string processName, string participantName, DataSet delegationsUpdate)
         {
             var parameters = new Hashtable();
-            var query = @"SELECT WFDELEGATE.ID_DELEGATE,WFDELEGATE.ID_PROCESS,WFDELEGATE.ID_PARTICIPANT,WFDELEGATE.ID_USER_DELEGATE,WFPARTICIPANT.NAME AS PARTICIPANT_NAME FROM WFDELEGATE,WFPROCESS,WFPARTICIPANT WHERE WFDELEGATE.ID_PROCESS=WFPROCESS.ID_PROCESS AND WFPARTICIPANT.ID_PARTICIPANT=WFDELEGATE.ID_PARTICIPANT AND WFPROCESS.NAME=@PROCESSNAME	AND	WFPROCESS.ID_PROCESS<>@ID_PROCESS	AND	WFDELEGATE.ID_USER=@ID_USER";
+            var query = @"SELECT WFDELEGATE.ID_DELEGATE,WFDELEGATE.ID_PROCESS,WFDELEGATE.ID_PARTICIPANT,WFDELEGATE.ID_USER,WFDELEGATE.ID_USER_DELEGATE,WFPARTICIPANT.NAME AS PARTICIPANT_NAME FROM WFDELEGATE,WFPROCESS,WFPARTICIPANT WHERE WFDELEGATE.ID_PROCESS=WFPROCESS.ID_PROCESS AND WFPARTICIPANT.ID_PARTICIPANT=WFDELEGATE.ID_PARTICIPANT AND WFPROCESS.NAME=@PROCESSNAME	AND	WFPROCESS.ID_PROCESS<>@ID_PROCESS	AND	WFDELEGATE.ID_USER=@ID_USER";
 
             parameters.Add("@ID_USER", userId);
             parameters.Add("@ID_PROCESS", processId);
@@ -245,11 +247,15 @@ namespace Selnotec.Workflow.Processes.Design
                     continue;
 
                 var propagatedDelegationsUpdate = delegationsUpdate.Tables[0].Rows[0];
+                // The copy is written anew, under its own id, from the row just written.
+                this.DeleteDelegation(propagatedDelegationId, false);
+                propagatedDelegationsUpdate.SetAdded();
                 propagatedDelegationsUpdate["ID_DELEGATE"] = propagatedDelegationId;
                 propagatedDelegationsUpdate["ID_PROCESS"] = propagatedProcessId;
+                propagatedDelegationsUpdate["ID_PARTICIPANT"] = propagatedParticipantId;
                 propagatedDelegationsUpdate["ID_USER"] = propagatedUserId;
 
-                this.CreateOrUpdateDelegation(processes, false);
+                this.CreateOrUpdateDelegation(delegationsUpdate, false);
             }
         }
 
