@@ -1,18 +1,41 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Web;
 using NUnit.Framework;
 using Selnotec.My.Data;
+using Selnotec.Tests.Configuration;
 using Selnotec.Tests.Design;
 using Selnotec.Tests.WebUI;
 using Selnotec.Workflow.Processes.Design;
 
 namespace Selnotec.Tests.Admin {
 	/// <summary>
+	/// The administration page keeping a copy of what a job writes (recorded.html in the site's folder),
+	/// as the licence page then replaces the response.
+	/// </summary>
+	public class RecordedAdminPage : Selnotec.Workflow.Web.UI.Administration.PageController {
+		private readonly StringBuilder written = new StringBuilder();
+
+		protected override void OnInit(EventArgs e) {
+			Response.Output = new RecordedConfigPage.CopyWriter(Response.Output, written);
+			base.OnInit(e);
+		}
+
+		protected override void Render(System.Web.UI.HtmlTextWriter writer) {
+			File.WriteAllText(Path.Combine(HttpRuntime.AppDomainAppPath, "recorded.html"), written.ToString());
+			base.Render(writer);
+		}
+	}
+
+	/// <summary>
 	/// The administration (016 PageController, admin/show.aspx) for the seeded administrator. The licence
-	/// stand-in refuses, so every page ends on the unlock page: the tests read what a save left in the database.
+	/// stand-in refuses, so every page ends on the unlock page: the tests read what a save left in the database,
+	/// or what a page wrote before (RecordedAdminPage).
 	/// </summary>
 	[TestFixture]
 	public class AdministrationPagesTests {
@@ -26,7 +49,7 @@ namespace Selnotec.Tests.Admin {
 			context = new DesignTestContext();
 			// the text files name the related user and group columns USER_login and GROUP_name
 			site = new WebSite(config => config.Replace("\"DirectorySynchronizationTextGroupPrefix\" value=\"\"", "\"DirectorySynchronizationTextGroupPrefix\" value=\"GROUP_\"")
-				.Replace("\"DirectorySynchronizationTextUserPrefix\" value=\"\"", "\"DirectorySynchronizationTextUserPrefix\" value=\"USER_\""));
+				.Replace("\"DirectorySynchronizationTextUserPrefix\" value=\"\"", "\"DirectorySynchronizationTextUserPrefix\" value=\"USER_\""), typeof(RecordedAdminPage));
 			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "web"));
 			Directory.CreateDirectory(Path.Combine(site.PhysicalPath, "admin"));
 			foreach (string page in Directory.GetFiles(Path.Combine(web, "admin"), "*.aspx"))
@@ -50,6 +73,25 @@ namespace Selnotec.Tests.Admin {
 		}
 
 		private static readonly string Token = Guid.NewGuid().ToString();
+
+		/// <summary>What the recording page wrote for a job before the licence page replaced it.</summary>
+		private string Recorded(params string[] fields) {
+			var form = new Dictionary<string, string>();
+			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+			WebSite.Response response = site.Post("RecordedAdminPage.aspx", form, "WFGEN_CSRF_TOKEN=" + Token + "; WFGEN_DATELASTVISIT=2020-01-01T00:00:00");
+			Assert.That(response.Status, Is.EqualTo(200), response.Text);
+			StringAssert.Contains("License Check", response.Text);
+			return File.ReadAllText(Path.Combine(site.PhysicalPath, "recorded.html"));
+		}
+
+		/// <summary>A process of the test folder with a built-in form (a FILE data with a default file).</summary>
+		private int ProcessWithForm(string name) {
+			var definitions = new ProcessDefinitionsManager(context.Db);
+			int processId = definitions.CreateProcess(new Hashtable { { "name", name + "_" + suffix }, { "description", "Admin pages" }, { "isBuiltInForm", false } },
+				context.Admin, null, context.FolderId, context.Settings);
+			definitions.CreateProcessData(processId, "FORM_HTML", "Form", "FILE", true, false, "<html><head></head><body><form></form></body></html>", "text/html", "HTML Form", "html", context.Settings);
+			return processId;
+		}
 
 		private int Count(string sql, params object[] values) {
 			var parameters = new Hashtable();
@@ -153,6 +195,87 @@ namespace Selnotec.Tests.Admin {
 				"input", "\"Code\",\"Label\"\n\"TEXT\",\"TEXT\"\n\"A\",\"Apple\"\n\"B\",\"Bread, white\"\n");
 			Assert.That(Count("SELECT COUNT(*) FROM WFLIST_ITEMS WHERE ID_LIST=@P0", listId), Is.GreaterThan(0));
 			Assert.That(Count("SELECT COUNT(*) FROM WFLIST WHERE NAME=@P0", name), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void HomePageOpens() {
+			StringAssert.Contains("function newProcess()", Recorded("QUERY", "WELCOME"));
+		}
+
+		[Test]
+		public void GroupAndProcessDataFormsShowTheirRecords() {
+			string group = Convert.ToString(context.Db.ExecuteScalar("SELECT GROUPNAME FROM GROUPS WHERE ID_GROUP=@P0", new Hashtable { { "@P0", context.GroupId } }));
+			StringAssert.Contains("minlength=\"1\" value=\"" + group + "\"", Recorded("QUERY", "GROUP_FORM", "ID_GROUP", context.GroupId.ToString()));
+
+			string process = ProcessWithForm("ADM_DATA").ToString();
+			string data = Count("SELECT ID_RELDATA FROM WFRELDATA WHERE ID_PROCESS=@P0", process).ToString();
+			StringAssert.Contains("maxlength=\"64\" value=\"FORM_HTML\"", Recorded("QUERY", "PROCESS_DATA_FORM", "ID_PROCESS", process, "ID_RELDATA", data));
+			StringAssert.Contains("editProcessData(" + data + ",'FILE')", Recorded("QUERY", "PROCESS_DATA_LIST", "ID_PROCESS", process));
+		}
+
+		[Test]
+		public void MappingDialogNamesItsRequiredFields() {
+			StringAssert.Contains("is missing from the mapping", Recorded("QUERY", "MAPPING_USER_FORM", "DIRECTORY_ID", "2", "OBJECT_TYPE", "USERS"));
+		}
+
+		[Test]
+		public void ParticipantUserPickerListsUsersWithoutSaving() {
+			StringAssert.Contains("FORM_ITEMS", Recorded("QUERY", "PARTICIPANT_USER_LIST", "ID_PARTICIPANT", context.ManagersId.ToString(), "ID_PARTICIPANT_TYPE", "ROLE"));
+		}
+
+		[Test]
+		public void NewProcessDataFormOffersTheDefaultTimeZone() {
+			int processId = ProcessWithForm("ADM_ZONE");
+			StringAssert.Contains("<option value=\"9\">", Recorded("QUERY", "PROCESS_DATA_FORM", "ID_PROCESS", processId.ToString(), "ID_RELDATA", "-1"));
+		}
+
+		[Test]
+		public void NewProcessAndFormDesignerReadTheShippedTemplates() {
+			StringAssert.Contains("PROCESS_TEMPLATE", Recorded("QUERY", "PROCESS_DEFINITION_FORM", "ID_PROCESS", "-1", "ID_FOLDER", context.FolderId.ToString()));
+			string process = ProcessWithForm("ADM_FORM").ToString();
+			StringAssert.Contains("HeaderTitleLabel", Recorded("QUERY", "PROCESS_FORM_GET_DEFAULT_TEMPLATE", "ID_PROCESS", process));
+			StringAssert.Contains("HeaderTitleLabel", Recorded("QUERY", "PROCESS_FORM_SOURCE", "ID_PROCESS", process));
+			StringAssert.Contains("HeaderTitleLabel", Recorded("QUERY", "PROCESS_FORM_CONTENT", "ID_PROCESS", process, "TEMPLATE_NAME", "Default.txt"));
+		}
+
+		[Test]
+		public void ProcessWithADefaultFileIsExportedToXpdl() {
+			string process = ProcessWithForm("ADM_XPDL").ToString();
+			StringAssert.Contains("xmlns:DalviVio=\"http", Recorded("QUERY", "PROCESS_EXPORT_XPDL", "ID_PROCESS", process));
+		}
+
+		[Test]
+		public void DelegationIsCopiedToTheOtherVersionOfItsProcess() {
+			// two active versions of a process, each with its own participant APPROVER mapped to the test user
+			string name = "ADM_DELEGATE_" + suffix;
+			var processIds = new int[2];
+			int participantId = context.NextId("WFPARTICIPANT", "ID_PARTICIPANT");
+			for (int version = 1; version <= 2; version++) {
+				int processId = processIds[version - 1] = new ProcessDefinitionsManager(context.Db).GetWfCounter("WFPROCESS.ID_PROCESS");
+				context.Insert("WFPROCESS", ("ID_PROCESS", processId), ("NAME", name), ("VERSION", version), ("ID_PROCESS_STATUS", "ACTIVE"), ("ID_FOLDER", context.FolderId));
+				context.Insert("WFPARTICIPANT", ("ID_PARTICIPANT", participantId + version - 1), ("NAME", "APPROVER"), ("ID_PROCESS", processId));
+				context.Insert("WFPROCESS_PARTICIPANT", ("ID_PROCESS", processId), ("ID_PARTICIPANT", participantId + version - 1));
+				context.Insert("WFPARTICIPANT_MAPTO", ("ID_PARTICIPANT", participantId + version - 1), ("NUM_MAPTO", 1), ("MAPTO", "USERS"), ("ID_USER", context.MemberId));
+			}
+			// the delegation as the delegation page saves it, then its end date changed
+			var delegations = new DelegationsManager(context.Db);
+			DataSet delegation = delegations.GetDelegation(-1);
+			DataRow row = delegation.Tables[0].NewRow();
+			int delegationId = delegations.GetNewDelegationIdentifier();
+			row["ID_DELEGATE"] = delegationId;
+			row["ID_PROCESS"] = processIds[0];
+			row["ID_PARTICIPANT"] = participantId;
+			row["ID_USER"] = context.MemberId;
+			row["ID_USER_DELEGATE"] = 1;
+			delegation.Tables[0].Rows.Add(row);
+			delegations.CreateOrUpdateDelegation(delegation);
+			DataSet saved = delegations.GetDelegation(delegationId);
+			saved.Tables[0].Rows[0]["DATE_END"] = DateTime.UtcNow.AddDays(7);
+			delegations.CreateOrUpdateDelegation(saved);
+
+			const string Rows = "SELECT COUNT(*) FROM WFDELEGATE WHERE ID_PROCESS=@P0 AND ID_PARTICIPANT=@P1 AND ID_USER=@P2 AND ID_USER_DELEGATE=1 AND DATE_END IS NOT NULL";
+			Assert.That(Count(Rows, processIds[0], participantId, context.MemberId), Is.EqualTo(1));
+			Assert.That(Count(Rows, processIds[1], participantId + 1, context.MemberId), Is.EqualTo(1));
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace Selnotec.Tests.Configuration {
 			base.Render(writer);
 		}
 
-		private sealed class CopyWriter : TextWriter {
+		internal sealed class CopyWriter : TextWriter {
 			private readonly TextWriter target;
 			private readonly StringBuilder copy;
 			public CopyWriter(TextWriter target, StringBuilder copy) { this.target = target; this.copy = copy; }

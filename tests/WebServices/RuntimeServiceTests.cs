@@ -213,6 +213,8 @@ namespace Selnotec.Tests.WebServices {
 			Admin("CreateGroup", "groupDefinition", "<Group><Name>ws_group</Name><Directory><Name>SELNOTEC</Name></Directory></Group>");
 			int user = int.Parse(Admin("CreateUser", "userDefinition", "<User><Username>ws_created</Username><LastName>Created</LastName><Password>Created-pass1</Password><Directory><Name>SELNOTEC</Name></Directory></User>").InnerText);
 
+			// the new user has the default profile of web.config, which GetUser reads back
+			StringAssert.Contains("<Username>ws_created</Username>", Admin("GetUser", "username", "ws_created", "filterFields", "").InnerText);
 			Admin("AddUsersToGroup", "groupName", "ws_group", "usersDefinition", "<Users><User><Username>ws_created</Username></User></Users>");
 
 			Assert.That(db.ExecuteScalar("SELECT G.GROUPNAME FROM USERS_GROUPS UG, GROUPS G WHERE UG.ID_GROUP=G.ID_GROUP AND UG.ID_USER=@U", new Hashtable { { "@U", user } }), Is.EqualTo("ws_group"));
