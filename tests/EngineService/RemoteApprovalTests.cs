@@ -63,22 +63,20 @@ namespace Selnotec.Tests.EngineService {
 					EngineServiceConsoleTests.AddSettings(process.SitePath, settings.Concat(new[] { ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "POP"),
 						("RemoteApprovalIncomingServerAddress", "127.0.0.1"), ("RemoteApprovalMailServerPort", mailbox.Port.ToString()),
 						("RemoteApprovalIncomingServerUsername", "approval"), ("RemoteApprovalIncomingServerPassword", "secret"),
-						("RemoteApprovalLogTraceLevel", "4") }).ToArray());
+						("RemoteApprovalLogTraceLevel", "4"), ("RemoteApprovalRefreshInterval", "3600000") }).ToArray());
 
 					// The service reads the site's web.config from its own WebConfigPath setting, so it runs in a domain of its own.
+					// The domain is left loaded (its next read is an hour away): under Mono, mail read in a new domain after
+					// another such domain was unloaded crashes the runtime now and then.
 					string serviceConfig = Path.Combine(process.SitePath, "service.config");
 					XDocument config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 					config.Root.AddFirst(new XElement("appSettings", new XElement("add", new XAttribute("key", "WebConfigPath"), new XAttribute("value", Path.Combine(process.SitePath, "web.config")))));
 					config.Save(serviceConfig);
 					AppDomain service = AppDomain.CreateDomain("RemoteApproval", null, new AppDomainSetup { ApplicationBase = TestContext.CurrentContext.TestDirectory, ConfigurationFile = serviceConfig });
-					try {
-						((RemoteApprovalStarter)service.CreateInstanceAndUnwrap(typeof(RemoteApprovalStarter).Assembly.FullName, typeof(RemoteApprovalStarter).FullName)).Start(Path.Combine(process.SitePath, "web.config"));
-						var watch = Stopwatch.StartNew();
-						while (mailbox.Messages.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(60))
-							Thread.Sleep(200);
-					} finally {
-						AppDomain.Unload(service);
-					}
+					((RemoteApprovalStarter)service.CreateInstanceAndUnwrap(typeof(RemoteApprovalStarter).Assembly.FullName, typeof(RemoteApprovalStarter).FullName)).Start(Path.Combine(process.SitePath, "web.config"));
+					var watch = Stopwatch.StartNew();
+					while (mailbox.Messages.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(60))
+						Thread.Sleep(200);
 
 					Assert.That(mailbox.Messages, Is.Empty);
 					Assert.That(DataAccess.GetStringFieldValue(manager.GetAction(requestId, reviewId), "ID_STATE"), Is.EqualTo("closed"));
