@@ -176,10 +176,10 @@ namespace Selnotec.Workflow.Processes.Runtime
         public DataSet GetListOfViews(int pageNumber, int pageSize, string[] selectedColumns, KeyedList sortColumns, FilterCriteriaCollection filters, int userId, int directoryId, bool isAdministrator)
         {
             Hashtable parameters = new Hashtable();
-            List<string> columns = new List<string>();
-            foreach (string column in selectedColumns ?? new string[0])
-                if (SortColumn(column, null) != null) columns.Add(column);
-            return Page(selectedColumns == null ? ViewAndOwnerColumns : string.Join(", ", columns.ToArray()), VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
+            string columns = ViewAndOwnerColumns;
+            if (selectedColumns != null)
+                columns = string.Join(", ", Array.FindAll(selectedColumns, column => SortColumn(column, null) != null));
+            return Page(columns, VisibleViews(userId, directoryId, isAdministrator, parameters) + Where(filters, parameters),
                 OrderBy(sortColumns, "UV.ID_USER, UV.NUM_VIEW"), parameters, "USERS_VIEWS", pageNumber, pageSize);
         }
 
