@@ -75,6 +75,19 @@ INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, DESCRIPTION, ID_APP_TYPE, ASSEM
 	(13, 'ADOBESIGNCHECK', 'Checks and downloads signed documents (Adobe Sign)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.AdobeSign.AdobeSign', 'CheckAndDownload', 13, 'Y'),
 	(14, 'DOCAPOSTESEND', 'Sends documents to sign (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'Send', 14, 'Y'),
 	(15, 'DOCAPOSTECHECK', 'Checks and downloads signed documents (Docaposte)', 'ASSEMBLY', 'Selnotec.Workflow.Applications', 'Selnotec.Workflow.Applications.Docaposte.Docaposte', 'CheckAndDownload', 15, 'Y');
+-- The shared application of the processes' built-in web forms: the portal opens its action's form (FORM_URL) with FORM_DATA.
+INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, DESCRIPTION, ID_APP_TYPE, DISP_ORDER, ACTIVE) VALUES
+	(16, 'EFORMASPX', 'Built-in web form of the process', 'WEBAPP', 16, 'Y');
+INSERT INTO WFAPPLICATION_PARAM (ID_APPLICATION, NUM_PARAM, NAME, DESCRIPTION, DIRECTION, ID_DATATYPE, REQUIRED, `DEFAULT`) VALUES
+	(16, 1, 'FORM_URL', 'Address of the form', 'IN', 'TEXT', 'Y', 'Y'),
+	(16, 2, 'CURRENT_ACTION', 'Name of the current action', 'IN', 'TEXT', 'N', 'Y'),
+	(16, 3, 'CURRENT_REQUEST', 'Number of the current request', 'IN', 'TEXT', 'N', 'Y'),
+	(16, 4, 'FORM_DATA', 'Form data', 'INOUT', 'FILE', 'Y', 'Y'),
+	(16, 5, 'FORM_ARCHIVE', 'Form archive', 'OUT', 'FILE', 'N', 'N'),
+	(16, 6, 'FORM_DRAFT', 'Form saved as a draft', 'OUT', 'TEXT', 'N', 'N'),
+	(16, 7, 'FORM_FIELDS_REQUIRED', 'Required fields', 'IN', 'TEXT', 'N', 'N'),
+	(16, 8, 'FORM_FIELDS_READONLY', 'Read-only fields', 'IN', 'TEXT', 'N', 'N'),
+	(16, 9, 'FORM_FIELDS_HIDDEN', 'Hidden fields', 'IN', 'TEXT', 'N', 'N');
 
 -- Sign-in (Selnotec.Security.Http.AuthenticationModule, "WFG" mode): the administrator's password
 -- "Selnotec-admin1" in the form the user pages store it under ApplicationSecurityPasswordManagementMode

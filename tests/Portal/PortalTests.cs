@@ -119,8 +119,7 @@ namespace Selnotec.Tests.Portal {
 			var admin = new WorkflowUserIdentity(1, eform.Db);
 			var ids = new Hashtable { { "@ID_USER", eform.UserId }, { "@ID_PROCESS", eform.ProcessId } };
 			eform.Db.ExecuteNonQuery("UPDATE WFPARTICIPANT_MAPTO SET ID_USER=1 WHERE ID_USER=@ID_USER", ids);
-			eform.Db.ExecuteNonQuery("INSERT INTO WFAPPLICATION (ID_APPLICATION, NAME, ID_APP_TYPE, ACTIVE) SELECT MAX(ID_APPLICATION) + 1, 'EFORMASPX', 'WEBAPP', 'Y' FROM WFAPPLICATION", ids);
-			eform.Db.ExecuteNonQuery("UPDATE WFACTIVITY SET ID_ACTIVITY_TYPE='APPLICATION', ID_APPLICATION=(SELECT MAX(ID_APPLICATION) FROM WFAPPLICATION) WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=1", ids);
+			eform.Db.ExecuteNonQuery("UPDATE WFACTIVITY SET ID_ACTIVITY_TYPE='APPLICATION', ID_APPLICATION=(SELECT ID_APPLICATION FROM WFAPPLICATION WHERE NAME='EFORMASPX') WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=1", ids);
 			eform.Param(EngineTestProcess.Submit, "AMOUNT", "OUT", eform.AmountId);
 			eform.Param(EngineTestProcess.Submit, "FORM_DATA", "INOUT", eform.Data("FORM_DATA", "FILE"));
 			int requestId = engine.CreateRequest(eform.ProcessId, admin, admin);
