@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -48,7 +50,8 @@ namespace Selnotec.Tests.Applications {
 			new Thread(Respond) { IsBackground = true }.Start();
 			string configPath = Path.Combine(process.SitePath, "web.config");
 			File.WriteAllText(configPath, File.ReadAllText(configPath).Replace("<appSettings>", "<appSettings>"
-				+ "<add key=\"SendMessageApiUrl\" value=\"" + responderUrl + "sms\" /><add key=\"SendMessageProvider\" value=\"TWILIO\" />"));
+				+ "<add key=\"SendMessageApiUrl\" value=\"" + responderUrl + "sms\" /><add key=\"SendMessageProvider\" value=\"TWILIO\" />"
+				+ "<add key=\"DocuSignClientId\" value=\"client-1\" /><add key=\"DocuSignUserGuid\" value=\"user-1\" /><add key=\"DocuSignAuthServer\" value=\"\" /><add key=\"DocuSignHostServer\" value=\"\" />"));
 		}
 
 		[OneTimeTearDown]
@@ -206,6 +209,31 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(RunError("EXECSQL", P("QUERY", "SELECT 1")), Does.Contain("ArgumentException: Missing parameter 'CONNECTION_NAME'"));
 			Assert.That(RunError("SENDMESSAGE", P("TO", "1")), Does.Contain("ArgumentException: Parameter BODY is missing."));
 			Assert.That(RunError("DOCUSIGNSEND", P("SIGNER_NAME1", "Ada")), Does.Contain("ArgumentException: Missing parameter 'FILE1'"));
+			// A key given in the context, with no key file on disk, takes DocuSign on to its token request, which no server answers.
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string authServer = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Assert.That(RunError("DOCUSIGNSEND", P("FILE1", WriteFile("contract.txt", "Sign here")), P("SIGNER_NAME1", "Ada"), P("SIGNER_EMAIL1", "ada@example.test"),
+				P("DOCUSIGN_RSA_KEY", RsaPrivateKeyPem()), P("DOCUSIGN_AUTH_SERVER", authServer), P("DOCUSIGN_HOST_SERVER", "http://" + authServer)), Does.Contain("Error while requesting server"));
+		}
+
+		/// <summary>A new 2048-bit RSA key in PKCS#1 PEM, as DocuSign's key files hold it.</summary>
+		private static string RsaPrivateKeyPem() {
+			RSAParameters key = new RSACryptoServiceProvider(2048).ExportParameters(true);
+			var body = new List<byte>();
+			foreach (byte[] value in new[] { new byte[] { 0 }, key.Modulus, key.Exponent, key.D, key.P, key.Q, key.DP, key.DQ, key.InverseQ }) {
+				byte[] integer = value[0] >= 0x80 ? new byte[] { 0 }.Concat(value).ToArray() : value;
+				body.Add(2);
+				body.AddRange(DerLength(integer.Length));
+				body.AddRange(integer);
+			}
+			byte[] der = new byte[] { 0x30 }.Concat(DerLength(body.Count)).Concat(body).ToArray();
+			return "-----BEGIN RSA PRIVATE KEY-----\n" + Convert.ToBase64String(der, Base64FormattingOptions.InsertLineBreaks) + "\n-----END RSA PRIVATE KEY-----\n";
+		}
+
+		private static byte[] DerLength(int length) {
+			return length < 0x80 ? new[] { (byte)length } : length < 0x100 ? new byte[] { 0x81, (byte)length } : new byte[] { 0x82, (byte)(length >> 8), (byte)length };
 		}
 	}
 }

@@ -120,7 +120,7 @@ namespace Selnotec.Workflow.Applications.DocuSign
 
         private string HostServer => ContextHelper.GetParameterValue(contextDalviVio, HostServerParam, config.AppSettings.Settings[HostServerAppSettingsName].Value);
 
-        private string RsaKey => ContextHelper.GetParameterValue(contextDalviVio, RsaKeyParam, File.ReadAllText(rsaDefaultPath));
+        private string RsaKey => ContextHelper.GetParameterValue<string>(contextDalviVio, RsaKeyParam, null) ?? File.ReadAllText(rsaDefaultPath);
 
         private void UpdateToken()
         {
