@@ -104,7 +104,7 @@ namespace Selnotec.Tests.WebServices {
 			foreach (string directory in Directory.GetDirectories(web, "*", SearchOption.AllDirectories))
 				Directory.CreateDirectory(site + directory.Substring(web.Length));
 			foreach (string file in Directory.GetFiles(web, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".pdb") && !f.EndsWith(".log")))
-				File.Copy(file, site + file.Substring(web.Length));
+				File.Copy(file, site + file.Substring(web.Length), true);
 			File.Copy(typeof(SiteHost).Assembly.Location, Path.Combine(site, "bin", Path.GetFileName(typeof(SiteHost).Assembly.Location)));
 			string config = File.ReadAllText(Path.Combine(web, "web.config"));
 			config = Regex.Replace(config, "connectionString=\"[^\"]*\"", "connectionString=\"" + TestDatabase.ConnectionString + "\"");

@@ -25,7 +25,7 @@ namespace Selnotec.Tests.WebUI {
 				foreach (string file in Directory.GetFiles(Path.Combine(web, folder), "*", SearchOption.AllDirectories)) {
 					string copy = PhysicalPath + file.Substring(web.Length);
 					Directory.CreateDirectory(Path.GetDirectoryName(copy));
-					File.Copy(file, copy);
+					File.Copy(file, copy, true);
 				}
 			foreach (string page in new[] { "chartrender.aspx", "ChartRender.aspx" })
 				File.Copy(Path.Combine(web, page), Path.Combine(PhysicalPath, page));
