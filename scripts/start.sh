@@ -9,7 +9,7 @@ start_db
 load_db
 # The site's configuration names the private database on the configured port.
 sed -i "s#connectionString=\"Data Source=[^\"]*\"#connectionString=\"$(connection_string)\"#" "$ROOT/web/web.config"
-sed -i -E "s#<add key=\"(ApplicationUrl|ApplicationHostUrl)\" value=\"[^\"]*\"#<add key=\"\1\" value=\"http://127.0.0.1:$WEB_PORT\"#" "$ROOT/web/web.config"
+sed -i "s#<add key=\"ApplicationUrl\" value=\"[^\"]*\"#<add key=\"ApplicationUrl\" value=\"http://127.0.0.1:$WEB_PORT\"#" "$ROOT/web/web.config"
 
 # Directory synchronization service (029), run from web/bin under mono-service.
 sed -i "s#<add key=\"WebConfigPath\" value=\"[^\"]*\"#<add key=\"WebConfigPath\" value=\"$ROOT/web/web.config\"#" "$ROOT/web/bin/Selnotec.Directories.Win.Services.SynchronizationService.exe.config"

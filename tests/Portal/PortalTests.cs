@@ -43,7 +43,7 @@ namespace Selnotec.Tests.Portal {
 			site = new WebSite(config => config
 					.Replace("<add key=\"ApplicationSmtpDeliveryMethod\" value=\"SmtpServer\" />", "<add key=\"ApplicationSmtpDeliveryMethod\" value=\"PickupDirectory\" />")
 					.Replace("<add key=\"ApplicationSmtpPickupDirectory\" value=\"\" />", "<add key=\"ApplicationSmtpPickupDirectory\" value=\"" + pickup + "\" />"),
-				typeof(PageController), typeof(ForgotPasswordController));
+				typeof(PageController), typeof(ForgotPasswordController), typeof(PortalBehindTheLicence));
 		}
 
 		[OneTimeTearDown]
@@ -138,6 +138,30 @@ namespace Selnotec.Tests.Portal {
 			Assert.That(new ContextParameters(engine.GetRequestContext(requestId).GetXml())["AMOUNT"].Value, Is.EqualTo(42.5));
 			Assert.That(engine.GetAction(requestId, "REVIEW")["ID_STATE"], Is.EqualTo("open"));
 			Directory.Delete(eform.SitePath, true);
+		}
+
+		[Test]
+		public void NotificationLinkOpensTheActionInThePortalsMainFrame() {
+			// The engine with the site's settings, mailing into a folder of its own.
+			var settings = new Settings(Path.Combine(site.PhysicalPath, "web.config")) { EngineNotificationEnabled = true, ApplicationSmtpPickupDirectory = Path.Combine(pickup, "notifications") };
+			Directory.CreateDirectory(settings.ApplicationSmtpPickupDirectory);
+			var siteEngine = new WorkflowsManager(settings);
+			int requestId = siteEngine.CreateRequest(process.ProcessId, requester, requester);
+			int submitId = Action(requestId, "SUBMIT");
+			siteEngine.StartAction(requestId, submitId, requester);
+			siteEngine.CompleteAction(requestId, submitId, requester);
+			int reviewId = Action(requestId, "REVIEW");
+
+			string mail = File.ReadAllText(Directory.GetFiles(settings.ApplicationSmtpPickupDirectory, "*.eml").Single());
+			string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
+			string link = body.Split('\n').Single(line => line.StartsWith("http") && line.Contains("ID_ACTIVITY_INST="));
+			StringAssert.StartsWith("http://127.0.0.1:8080/show.aspx?QUERY=CONTEXT&NO_REDIR=Y&ID_PROCESS_INST=" + requestId + "&ID_ACTIVITY_INST=" + reviewId + "&REQUEST_QUERY=", link);
+
+			WebSite.Response response = site.Get("PortalBehindTheLicence.aspx", link.Substring(link.IndexOf('?') + 1));
+
+			StringAssert.Contains("<frameset rows=\"68,*,20\"", response.Text);
+			StringAssert.IsMatch("<frame src=\"[^\"]*ID_ACTIVITY_INST=" + reviewId + "[^\"]*\" [^>]* name=\"WFGEN_MAIN\">", response.Text);
+			AssertLicencePage(response);
 		}
 
 		[Test]
@@ -246,6 +270,14 @@ namespace Selnotec.Tests.Portal {
 			StringAssert.Contains("To: \"Forgetful User\" <forgetful" + userId + "@example.test>", mail);
 			string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
 			StringAssert.Contains("/forgotpassword.aspx?QUERY=RESET&TOKEN=" + token, body);
+		}
+	}
+
+	/// <summary>The portal page with what it writes sent before the licence page clears the response, so a test sees the page behind it.</summary>
+	public class PortalBehindTheLicence : PageController {
+		protected override void Render(System.Web.UI.HtmlTextWriter writer) {
+			Response.Flush();
+			base.Render(writer);
 		}
 	}
 }
