@@ -77,6 +77,7 @@ namespace Selnotec.Tests.WebUI {
 		public sealed class Response {
 			public int Status;
 			public string ContentType;
+			public string Location;
 			public byte[] Body;
 			public string Text => Encoding.UTF8.GetString(Body);
 		}
@@ -90,7 +91,7 @@ namespace Selnotec.Tests.WebUI {
 				// On a thread of its own, as under the web server: Response.End aborts the thread that runs the page.
 				new Thread(() => HttpRuntime.ProcessRequest(request)).Start();
 				request.Done.WaitOne(TimeSpan.FromMinutes(2));
-				return new Response { Status = request.Status, ContentType = request.ContentType, Body = request.Output.ToArray() };
+				return new Response { Status = request.Status, ContentType = request.ContentType, Location = request.Location, Body = request.Output.ToArray() };
 			}
 		}
 
@@ -100,7 +101,7 @@ namespace Selnotec.Tests.WebUI {
 			public readonly MemoryStream Output = new MemoryStream();
 			public readonly ManualResetEvent Done = new ManualResetEvent(false);
 			public int Status;
-			public string ContentType;
+			public string ContentType, Location;
 
 			public Request(string page, string query, string form, string user, string cookie, string type) : base(page, query, TextWriter.Null) {
 				this.cookie = cookie;
@@ -134,6 +135,7 @@ namespace Selnotec.Tests.WebUI {
 
 			public override void SendKnownResponseHeader(int index, string value) {
 				if (index == HeaderContentType) ContentType = value;
+				if (index == HeaderLocation) Location = value;
 			}
 
 			public override void SendUnknownResponseHeader(string name, string value) {

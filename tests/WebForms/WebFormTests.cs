@@ -1,0 +1,124 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Xml;
+using DalviVio.My.Data;
+using NUnit.Framework;
+using Selnotec.My.Data;
+using Selnotec.Tests.Engine;
+using Selnotec.Tests.WebUI;
+using Selnotec.Workflow.Engine;
+using Selnotec.Workflow.Processes.Design;
+using Selnotec.Workflow.Security;
+using Selnotec.Workflow.Web.UI.Portal;
+
+namespace Selnotec.Tests.WebForms {
+	/// <summary>
+	/// A process's built-in web form, made by the form designer (ProcessFormManager) into a copy of the site: the
+	/// portal's post opens it for the SUBMIT action (application EFORMASPX), its submit writes the action's data and
+	/// sends the browser back to the portal, which completes the action.
+	/// </summary>
+	[TestFixture]
+	public class WebFormTests {
+		private const string Html = "<html><head><title>Expense</title></head><body><form id=\"form1\"><div class=\"Sections\">"
+			+ "<div id=\"SUBMIT\" class=\"Section\"><div class=\"SectionHeader\"><span class=\"SectionHeaderTitle\">Request</span></div>"
+			+ "<input type=\"text\" id=\"AMOUNT\" fielddatatype=\"Numeric\" /><textarea id=\"COMMENT\"></textarea>"
+			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /></div></div>"
+			+ "<input type=\"button\" id=\"saveAsDraftButton\" value=\"Save\" /><input type=\"submit\" id=\"submitButton\" value=\"Submit\" /></form></body></html>";
+		private EngineTestProcess process;
+		private WorkflowsManager engine;
+		private WorkflowUserIdentity admin;
+		private WebSite site;
+		private string formUrl;
+
+		[OneTimeSetUp]
+		public void Start() {
+			process = new EngineTestProcess();
+			process.Load();
+			admin = new WorkflowUserIdentity(1, process.Db);
+			var ids = new Hashtable { { "@ID_USER", process.UserId }, { "@ID_PROCESS", process.ProcessId } };
+			process.Db.ExecuteNonQuery("UPDATE WFPARTICIPANT_MAPTO SET ID_USER=1 WHERE ID_USER=@ID_USER", ids);
+			process.Db.ExecuteNonQuery("UPDATE WFACTIVITY SET ID_ACTIVITY_TYPE='APPLICATION', ID_APPLICATION=(SELECT ID_APPLICATION FROM WFAPPLICATION WHERE NAME='EFORMASPX') WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=1", ids);
+			process.Param(EngineTestProcess.Submit, "AMOUNT", "OUT", process.AmountId);
+			foreach (var data in new[] { ("COMMENT", "INOUT", "TEXT"), ("RECEIPT", "OUT", "FILE"), ("FORM_DATA", "INOUT", "FILE"), ("FORM_DRAFT", "OUT", "TEXT") })
+				process.Param(EngineTestProcess.Submit, data.Item1, data.Item2, process.Data(data.Item1, data.Item3));
+			engine = new WorkflowsManager(process.Settings);
+			site = new WebSite(config => config, typeof(PageController));
+			new ProcessFormManager(process.ProcessId, process.Db, null) { Html = Html }.CreateApplication(site.PhysicalPath + "/wfapps/webforms");
+			formUrl = "wfapps/webforms/ENGINE_TEST_" + process.ProcessId + "/V1/Default.aspx";
+		}
+
+		[OneTimeTearDown]
+		public void Stop() {
+			site.Delete();
+			Directory.Delete(process.SitePath, true);
+		}
+
+		/// <summary>
+		/// Starts a request's SUBMIT, writes its work folder as the portal's ShowForm does (the IN values as Table1 columns)
+		/// and returns the fields the portal posts to the form.
+		/// </summary>
+		private Dictionary<string, string> Open(out int requestId, out int actionId, string table1) {
+			requestId = engine.CreateRequest(process.ProcessId, admin, admin);
+			actionId = DataAccess.GetInt32FieldValue(engine.GetAction(requestId, "SUBMIT"), "ID_ACTIVITY_INST");
+			engine.StartAction(requestId, actionId, admin);
+			string folder = EFormAspxHelper.EFormPath(null, requestId, actionId, site.PhysicalPath + "/App_Data\\Files\\EFormAspx", true);
+			new ContextParameters(engine.GetActionContext(requestId, actionId, admin).GetXml()).Save(folder + "\\context.xml");
+			File.WriteAllText(folder + "\\session.xml", "<Session><Path>" + folder + "</Path><ReplyTo /><Lang>en-US</Lang><EncType /><ParamsXPath>NewDataSet/Table1</ParamsXPath>"
+				+ "<FilterProcessId>-1</FilterProcessId><IdUserDelegator>-1</IdUserDelegator><BackUrlSubmit /><BackTargetSubmit /></Session>");
+			foreach (string file in new[] { "dataIN.xml", "dataOUT.xml" })
+				File.WriteAllText(folder + "\\" + file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><NewDataSet><Table1><CURRENT_ACTION>SUBMIT</CURRENT_ACTION>" + table1 + "</Table1></NewDataSet>");
+			return new Dictionary<string, string> {
+				{ "WFGEN_INSTANCE_PATH", folder + "\\dataOUT.xml" }, { "WFGEN_STORAGE_PATH", folder }, { "WFGEN_LANG", "en-US" }, { "WFGEN_USER_TZ", "+00:00" },
+				{ "WFGEN_USER_TZ_INFO", "" }, { "WFGEN_PARAMS_XPATH", "NewDataSet/Table1" },
+				{ "WFGEN_REPLY_TO", "/PageController.aspx?QUERY=EFORMASPX_DO_FORM&FOLDER_PATH=" + HttpUtility.UrlEncode(folder) + "&WFGEN_ID_PROCESS_INST=" + requestId + "&WFGEN_ID_ACTIVITY_INST=" + actionId + "&ID_USER_DELEGATOR=-1" }
+			};
+		}
+
+		/// <summary>The form's post-back: its hidden fields, the values and the button.</summary>
+		private WebSite.Response PostBack(WebSite.Response form, string button, IDictionary<string, string> values, (string, string, string)? file = null) {
+			var fields = Regex.Matches(form.Text, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"").Cast<Match>()
+				.ToDictionary(m => m.Groups[1].Value, m => HttpUtility.HtmlDecode(m.Groups[2].Value));
+			foreach (var value in values)
+				fields[value.Key] = value.Value;
+			fields[button] = "x";
+			return site.Post(formUrl, fields, null, file);
+		}
+
+		private static XmlNode Table1(IDictionary<string, string> fields) {
+			var data = new XmlDocument();
+			data.Load(fields["WFGEN_INSTANCE_PATH"].Replace('\\', '/'));
+			return data.SelectSingleNode("NewDataSet/Table1");
+		}
+
+		[Test]
+		public void SubmittedFormCompletesTheActionWithItsValuesAndFile() {
+			var fields = Open(out int requestId, out int actionId, "<COMMENT>Taxi</COMMENT><FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>");
+
+			WebSite.Response form = site.Post(formUrl, fields);
+			Assert.That(form.Status, Is.EqualTo(200), form.Text);
+			StringAssert.Contains("Taxi</textarea>", form.Text);
+
+			WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "AMOUNT", "1,234.5" }, { "COMMENT", "Taxi and train" } }, ("RECEIPT$File", "receipt.txt", "paid"));
+			Assert.That(submitted.Status, Is.EqualTo(302), submitted.Text);
+			StringAssert.EndsWith(fields["WFGEN_REPLY_TO"], submitted.Location);
+			Assert.That(Table1(fields)["AMOUNT"].InnerText, Is.EqualTo("1234.5"));
+			Assert.That(File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/receipt.txt"), Is.EqualTo("paid"));
+			StringAssert.Contains("Taxi and train", File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/form_archive.htm"));
+
+			string reply = submitted.Location.Substring(submitted.Location.IndexOf("PageController.aspx", StringComparison.Ordinal));
+			site.Get("PageController.aspx", reply.Substring(reply.IndexOf('?') + 1));
+
+			Assert.That(engine.GetAction(requestId, actionId)["ID_STATE"], Is.EqualTo("closed"));
+			var data = new ContextParameters(engine.GetRequestContext(requestId).GetXml());
+			Assert.That(data["AMOUNT"].Value, Is.EqualTo(1234.5));
+			Assert.That(data["COMMENT"].Value, Is.EqualTo("Taxi and train"));
+			Assert.That(data["FORM_DRAFT"].Value, Is.EqualTo("N"));
+			Assert.That(((ContextFileReference)data["RECEIPT"].Value).Name, Is.EqualTo("receipt.txt"));
+		}
+	}
+}
