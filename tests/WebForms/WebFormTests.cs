@@ -27,6 +27,7 @@ namespace Selnotec.Tests.WebForms {
 		private const string Html = "<html><head><title>Expense</title></head><body><form id=\"form1\"><div class=\"Sections\">"
 			+ "<div id=\"SUBMIT\" class=\"Section\"><div class=\"SectionHeader\"><span class=\"SectionHeaderTitle\">Request</span></div>"
 			+ "<input type=\"text\" id=\"AMOUNT\" fielddatatype=\"Numeric\" /><textarea id=\"COMMENT\"></textarea>"
+			+ "<input type=\"text\" id=\"REASON\" requiredcondition=\"AMOUNT.Text == &quot;100&quot;\" />"
 			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /></div></div>"
 			+ "<input type=\"button\" id=\"saveAsDraftButton\" value=\"Save\" /><input type=\"submit\" id=\"submitButton\" value=\"Submit\" /></form></body></html>";
 		private EngineTestProcess process;
@@ -101,7 +102,7 @@ namespace Selnotec.Tests.WebForms {
 
 			WebSite.Response form = site.Post(formUrl, fields);
 			Assert.That(form.Status, Is.EqualTo(200), form.Text);
-			StringAssert.Contains("Taxi</textarea>", form.Text);
+			StringAssert.Contains("\nTaxi</textarea>", form.Text);
 
 			WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "AMOUNT", "1,234.5" }, { "COMMENT", "Taxi and train" } }, ("RECEIPT$File", "receipt.txt", "paid"));
 			Assert.That(submitted.Status, Is.EqualTo(302), submitted.Text);
@@ -119,6 +120,50 @@ namespace Selnotec.Tests.WebForms {
 			Assert.That(data["COMMENT"].Value, Is.EqualTo("Taxi and train"));
 			Assert.That(data["FORM_DRAFT"].Value, Is.EqualTo("N"));
 			Assert.That(((ContextFileReference)data["RECEIPT"].Value).Name, Is.EqualTo("receipt.txt"));
+		}
+
+		[TestCase("", "5", "The required fields are empty.")]
+		[TestCase("Taxi", "five", "The number is not valid.")]
+		public void InvalidFormStaysOpenWithItsMessage(string comment, string amount, string message) {
+			var fields = Open(out _, out _, "<FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>");
+
+			WebSite.Response response = PostBack(site.Post(formUrl, fields), "submitButton", new Dictionary<string, string> { { "AMOUNT", amount }, { "COMMENT", comment } });
+
+			Assert.That(response.Status, Is.EqualTo(200));
+			StringAssert.Contains("alert('" + message + "');", response.Text);
+			Assert.That(Table1(fields)["AMOUNT"], Is.Null);
+		}
+
+		[Test]
+		public void FieldRequiredByItsConditionIsRequiredFromTheNextPost() {
+			var fields = Open(out _, out _, "");
+			var values = new Dictionary<string, string> { { "AMOUNT", "100" }, { "COMMENT", "Taxi" } };
+
+			// The amount's change posts the form back; the condition then holds.
+			WebSite.Response changed = PostBack(site.Post(formUrl, fields), "__EVENTTARGET", values);
+			StringAssert.Contains("id=\"REASON\" style=\"border-color:Red;\"", changed.Text);
+			StringAssert.Contains("The required fields are empty.", PostBack(changed, "submitButton", values).Text);
+		}
+
+		[Test]
+		public void ReadOnlySectionKeepsItsValues() {
+			var fields = Open(out _, out _, "<COMMENT>Taxi</COMMENT><FORM_FIELDS_READONLY>SUBMIT</FORM_FIELDS_READONLY>");
+
+			WebSite.Response form = site.Post(formUrl, fields);
+			StringAssert.Contains("readonly=\"ReadOnly\" name=\"COMMENT\"", form.Text);
+			Assert.That(PostBack(form, "submitButton", new Dictionary<string, string> { { "COMMENT", "Changed" } }).Status, Is.EqualTo(302));
+
+			Assert.That(Table1(fields)["COMMENT"].InnerText, Is.EqualTo("Taxi"));
+		}
+
+		[Test]
+		public void DraftIsSubmittedWithoutItsRequiredFields() {
+			var fields = Open(out _, out _, "<FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>");
+
+			WebSite.Response response = PostBack(site.Post(formUrl, fields), "saveAsDraftButton", new Dictionary<string, string> { { "COMMENT", "" } });
+
+			Assert.That(response.Status, Is.EqualTo(302));
+			Assert.That(Table1(fields)["FORM_DRAFT"].InnerText, Is.EqualTo("Y"));
 		}
 	}
 }

@@ -31,6 +31,7 @@ namespace DalviVio.My.Web.UI.WebForms
         private const string ValidationGroupName = "WFGENPage";
         private const string FormArchiveFileName = "form_archive.htm";
         private const string DefaultParamsXPath = "NewDataSet/Table1";
+        private const string ReadOnlyKeyPrefix = "WFGEN_READONLY_";
         private static readonly string[] WorkflowFieldNames = { "WFGEN_INSTANCE_PATH", "WFGEN_REPLY_TO", "WFGEN_STORAGE_PATH", "WFGEN_LANG", "WFGEN_USER_TZ", "WFGEN_USER_TZ_INFO", "WFGEN_PARAMS_XPATH" };
 
         private readonly Dictionary<string, string> workflowFields = new Dictionary<string, string>();
@@ -150,10 +151,13 @@ namespace DalviVio.My.Web.UI.WebForms
 
         /// <summary>
         /// On the first load, fills each field from the column of the same name and binds each grid
-        /// view to the table of the same name.
+        /// view to the table of the same name. On a post-back, read-only text boxes get back their
+        /// value (Mono's text box takes the posted one even when read-only).
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            foreach (var box in Fields(this).OfType<TextBox>().Where(b => IsPostBack && b.ReadOnly && ViewState[ReadOnlyKeyPrefix + b.UniqueID] != null))
+                box.Text = (string)ViewState[ReadOnlyKeyPrefix + box.UniqueID];
             var table = FormData.Tables["Table1"];
             foreach (Control field in Fields(this))
             {
@@ -182,7 +186,7 @@ namespace DalviVio.My.Web.UI.WebForms
         /// <summary>
         /// After the form's own conditions, applies the action's FORM_FIELDS_READONLY,
         /// FORM_FIELDS_REQUIRED and FORM_FIELDS_HIDDEN: comma lists of control ids, where a section
-        /// stands for its fields.
+        /// stands for the fields in it.
         /// </summary>
         protected override void OnPreRenderComplete(EventArgs e)
         {
@@ -197,6 +201,16 @@ namespace DalviVio.My.Web.UI.WebForms
             foreach (string id in FieldIds("FORM_FIELDS_HIDDEN"))
                 if (FindControl(id) != null)
                     FindControl(id).Visible = false;
+            foreach (var box in Fields(this).OfType<TextBox>().Where(b => b.ReadOnly))
+                ViewState[ReadOnlyKeyPrefix + box.UniqueID] = box.Text;
+        }
+
+        /// <summary>
+        /// Writes no indentation: Mono's multi-line text box would take it into its value.
+        /// </summary>
+        protected override HtmlTextWriter CreateHtmlTextWriter(TextWriter writer)
+        {
+            return new HtmlTextWriter(writer, string.Empty);
         }
 
         /// <summary>
@@ -214,7 +228,7 @@ namespace DalviVio.My.Web.UI.WebForms
             values["FORM_DRAFT"] = FORM_DRAFT.Text;
             ChangeFormArchiveLayout();
             var archive = new StringWriter();
-            base.Render(new HtmlTextWriter(archive));
+            base.Render(CreateHtmlTextWriter(archive));
             File.WriteAllText(Path.Combine(StoragePath, FormArchiveFileName), archive.ToString(), Encoding.UTF8);
             values["FORM_ARCHIVE"] = FormArchiveFileName;
 
@@ -450,9 +464,14 @@ namespace DalviVio.My.Web.UI.WebForms
             return list.StartsWith("<") && list.EndsWith(">") ? new string[0] : list.Split(',').Select(id => id.Trim()).Where(id => id.Length > 0);
         }
 
+        /// <summary>
+        /// A pattern of the ids of a FORM_FIELDS_* list, a section (panel) giving the fields and
+        /// grids in it.
+        /// </summary>
         private string FieldsPattern(string listName)
         {
-            return string.Join("|", FieldIds(listName).Select(id => Regex.Escape(id) + (FindControl(id) is Panel ? "_.*" : string.Empty)));
+            var ids = FieldIds(listName).SelectMany(id => FindControl(id) is Panel section ? Fields(section).Concat(All(section).OfType<GridView>()).Select(c => c.ClientID) : new[] { id });
+            return string.Join("|", ids.Select(Regex.Escape));
         }
 
         #endregion
