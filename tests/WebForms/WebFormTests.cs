@@ -9,6 +9,7 @@ using System.Xml;
 using DalviVio.My.Data;
 using NUnit.Framework;
 using Selnotec.My.Data;
+using Selnotec.My.Security;
 using Selnotec.Tests.Engine;
 using Selnotec.Tests.WebUI;
 using Selnotec.Workflow.Engine;
@@ -81,18 +82,18 @@ namespace Selnotec.Tests.WebForms {
 		}
 
 		/// <summary>The form's post-back: its hidden fields, the values and the button.</summary>
-		private WebSite.Response PostBack(WebSite.Response form, string button, IDictionary<string, string> values, (string, string, string)? file = null) {
+		private WebSite.Response PostBack(WebSite.Response form, string button, IDictionary<string, string> values, (string, string, string)? file = null, WebSite on = null) {
 			var fields = Regex.Matches(form.Text, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"").Cast<Match>()
 				.ToDictionary(m => m.Groups[1].Value, m => HttpUtility.HtmlDecode(m.Groups[2].Value));
 			foreach (var value in values)
 				fields[value.Key] = value.Value;
 			fields[button] = "x";
-			return site.Post(formUrl, fields, null, file);
+			return (on ?? site).Post(formUrl, fields, null, file);
 		}
 
-		private static XmlNode Table1(IDictionary<string, string> fields) {
+		private static XmlNode Table1(string dataPath) {
 			var data = new XmlDocument();
-			data.Load(fields["WFGEN_INSTANCE_PATH"].Replace('\\', '/'));
+			data.Load(dataPath.Replace('\\', '/'));
 			return data.SelectSingleNode("NewDataSet/Table1");
 		}
 
@@ -107,7 +108,7 @@ namespace Selnotec.Tests.WebForms {
 			WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "AMOUNT", "1,234.5" }, { "COMMENT", "Taxi and train" } }, ("RECEIPT$File", "receipt.txt", "paid"));
 			Assert.That(submitted.Status, Is.EqualTo(302), submitted.Text);
 			StringAssert.EndsWith(fields["WFGEN_REPLY_TO"], submitted.Location);
-			Assert.That(Table1(fields)["AMOUNT"].InnerText, Is.EqualTo("1234.5"));
+			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["AMOUNT"].InnerText, Is.EqualTo("1234.5"));
 			Assert.That(File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/receipt.txt"), Is.EqualTo("paid"));
 			StringAssert.Contains("Taxi and train", File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/form_archive.htm"));
 
@@ -131,7 +132,7 @@ namespace Selnotec.Tests.WebForms {
 
 			Assert.That(response.Status, Is.EqualTo(200));
 			StringAssert.Contains("alert('" + message + "');", response.Text);
-			Assert.That(Table1(fields)["AMOUNT"], Is.Null);
+			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["AMOUNT"], Is.Null);
 		}
 
 		[Test]
@@ -153,7 +154,7 @@ namespace Selnotec.Tests.WebForms {
 			StringAssert.Contains("readonly=\"ReadOnly\" name=\"COMMENT\"", form.Text);
 			Assert.That(PostBack(form, "submitButton", new Dictionary<string, string> { { "COMMENT", "Changed" } }).Status, Is.EqualTo(302));
 
-			Assert.That(Table1(fields)["COMMENT"].InnerText, Is.EqualTo("Taxi"));
+			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["COMMENT"].InnerText, Is.EqualTo("Taxi"));
 		}
 
 		[Test]
@@ -163,7 +164,34 @@ namespace Selnotec.Tests.WebForms {
 			WebSite.Response response = PostBack(site.Post(formUrl, fields), "saveAsDraftButton", new Dictionary<string, string> { { "COMMENT", "" } });
 
 			Assert.That(response.Status, Is.EqualTo(302));
-			Assert.That(Table1(fields)["FORM_DRAFT"].InnerText, Is.EqualTo("Y"));
+			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["FORM_DRAFT"].InnerText, Is.EqualTo("Y"));
+		}
+
+		[Test]
+		public void SecureModeFieldsAreDecodedWithTheApplicationKey() {
+			var secure = new WebSite(config => config.Replace("\"ApplicationSecurityEnableWebAppsSecureMode\" value=\"N\"", "\"ApplicationSecurityEnableWebAppsSecureMode\" value=\"Y\"")
+				.Replace("\"ApplicationSecurityEncryptionKey\" value=\"\"", "\"ApplicationSecurityEncryptionKey\" value=\"form-key\""));
+			try {
+				new ProcessFormManager(process.ProcessId, process.Db, null) { Html = Html }.CreateApplication(secure.PhysicalPath + "/wfapps/webforms");
+				// The portal's secure fields: the work folder relative to the data folder, and the reply address, encoded.
+				string folder = EFormAspxHelper.EFormPath(null, 1, 1, secure.PhysicalPath + "/App_Data\\Files\\EFormAspx", true, true);
+				File.WriteAllText(folder + "\\dataOUT.xml", "<NewDataSet><Table1><CURRENT_ACTION>SUBMIT</CURRENT_ACTION><COMMENT>Taxi</COMMENT></Table1></NewDataSet>");
+				string formName = folder.Substring(folder.IndexOf("\\Files\\", StringComparison.Ordinal)).Replace("\\", "/");
+				var fields = new Dictionary<string, string> {
+					{ "WFGEN_INSTANCE_PATH", CryptographyHelper.Encode(formName + "/dataOUT.xml", "form-key") }, { "WFGEN_STORAGE_PATH", CryptographyHelper.Encode(formName, "form-key") },
+					{ "WFGEN_REPLY_TO", CryptographyHelper.Encode("/PageController.aspx?QUERY=EFORMASPX_DO_FORM", "form-key") }, { "WFGEN_LANG", "en-US" }
+				};
+
+				WebSite.Response form = secure.Post(formUrl, fields);
+				StringAssert.Contains("\nTaxi</textarea>", form.Text);
+				WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "COMMENT", "Train" } }, null, secure);
+
+				StringAssert.EndsWith("/PageController.aspx?QUERY=EFORMASPX_DO_FORM", submitted.Location);
+				Assert.That(Table1(folder + "/dataOUT.xml")["COMMENT"].InnerText, Is.EqualTo("Train"));
+			}
+			finally {
+				secure.Delete();
+			}
 		}
 	}
 }
