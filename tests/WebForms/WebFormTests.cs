@@ -29,7 +29,8 @@ namespace Selnotec.Tests.WebForms {
 			+ "<div id=\"SUBMIT\" class=\"Section\"><div class=\"SectionHeader\"><span class=\"SectionHeaderTitle\">Request</span></div>"
 			+ "<input type=\"text\" id=\"AMOUNT\" fielddatatype=\"Numeric\" /><textarea id=\"COMMENT\"></textarea>"
 			+ "<input type=\"text\" id=\"REASON\" requiredcondition=\"AMOUNT.Text == &quot;100&quot;\" />"
-			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /></div></div>"
+			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /><select id=\"CITY\" globallistname=\"FORM_CITIES\" datavaluefield=\"Code\" datatextfield=\"Name\" "
+			+ "sortfield=\"Name\" sortascending=\"false\" filterfield=\"Code\" filtercomparisonoperator=\"StartsWith\" filterdefaultvalue1=\"P\"></select></div></div>"
 			+ "<input type=\"button\" id=\"saveAsDraftButton\" value=\"Save\" /><input type=\"submit\" id=\"submitButton\" value=\"Submit\" /></form></body></html>";
 		private EngineTestProcess process;
 		private WorkflowsManager engine;
@@ -48,6 +49,13 @@ namespace Selnotec.Tests.WebForms {
 			process.Param(EngineTestProcess.Submit, "AMOUNT", "OUT", process.AmountId);
 			foreach (var data in new[] { ("COMMENT", "INOUT", "TEXT"), ("RECEIPT", "OUT", "FILE"), ("FORM_DATA", "INOUT", "FILE"), ("FORM_DRAFT", "OUT", "TEXT") })
 				process.Param(EngineTestProcess.Submit, data.Item1, data.Item2, process.Data(data.Item1, data.Item3));
+			// The administration's global list of cities (code, name) the form's list shows.
+			process.Db.ExecuteNonQuery("DELETE FROM WFLIST_ITEMS WHERE ID_LIST IN (SELECT ID_LIST FROM WFLIST WHERE NAME='FORM_CITIES')", new Hashtable());
+			process.Db.ExecuteNonQuery("DELETE FROM WFLIST WHERE NAME='FORM_CITIES'", new Hashtable());
+			process.Db.ExecuteNonQuery("INSERT INTO WFLIST (ID_LIST, NAME, FIELD1_NAME, FIELD1_TYPE, FIELD2_NAME, FIELD2_TYPE, NB_ITEMS) SELECT COALESCE(MAX(ID_LIST), 0) + 1, 'FORM_CITIES', 'Code', 'TEXT', 'Name', 'TEXT', 3 FROM WFLIST", new Hashtable());
+			foreach (var city in new[] { (1, "LY", "Lyon"), (2, "PA", "Paris"), (3, "PO", "Poitiers") })
+				process.Db.ExecuteNonQuery("INSERT INTO WFLIST_ITEMS (ID_LIST, DISP_ORDER, LANGUAGE, FIELD1_TEXT, FIELD2_TEXT) SELECT ID_LIST, @P0, 'en', @P1, @P2 FROM WFLIST WHERE NAME='FORM_CITIES'",
+					new Hashtable { { "@P0", city.Item1 }, { "@P1", city.Item2 }, { "@P2", city.Item3 } });
 			engine = new WorkflowsManager(process.Settings);
 			site = new WebSite(config => config, typeof(PageController));
 			new ProcessFormManager(process.ProcessId, process.Db, null) { Html = Html }.CreateApplication(site.PhysicalPath + "/wfapps/webforms");
@@ -192,6 +200,14 @@ namespace Selnotec.Tests.WebForms {
 			finally {
 				secure.Delete();
 			}
+		}
+
+		[Test]
+		public void GlobalListShowsItsFilteredItemsSortedWithTheActionsValueSelected() {
+			WebSite.Response form = site.Post(formUrl, Open(out _, out _, "<CITY>PA</CITY>"));
+
+			Assert.That(form.Text, Does.Match("<option value=\"PO\">Poitiers</option>\\s*<option selected=\"selected\" value=\"PA\">Paris</option>"));
+			StringAssert.DoesNotContain("Lyon", form.Text);
 		}
 	}
 }

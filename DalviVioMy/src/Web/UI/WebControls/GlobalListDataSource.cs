@@ -22,6 +22,8 @@ namespace DalviVio.My.Web.UI.WebControls
     /// The lists are read through the design part's ListsManager, loaded from the site's bin at run
     /// time as that part depends on this assembly.
     /// </summary>
+    [ParseChildren(true)]
+    [PersistChildren(false)]
     public class GlobalListDataSource : DataSourceControl
     {
         private const string ListsManagerTypeName = "Selnotec.Workflow.Processes.Design.ListsManager, Selnotec.Workflow.Processes.Design";
