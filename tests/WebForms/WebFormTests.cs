@@ -28,6 +28,7 @@ namespace Selnotec.Tests.WebForms {
 		private const string Html = "<html><head><title>Expense</title></head><body><form id=\"form1\"><div class=\"Sections\">"
 			+ "<div id=\"SUBMIT\" class=\"Section\"><div class=\"SectionHeader\"><span class=\"SectionHeaderTitle\">Request</span></div>"
 			+ "<input type=\"text\" id=\"AMOUNT\" fielddatatype=\"Numeric\" /><textarea id=\"COMMENT\"></textarea>"
+			+ "<span id=\"REQUESTER\" connectionname=\"MainDbSource\" selectcommand=\"SELECT USERNAME FROM USERS WHERE ID_USER=1\"></span>"
 			+ "<input type=\"text\" id=\"REASON\" requiredcondition=\"AMOUNT.Text == &quot;100&quot;\" />"
 			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /><select id=\"CITY\" globallistname=\"FORM_CITIES\" datavaluefield=\"Code\" datatextfield=\"Name\" "
 			+ "sortfield=\"Name\" sortascending=\"false\" filterfield=\"Code\" filtercomparisonoperator=\"StartsWith\" filterdefaultvalue1=\"P\"></select></div></div>"
@@ -112,6 +113,7 @@ namespace Selnotec.Tests.WebForms {
 			WebSite.Response form = site.Post(formUrl, fields);
 			Assert.That(form.Status, Is.EqualTo(200), form.Text);
 			StringAssert.Contains("\nTaxi</textarea>", form.Text);
+			StringAssert.Contains("<span id=\"REQUESTER\">admin</span>", form.Text);
 
 			WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "AMOUNT", "1,234.5" }, { "COMMENT", "Taxi and train" } }, ("RECEIPT$File", "receipt.txt", "paid"));
 			Assert.That(submitted.Status, Is.EqualTo(302), submitted.Text);

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml;
@@ -258,7 +259,7 @@ namespace DalviVio.My.Web.UI.WebForms
             {
                 Validate(ValidationGroupName);
                 var messages = new List<string>();
-                foreach (Control field in Fields(this).Where(f => f.Visible && !(f is Label)))
+                foreach (Control field in Fields(this).Where(f => f.Visible && ((WebControl)f).Enabled && !(f is Label)))
                 {
                     string value = ControlValue(field);
                     if (value.Length == 0 ? FieldsHelper.IsRequired(field) : !IsValidValue(field, value))
@@ -270,7 +271,9 @@ namespace DalviVio.My.Web.UI.WebForms
                     Form.Controls.Add(new CustomValidator { ErrorMessage = message, IsValid = false, Display = ValidatorDisplay.None, ValidationGroup = ValidationGroupName });
                 if (!IsValid || messages.Count > 0)
                 {
-                    ClientScript.RegisterStartupScript(GetType(), "WFGENValidation", "alert('" + string.Join("\\n", Validators.Cast<IValidator>().Where(v => !v.IsValid).Select(v => v.ErrorMessage.Replace("\\", "\\\\").Replace("'", "\\'")).Distinct()) + "');", true);
+                    // The form's summary shows no message after a server-side check: the page does.
+                    string summary = string.Join("\n", Validators.Cast<IValidator>().Where(v => !v.IsValid).Select(v => v.ErrorMessage).Distinct());
+                    ClientScript.RegisterStartupScript(GetType(), "WFGENValidation", "alert('" + HttpUtility.JavaScriptStringEncode(summary) + "');", true);
                     return;
                 }
             }
