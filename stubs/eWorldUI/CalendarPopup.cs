@@ -47,7 +47,6 @@ namespace eWorld.UI
 		{
 			string hidden = ClientID + "_hidden";
 			writer.Write("<input type=\"hidden\" id=\"" + hidden + "\" name=\"" + hidden + "\" value=\"" + HttpUtility.HtmlAttributeEncode(PickedDate) + "\" />");
-			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
 			writer.AddAttribute(HtmlTextWriterAttribute.Src, ResolveClientUrl(ImageUrl));
 			writer.AddAttribute(HtmlTextWriterAttribute.Alt, string.Empty);
 			if (IsEnabled)
