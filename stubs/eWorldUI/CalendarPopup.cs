@@ -39,14 +39,14 @@ namespace eWorld.UI
 		}
 
 		/// <summary>
-		/// The picked date as last posted, in the hidden input.
+		/// Name of the hidden input: the unique id with "_" for "$" (as the forms' grid rows name it), and "_hidden".
 		/// </summary>
-		private string PickedDate => Page?.Request.Form[ClientID + "_hidden"] ?? string.Empty;
+		private string HiddenName => UniqueID.Replace('$', '_') + "_hidden";
 
 		protected override void Render(HtmlTextWriter writer)
 		{
 			string hidden = ClientID + "_hidden";
-			writer.Write("<input type=\"hidden\" id=\"" + hidden + "\" name=\"" + hidden + "\" value=\"" + HttpUtility.HtmlAttributeEncode(PickedDate) + "\" />");
+			writer.Write("<input type=\"hidden\" id=\"" + hidden + "\" name=\"" + HiddenName + "\" value=\"" + HttpUtility.HtmlAttributeEncode(Page?.Request.Form[HiddenName] ?? string.Empty) + "\" />");
 			writer.AddAttribute(HtmlTextWriterAttribute.Src, ResolveClientUrl(ImageUrl));
 			writer.AddAttribute(HtmlTextWriterAttribute.Alt, string.Empty);
 			if (IsEnabled)
