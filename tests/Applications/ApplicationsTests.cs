@@ -40,10 +40,7 @@ namespace Selnotec.Tests.Applications {
 			process.Load();
 			user = new WorkflowUserIdentity(process.UserId, process.Db);
 			manager = new WorkflowsManager(process.Settings);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			responderUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
+			responderUrl = "http://127.0.0.1:" + FreePort() + "/";
 			listener = new HttpListener();
 			listener.Prefixes.Add(responderUrl);
 			listener.Start();
@@ -59,6 +56,15 @@ namespace Selnotec.Tests.Applications {
 			listener.Close();
 			process.Db.ExecuteNonQuery("DELETE FROM WFCATEGORY WHERE ID_CATEGORY >= 9100 AND ID_CATEGORY < 9200", new Hashtable());
 			Directory.Delete(process.SitePath, true);
+		}
+
+		/// <summary>A local port that nothing listens on.</summary>
+		private static int FreePort() {
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		private void Respond() {
@@ -210,10 +216,7 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(RunError("SENDMESSAGE", P("TO", "1")), Does.Contain("ArgumentException: Parameter BODY is missing."));
 			Assert.That(RunError("DOCUSIGNSEND", P("SIGNER_NAME1", "Ada")), Does.Contain("ArgumentException: Missing parameter 'FILE1'"));
 			// A key given in the context, with no key file on disk, takes DocuSign on to its token request, which no server answers.
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string authServer = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			string authServer = "127.0.0.1:" + FreePort();
 			Assert.That(RunError("DOCUSIGNSEND", P("FILE1", WriteFile("contract.txt", "Sign here")), P("SIGNER_NAME1", "Ada"), P("SIGNER_EMAIL1", "ada@example.test"),
 				P("DOCUSIGN_RSA_KEY", RsaPrivateKeyPem()), P("DOCUSIGN_AUTH_SERVER", authServer), P("DOCUSIGN_HOST_SERVER", "http://" + authServer)), Does.Contain("Error while requesting server"));
 		}

@@ -52,13 +52,19 @@ namespace Selnotec.Tests.Portal {
 			Directory.Delete(process.SitePath, true);
 		}
 
-		/// <summary>A request whose SUBMIT is done: its REVIEW waits for the administrator.</summary>
-		private int Submitted() {
-			int requestId = engine.CreateRequest(process.ProcessId, requester, requester);
+		/// <summary>A request whose SUBMIT is done (by the given engine, else the test's): its REVIEW waits for the administrator.</summary>
+		private int Submitted(WorkflowsManager by = null) {
+			by = by ?? engine;
+			int requestId = by.CreateRequest(process.ProcessId, requester, requester);
 			int actionId = Action(requestId, "SUBMIT");
-			engine.StartAction(requestId, actionId, requester);
-			engine.CompleteAction(requestId, actionId, requester);
+			by.StartAction(requestId, actionId, requester);
+			by.CompleteAction(requestId, actionId, requester);
 			return requestId;
+		}
+
+		/// <summary>The decoded body of a mail of a pickup folder.</summary>
+		private static string MailBody(string mail) {
+			return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
 		}
 
 		private int Action(int requestId, string name) {
@@ -145,15 +151,10 @@ namespace Selnotec.Tests.Portal {
 			// The engine with the site's settings, mailing into a folder of its own.
 			var settings = new Settings(Path.Combine(site.PhysicalPath, "web.config")) { EngineNotificationEnabled = true, ApplicationSmtpPickupDirectory = Path.Combine(pickup, "notifications") };
 			Directory.CreateDirectory(settings.ApplicationSmtpPickupDirectory);
-			var siteEngine = new WorkflowsManager(settings);
-			int requestId = siteEngine.CreateRequest(process.ProcessId, requester, requester);
-			int submitId = Action(requestId, "SUBMIT");
-			siteEngine.StartAction(requestId, submitId, requester);
-			siteEngine.CompleteAction(requestId, submitId, requester);
+			int requestId = Submitted(new WorkflowsManager(settings));
 			int reviewId = Action(requestId, "REVIEW");
 
-			string mail = File.ReadAllText(Directory.GetFiles(settings.ApplicationSmtpPickupDirectory, "*.eml").Single());
-			string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
+			string body = MailBody(File.ReadAllText(Directory.GetFiles(settings.ApplicationSmtpPickupDirectory, "*.eml").Single()));
 			string link = body.Split('\n').Single(line => line.StartsWith("http") && line.Contains("ID_ACTIVITY_INST="));
 			StringAssert.StartsWith("http://127.0.0.1:8080/show.aspx?QUERY=CONTEXT&NO_REDIR=Y&ID_PROCESS_INST=" + requestId + "&ID_ACTIVITY_INST=" + reviewId + "&REQUEST_QUERY=", link);
 
@@ -268,8 +269,7 @@ namespace Selnotec.Tests.Portal {
 			Assert.That(token, Is.Not.Empty);
 			string mail = File.ReadAllText(Directory.GetFiles(pickup, "*.eml").Single());
 			StringAssert.Contains("To: \"Forgetful User\" <forgetful" + userId + "@example.test>", mail);
-			string body = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n", StringComparison.Ordinal))));
-			StringAssert.Contains("/forgotpassword.aspx?QUERY=RESET&TOKEN=" + token, body);
+			StringAssert.Contains("/forgotpassword.aspx?QUERY=RESET&TOKEN=" + token, MailBody(mail));
 		}
 	}
 
