@@ -25,13 +25,16 @@ namespace Selnotec.Tests.WebForms {
 	/// </summary>
 	[TestFixture]
 	public class WebFormTests {
+		private const string Items = "<ITEMS><ITEMS_NAME>apple</ITEMS_NAME><ITEMS_QTY>2</ITEMS_QTY></ITEMS><ITEMS><ITEMS_NAME>pear</ITEMS_NAME><ITEMS_QTY>5</ITEMS_QTY></ITEMS>";
 		private const string Html = "<html><head><title>Expense</title></head><body><form id=\"form1\"><div class=\"Sections\">"
 			+ "<div id=\"SUBMIT\" class=\"Section\"><div class=\"SectionHeader\"><span class=\"SectionHeaderTitle\">Request</span></div>"
 			+ "<input type=\"text\" id=\"AMOUNT\" fielddatatype=\"Numeric\" /><textarea id=\"COMMENT\"></textarea>"
 			+ "<span id=\"REQUESTER\" connectionname=\"MainDbSource\" selectcommand=\"SELECT USERNAME FROM USERS WHERE ID_USER=1\"></span>"
 			+ "<input type=\"text\" id=\"REASON\" requiredcondition=\"AMOUNT.Text == &quot;100&quot;\" />"
 			+ "<input type=\"file\" id=\"RECEIPT\" workflowfileupload=\"true\" /><select id=\"CITY\" globallistname=\"FORM_CITIES\" datavaluefield=\"Code\" datatextfield=\"Name\" "
-			+ "sortfield=\"Name\" sortascending=\"false\" filterfield=\"Code\" filtercomparisonoperator=\"StartsWith\" filterdefaultvalue1=\"P\"></select></div></div>"
+			+ "sortfield=\"Name\" sortascending=\"false\" filterfield=\"Code\" filtercomparisonoperator=\"StartsWith\" filterdefaultvalue1=\"P\"></select>"
+			+ "<table class=\"FieldValueInputGridview\" id=\"ITEMS\"><thead><tr><th>Name</th><th>Quantity</th></tr></thead><tbody><tr><td><input type=\"text\" id=\"ITEMS_NAME\" /></td>"
+			+ "<td><input type=\"text\" id=\"ITEMS_QTY\" fielddatatype=\"Numeric\" /></td></tr></tbody></table></div></div>"
 			+ "<input type=\"button\" id=\"saveAsDraftButton\" value=\"Save\" /><input type=\"submit\" id=\"submitButton\" value=\"Submit\" /></form></body></html>";
 		private EngineTestProcess process;
 		private WorkflowsManager engine;
@@ -71,9 +74,9 @@ namespace Selnotec.Tests.WebForms {
 
 		/// <summary>
 		/// Starts a request's SUBMIT, writes its work folder as the portal's ShowForm does (the IN values as Table1 columns)
-		/// and returns the fields the portal posts to the form.
+		/// and the rows of the form's grid, and returns the fields the portal posts to the form.
 		/// </summary>
-		private Dictionary<string, string> Open(out int requestId, out int actionId, string table1) {
+		private Dictionary<string, string> Open(out int requestId, out int actionId, string table1, string rows = "") {
 			requestId = engine.CreateRequest(process.ProcessId, admin, admin);
 			actionId = DataAccess.GetInt32FieldValue(engine.GetAction(requestId, "SUBMIT"), "ID_ACTIVITY_INST");
 			engine.StartAction(requestId, actionId, admin);
@@ -82,7 +85,7 @@ namespace Selnotec.Tests.WebForms {
 			File.WriteAllText(folder + "\\session.xml", "<Session><Path>" + folder + "</Path><ReplyTo /><Lang>en-US</Lang><EncType /><ParamsXPath>NewDataSet/Table1</ParamsXPath>"
 				+ "<FilterProcessId>-1</FilterProcessId><IdUserDelegator>-1</IdUserDelegator><BackUrlSubmit /><BackTargetSubmit /></Session>");
 			foreach (string file in new[] { "dataIN.xml", "dataOUT.xml" })
-				File.WriteAllText(folder + "\\" + file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><NewDataSet><Table1><CURRENT_ACTION>SUBMIT</CURRENT_ACTION>" + table1 + "</Table1></NewDataSet>");
+				File.WriteAllText(folder + "\\" + file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><NewDataSet><Table1><CURRENT_ACTION>SUBMIT</CURRENT_ACTION>" + table1 + "</Table1>" + rows + "</NewDataSet>");
 			return new Dictionary<string, string> {
 				{ "WFGEN_INSTANCE_PATH", folder + "\\dataOUT.xml" }, { "WFGEN_STORAGE_PATH", folder }, { "WFGEN_LANG", "en-US" }, { "WFGEN_USER_TZ", "+00:00" },
 				{ "WFGEN_USER_TZ_INFO", "" }, { "WFGEN_PARAMS_XPATH", "NewDataSet/Table1" },
@@ -96,8 +99,19 @@ namespace Selnotec.Tests.WebForms {
 				.ToDictionary(m => m.Groups[1].Value, m => HttpUtility.HtmlDecode(m.Groups[2].Value));
 			foreach (var value in values)
 				fields[value.Key] = value.Value;
-			fields[button] = "x";
+			if (button != null)
+				fields[button] = "x";
 			return (on ?? site).Post(formUrl, fields, null, file);
+		}
+
+		/// <summary>A button of the ITEMS grid (Edit$0, Update$0, Delete$1...), with the values of the fields of its edit row.</summary>
+		private WebSite.Response GridCommand(WebSite.Response form, string command, params (string, string)[] cells) {
+			var values = new Dictionary<string, string> { { "__EVENTTARGET", "ITEMS" }, { "__EVENTARGUMENT", command } };
+			foreach (var cell in cells)
+				values[Regex.Match(form.Text, "name=\"([^\"]*\\$" + cell.Item1 + ")\"").Groups[1].Value] = cell.Item2;
+			WebSite.Response response = PostBack(form, null, values);
+			Assert.That(response.Status, Is.EqualTo(200), response.Text);
+			return response;
 		}
 
 		private static XmlNode Table1(string dataPath) {
@@ -108,17 +122,25 @@ namespace Selnotec.Tests.WebForms {
 
 		[Test]
 		public void SubmittedFormCompletesTheActionWithItsValuesAndFile() {
-			var fields = Open(out int requestId, out int actionId, "<COMMENT>Taxi</COMMENT><FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>");
+			var fields = Open(out int requestId, out int actionId, "<COMMENT>Taxi</COMMENT><FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>", Items);
 
 			WebSite.Response form = site.Post(formUrl, fields);
 			Assert.That(form.Status, Is.EqualTo(200), form.Text);
 			StringAssert.Contains("\nTaxi</textarea>", form.Text);
 			StringAssert.Contains("<span id=\"REQUESTER\">admin</span>", form.Text);
+			// The grid's first row is edited and updated, its second deleted.
+			WebSite.Response edited = GridCommand(form, "Edit$0");
+			StringAssert.Contains("value=\"apple\"", edited.Text);
+			form = GridCommand(GridCommand(edited, "Update$0", ("ITEMS_NAME", "plum"), ("ITEMS_QTY", "2")), "Delete$1");
+			StringAssert.Contains(">plum</span>", form.Text);
+			StringAssert.DoesNotContain("pear", form.Text);
 
 			WebSite.Response submitted = PostBack(form, "submitButton", new Dictionary<string, string> { { "AMOUNT", "1,234.5" }, { "COMMENT", "Taxi and train" } }, ("RECEIPT$File", "receipt.txt", "paid"));
 			Assert.That(submitted.Status, Is.EqualTo(302), submitted.Text);
 			StringAssert.EndsWith(fields["WFGEN_REPLY_TO"], submitted.Location);
 			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["AMOUNT"].InnerText, Is.EqualTo("1234.5"));
+			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"]).ParentNode.SelectNodes("ITEMS").Cast<XmlNode>().Select(r => r.InnerXml),
+				Is.EqualTo(new[] { "<ITEMS_NAME>plum</ITEMS_NAME><ITEMS_QTY>2</ITEMS_QTY>" }));
 			Assert.That(File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/receipt.txt"), Is.EqualTo("paid"));
 			StringAssert.Contains("Taxi and train", File.ReadAllText(fields["WFGEN_STORAGE_PATH"] + "/form_archive.htm"));
 
@@ -133,16 +155,27 @@ namespace Selnotec.Tests.WebForms {
 			Assert.That(((ContextFileReference)data["RECEIPT"].Value).Name, Is.EqualTo("receipt.txt"));
 		}
 
-		[TestCase("", "5", "The required fields are empty.")]
-		[TestCase("Taxi", "five", "The number is not valid.")]
-		public void InvalidFormStaysOpenWithItsMessage(string comment, string amount, string message) {
-			var fields = Open(out _, out _, "<FORM_FIELDS_REQUIRED>COMMENT</FORM_FIELDS_REQUIRED>");
+		[TestCase("", "5", "", "The required fields are empty.")]
+		[TestCase("Taxi", "five", "", "The number is not valid.")]
+		[TestCase("Taxi", "5", "<ITEMS><ITEMS_NAME /><ITEMS_QTY>1</ITEMS_QTY></ITEMS>", "The required columns in the grid views are empty.")]
+		public void InvalidFormStaysOpenWithItsMessage(string comment, string amount, string rows, string message) {
+			var fields = Open(out _, out _, "<FORM_FIELDS_REQUIRED>COMMENT,ITEMS_NAME</FORM_FIELDS_REQUIRED>", rows);
 
 			WebSite.Response response = PostBack(site.Post(formUrl, fields), "submitButton", new Dictionary<string, string> { { "AMOUNT", amount }, { "COMMENT", comment } });
 
 			Assert.That(response.Status, Is.EqualTo(200));
 			StringAssert.Contains("alert('" + message + "');", response.Text);
 			Assert.That(Table1(fields["WFGEN_INSTANCE_PATH"])["AMOUNT"], Is.Null);
+		}
+
+		[Test]
+		public void GridRowWithAnInvalidNumberStaysInEditModeWithTheGridsMessage() {
+			WebSite.Response edited = GridCommand(site.Post(formUrl, Open(out _, out _, "", Items)), "Edit$0");
+
+			WebSite.Response refused = GridCommand(edited, "Update$0", ("ITEMS_NAME", "plum"), ("ITEMS_QTY", "abc"));
+
+			StringAssert.Contains("alert('A number in the grid view is not valid.');", refused.Text);
+			StringAssert.Contains("value=\"abc\"", refused.Text);
 		}
 
 		[Test]

@@ -33,6 +33,7 @@ namespace DalviVio.My.Web.UI.WebForms
         private const string FormArchiveFileName = "form_archive.htm";
         private const string DefaultParamsXPath = "NewDataSet/Table1";
         private const string ReadOnlyKeyPrefix = "WFGEN_READONLY_";
+        private const string GridKeyPrefix = "WFGEN_GRID_";
         private static readonly string[] WorkflowFieldNames = { "WFGEN_INSTANCE_PATH", "WFGEN_REPLY_TO", "WFGEN_STORAGE_PATH", "WFGEN_LANG", "WFGEN_USER_TZ", "WFGEN_USER_TZ_INFO", "WFGEN_PARAMS_XPATH" };
 
         private readonly Dictionary<string, string> workflowFields = new Dictionary<string, string>();
@@ -152,8 +153,10 @@ namespace DalviVio.My.Web.UI.WebForms
 
         /// <summary>
         /// On the first load, fills each field from the column of the same name and binds each grid
-        /// view to the table of the same name. On a post-back, read-only text boxes get back their
-        /// value (Mono's text box takes the posted one even when read-only).
+        /// view to the table of the same name; on a post-back, the grid's table is the one kept in
+        /// the view state, as its Edit, Update, Cancel and Delete buttons left it. On a post-back,
+        /// read-only text boxes get back their value (Mono's text box takes the posted one even
+        /// when read-only).
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
@@ -167,12 +170,26 @@ namespace DalviVio.My.Web.UI.WebForms
                 else if (!IsPostBack)
                     SetValue(field, Convert.ToString(table.Rows[0][field.ID], CultureInfo.InvariantCulture));
             }
-            if (!IsPostBack)
-                foreach (var grid in All(this).OfType<GridView>().Where(g => g.ID != null && FormData.Tables.Contains(g.ID)))
+            foreach (var grid in DataGrids.ToList())
+            {
+                if (!IsPostBack)
+                    BindGrid(grid);
+                else if (ViewState[GridKeyPrefix + grid.ID] is string kept)
                 {
-                    grid.DataSource = FormData.Tables[grid.ID];
-                    grid.DataBind();
+                    var keptTable = new DataTable();
+                    keptTable.ReadXml(new StringReader(kept));
+                    FormData.Tables.Remove(grid.ID);
+                    FormData.Tables.Add(keptTable);
                 }
+                grid.RowEditing += (sender, args) => BindGrid(grid, args.NewEditIndex);
+                grid.RowCancelingEdit += (sender, args) => BindGrid(grid);
+                grid.RowDeleting += (sender, args) =>
+                {
+                    FormData.Tables[grid.ID].Rows.RemoveAt(args.RowIndex);
+                    BindGrid(grid);
+                };
+                grid.RowUpdating += (sender, args) => UpdateGridRow(grid, args);
+            }
             base.OnLoad(e);
         }
 
@@ -204,6 +221,12 @@ namespace DalviVio.My.Web.UI.WebForms
                     FindControl(id).Visible = false;
             foreach (var box in Fields(this).OfType<TextBox>().Where(b => b.ReadOnly))
                 ViewState[ReadOnlyKeyPrefix + box.UniqueID] = box.Text;
+            foreach (var grid in DataGrids)
+            {
+                var kept = new StringWriter();
+                FormData.Tables[grid.ID].WriteXml(kept, XmlWriteMode.WriteSchema);
+                ViewState[GridKeyPrefix + grid.ID] = kept.ToString();
+            }
         }
 
         /// <summary>
@@ -241,6 +264,17 @@ namespace DalviVio.My.Web.UI.WebForms
             XmlNode parameters = document.SelectSingleNode(paramsXPath) ?? document.DocumentElement;
             foreach (var value in values)
                 (parameters[value.Key] ?? parameters.AppendChild(document.CreateElement(value.Key))).InnerText = value.Value;
+            foreach (var grid in DataGrids)
+            {
+                foreach (XmlNode oldRow in document.DocumentElement.SelectNodes(grid.ID).Cast<XmlNode>().ToList())
+                    document.DocumentElement.RemoveChild(oldRow);
+                foreach (DataRow row in FormData.Tables[grid.ID].Rows)
+                {
+                    XmlNode element = document.DocumentElement.AppendChild(document.CreateElement(grid.ID));
+                    foreach (DataColumn column in row.Table.Columns.Cast<DataColumn>().Where(c => !row.IsNull(c)))
+                        element.AppendChild(document.CreateElement(column.ColumnName)).InnerText = Convert.ToString(row[column], CultureInfo.InvariantCulture);
+                }
+            }
             using (var stream = File.Create(path))
                 document.Save(stream);
             Response.Redirect(Decoded("WFGEN_REPLY_TO"), false);
@@ -250,8 +284,8 @@ namespace DalviVio.My.Web.UI.WebForms
 
         /// <summary>
         /// Submits the form to the workflow once rendered; unless saved as a draft, only when the
-        /// form is valid: its validators (group WFGENPage), its required fields and the values of
-        /// its typed fields. Otherwise the form stays open with the messages.
+        /// form is valid: its validators (group WFGENPage), its required fields and grid columns
+        /// and the values of its typed fields. Otherwise the form stays open with the messages.
         /// </summary>
         protected void SubmitToWorkflow(bool isDraft)
         {
@@ -267,18 +301,76 @@ namespace DalviVio.My.Web.UI.WebForms
                 }
                 if (All(this).OfType<GridView>().Any(g => g.Visible && g.Attributes["Required"] != null && g.Rows.Count == 0))
                     messages.Add(RequiredGridViewsErrorMessage);
+                var requiredIds = FieldIds("FORM_FIELDS_REQUIRED").ToList();
+                if (DataGrids.Any(g => g.Visible && g.Rows.Cast<GridViewRow>().Any(r => requiredIds.Any(id => r.FindControl(id)?.NamingContainer == r && GridValue(g, r.RowIndex, id).Length == 0))))
+                    messages.Add(RequiredColumnsInGridViewsErrorMessage);
                 foreach (string message in messages.Distinct())
                     Form.Controls.Add(new CustomValidator { ErrorMessage = message, IsValid = false, Display = ValidatorDisplay.None, ValidationGroup = ValidationGroupName });
                 if (!IsValid || messages.Count > 0)
                 {
                     // The form's summary shows no message after a server-side check: the page does.
-                    string summary = string.Join("\n", Validators.Cast<IValidator>().Where(v => !v.IsValid).Select(v => v.ErrorMessage).Distinct());
-                    ClientScript.RegisterStartupScript(GetType(), "WFGENValidation", "alert('" + HttpUtility.JavaScriptStringEncode(summary) + "');", true);
+                    Alert(string.Join("\n", Validators.Cast<IValidator>().Where(v => !v.IsValid).Select(v => v.ErrorMessage).Distinct()));
                     return;
                 }
             }
             submitted = true;
         }
+
+        private void Alert(string message)
+        {
+            ClientScript.RegisterStartupScript(GetType(), "WFGENValidation", "alert('" + HttpUtility.JavaScriptStringEncode(message) + "');", true);
+        }
+
+        #region Grid views
+
+        /// <summary>
+        /// The grid views bound to the table of the form data that has their id.
+        /// </summary>
+        private IEnumerable<GridView> DataGrids => All(this).OfType<GridView>().Where(g => g.ID != null && FormData.Tables.Contains(g.ID));
+
+        /// <summary>
+        /// Binds the grid to its table, with the row in edit mode (none by default).
+        /// </summary>
+        private void BindGrid(GridView grid, int editIndex = -1)
+        {
+            grid.EditIndex = editIndex;
+            grid.DataSource = FormData.Tables[grid.ID];
+            grid.DataBind();
+        }
+
+        private string GridValue(GridView grid, int rowIndex, string column)
+        {
+            var table = FormData.Tables[grid.ID];
+            return table.Columns.Contains(column) ? Convert.ToString(table.Rows[rowIndex][column], CultureInfo.InvariantCulture) : string.Empty;
+        }
+
+        /// <summary>
+        /// Writes the fields of the row in edit mode into its row of the table (each field into the
+        /// column of its id, as bound) and leaves edit mode; a typed field whose value is not valid
+        /// keeps the row in edit mode with the grid's message for the type.
+        /// </summary>
+        private void UpdateGridRow(GridView grid, GridViewUpdateEventArgs e)
+        {
+            var fields = Fields(grid.Rows[e.RowIndex]).Where(f => !(f is Label)).ToList();
+            string invalidType = fields.Where(f => ControlValue(f).Length > 0 && !IsValidValue(f, ControlValue(f))).Select(DataType).FirstOrDefault();
+            if (invalidType != null)
+            {
+                e.Cancel = true;
+                Alert(invalidType == "currency" ? InvalidCurrencyGridViewsErrorMessage : IsNumber(invalidType) ? InvalidNumberGridViewErrorMessage : InvalidDateGridViewErrorMessage);
+                return;
+            }
+            var row = FormData.Tables[grid.ID].Rows[e.RowIndex];
+            foreach (var field in fields)
+            {
+                if (!row.Table.Columns.Contains(field.ID))
+                    row.Table.Columns.Add(field.ID);
+                if (row.Table.Columns[field.ID].Expression.Length == 0)
+                    row[field.ID] = DataValue(field);
+            }
+            BindGrid(grid);
+        }
+
+        #endregion
 
         /// <summary>
         /// Makes the form an archive copy: text boxes read-only, other fields disabled, no validators.
