@@ -7,6 +7,15 @@ namespace Selnotec.Workflow.Web.UI.Portal
 {
     public class EFormAspxHelper
     {
+        /// <summary>
+        /// On Windows, a path starting with "/" is a virtual path of the site, mapped to disk;
+        /// elsewhere such a path is physical.
+        /// </summary>
+        internal static bool IsVirtualPath(string path)
+        {
+            return path.StartsWith("/") && Path.DirectorySeparatorChar == '\\';
+        }
+
         public static string EFormPath(HttpServerUtility server, int processInstId, int activityInstId, string filePath, bool isCreate)
         {
             return EFormPath(server, processInstId, activityInstId, filePath, isCreate, false);
@@ -14,10 +23,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
         public static string EFormPath(HttpServerUtility server, int processInstId, int activityInstId, string filePath, bool isCreate, bool isSecureMode)
         {
-            // On Windows, a path starting with "/" is treated as web-relative: '/' separators and
-            // MapPath before touching disk. Anything else (and, elsewhere, a path starting with "/",
-            // which is physical) is a file-system path joined with '\\'.
-            char sperator = filePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? '/' : '\\';
+            // A virtual path is joined with '/' separators and mapped before touching disk. Anything
+            // else is a file-system path joined with '\\'.
+            char sperator = IsVirtualPath(filePath) ? '/' : '\\';
             // The base folder is always created, even when isCreate is false; only the dated
             // subfolders depend on isCreate.
             BuildPath(server, filePath);
@@ -50,7 +58,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             {
                 return path;
             }
-            Directory.CreateDirectory(filePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? server.MapPath(path) : path);
+            Directory.CreateDirectory(IsVirtualPath(filePath) ? server.MapPath(path) : path);
             return path;
         }
 
@@ -62,7 +70,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
         {
             int iBeginIndex = 0;
             string sCurrentPath = null;
-            string realPath = (folderPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\') ? server.MapPath(folderPath) : folderPath;
+            string realPath = IsVirtualPath(folderPath) ? server.MapPath(folderPath) : folderPath;
             realPath = realPath.Replace('/', '\\');
             DirectoryInfo currentFolderInfo = new DirectoryInfo(realPath);
 

@@ -50,7 +50,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
             // On Windows, paths starting with "/" are virtual paths and are mapped to disk. Anything
             // else (and, elsewhere, a path starting with "/") is used as a physical path.
-            var localPath = eFormPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(eFormPath) : eFormPath;
+            var localPath = EFormAspxHelper.IsVirtualPath(eFormPath) ? pageController.MapPath(eFormPath) : eFormPath;
 
             var filesBasePath = pageController.EFormAspxApplicationFilesPath;
 
@@ -58,7 +58,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             // folder the request names is read from.
             if (!string.IsNullOrEmpty(filesBasePath))
             {
-                var localBasePath = filesBasePath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(filesBasePath) : filesBasePath;
+                var localBasePath = EFormAspxHelper.IsVirtualPath(filesBasePath) ? pageController.MapPath(filesBasePath) : filesBasePath;
 
                 if (!IsWithinFolder(localPath, localBasePath))
                 {
@@ -518,7 +518,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 }
 
                 //Convert file path 
-                string file2Delete = webPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(webPath) : webPath;
+                string file2Delete = EFormAspxHelper.IsVirtualPath(webPath) ? pageController.MapPath(webPath) : webPath;
 
                 var directory2Delete = new DirectoryInfo(file2Delete);
 
@@ -553,10 +553,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 return;
             }
             // Convert folder name into real path
-            string localPath = webPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\' ? pageController.MapPath(webPath) : webPath;
+            string localPath = EFormAspxHelper.IsVirtualPath(webPath) ? pageController.MapPath(webPath) : webPath;
 
             // convert path name into real path if necesary
-            if (!String.IsNullOrEmpty(formInPath) && formInPath.StartsWith("/") && Path.DirectorySeparatorChar == '\\')
+            if (!String.IsNullOrEmpty(formInPath) && EFormAspxHelper.IsVirtualPath(formInPath))
             {
                 formInPath = pageController.MapPath(formInPath);
             }
