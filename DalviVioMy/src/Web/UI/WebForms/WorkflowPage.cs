@@ -153,10 +153,9 @@ namespace DalviVio.My.Web.UI.WebForms
 
         /// <summary>
         /// On the first load, fills each field from the column of the same name and binds each grid
-        /// view to the table of the same name; on a post-back, the grid's table is the one kept in
-        /// the view state, as its Edit, Update, Cancel and Delete buttons left it. On a post-back,
-        /// read-only text boxes get back their value (Mono's text box takes the posted one even
-        /// when read-only).
+        /// view to the table of the same name. On a post-back, read-only text boxes get back their
+        /// value (Mono's text box takes the posted one even when read-only), and each grid's table
+        /// is the one kept in the view state, as its Edit, Update, Cancel and Delete buttons left it.
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
