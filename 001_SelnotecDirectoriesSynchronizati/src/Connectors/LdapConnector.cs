@@ -289,7 +289,9 @@ public class LdapConnector
                                             }
                                         } while (!bFinishIteration);
                                     }
-                                    catch{
+                                    catch (Exception exception) {
+                                        if (!memberErrors.ContainsKey(entry.Name + ";member"))
+                                            memberErrors.Add(entry.Name + ";member", entry.Name + " : " + exception.Message);
                                     }
                                     finally{
                                         orgSearcher.Dispose();
@@ -298,7 +300,11 @@ public class LdapConnector
                             }
                         }
                     }
-                    catch { }
+                    catch (Exception exception)
+                    {
+                        if (!queryResultSet.ContainsKey(entry.Name + ";group"))
+                            queryResultSet.Add(entry.Name + ";group", entry.Name + " : " + exception.Message);
+                    }
                 }
             }
 
@@ -684,9 +690,9 @@ public class LdapConnector
             result += ";" + queryParts[i];
         }
         result += result.EndsWith(";") ? "" : ";";
-        // Five parts means the scope is already there: for example "<r>;f;a;s" splits into 4, so
-        // "subtree" is added.
-        result += queryParts.Length < 5 ? "subtree" : "";
+        // A non-empty fourth part means the scope is already there: for example "<r>;f;a" or
+        // "<r>;f;a;" gets "subtree" added.
+        result += queryParts.Length < 4 || queryParts[3].Length == 0 ? "subtree" : "";
         return result;
     }
 
