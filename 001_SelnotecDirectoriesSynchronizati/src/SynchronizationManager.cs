@@ -263,7 +263,15 @@ namespace Selnotec.Directories.Synchronization
 
 			//loading directory properties
 
-			this.LoadDirectoryProperties(filterCriteriaCollection);
+			try
+			{
+				this.LoadDirectoryProperties(filterCriteriaCollection);
+			}
+			catch
+			{
+				if (ownTransaction) this.myDirectoriesManager.InnerDataAccess.RollbackTransaction();
+				throw;
+			}
 
 			//beginning of synchronisation
 			this.WriteHtmlLog(this.GetLabel("SynchronizationDirectoryTitle"), " : " + HttpUtility.HtmlEncode(this.directoryName) + "<br>", true);
@@ -291,6 +299,7 @@ namespace Selnotec.Directories.Synchronization
 			}
 			catch (Exception e)
 			{
+				if (ownTransaction) this.myDirectoriesManager.InnerDataAccess.RollbackTransaction();
 				throw new Exception(e.Message);
 			}
 			try
@@ -309,6 +318,8 @@ namespace Selnotec.Directories.Synchronization
 			}
 			catch (Exception e)
 			{
+				this.logFile?.Close();
+				if (ownTransaction) this.myDirectoriesManager.InnerDataAccess.RollbackTransaction();
 				throw new Exception(e.Message);
 			}
 
