@@ -94,7 +94,7 @@ public class SynchronizationRowLog
     /// Field order must stay in step with the parsing constructor: date, message, color, error,
     /// warning. A tab inside Message shifts every later field when read back.
     /// </summary>
-    public string ToString()
+    public override string ToString()
     {
         var serializedRow = XsdDate + "\t" + Message + "\t" + Color + "\t" +
                             (Error ? "Y" : "N") + "\t" + (Warning ? "Y" : "N");
