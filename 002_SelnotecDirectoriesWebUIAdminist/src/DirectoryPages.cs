@@ -179,7 +179,7 @@ namespace Selnotec.Directories.Web.UI.Administration {
       DataSet directories = null;
       DirectoriesManager dManager = null;
       FilterCriteriaCollection filterCriteria = null;
-      BaseDirectoryDeletionRules deletionRules = null;
+      IDirectoryDeletionRules deletionRules = null;
 
       string csrfToken = pageController.GetDalviVioCsrfToken(true);
 
@@ -192,8 +192,7 @@ namespace Selnotec.Directories.Web.UI.Administration {
       moveDirection = pageController.GetHttpParameter(StringLookup.Get(90));
       message = pageController.GetHttpParameter(StringLookup.Get(91));
       dManager = new DirectoriesManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
-      deletionRules = new BaseDirectoryDeletionRules(dManager);
-      DirectoryDeletionRulesFactory.Create(dManager, pageController.DirectoryDeletionRulesAssemblyQualifiedName);
+      deletionRules = DirectoryDeletionRulesFactory.Create(dManager, pageController.DirectoryDeletionRulesAssemblyQualifiedName);
 
       filterCriteria = new FilterCriteriaCollection();
       if (!string.IsNullOrEmpty(searchPattern)) {
@@ -318,7 +317,9 @@ namespace Selnotec.Directories.Web.UI.Administration {
           directories = dManager.GetDirectories(0, 0, new string[] { StringLookup.Get(29), StringLookup.Get(26), StringLookup.Get(78), StringLookup.Get(22), StringLookup.Get(160), StringLookup.Get(163) }, orderByList, filterCriteria);
         } catch {
           pageController.WriteErrorMessage(pageController.GetLabel(StringLookup.Get(141)), pageController.GetLabel(StringLookup.Get(40)));
-          directories.Dispose();
+          if (directories != null) {
+            directories.Dispose();
+          }
           return;
         }
 
@@ -856,7 +857,9 @@ namespace Selnotec.Directories.Web.UI.Administration {
           directory = dManager.GetDirectory(directoryId, new string[] { StringLookup.Get(404), StringLookup.Get(163), StringLookup.Get(160) });
         } catch {
           pageController.WriteErrorMessage(pageController.GetLabel(StringLookup.Get(141)), pageController.GetLabel(StringLookup.Get(40)));
-          directory.Dispose();
+          if (directory != null) {
+            directory.Dispose();
+          }
           return;
         }
 
@@ -1194,7 +1197,7 @@ namespace Selnotec.Directories.Web.UI.Administration {
       pageController.Write(StringLookup.Get(57));
       pageController.Write(StringLookup.Get(654) + (connector != StringLookup.Get(475) || !directoryUpdate ? StringLookup.Get(476) : "") + StringLookup.Get(183));
       pageController.Write(StringLookup.Get(457) + pageController.GetLabel(StringLookup.Get(655)) + StringLookup.Get(64));
-      pageController.Write(StringLookup.Get(656) + directoryUuid + StringLookup.Get(83), false);
+      pageController.Write(StringLookup.Get(656) + pageController.Server.HtmlEncode(directoryUuid) + StringLookup.Get(83), false);
       pageController.Write(StringLookup.Get(657) + pageController.GetLabel(StringLookup.Get(658)) + StringLookup.Get(55), false);
       pageController.Write(StringLookup.Get(56));
       pageController.Write(StringLookup.Get(57));
