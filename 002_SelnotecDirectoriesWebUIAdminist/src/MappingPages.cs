@@ -226,9 +226,9 @@ namespace Selnotec.Directories.Web.UI.Administration
                 // instead. Other types keep ldapFields null and useSelect false, so they get text
                 // boxes.
                 ldapFields = (!String.IsNullOrEmpty(path) ? LdapConnector.GetLdapAttributes(path.EndsWith(StringLookup.eb(492)) ? path : path + StringLookup.eb(492)) : null);
-                // The select option is chosen when no attribute list came back, when it is empty,
-                // or when it lacks the eb(404) entry.
-                useSelect = (ldapFields == null || ldapFields.Count <= 0 || !ldapFields.Contains(StringLookup.eb(404)));
+                // The text box is used instead of the select when no attribute list came back,
+                // when it is empty, or when it holds the eb(404) entry.
+                useSelect = (ldapFields != null && ldapFields.Count > 0 && !ldapFields.Contains(StringLookup.eb(404)));
             }
             requiredFields = SynchronizationManager.GetRequiredUserFields(requiredFieldsKey);
 
@@ -426,7 +426,7 @@ namespace Selnotec.Directories.Web.UI.Administration
             if (authenticationType == StringLookup.eb(447))
             {
                 ldapFields = (!String.IsNullOrEmpty(forestRootDn) ? LdapConnector.GetLdapAttributes(forestRootDn.EndsWith(StringLookup.eb(492)) ? forestRootDn : forestRootDn + StringLookup.eb(492)) : null);
-                useSelect = (ldapFields == null || ldapFields.Count <= 0 || !ldapFields.Contains(StringLookup.eb(404)));
+                useSelect = (ldapFields != null && ldapFields.Count > 0 && !ldapFields.Contains(StringLookup.eb(404)));
             }
             requiredFields = SynchronizationManager.GetRequiredGroupFields(requiredFieldsKey);
 
