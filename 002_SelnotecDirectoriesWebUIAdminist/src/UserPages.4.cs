@@ -252,7 +252,7 @@ namespace Selnotec.Directories.Web.UI.Administration
                     bool userNameMatchesId;
                     try
                     {
-                        userNameMatchesId = manager.UserExists(pageController.Server.HtmlEncode(userName), id);
+                        userNameMatchesId = manager.UserExists(userName, id);
                     }
                     catch
                     {
