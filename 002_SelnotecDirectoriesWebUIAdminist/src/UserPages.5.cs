@@ -88,7 +88,7 @@ namespace Selnotec.Directories.Web.UI.Administration
             if (flag1)
             {
                 if (!criteriaCollection1.Contains("sEs"))
-                    criteriaCollection1.Add(new FilterCriteria("ad", (object)num1, ComparisonOperators.Equal));
+                    criteriaCollection1.Add(new FilterCriteria("sEs", (object)num1, ComparisonOperators.Equal));
                 dataSet = directoriesManager.GetUsers(0, 0, new string[4]
                 {
           "sEs",
