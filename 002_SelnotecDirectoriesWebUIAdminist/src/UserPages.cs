@@ -270,10 +270,10 @@ namespace Selnotec.Directories.Web.UI.Administration
 			keyedList.Add("memberOf", page.GetLabel("Web.Administration.Pages.MembershipField"));
 			keyedList.Sort(KeyedListSortOrder.Descending);
 			page.Write(StringLookup.eb(80), false);
-			page.BuildSelectOptions(keyedList, returnSort);
+			page.BuildSelectOptions(keyedList, filteredField);
 			page.Write("                            </select>\n", false);
 			// The filter text is HTML-encoded before going into the value attribute.
-			page.Write(string.Concat("                            <input class=\"TextBox\" type=\"text\" name=\"filteredValue\" size=\"24\"  maxlength=\"100\" value=\"", page.Server.HtmlEncode(filteredField), "\">\n"), false);
+			page.Write(string.Concat("                            <input class=\"TextBox\" type=\"text\" name=\"filteredValue\" size=\"24\"  maxlength=\"100\" value=\"", page.Server.HtmlEncode(page.GetHttpParameter("filteredValue")), "\">\n"), false);
 			page.Write(string.Concat(StringLookup.eb(84), page.GetLabel("Web.Administration.Pages.FilteredValue"), StringLookup.eb(1735)), false);
 			page.Write(StringLookup.eb(56));
 			page.Write(StringLookup.eb(57));
