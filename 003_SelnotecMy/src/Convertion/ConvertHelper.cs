@@ -132,9 +132,13 @@ namespace Selnotec.My.Convertion {
 					case "7":
 						days[j] = DayOfWeek.Saturday;
 						break;
+					default:
+						j--;
+						break;
 				}
 			}
 
+			Array.Resize(ref days, j);
 			return days;
 		}
 
