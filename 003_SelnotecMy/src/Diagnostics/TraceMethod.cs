@@ -230,8 +230,8 @@ namespace Selnotec.My.Diagnostics
                 $"\"dte\": \"{DateTime.UtcNow.ToString(Iso8601WithMsPattern)}\", " +
                 $"\"cid\": \"{classInstanceId}\", " +
                 $"\"mid\": \"{Id}\"," +
-                $" \"etm\": {eventTime.Milliseconds}," +
-                $" \"etc\": {classTime.Milliseconds}," +
+                $" \"etm\": {(long)eventTime.TotalMilliseconds}," +
+                $" \"etc\": {(long)classTime.TotalMilliseconds}," +
                 $" \"evt\": \"{eventType}\"," +
                 $" \"met\": \"{methodName}\"";
 
@@ -326,6 +326,7 @@ namespace Selnotec.My.Diagnostics
             {
                 // Both CRLF and lone CR or LF become the two characters \n, so every event stays
                 // on one line.
+                stringToTrace = stringToTrace.Replace("\\", "\\\\");
                 stringToTrace = Regex.Replace(stringToTrace, @"\r\n?|\n", @"\n");
                 return "\"" + stringToTrace.Replace("\"", "\\\"") + "\"";
             }
