@@ -328,10 +328,14 @@ namespace Selnotec.Web.Services
                         string uniqueFilepath = assemblyTempFilePath.Replace(".dll", "-" + i + ".dll");
                         if (!File.Exists(uniqueFilepath))
                         {
-                            // When the newest copy goes to a numbered name, later calls still
-                            // compare against the unnumbered file, so each call with a newer
-                            // source adds another copy.
+                            // When the newest copy goes to a numbered name, later calls reuse
+                            // that copy while the source is not newer than it.
                             File.Copy(proxyAssemblyUncFilePath, uniqueFilepath);
+                            assemblyTempFilePath = uniqueFilepath;
+                            generated = true;
+                        }
+                        else if (File.GetLastWriteTime(proxyAssemblyUncFilePath).CompareTo(File.GetLastWriteTime(uniqueFilepath)) <= 0)
+                        {
                             assemblyTempFilePath = uniqueFilepath;
                             generated = true;
                         }
