@@ -2391,7 +2391,7 @@ namespace Selnotec.Web.UI
 			// A present value is parsed with the thread culture set by SwitchUiCulture, so fr-FR
 			// expects a comma as decimal separator.
 			return Convert.ToDouble(GetHttpParameter(paramName,
-				Convert.ToString(defaultValue,CultureInfo.InvariantCulture)));
+				Convert.ToString(defaultValue,Thread.CurrentThread.CurrentCulture)));
 		}
 
 		/// <summary>
@@ -2976,7 +2976,10 @@ namespace Selnotec.Web.UI
 			{
 				// A missing culture, module or key throws KeyNotFoundException, which is turned
 				// into a cache miss.
-				value = Resources[culture][module][key];
+				lock (Resources)
+				{
+					value = Resources[culture][module][key];
+				}
 
 				return true;
 			}
@@ -2996,19 +2999,22 @@ namespace Selnotec.Web.UI
 		{
 			try
 			{
-				if (!Resources.ContainsKey(culture))
+				lock (Resources)
 				{
-					Resources.Add(culture, new Dictionary<string, Dictionary<string, string>>());
-				}
+					if (!Resources.ContainsKey(culture))
+					{
+						Resources.Add(culture, new Dictionary<string, Dictionary<string, string>>());
+					}
 
-				if (!Resources[culture].ContainsKey(module))
-				{
-					Resources[culture].Add(module, new Dictionary<string, string>());
-				}
+					if (!Resources[culture].ContainsKey(module))
+					{
+						Resources[culture].Add(module, new Dictionary<string, string>());
+					}
 
-				if (!Resources[culture][module].ContainsKey(key))
-				{
-					Resources[culture][module].Add(key, value);
+					if (!Resources[culture][module].ContainsKey(key))
+					{
+						Resources[culture][module].Add(key, value);
+					}
 				}
 
 				return true;
