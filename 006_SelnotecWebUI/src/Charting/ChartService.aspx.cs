@@ -120,10 +120,13 @@ namespace Selnotec.Web.UI.Charting
 				if (this.Chart.ColorModel.Skin.PEs.Count > 2 && this.PaintElementBound.Count > 0)
 				{
 					// This avoids giving two adjacent slices the same fill. When the candidate
-					// repeats the last fill name, the getter recurses once to take the next skin
-					// entry. With only two entries, the colors simply alternate.
+					// repeats the last fill name, the next skin entry is taken once instead.
+					// With only two entries, the colors simply alternate.
 					if (((PaintElement)this.PaintElementBound[this.PaintElementBound.Count - 1]).Fill.Name.Equals(output.Fill.Name, StringComparison.OrdinalIgnoreCase))
-						output = this.NextSkinPaintElement;
+					{
+						this.boundIndex = (this.boundIndex + 1) % this.Chart.ColorModel.Skin.PEs.Count;
+						output = this.Chart.ColorModel.Skin.PEs[this.boundIndex];
+					}
 				}
 				// The index wraps to 0 after the last skin entry, so colors cycle across any
 				// number of slices.
@@ -267,6 +270,7 @@ namespace Selnotec.Web.UI.Charting
 			if (Chart.ChartType != ChartAppearanceType.PieChart && Chart.ChartType != ChartAppearanceType.PieChart3D)
 				return;
 			this.Chart.PieChart.ColumnIndex = columnIndex;
+			this.Chart.PieChart3D.ColumnIndex = columnIndex;
 			if (this.Chart.ColorModel.ModelStyle == ColorModels.CustomSkin && this.AvoidColorCollision)
 				this.Chart.ChartDrawItem += chart_ChartDrawItem;
 			if (this.MaxSliceInPie > 0)
@@ -319,7 +323,7 @@ namespace Selnotec.Web.UI.Charting
 				appearance = Chart.PieChart3D;
 			if (appearance != null && appearance.ColumnIndex == -1)
 				return;
-			string colName = "[" + dataTable.Columns[this.Chart.PieChart.ColumnIndex].ColumnName + "]";
+			string colName = "[" + dataTable.Columns[(appearance ?? this.Chart.PieChart).ColumnIndex].ColumnName + "]";
 			// Sorting descending makes row index MaxSliceInPie the largest value that falls
 			// outside the allowed slices.
 			var view = new DataView(dataTable) { Sort = colName + " DESC" };
