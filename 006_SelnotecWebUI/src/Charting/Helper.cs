@@ -132,7 +132,7 @@ namespace Selnotec.Web.UI.Charting
                 xmlDocument.XmlResolver = null;
                 xmlDocument.Load( reader );
             }
-            catch (XmlException ) { }
+            catch (Exception ex) when (ex is XmlException || ex is System.IO.IOException || ex is UnauthorizedAccessException) { }
 
             return xmlDocument;
         }
@@ -283,9 +283,11 @@ namespace Selnotec.Web.UI.Charting
                 foreach (string s in behaviorProperties)
                 {
                     PropertyDescriptor property = properties[s];
-                    // Unknown behavior names add null entries here, unlike the appearance list,
-                    // which skips unknown names.
-                    behaviorList.Add(property);
+                    // Unknown behavior names are skipped, as in the appearance list.
+                    if (null != property)
+                    {
+                        behaviorList.Add(property);
+                    }
                 }
             }
 
@@ -737,11 +739,9 @@ namespace Selnotec.Web.UI.Charting
                             // node xml tag.
                             //
                             string fullname = childNode.Name;
-                            // This default is replaced whenever the node name is non-empty. A name
-                            // without a colon then splits into one element, and reading
-                            // nodeNames[1] throws.
+                            // This default is replaced only when the node name contains a colon.
                             string[] nodeNames = new string[] { this.TagPrefix, childNode.LocalName };
-                            if ( fullname.Length > 0 )
+                            if ( fullname.Length > 0 && fullname.IndexOf( ':' ) > -1 )
                                 nodeNames = fullname.Split( new char[] { ':' } );
 
                             Type childType = this.GetTypeFromPrefix( nodeNames[ 0 ], nodeNames[ 1 ] );
