@@ -69,11 +69,11 @@ namespace Selnotec.Web.UI
             {
                 Response.Write("<br />");
                 Response.Write("<span class=\"Detail\">");
-                Response.Write(exception.Source + ": " + exception.Message);
+                Response.Write(HttpUtility.HtmlEncode(exception.Source + ": " + exception.Message));
                 Response.Write("</span>");
                 Response.Write("<br />");
                 Response.Write("<span class=\"StackTrace\">");
-                Response.Write(exception.ToString().Replace("\n", "<br>"));
+                Response.Write(HttpUtility.HtmlEncode(exception.ToString()).Replace("\n", "<br>"));
                 Response.Write("</span>");
             }
             Response.Write("</body>");
