@@ -108,7 +108,7 @@ namespace Selnotec.Web.UI.Charting {
 
                     // load the reader
                     xmlDoc.Load(reader);
-                } catch (XmlException) {
+                } catch (Exception ex) when (ex is XmlException || ex is System.IO.IOException || ex is UnauthorizedAccessException) {
                     // if there is any problem at all during
                     // load, do nothing. this means that
                     // xmlDoc is null when returned.
