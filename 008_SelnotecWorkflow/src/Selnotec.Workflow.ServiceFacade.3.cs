@@ -81,8 +81,8 @@ namespace Selnotec.Workflow
             const int bufferSizeInBytes = 104857600;
 
             long bytesWritten = 0;
-            // The loop counts down from the stream length, which is narrowed to int here.
-            int remainingFileSizeInBytes = (int)stream.Length;
+            // The loop keeps reading while each read fills the whole buffer, so the stream length is not needed.
+            int remainingFileSizeInBytes = bufferSizeInBytes;
             byte[] buffer;
 
             using (BinaryReader reader = new BinaryReader(stream))
@@ -100,10 +100,13 @@ namespace Selnotec.Workflow
 
                     await writeResponse(buffer);
                     bytesWritten += buffer.Length;
-                    // The full buffer size is subtracted even after a shorter final read, so the
-                    // count drops to zero or below and the loop ends. For example, 250 MB is sent
+                    // A read shorter than the buffer means the end of the stream was reached, so
+                    // the loop ends. For example, 250 MB is sent
                     // as 100, 100 and 50 MB.
-                    remainingFileSizeInBytes -= bufferSizeInBytes;
+                    if (buffer.Length < bufferSizeInBytes)
+                    {
+                        remainingFileSizeInBytes = 0;
+                    }
                 }
             }
 
