@@ -66,17 +66,29 @@ namespace Selnotec.Workflow
 
             List<Object> resultset = new List<Object>();
             int resultsAdded = 0;
+            int rowIndex = 0;
 
             // Rows are read through DefaultView, so they come out in the order that sortCriteria
             // asked the query for.
             foreach (DataRowView row in ds.Tables[0].DefaultView)
             {
+                // GetPageInfo returns the page number, the page size and the index of the
+                // page's first row, in that order; rows before that index are skipped.
+                if (rowIndex++ < versionNumber)
+                {
+                    continue;
+                }
+
+                if (resultsAdded >= pageSize)
+                {
+                    break;
+                }
+
                 resultset.Add(GetApplicationParametersResponse(row));
                 resultsAdded++;
             }
 
-            // Every row is added, so resultsAdded always equals numberOfResults. pageStart and
-            // pageSize are not applied to the rows here.
+            // Only the rows of the requested page are added, at most pageSize of them.
             return GetListPage(numberOfResults, resultsAdded, versionNumber, resultset);
         }
 
