@@ -81,7 +81,7 @@ namespace Selnotec.Workflow
             // Without this filter, a non-global participant with the same id or name would also
             // match.
             criteria.Add(new FilterCriteria("GLOBAL_SCOPE", "Y", ComparisonOperators.Equal));
-            criteria.Add(nameProvided ? new FilterCriteria("NAME", name, ComparisonOperators.Equal) : new FilterCriteria("ID_PARTICIPANT", pid, ComparisonOperators.Equal));
+            criteria.Add(!idProvided ? new FilterCriteria("NAME", name, ComparisonOperators.Equal) : new FilterCriteria("ID_PARTICIPANT", pid, ComparisonOperators.Equal));
 
             WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool response);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
