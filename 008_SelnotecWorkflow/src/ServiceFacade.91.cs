@@ -115,7 +115,7 @@ namespace Selnotec.Workflow
                                     // file URL downloaded start
                                     using (System.Net.WebClient client = new System.Net.WebClient())
                                     {
-                                        System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3 | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
+                                        System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
                                         client.Encoding = System.Text.Encoding.UTF8;
                                         client.DownloadFile(fileUrl, filePath);
                                     }
