@@ -235,7 +235,7 @@ namespace Selnotec.Workflow
         /// </summary>
         /// <param name="configuration">Configuration.</param>
         /// <param name="key">Application setting key.</param>
-        /// <param name="defaultValue">Value returned if the key does not exist or if the value associated to the key contains ':' and is not a valid <see cref="TimeSpan"/>.</param>
+        /// <param name="defaultValue">Value returned if the key does not exist, or if the value associated to the key is neither a valid <see cref="TimeSpan"/> (when it contains ':') nor a number of hours.</param>
         private static TimeSpan GetTimeSpanConfigSetting(Configuration configuration, string key, TimeSpan defaultValue)
         {
             if (configuration.AppSettings.Settings[key] == null)
@@ -249,7 +249,10 @@ namespace Selnotec.Workflow
                 return TimeSpan.TryParse(configuration.AppSettings.Settings[key].Value, out result) ? result : defaultValue;
             }
             else
-                return TimeSpan.FromHours(Double.Parse(configuration.AppSettings.Settings[key].Value, CultureInfo.InvariantCulture));
+            {
+                double hours;
+                return Double.TryParse(configuration.AppSettings.Settings[key].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out hours) ? TimeSpan.FromHours(hours) : defaultValue;
+            }
         }
 
         /// <summary>
