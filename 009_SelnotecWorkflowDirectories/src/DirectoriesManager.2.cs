@@ -123,7 +123,7 @@ namespace Selnotec.Workflow.Directories
                 }
 
                 // Without a filter, members are always exported.
-                bool includeUsers = filterFieldsXml == null || filterFieldsXml.SelectSingleNode("/Users") != null;
+                bool includeUsers = filterFieldsXml == null || filterFieldsGroupNode.SelectSingleNode("Users") != null;
                 // Member rows are loaded only when they will be written, which saves the user
                 // query otherwise.
                 ds2 = GetGroup(groupId, new string[] { "GROUPS.*", "DIRNAME" }, false, includeUsers);
@@ -801,6 +801,9 @@ namespace Selnotec.Workflow.Directories
                     else
                     {
                         lGroup = CreateGroupObjectFromHashTable(groupProperties);
+                        // An update without the key keeps the stored flag.
+                        if (groupProperties["Synchronized"] == null)
+                            lGroup.Synchronized = null;
                     }
                 }
                 else
