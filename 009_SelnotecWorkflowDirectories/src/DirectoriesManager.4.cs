@@ -118,10 +118,9 @@ namespace Selnotec.Workflow.Directories
 			tempNullable = DataAccess.GetInt32FieldValue(userProperties["ProfileId"], 0);
 			user.ProfileId = tempNullable.GetValueOrDefault() == 0 && tempNullable.HasValue == true ? null : tempNullable;
 			user.ProfileName = DataAccess.GetStringFieldValue(userProperties["ProfileName"]);
-			// Convert.ToBoolean(null) returns false, so a missing "Synchronized" key ends up as
-			// false rather than null. Because of that, the create path never fills in its default
-			// of true for users built here.
-			user.Synchronized = (bool?) Convert.ToBoolean(userProperties["Synchronized"]);
+			// Synchronized is left null when the key is absent or its value is null, so the
+			// create path fills in its default of true for users built here.
+			user.Synchronized = userProperties["Synchronized"] == null ? null : (bool?) Convert.ToBoolean(userProperties["Synchronized"]);
 			user.DefaultLanguage = DataAccess.GetStringFieldValue(userProperties["DefaultLanguage"]);
 			user.Language = DataAccess.GetStringFieldValue(userProperties["Language"]);
 
