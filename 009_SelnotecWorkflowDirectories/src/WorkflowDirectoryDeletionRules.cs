@@ -400,7 +400,7 @@ namespace Selnotec.Workflow.Directories
 		{
 			Hashtable parameters = new Hashtable();
 			string sqlQuery =
-				"SELECT COUNT(USERS_GROUPS.ID_USER) " +
+				"SELECT COUNT(DISTINCT USERS_GROUPS.ID_USER) " +
 				"FROM USERS_GROUPS, WFPARTICIPANT_MAPTO " +
 				"WHERE USERS_GROUPS.ID_GROUP = WFPARTICIPANT_MAPTO.ID_GROUP " +
 				"AND USERS_GROUPS.ID_GROUP IN ( " +
@@ -408,7 +408,7 @@ namespace Selnotec.Workflow.Directories
 				"\tFROM USERS_GROUPS " +
 				"\tWHERE ID_USER = @userId " +
 				"\tGROUP BY ID_GROUP " +
-				") GROUP BY USERS_GROUPS.ID_GROUP HAVING COUNT(USERS_GROUPS.ID_USER) = 1";
+				") GROUP BY USERS_GROUPS.ID_GROUP HAVING COUNT(DISTINCT USERS_GROUPS.ID_USER) = 1";
 
 			parameters.Add("@userId", userId);
 
@@ -424,11 +424,10 @@ namespace Selnotec.Workflow.Directories
 		{
 			Hashtable parameters = new Hashtable();
 
-			// True only when the join yields exactly one row: one active user in the directory and
-			// one participant mapping of that directory. Two mappings of one directory give 2 and
-			// so return false.
+			// True only when the directory has exactly one active user and at least one
+			// participant mapping. Several mappings of one directory still count that user once.
 			string sqlQuery =
-				"SELECT COUNT(USERS.ID_USER) " +
+				"SELECT COUNT(DISTINCT USERS.ID_USER) " +
 				"FROM USERS, WFPARTICIPANT_MAPTO " +
 				"WHERE USERS.ID_DIRECTORY=(" +
 				"SELECT ID_DIRECTORY " +
@@ -499,8 +498,8 @@ namespace Selnotec.Workflow.Directories
 		/// <returns></returns>
 		private bool IsUserDelegated(int userId)
 		{
-			// A delegation counts when it is open-ended, covers the whole span from now to one day
-			// ahead, or starts in the future. The dates are formatted into the SQL text as UTC,
+			// A delegation counts when it is open-ended, is active now (with or without an end
+			// date), or starts in the future. The dates are formatted into the SQL text as UTC,
 			// and only the user id is a parameter.
 			string sqlQuery =
 				"SELECT ID_USER_DELEGATE " +
@@ -509,7 +508,7 @@ namespace Selnotec.Workflow.Directories
 					"\tDATE_BEGIN IS NULL AND DATE_END IS NULL ) " +
 				"OR ( " +
 					"\tDATE_BEGIN <= " + myDirectoriesManager.InnerDataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow) +
-					" AND   DATE_END >= " + myDirectoriesManager.InnerDataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow.AddDays(1)) +
+					" AND   (DATE_END IS NULL OR DATE_END >= " + myDirectoriesManager.InnerDataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow) + ")" +
 				" ) " +
 				"OR ( " +
 					"\tDATE_BEGIN >= " + myDirectoriesManager.InnerDataAccess.DbmsNativeSql.FormatDateTime(DateTime.UtcNow) +
@@ -552,7 +551,7 @@ namespace Selnotec.Workflow.Directories
 			// Counts every user row of each mapped directory, so a directory of 4 users mapped
 			// once gives 4.
 			string sqlQuery =
-				"SELECT COUNT(PM.ID_USER) " +
+				"SELECT COUNT(U.ID_USER) " +
 				"FROM WFPARTICIPANT_MAPTO PM, USERS U " +
 				"WHERE PM.ID_DIRECTORY = U.ID_DIRECTORY " +
 					"AND PM.ID_PARTICIPANT = @participantId " +
