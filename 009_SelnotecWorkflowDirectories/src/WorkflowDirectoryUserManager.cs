@@ -72,7 +72,7 @@ namespace Selnotec.Workflow.Directories
 			myDataAccess.ExecuteNonQuery(sqlQuery, parameters);
 			sqlQuery = " UPDATE WFACTIVITY_INST SET ID_USER_ASSIGNEE_REAL = @ID_SUCESSOR, ID_USER_ASSIGNED_BY = @ID_USER_ASSIGNED_BY WHERE ID_USER_ASSIGNEE_REAL = @ID_REPLACED_USER AND ID_STATE='open'";
 			myDataAccess.ExecuteNonQuery(sqlQuery, parameters);
-			sqlQuery = " UPDATE WFACTIVITY_INST SET ID_USER_ASSIGNED_BY = @ID_USER_ASSIGNED_BY WHERE ID_USER_ASSIGNED_BY = @ID_REPLACED_USER AND ID_STATE='open'";
+			sqlQuery = " UPDATE WFACTIVITY_INST SET ID_USER_ASSIGNED_BY = @ID_SUCESSOR WHERE ID_USER_ASSIGNED_BY = @ID_REPLACED_USER AND ID_STATE='open'";
 			myDataAccess.ExecuteNonQuery(sqlQuery, parameters);
 		}
 
