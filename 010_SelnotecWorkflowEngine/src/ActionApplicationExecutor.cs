@@ -425,9 +425,8 @@ internal class ActionApplicationExecutor
 					requestContent = "WFGEN_CONTEXT=" + HttpUtility.UrlEncode(strContext);
 					break;
 			}
-			// The body is encoded as ASCII, so characters outside ASCII in a JSON or XML body
-			// become "?"; the form-encoded body is already ASCII after URL encoding.
-			byte[] requestBytes = Encoding.ASCII.GetBytes(requestContent);
+			// The body is encoded as UTF-8; the form-encoded body is already ASCII after URL encoding.
+			byte[] requestBytes = Encoding.UTF8.GetBytes(requestContent);
 			appRequest.ContentLength = requestBytes.Length;
 			Stream requestStream = appRequest.GetRequestStream();
 			requestStream.Write(requestBytes, 0, requestBytes.Length);
@@ -496,6 +495,7 @@ internal class ActionApplicationExecutor
 		// Retrieving response
 		if (type.Equals("WEBPROCASYNC"))
 		{
+			response?.Close();
 			trace.TraceReturnValue(result);
 			return result;
 		}
@@ -838,7 +838,7 @@ internal class ActionApplicationExecutor
 		trace.TraceEnter();
 		var di = new DirectoryInfo(settings.ApplicationWebServiceProxiesPath);
 		string filterName = WebServiceProxyName + "_" + applicationId;
-		FileInfo[] files = di.GetFiles(filterName + "*.dll", SearchOption.TopDirectoryOnly);
+		FileInfo[] files = di.GetFiles(filterName + "_*.dll", SearchOption.TopDirectoryOnly);
 		var versions = from currentFile in files
 					   let splitAssemblyName = currentFile.Name.Split('_', '.')
 					   select Convert.ToInt32(splitAssemblyName[2]);
@@ -901,7 +901,11 @@ internal class ActionApplicationExecutor
 		{
 			return new object[0];
 		}
-		// The array is sized from the full context, but it is filled from the filtered context.
+		// The caller's context is replaced by the filtered one, so the returned process data holds
+		// only the session, the method parameters and the first OUT parameter.
+		context = GetMethodContext(context);
+
+		// The array is sized and filled from the filtered context.
 		// Each IN parameter that is not a WFG_WS_ parameter takes one slot.
 		int i = 0; // Contains the number of 'IN' parameters
 		foreach (DataRow parameter in context.Tables["parameter"].Rows)
@@ -918,10 +922,6 @@ internal class ActionApplicationExecutor
 		{
 			hashtable.Add(parameter.Name, parameter.ParameterType);
 		}
-		// The caller's context is replaced by the filtered one, so the returned process data holds
-		// only the session, the method parameters and the first OUT parameter.
-		context = GetMethodContext(context);
-
 		int j = 0;
 		foreach (DataRow parameter in context.Tables["parameter"].Rows)
 		{
