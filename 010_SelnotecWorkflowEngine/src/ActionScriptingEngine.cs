@@ -89,6 +89,11 @@ namespace Selnotec.Workflow.Engine
         private Dictionary<string, string> macroDataTypes;
 
         /// <summary>
+        /// Represents the request data and macro script values, keyed by the placeholder inserted in their place.
+        /// </summary>
+        private Dictionary<string, string> runtimeDataValues = new Dictionary<string, string>();
+
+        /// <summary>
         /// Represents the DalviVio action from the database.
         /// </summary>
         /// <returns>A row from the WFACTIVITY_INST table.</returns>
@@ -959,6 +964,14 @@ namespace Selnotec.Workflow.Engine
                 }
             }
 
+            // The request data and macro values are put in place last, so no tag text inside them is processed.
+            foreach (KeyValuePair<string, string> entry in runtimeDataValues)
+            {
+                runtimeScriptExpression = runtimeScriptExpression.Replace(entry.Key, entry.Value);
+            }
+
+            runtimeDataValues.Clear();
+
             trace.TraceReturnValue(runtimeScriptExpression);
 
             return runtimeScriptExpression;
@@ -1220,7 +1233,7 @@ namespace Selnotec.Workflow.Engine
                             }
                             else
                             {
-                                processExpression = regProcessFileProperty.Replace(processExpression, scriptExpression);
+                                processExpression = regProcessFileProperty.Replace(processExpression, GetRuntimeDataPlaceholder(scriptExpression));
                             }
                         }
                     }
@@ -1271,7 +1284,7 @@ namespace Selnotec.Workflow.Engine
                     // Matching ignores case, so "<amount>" and "<AMOUNT>" are both replaced by the
                     // value of the row named AMOUNT.
                     Regex regProcessDataName = new Regex(@"\x3C" + name + @"\x3E", RegexOptions.IgnoreCase);
-                    processExpression = regProcessDataName.Replace(processExpression, scriptExpression);
+                    processExpression = regProcessDataName.Replace(processExpression, GetRuntimeDataPlaceholder(scriptExpression));
                 }
             }
 
@@ -1328,14 +1341,26 @@ namespace Selnotec.Workflow.Engine
             var macroScriptValues = GetMacroScriptValues(processMacroMatches, scriptLanguage);
 
             // Each distinct macro tag is replaced once, with a value already formatted for the
-            // target script language.
+            // target script language; the value itself is put in place last, like request data.
             foreach (DictionaryEntry entry in macroScriptValues)
             {
-                macroExpression = macroExpression.Replace((string) entry.Key, (string) entry.Value);
+                macroExpression = macroExpression.Replace((string) entry.Key, GetRuntimeDataPlaceholder((string) entry.Value));
             }
 
             trace.TraceReturnValue(macroExpression);
             return macroExpression;
+        }
+
+        /// <summary>
+        /// Stores a request data or macro script value and returns the placeholder that stands for it.
+        /// </summary>
+        /// <param name="scriptExpression">The request data or macro script value.</param>
+        /// <returns>The placeholder text.</returns>
+        private string GetRuntimeDataPlaceholder(string scriptExpression)
+        {
+            string placeholder = "\u0001" + Guid.NewGuid().ToString("N") + "\u0001";
+            runtimeDataValues.Add(placeholder, scriptExpression);
+            return placeholder;
         }
 
         /// <summary>
