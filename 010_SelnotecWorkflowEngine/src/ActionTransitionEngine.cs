@@ -927,7 +927,7 @@ namespace Selnotec.Workflow.Engine
 
             // SPLIT should be managed in order to avoid deadlocks
             var sql = "SELECT COUNT(WFA.ID_ACTIVITY) FROM WFPROCESS WFP, WFACTIVITY WFA WHERE WFP.ID_PROCESS=@ID_PROCESS" +
-                " AND WFA.ID_PROCESS=WFP.ID_PROCESS AND WFA.ID_ACTIVITY_TYPE='ROUTE' AND WFA.SPLIT<>'Y'";
+                " AND WFA.ID_PROCESS=WFP.ID_PROCESS AND WFA.ID_ACTIVITY_TYPE='ROUTE' AND (WFA.SPLIT IS NULL OR WFA.SPLIT<>'Y')";
 
             var ht = new Hashtable { { "@ID_PROCESS", this.processId } };
             var result = DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(sql, ht), 0) > 0;
