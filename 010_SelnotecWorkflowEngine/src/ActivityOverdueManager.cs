@@ -240,7 +240,7 @@ namespace Selnotec.Workflow.Engine {
 					INST_ACTIVITY_ASSIGNED_USER_ID,
 					INST_ACTIVITY_DATE_START_DELAY,
 					INST_ACTIVITY_DATE_END_DELAY
-				FROM WFInstanceActivity wfAct inner join WFInstance wfInst on wfAct.INST_ACTIVITY_PROCESS_INST_ID=wfInst.INST_ACTIVITY_PROCESS_INST_ID
+				FROM WFInstanceActivity wfAct inner join WFInstance wfInst on wfAct.INST_ACTIVITY_PROCESS_INST_ID=wfInst.PROCESS_INSTANCE_ID
 					inner join WFActivity on INST_ACTIVITY_MODEL_ACTIVITY_UID = ACT_UID
 				WHERE
 					INST_ACTIVITY_STATE = 32
