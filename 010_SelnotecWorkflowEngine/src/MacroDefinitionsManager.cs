@@ -89,7 +89,7 @@ namespace Selnotec.Workflow.Engine
 			{"EXTATT_5", "MacroExtendedAttribute5"}
 		};
 
-		private readonly object locker = new object();
+		private static readonly object locker = new object();
 
 		private readonly Settings settings;
 
@@ -116,8 +116,8 @@ namespace Selnotec.Workflow.Engine
 
 			this.settings = settings;
 
-			// The catalogue is static but the lock is per instance, so it does not stop two new
-			// instances from loading at once. Only the first instance's settings decide which
+			// The catalogue and the lock are both static, so only one instance loads it, and no
+			// other instance sees it half built. Only the first instance's settings decide which
 			// application-setting macros exist.
 			lock (locker)
 			{
