@@ -649,10 +649,9 @@ namespace Selnotec.Workflow.Engine
             });
             traceMethod.TraceEnter();
             // The isXmlContent, isSuperUserMode and isDateTimeUtcFormat values given to this
-            // overload are not forwarded. The call always passes false, false, false, false and an
-            // empty list.
+            // overload are forwarded, with no activity instance data and an empty list.
             Hashtable result = GetTemplateMacroValues(processInstanceId, activityInstanceId, downloadACopyLabel, preFilledList, recipient,
-                                                      false, false, false, false, new List<string>());
+                                                      false, isXmlContent, isSuperUserMode, isDateTimeUtcFormat, new List<string>());
             traceMethod.TraceReturn();
             return result;
         }
