@@ -109,9 +109,12 @@ namespace Selnotec.Workflow.Engine
                         stream.Write(data, 0, data.Length);
                     }
 
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                    dynamic result = JsonConvert.DeserializeObject(new StreamReader(response.GetResponseStream()).ReadToEnd());
+                    dynamic result;
+                    using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                    {
+                        result = JsonConvert.DeserializeObject(reader.ReadToEnd());
+                    }
 
                     // Only the "ok" and "error" statuses are handled; any other status leaves no
                     // log entry for this token.
