@@ -435,16 +435,6 @@ namespace Selnotec.Workflow.Engine
 
 			myDataAccess.FillTableFromQuery(sql, parameters, processValidation, "PROCESS_ACTION");
 
-			// check sub-process only
-			sql = "SELECT COUNT(*) FROM WFPROCESS WHERE SUBFLOW='Y' AND ID_PROCESS=@ID_PROCESS";
-			// Only sub-processes (SUBFLOW='Y') go on. Other processes return here without
-			// PROCESS_DATA_UTILIZATION or any PARENT_ACTION_* table, whatever skipWarnings is.
-			if (Selnotec.My.Data.DataAccess.GetInt32FieldValue(myDataAccess.ExecuteScalar(sql, parameters), 0) <= 0)
-			{
-				traceMethod.TraceReturnValue(processValidation);
-				return processValidation;
-			}
-
 			if (!skipWarnings)
 			{
 				// sql for unused data
@@ -457,7 +447,20 @@ namespace Selnotec.Workflow.Engine
 					"WHERE ID_PROCESS=@ID_PROCESS " +
 					"AND CONDITION IS NOT NULL ";
 				myDataAccess.FillTableFromQuery(sql, parameters, processValidation, "PROCESS_DATA_UTILIZATION");
+			}
 
+			// check sub-process only
+			sql = "SELECT COUNT(*) FROM WFPROCESS WHERE SUBFLOW='Y' AND ID_PROCESS=@ID_PROCESS";
+			// Only sub-processes (SUBFLOW='Y') go on. Other processes return here without
+			// any PARENT_ACTION_* table, whatever skipWarnings is.
+			if (Selnotec.My.Data.DataAccess.GetInt32FieldValue(myDataAccess.ExecuteScalar(sql, parameters), 0) <= 0)
+			{
+				traceMethod.TraceReturnValue(processValidation);
+				return processValidation;
+			}
+
+			if (!skipWarnings)
+			{
 				// sql for required sub-process parameters
 				sql = " SELECT P.ID_PROCESS, P.NAME AS PROCESS_NAME, P.DESCRIPTION AS PROCESS_DESC, P.VERSION, A.ID_ACTIVITY, A.NAME AS ACTIVITY_NAME, A.DESCRIPTION AS ACTIVITY_DESC " +
 					"FROM WFPROCESS P, WFACTIVITY A " +
