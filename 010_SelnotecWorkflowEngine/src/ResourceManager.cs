@@ -32,10 +32,10 @@ namespace Selnotec.Workflow.Engine
 		private static readonly Dictionary<string, Dictionary<string, string>> Resources = new Dictionary<string, Dictionary<string, string>>();
 
 		/// <summary>
-		/// Per-instance lock guarding a static dictionary: two instances can load at the same time,
-		/// and a second Add of the same culture would throw.
+		/// Static lock guarding the static dictionary, so no two instances load at the same time;
+		/// a second Add of the same culture would throw.
 		/// </summary>
-		private readonly object locker = new object();
+		private static readonly object locker = new object();
 
 		private readonly Settings settings;
 
@@ -85,6 +85,7 @@ namespace Selnotec.Workflow.Engine
 			// Falls back to the default culture only when the requested culture has no file; a
 			// missing key inside a loaded culture returns the key itself.
 			var currentCulture = culture;
+			Dictionary<string, string> cultureResources;
 			lock (locker)
 			{
 				if (!Resources.ContainsKey(culture))
@@ -104,12 +105,12 @@ namespace Selnotec.Workflow.Engine
 						}
 					}
 				}
+				cultureResources = Resources[currentCulture];
 			}
 
 			trace.TraceInformation("currentCulture: " + currentCulture);
-			// Read outside the lock; it relies on the culture entry already being present, whether
-			// loaded now or earlier.
-			var result = Resources[currentCulture].ContainsKey(key) ? Resources[currentCulture][key] : key;
+			// Only the culture's own dictionary, never modified once added, is read outside the lock.
+			var result = cultureResources.ContainsKey(key) ? cultureResources[key] : key;
 			trace.TraceReturnValue(result);
 			return result;
 		}
