@@ -97,6 +97,8 @@ namespace Selnotec.Workflow.Engine
             // open, committing is left to that caller.
             bool transactionStarted = dataAccess.BeginTransaction();
             trace.TraceBeginTransaction(transactionStarted);
+            try
+            {
 
             // Get the data value file associated to the data
             const string datasetValueSelectStatement = "SELECT DV.ID_DATASET, DV.NUM_VALUE, D.RUNTIME, D.DATE_CREATION, DV.VALUE_FILE_NAME AS DATA_VALUE_FILENAME "
@@ -124,6 +126,15 @@ namespace Selnotec.Workflow.Engine
             const string datasetDeleteStatement = "DELETE FROM WFDATASET WHERE ID_DATASET=@ID_DATASET";
             // Removes the WFDATASET row for this id regardless of whether a file was found.
             dataAccess.ExecuteNonQuery(datasetDeleteStatement, parameters);
+            }
+            catch
+            {
+                if (transactionStarted)
+                {
+                    dataAccess.RollbackTransaction();
+                }
+                throw;
+            }
             
             if (transactionStarted)
             {
@@ -148,6 +159,8 @@ namespace Selnotec.Workflow.Engine
 
             bool transactionStarted = dataAccess.BeginTransaction();
             trace.TraceBeginTransaction(transactionStarted);
+            try
+            {
 
             // Get the data value file associated to the data
             const string datasetValueSelectStatement = "SELECT DV.ID_DATASET, DV.NUM_VALUE, D.RUNTIME, D.DATE_CREATION, DV.VALUE_FILE_NAME AS DATA_VALUE_FILENAME "
@@ -170,6 +183,15 @@ namespace Selnotec.Workflow.Engine
             // Delete WFDATASET_VALUE data
             const string datasetValueDeleteStatement = "DELETE FROM WFDATASET_VALUE WHERE ID_DATASET=@ID_DATASET";
             dataAccess.ExecuteNonQuery(datasetValueDeleteStatement, parameters);
+            }
+            catch
+            {
+                if (transactionStarted)
+                {
+                    dataAccess.RollbackTransaction();
+                }
+                throw;
+            }
 
             // Commit only when this call started the transaction; an outer transaction stays open.
             if (transactionStarted)
