@@ -85,6 +85,8 @@ namespace Selnotec.Workflow.Engine
                 this.myDataAccess.BeginTransaction();
             }
             
+            try
+            {
             // The same parameter table serves both the file query and the delete statement, so
             // both are bound to the one data set id.
             psParameters = new Hashtable();
@@ -125,6 +127,15 @@ namespace Selnotec.Workflow.Engine
             {
                 // We commit the transaction
                 this.myDataAccess.CommitTransaction();
+            }
+            }
+            catch
+            {
+                if (localTransaction)
+                {
+                    this.myDataAccess.RollbackTransaction();
+                }
+                throw;
             }
         }
 
@@ -241,6 +252,8 @@ namespace Selnotec.Workflow.Engine
             sqlQuery = SQLQueries.GetWorkflowDataSetValueFilesByWorkflowDataSetId;
             psParameters.Add("@IN_worfklow_set_id", workflowDataSetId);
             
+            try
+            {
             // get the set of workflow file and delete files
             myDataSet = this.myDataAccess.ExecuteQuery(sqlQuery, psParameters, "WorkflowDataSetValueFile");
             // The table name must match the one given to ExecuteQuery above.
@@ -266,6 +279,15 @@ namespace Selnotec.Workflow.Engine
             {
                 // We commit the transaction
                 this.myDataAccess.CommitTransaction();
+            }
+            }
+            catch
+            {
+                if (localTransaction)
+                {
+                    this.myDataAccess.RollbackTransaction();
+                }
+                throw;
             }
         }
 
