@@ -598,7 +598,8 @@ namespace Selnotec.Workflow.Engine
             sqlQuery.Append(" AND t1.wg_activity_definition_id <> t2.WG_ACTIVITY_DEFINITION_ID");
             // Transition type values come from schema constants written into the SQL text; only
             // the process and activity ids go through parameters.
-            sqlQuery.Append(" AND ((t2.WG_TRANSITION_TYPE IN ( '" + WorkflowSchema.Common.WorkflowTransitionType.Normal + "', '" + WorkflowSchema.Common.WorkflowTransitionType.Expression + "') )");
+            sqlQuery.Append(" AND ((t2.WG_TRANSITION_TYPE IN ( '" + WorkflowSchema.Common.WorkflowTransitionType.Normal + "', '" + WorkflowSchema.Common.WorkflowTransitionType.Expression + "')");
+            sqlQuery.Append(" AND t2.WG_PROCESS_ID = @IN_process_id AND t2.WG_TRANSITION_FROM = @IN_activity_id )");
             sqlQuery.Append(" OR (t2.WG_TRANSITION_TYPE = '" + WorkflowSchema.Common.WorkflowTransitionType.Gateway + "'");
             sqlQuery.Append(" AND t2.wg_gateway_type = '" + WorkflowSchema.Common.WorkflowGatewayType.Exclusive + "'");
             // An exclusive gateway row counts only when exactly one transition from
@@ -607,8 +608,8 @@ namespace Selnotec.Workflow.Engine
             sqlQuery.Append(" FROM WG_TRANSITION_DEFINITION t2_ex WITH(NOLOCK)");
             sqlQuery.Append(" WHERE t2_ex.WG_PROCESS_ID = t2.WG_PROCESS_ID");
             sqlQuery.Append(" AND t2_ex.WG_ACTIVITY_DEFINITION_ID = t2.WG_ACTIVITY_DEFINITION_ID");
-            // The outer query is not filtered by process or activity, only this subquery is, so
-            // Normal and Expression transitions count for every process.
+            // Normal and Expression transitions are filtered by the same process and activity
+            // as this subquery.
             sqlQuery.Append(" AND t2_ex.WG_PROCESS_ID = @IN_process_id");
             sqlQuery.Append(" AND t2_ex.WG_TRANSITION_FROM = @IN_activity_id");
             sqlQuery.Append(" ) = 1");
