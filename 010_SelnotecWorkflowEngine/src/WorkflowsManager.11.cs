@@ -204,7 +204,7 @@ namespace Selnotec.Workflow.Engine {
               break;
         case "NUMERIC":
               // If parsing fails, numericValue keeps its previous content.
-              if (double.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out var numericValue))
+              if (double.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var numericValue))
               {
                   parameter["numericValue"] = numericValue;
               }
