@@ -179,6 +179,11 @@ namespace Selnotec.Workflow.Engine
 					}
 					this.myDataAccess.FillTableFromQuery(query, parameters, ActinstjdsOUT, "WFPARTICIPANT_MAPTO");
 					NBMAPTO1 = ActinstjdsOUT.Tables["WFPARTICIPANT_MAPTO"].Rows.Count;
+					if (NBMAPTO1 == 0)
+					{
+						isAssignmentError = true;
+						break;
+					}
 					userId = DataAccess.GetInt32FieldValue(ActinstjdsOUT.Tables["WFPARTICIPANT_MAPTO"].Rows[0], "ID_USER", -1);
 					firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
 					NOTIF_TODO = true;
