@@ -413,8 +413,7 @@ new KeyValuePair<string, object>("directLoopSystemActionIds", directLoopSystemAc
 						if (ex2.Number == WorkflowException.ExceptionCode.ErrorActivityAlreadyClosed)
 						{
 							trace.TraceInformation("ErrorActivityAlreadyClosed exception ignored");
-							trace.TraceReturn();
-							return;
+							continue;
 						}
 						trace.TraceThrow(ex2);
 						throw;
