@@ -269,9 +269,9 @@ namespace Selnotec.Workflow.Processes.Design
                 case "update_by":
                     var filterFirstName = new FilterCriteria("FIRSTNAME", filterText, ComparisonOperators.Contains);
                     var filterLastName = new FilterCriteria("LASTNAME", filterText, ComparisonOperators.Contains);
-                    filterCriteria = myDataAccess.BuildFilterCriteria(hashtable, filterFirstName, where);
+                    filterCriteria = where + " (" + myDataAccess.BuildFilterCriteria(hashtable, filterFirstName);
                     filterCriteria += " OR ";
-                    filterCriteria += myDataAccess.BuildFilterCriteria(hashtable, filterLastName);
+                    filterCriteria += myDataAccess.BuildFilterCriteria(hashtable, filterLastName) + ")";
                     break;
             }
 
@@ -2213,9 +2213,12 @@ namespace Selnotec.Workflow.Processes.Design
                     if (isConnectedUsingConnectionName)
                     {
                         // ***  Get the connection name in specific fields
+                        if (this.connectionDataCollection == null)
+                            InitConnectionDataCollection();
+
                         inputProviderName = this.connectionDataCollection[inputConnectionName][0];
                         // The named connection's provider and string are only used to run the
-                        // test. Only the name and the command are stored, with mode "name".
+                        // test. Only the name and the command are stored, with mode "select".
                         inputConnectionString = this.connectionDataCollection[inputConnectionName][1];
 
                         ConnectToDataBase(inputConnectionString, inputProviderName, inputSelectCommand);
@@ -2239,7 +2242,7 @@ namespace Selnotec.Workflow.Processes.Design
                 {
                     newListRow["CONNECTION_NAME"] = inputConnectionName;
                     newListRow["SELECT_COMMAND"] = inputSelectCommand;
-                    newListRow["CONNECTION_MODE"] = "name";
+                    newListRow["CONNECTION_MODE"] = "select";
                     newListRow["PROVIDER_NAME"] = "";
                     newListRow["CONNECTION_STRING"] = "";
                 }
@@ -2279,10 +2282,18 @@ namespace Selnotec.Workflow.Processes.Design
             // ***  Create a new row with new values in database
             if (!isUpdateMode)
             {   
+                if (isDuplicationMode)
+                {
+                    dataSetGlobalList.Tables["WFLIST"].Rows.Remove(originalWfListRow);
+                }
                 dataSetGlobalList.Tables["WFLIST"].Rows.Add(newListRow);
                 if (listItemRow != null)
                 {
-                    dataSetGlobalList.Tables["WFLIST_ITEMS"].Rows.Add(listItemRow);
+                    foreach (DataRow itemRow in dataSetGlobalList.Tables["WFLIST_ITEMS"].Rows)
+                    {
+                        itemRow.SetAdded();
+                        itemRow["ID_LIST"] = globalListId;
+                    }
                 }
             }
 
@@ -2415,6 +2426,9 @@ namespace Selnotec.Workflow.Processes.Design
                 switch (wfgListExtracted.DataBindConnectionMode)
                 {
                     case "select":
+
+                        if (this.connectionDataCollection == null)
+                            InitConnectionDataCollection();
 
                         // Named connections are read from connectionDataCollection. Any failure
                         // here, an unknown name included, becomes the invalid-connection error
