@@ -125,7 +125,7 @@ namespace Selnotec.Workflow.Processes.Design
             DataSet participant = GetParticipant(participantId, null, true, null);
             bool isGlobalParticipant = participant.Tables["WFPARTICIPANT"].Rows[0]["GLOBAL_SCOPE"].ToString() == "Y";
 
-            if (currentUser.IsAdministrator || (isGlobalParticipant && isGlobalParticipantUpdateAllowed))
+            if (currentUser.IsAdministrator || ((processId > 0 || !string.IsNullOrEmpty(processName)) && (!isGlobalParticipant || isGlobalParticipantUpdateAllowed)))
             {
                 AddAssociationsToParticipantDataSet(associations, ref participant, ignoreMissingAssociations);
                 ValidateParticipantAssociations(participant, true);
@@ -376,7 +376,7 @@ namespace Selnotec.Workflow.Processes.Design
             bool isGlobalParticipant = participant.Tables["WFPARTICIPANT"].Rows[0]["GLOBAL_SCOPE"].ToString() == "Y";
 
 
-            if (currentUser.IsAdministrator || (isGlobalParticipant && isGlobalParticipantUpdateAllowed))
+            if (currentUser.IsAdministrator || ((processId > 0 || !string.IsNullOrEmpty(processName)) && (!isGlobalParticipant || isGlobalParticipantUpdateAllowed)))
             {
                 RemoveAssociationsFromParticipantDataSet(associations, ref participant, ignoreMissingAssociations);
                 ValidateParticipantAssociations(participant, true);
@@ -3609,15 +3609,17 @@ namespace Selnotec.Workflow.Processes.Design
                 filterNames.Add(new FilterCriteria("FIRSTNAME", filterCriterias["FIRSTNAME"].Value, ComparisonOperators.Cont));
                 filterCriterias.Remove("LASTNAME");
                 filterCriterias.Remove("FIRSTNAME");
+                string criteriaSql;
                 if (withDirname || withAssociation)
                 {
-                    query += myDataAccess.BuildFilterCriterias(hash, filterCriterias, "AND");
+                    criteriaSql = myDataAccess.BuildFilterCriterias(hash, filterCriterias, "AND");
                 }
                 else
                 {
-                    query += myDataAccess.BuildFilterCriterias(hash, filterCriterias, "WHERE");
+                    criteriaSql = myDataAccess.BuildFilterCriterias(hash, filterCriterias, "WHERE");
                 }
-                query += " AND (";
+                query += criteriaSql;
+                query += (withDirname || withAssociation || !String.IsNullOrWhiteSpace(criteriaSql)) ? " AND (" : " WHERE (";
                 query += myDataAccess.BuildFilterCriteria(hash, filterNames["LASTNAME"]);
                 query += myDataAccess.BuildFilterCriteria(hash, filterNames["FIRSTNAME"], "OR");
                 query += ")";
@@ -4019,6 +4021,7 @@ namespace Selnotec.Workflow.Processes.Design
 
         /// <summary>
         /// verify if a participant exists according to the name and identifier.
+        /// Returns true when no other participant has this name (the edit pages save on true).
         /// </summary>
         /// <param name="participantName">Participant name.</param>
         /// <param name="participantId">Participant ID.</param>
