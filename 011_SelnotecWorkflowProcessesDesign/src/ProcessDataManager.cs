@@ -107,6 +107,8 @@ namespace Selnotec.Workflow.Processes.Design {
             foreach (Object item in itemList) {
                 var dataRow = dataSetFormFields.Tables["XML_FIELDS"].NewRow();
                 var itemValue = item.ToString();
+                if (itemValue.Length == 0)
+                    continue;
                 // Turns a collected path into a field name by dropping the leading "/" and the
                 // brackets. With the selected node at the top, two <line> children holding <qty>
                 // give "/line[1]/qty", which becomes "line1/qty". A single <total> gives "/total",
@@ -480,6 +482,9 @@ namespace Selnotec.Workflow.Processes.Design {
                 var parameters = new Hashtable {{"@ID_PROCESS", processId}};
                 DataSet dataSet = myDataAccess.ExecuteQuery(sqlSelect, parameters, "WFPROCESS");
                 if (dataSet.Tables[0].Rows.Count == 0) {
+                    if (originalInActiveTransaction) {
+                        this.myDataAccess.CommitTransaction();
+                    }
                     return;
                 }
                 // DATE_UPDATE is stored in UTC. The select that loaded the row is reused for the
