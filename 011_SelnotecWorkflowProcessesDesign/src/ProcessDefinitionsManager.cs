@@ -1273,7 +1273,7 @@ GROUP BY D.ID_USER, D.ID_PARTICIPANT, D.DATE_BEGIN, D.DATE_END, D.ID_USER_DELEGA
             // IsDatabaseStorageForFiles
             var isProcessDataMethodAllowedChange = true;
             var methodChanged = false;
-            var method = inputFields.Contains ("isDatabaseStorageForFiles") ? ((bool)inputFields["isDatabaseStorageForFiles"] ? "Y" : "N") : "N";
+            var method = inputFields.Contains ("isDatabaseStorageForFiles") ? ((bool)inputFields["isDatabaseStorageForFiles"] ? "Y" : "N") : (creation ? "N" : DataAccess.GetStringFieldValue (oldDataRow, "RELDATA_STOREINDB", "N"));
 
             if (creation)
             {
