@@ -69,7 +69,7 @@ namespace Selnotec.Workflow.Processes.Design
                 // The name is encoded before the existence check, so the check compares the stored
                 // form.
                 name = Helper.EncodeName(name, true, null, restrictNamesToAnsi); // Conditionnal sanitize/encode
-                if (ProcessFolderExists(name))
+                if (!IsProcessFolderUnique(name, processFolderId))
                 {
                     throw new ArgumentException("The process folder name already exists.");
                 }
