@@ -3933,6 +3933,10 @@ namespace Selnotec.Workflow.Processes.Design
                 DataSet ds = myDataAccess.ExecuteQuery(queryString, queryParameters, "WFPROCESS");
                 if (ds.Tables[0].Rows.Count == 0)
                 {
+                    if (initialTransactionState)
+                    {
+                        myDataAccess.RollbackTransaction();
+                    }
                     return; // should not happen; but prevents an exception to be thrown.
                 }
 
