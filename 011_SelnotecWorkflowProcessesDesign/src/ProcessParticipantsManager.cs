@@ -1619,8 +1619,9 @@ namespace Selnotec.Workflow.Processes.Design
                 filterCriterias.Remove("LASTNAME");
                 filterCriterias.Remove("FIRSTNAME");
                 // With any join the WHERE is already open, so filters use AND.
-                sqlQuery += (joinTablesDirectory | joinTablesWfpMapTo ? myDataAccess.BuildFilterCriterias(fieldCriterias, filterCriterias, "AND") : myDataAccess.BuildFilterCriterias(fieldCriterias, filterCriterias, "WHERE"));
-                sqlQuery += " AND (";
+                string criteriaSql = (joinTablesDirectory | joinTablesWfpMapTo ? myDataAccess.BuildFilterCriterias(fieldCriterias, filterCriterias, "AND") : myDataAccess.BuildFilterCriterias(fieldCriterias, filterCriterias, "WHERE"));
+                sqlQuery += criteriaSql;
+                sqlQuery += (joinTablesDirectory | joinTablesWfpMapTo || !String.IsNullOrWhiteSpace(criteriaSql)) ? " AND (" : " WHERE (";
                 sqlQuery += myDataAccess.BuildFilterCriteria(fieldCriterias, pairPrototype["LASTNAME"]);
                 sqlQuery += myDataAccess.BuildFilterCriteria(fieldCriterias, pairPrototype["FIRSTNAME"], "OR");
                 sqlQuery += ")";
