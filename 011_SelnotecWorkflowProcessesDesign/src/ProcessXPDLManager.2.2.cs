@@ -230,7 +230,10 @@ namespace Selnotec.Workflow.Processes.Design
 				// none of them can be imported into the new document. A parent left with no
 				// children and no attributes is removed as well, but only one level up.
 				tempNodeList = tempDocument.SelectNodes(ResourceStrings.Get(2553), xmlNsManager);
-				foreach (XmlNode removedNode in tempNodeList)
+				XmlNode[] removedNodes = new XmlNode[tempNodeList.Count];
+				for (int i = 0; i < removedNodes.Length; i++)
+					removedNodes[i] = tempNodeList[i];
+				foreach (XmlNode removedNode in removedNodes)
 				{
 					tempNode = removedNode.ParentNode;
 					tempNode.RemoveChild(removedNode);
