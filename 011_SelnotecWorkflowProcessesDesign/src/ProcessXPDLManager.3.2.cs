@@ -225,7 +225,7 @@ namespace Selnotec.Workflow.Processes.Design {
 			keyedListXmlElementText.Clear();
 			if (processTimeN != 0)
 			{
-				keyedListXmlElementText.Add("DurationUnit", "Month");
+				keyedListXmlElementText.Add("DurationUnit", "Minute");
 			}
 			xmlXpdlNode = addXmlElement(xmlXpdlDocument, xmlXpdlNode, "ProcessHeader", null, keyedListXmlElementText);
 			addXmlElement(xmlXpdlDocument, xmlXpdlNode, "Created", processDateUpdate, null);
