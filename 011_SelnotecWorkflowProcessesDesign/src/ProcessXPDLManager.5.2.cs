@@ -1647,7 +1647,7 @@ namespace Selnotec.Workflow.Processes.Design
                         processDataDS.Tables[Constants.PROCESS_DATA_PROPERTIES_TABLE].Rows.Add(row);
 
                         // participants allowed to access a restricted process data
-                        if (!isRestricted)
+                        if (isRestricted)
                         {
                             foreach (XmlNode node2 in node.SelectNodes(Constants.ACCESS_CONTROL_XPATH, manager))
                             {
