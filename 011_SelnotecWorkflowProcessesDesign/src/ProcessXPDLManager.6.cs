@@ -38,10 +38,10 @@ namespace Selnotec.Workflow.Processes.Design
             // matched.
             xmlnamespacemanger.AddNamespace("x", "http://www.wfmc.org/2002/XPDL1.0");
 
-            // A package without an AD-VERSION extended attribute leaves xmlNode null, and the next
-            // line then throws.
+            // A package without an AD-VERSION extended attribute leaves xmlNode null, and the
+            // document is then left as it was.
             xmlNode = xmlProcessPackage.SelectSingleNode("x:Package/x:ExtendedAttributes/x:ExtendedAttribute[@Name='AD-VERSION']", xmlnamespacemanger);
-            if (regExpRemoveSpaceInCapacityLabel.IsMatch(xmlNode.InnerXml))
+            if (xmlNode != null && regExpRemoveSpaceInCapacityLabel.IsMatch(xmlNode.InnerXml))
             {
                 Match oMatch = regExpRemoveSpaceInCapacityLabel.Match(xmlNode.InnerXml);
                 strVersion = oMatch.Groups[1].Value;
@@ -79,7 +79,7 @@ namespace Selnotec.Workflow.Processes.Design
                     // Each TimerScale attribute is rebuilt as a new ExtendedAttribute holding only
                     // its Name and Value under the same parent, and the old one is removed. Any
                     // other attributes or children it had are dropped.
-                    foreach (XmlNode node in xmlProcessPackage.SelectNodes("x:Package/x:WorkflowProcesses/x:WorkflowProcess/x:Activities/x:Activity/x:ExtendedAttributes/x:ExtendedAttribute[@Name='SELNOTEC-TimerScale']", xmlnamespacemanger))
+                    foreach (XmlNode node in toNodeArray(xmlProcessPackage.SelectNodes("x:Package/x:WorkflowProcesses/x:WorkflowProcess/x:Activities/x:Activity/x:ExtendedAttributes/x:ExtendedAttribute[@Name='SELNOTEC-TimerScale']", xmlnamespacemanger)))
                     {
                         xmlNode = node.ParentNode;
 
@@ -99,7 +99,7 @@ namespace Selnotec.Workflow.Processes.Design
                         // Name/Value entries.
                         newAttributes = new KeyedList();
 
-                        foreach (XmlNode node2 in node.SelectNodes("x:ExtendedAttribute[@Name='SELNOTEC-WFFILE-FileName']", xmlnamespacemanger))
+                        foreach (XmlNode node2 in toNodeArray(node.SelectNodes("x:ExtendedAttribute[@Name='SELNOTEC-WFFILE-FileName']", xmlnamespacemanger)))
                         {
                             xmlNode = node2.ParentNode;
 
@@ -203,9 +203,9 @@ namespace Selnotec.Workflow.Processes.Design
 
                         // Selects by the old name only, so the container just added is never
                         // revisited.
-                        foreach (XmlNode oldNodes in xmlProcessPackage.SelectNodes("x:Package/x:ExtendedAttributes/x:ExtendedAttribute[@Name='SELNOTEC-FIELD-USER-PAIR']", xmlnamespacemanger))
+                        foreach (XmlNode oldNodes in toNodeArray(xmlProcessPackage.SelectNodes("x:Package/x:ExtendedAttributes/x:ExtendedAttribute[@Name='SELNOTEC-FIELD-USER-PAIR']", xmlnamespacemanger)))
                         {
-                            foreach (XmlNode oldNode in oldNodes.SelectNodes("x:PairValue", xmlnamespacemanger))
+                            foreach (XmlNode oldNode in toNodeArray(oldNodes.SelectNodes("x:PairValue", xmlnamespacemanger)))
                             {
                                 //********* Get element id values and create a new element
                                 updatedExtendedAttribute = new KeyedList();
@@ -309,6 +309,7 @@ namespace Selnotec.Workflow.Processes.Design
             sqlString = "SELECT * FROM tbv_conditionType_scriptingProduct WHERE id_wpversion = @id_wpversion ORDER BY id_operator";
             parameters = new Hashtable();
             parameters.Add("@idApplication", id_application);
+            parameters.Add("@id_wpversion", id_wpversion);
             m_dataAccess.FillTableFromQuery(sqlString, parameters, xmlApplicationPackage, "tb_operators");
 
             sqlString = "SELECT * FROM tb_comparison_type ORDER BY id;";
@@ -325,7 +326,7 @@ namespace Selnotec.Workflow.Processes.Design
             string sqlString = null;
 
             parameters = new Hashtable();
-            sqlString = "SELECT *, count(tb_applicationPackage.id_src) AS nb_children FROM tb_applicationPackage WHERE id_application = @idApplication AND id_src = @idSrc";
+            sqlString = "SELECT *, (SELECT COUNT(c.id_src) FROM tb_applicationPackage AS c WHERE c.id_application = tb_applicationPackage.id_application AND c.id_src = tb_applicationPackage.id_src) AS nb_children FROM tb_applicationPackage WHERE id_application = @idApplication AND id_src = @idSrc";
             parameters.Add("@idApplication", id_application);
             parameters.Add("@idSrc", id_src);
 
@@ -386,7 +387,7 @@ namespace Selnotec.Workflow.Processes.Design
 
             parameters = new Hashtable();
             sqlString = "SELECT * FROM [tb_Calendar] WHERE id_application = @id_application ORDER BY name";
-            parameters.Add("@idApplication", id_application);
+            parameters.Add("@id_application", id_application);
 
             return m_dataAccess.ExecuteQuery(sqlString, parameters, "tb_calendar");
         }
@@ -503,6 +504,16 @@ namespace Selnotec.Workflow.Processes.Design
             parameters.Add("@id_participant", id_participant);
 
             return (string)m_dataAccess.ExecuteScalar(sqlString, parameters);
+        }
+
+        private static ArrayList toNodeArray(XmlNodeList nodes)
+        {
+            ArrayList list = new ArrayList();
+            foreach (XmlNode n in nodes)
+            {
+                list.Add(n);
+            }
+            return list;
         }
     }
 }
