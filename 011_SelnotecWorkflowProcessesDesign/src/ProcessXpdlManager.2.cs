@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Xml;
 using System.Collections;
@@ -189,7 +190,7 @@ namespace Selnotec.Workflow.Processes.Design {
                 xmlDoc.LoadXml(intoXpdlWf);
                 XmlNodeList nodeLst =
                     xmlDoc.SelectNodes("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:DataFields/xp:DataField/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='File']", ns);
-                foreach (XmlNode childNode in nodeLst) {
+                foreach (XmlNode childNode in nodeLst.Cast<XmlNode>().ToList()) {
                     XmlNode parentNodeChild = childNode.ParentNode;
                     parentNodeChild.RemoveChild(childNode);
                     // The ExtendedAttributes parent is removed as well once the File entry was its
@@ -685,8 +686,8 @@ namespace Selnotec.Workflow.Processes.Design {
                 // retrieving of the SwimLaneWidth, SwimLaneHeight of the current participant
                 XmlNode nodeLocal =
                     xmlDoc.SelectSingleNode(
-                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id='" + participantName +
-                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneWidth']", ns);
+                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id=" + ToXPathLiteral(participantName) +
+                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneWidth']", ns);
                 if (nodeLocal != null) {
                     node.AppendChild(xmlDocOut.ImportNode(nodeLocal, true));
                 }
@@ -699,8 +700,8 @@ namespace Selnotec.Workflow.Processes.Design {
 
                 // Height is matched the same way as width and falls back to 97.
                 nodeLocal = xmlDoc.SelectSingleNode(
-                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id='" + participantName +
-                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneHeight']", ns);
+                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id=" + ToXPathLiteral(participantName) +
+                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneHeight']", ns);
                 if (nodeLocal != null) {
                     node.AppendChild(xmlDocOut.ImportNode(nodeLocal, true));
                 }
@@ -1218,8 +1219,8 @@ namespace Selnotec.Workflow.Processes.Design {
                         // are then left out. Only the Name and Value attributes are carried over,
                         // not the whole node.
                         XmlNode nodeImport = xmlDoc.SelectSingleNode(
-                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id='" + activityName +
-                                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='xPos']", ns);
+                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id=" + ToXPathLiteral(activityName) +
+                                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='xPos']", ns);
                         if(nodeImport!=null){
                             attributesList.Clear();
                             attributesList.Add("Name", nodeImport.Attributes["Name"].Value);
@@ -1228,8 +1229,8 @@ namespace Selnotec.Workflow.Processes.Design {
                         }
 
                         nodeImport = xmlDoc.SelectSingleNode(
-                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id='" + activityName +
-                                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='yPos']", ns);
+                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id=" + ToXPathLiteral(activityName) +
+                                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='yPos']", ns);
                         if(nodeImport!=null){
                             attributesList.Clear();
                             attributesList.Add("Name", nodeImport.Attributes["Name"].Value);
@@ -1240,8 +1241,8 @@ namespace Selnotec.Workflow.Processes.Design {
                         // With no IconSize in the saved XPDL, the else branch writes "large" as
                         // the default.
                         nodeImport = xmlDoc.SelectSingleNode(
-                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id='" + activityName +
-                                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconSize']", ns);
+                                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id=" + ToXPathLiteral(activityName) +
+                                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconSize']", ns);
                         if (nodeImport != null) {
                             attributesList.Clear();
                             attributesList.Add("Name", nodeImport.Attributes["Name"].Value);
@@ -1253,8 +1254,8 @@ namespace Selnotec.Workflow.Processes.Design {
                             // them.
                             if (nodeImport.Attributes["Value"].Value == "custom") {
                                 nodeImport = xmlDoc.SelectSingleNode(
-                                                "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id='" + activityName +
-                                                "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconWidth']", ns);
+                                                "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id=" + ToXPathLiteral(activityName) +
+                                                "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconWidth']", ns);
                                 if(nodeImport!=null){
                                     attributesList.Clear();
                                     attributesList.Add("Name", nodeImport.Attributes["Name"].Value);
@@ -1263,8 +1264,8 @@ namespace Selnotec.Workflow.Processes.Design {
                                 }
 
                                 nodeImport = xmlDoc.SelectSingleNode(
-                                                "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id='" + activityName +
-                                                "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconHeight']", ns);
+                                                "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Activities/xp:Activity[@Id=" + ToXPathLiteral(activityName) +
+                                                "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='IconHeight']", ns);
                                 if(nodeImport!=null){
                                     attributesList.Clear();
                                     attributesList.Add("Name", nodeImport.Attributes["Name"].Value);
@@ -1470,7 +1471,7 @@ namespace Selnotec.Workflow.Processes.Design {
                     // The saved layout of a transition is reused only when its Id, From and To all
                     // still match. Changing either end of a transition therefore drops its
                     // previous ExtendedAttributes.
-                    XmlNode nodeImport = xmlDoc.SelectSingleNode("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Transitions/xp:Transition[@Id='" + idTransition + "' and @From='" + nameActivityFrom + "' and @To='" + (nameActivityTo ?? "_END") + "']/xp:ExtendedAttributes", ns);
+                    XmlNode nodeImport = xmlDoc.SelectSingleNode("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Transitions/xp:Transition[@Id='" + idTransition + "' and @From=" + ToXPathLiteral(nameActivityFrom) + " and @To=" + ToXPathLiteral(nameActivityTo ?? "_END") + "]/xp:ExtendedAttributes", ns);
                     if (nodeImport != null) {
                         node.AppendChild(xmlDocOut.ImportNode(nodeImport, true));
                     }
@@ -1617,6 +1618,14 @@ namespace Selnotec.Workflow.Processes.Design {
             // The output is returned as indented text with the UTF-8 declaration inserted at the
             // start.
             return Helper.GetIndentedXmlString(xmlDocOut);
+        }
+
+        // Builds an XPath string literal for any text, including quotes of either kind.
+        private static string ToXPathLiteral(string value) {
+            if (value == null) return "''";
+            if (!value.Contains("'")) return "'" + value + "'";
+            if (!value.Contains("\"")) return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
         #endregion
     }
