@@ -6,6 +6,7 @@ using Selnotec.My.Collections;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic;
 using System.Collections;
+using System.Linq;
 using Selnotec.My.Convertion;
 
 namespace Selnotec.Workflow.Processes.Design
@@ -37,9 +38,9 @@ namespace Selnotec.Workflow.Processes.Design
                 string dMinor = m.Groups[2].Value;
                 if (ConvertHelper.IsInt32(nMinor) == false || ConvertHelper.IsInt32(dMinor) == false)
                     return;
-                // The two digit groups are joined and scaled by a tenth. For example, "4.0" gives
-                // 40 * 0.1 = 4.0, which is upgraded, while "4.1" gives 4.1 and returns early.
-                double ver = Convert.ToInt32(nMinor + dMinor) * 0.1;
+                // The two digit groups are read as major.minor. For example, "4.0" gives
+                // 4.0, which is upgraded, while "4.1" gives 4.1 and returns early.
+                double ver = double.Parse(nMinor + "." + dMinor, System.Globalization.CultureInfo.InvariantCulture);
 
                 if (ver >= 4.1)
                     return;
@@ -50,6 +51,7 @@ namespace Selnotec.Workflow.Processes.Design
 
             // This re-reads the vendor node because the earlier lookup may have found none.
             tmpNode = document.SelectSingleNode(@"//xp:Package/xp:PackageHeader/xp:Vendor",nsMgr);
+            if (tmpNode != null)
             tmpNode.InnerText = "DALVIVIO " + 
                 h["majorVersion"]?.ToString() + "." +
                 h["minorVersion"]?.ToString() + "." +
@@ -70,7 +72,7 @@ namespace Selnotec.Workflow.Processes.Design
             // Handles end-point extended attributes that have both XPosEnd and a Name. Each one is
             // replaced by a plain Name/Value extended attribute under the same parent.
             XmlNodeList nodelist0 = document.SelectNodes("//xp:Package/xp:WorkflowProcesses/xp:WorkflowProcess/xp:Transitions/xp:Transition[@To='_END']/xp:ExtendedAttributes/xp:ExtendedAttribute[@XPosEnd!='' and @Name!='']", nsMgr);
-            foreach (XmlNode tmpNode0 in nodelist0)
+            foreach (XmlNode tmpNode0 in nodelist0.Cast<XmlNode>().ToList())
             {
                 tmpNode = tmpNode0.ParentNode;
 
@@ -90,7 +92,7 @@ namespace Selnotec.Workflow.Processes.Design
                 KeyedList k=new KeyedList();
 
                 XmlNodeList nodelist1 = tmpNode0.SelectNodes("xp:ExtendedAttributes/xp:ExtendedAttribute[@XPosEnd!='']", nsMgr);
-                foreach (XmlNode tmpNode1 in nodelist1)
+                foreach (XmlNode tmpNode1 in nodelist1.Cast<XmlNode>().ToList())
                 {
                     tmpNode = tmpNode1.ParentNode;
                     k.Add("XPosEnd", tmpNode1.Attributes["XPosEnd"].Value);
@@ -196,10 +198,10 @@ namespace Selnotec.Workflow.Processes.Design
 
             // The new container has no Id, so this query returns only the legacy comment nodes.
             XmlNodeList nodelist2 = document.SelectNodes("//xp:Package/xp:WorkflowProcesses/xp:WorkflowProcess/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='GRAPH_COMMENT' and @Id!='']", nsMgr);
-            foreach (XmlNode tmpNode2 in nodelist2)
+            foreach (XmlNode tmpNode2 in nodelist2.Cast<XmlNode>().ToList())
             {
-                XmlNodeList nodelist3 = tmpNode2.SelectNodes("//xp:GRAPH_COMMENT", nsMgr);
-                foreach (XmlNode tmpNode3 in nodelist3)
+                XmlNodeList nodelist3 = tmpNode2.SelectNodes("xp:GRAPH_COMMENT", nsMgr);
+                foreach (XmlNode tmpNode3 in nodelist3.Cast<XmlNode>().ToList())
                 {
                     parameters = new KeyedList
                     {
