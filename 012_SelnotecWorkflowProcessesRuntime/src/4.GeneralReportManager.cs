@@ -80,9 +80,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 		{
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			DataSet result;
+			try
+			{
 
 			string query;
-			DataSet result;
 
 			// Selon si c'est un superviseur ayant accès limité ou non
 			// Attention ordre des paramètres de la requête 
@@ -175,7 +177,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 				result = DataAccess.ExecuteQuery(query, queryParams, "Requesters");
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -195,6 +201,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			int result;
+			try
+			{
 			string query = "SELECT COUNT(ID_USER_REQUESTER) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_USER_REQUESTER" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
@@ -233,7 +241,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -253,6 +265,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			int result;
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
@@ -282,7 +296,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 				query += " GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -303,6 +321,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			int result;
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
@@ -337,7 +357,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -357,6 +381,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			int result;
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFACTIVITY_INST, WFPROCESS" +
@@ -390,7 +416,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 				query += " GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion 
@@ -411,6 +441,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			int result;
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
@@ -449,7 +481,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion 
@@ -469,6 +505,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			int result;
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
@@ -477,11 +515,14 @@ namespace Selnotec.Workflow.Processes.Runtime
 			{
 				query += Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
 				query = query + " AND WFPROCESS_INST.ID_PROCESS_INST IN (" + sqlQueryProcessInstancesForSupervisor + ") ";
-				if(dateTo != DateTime.MinValue && dateFrom != DateTime.MinValue)
+				query = query + " AND WFPROCESS_INST.DATE_LIMIT <= WFPROCESS_INST.DATE_CLOSE ";
+				if(dateTo != DateTime.MinValue)
 				{
-					query = query + " AND WFPROCESS_INST.DATE_LIMIT <= WFPROCESS_INST.DATE_CLOSE " +
-						" AND WFPROCESS_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + 
-						"  AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
+					query = query + " AND WFPROCESS_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " ";
+				}
+				if(dateFrom != DateTime.MinValue)
+				{
+					query = query + " AND WFPROCESS_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " ";
 				}
 				query += " AND WFPROCESS_INST.DATE_LIMIT IS NOT NULL " +
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
@@ -491,19 +532,26 @@ namespace Selnotec.Workflow.Processes.Runtime
 			{
 				Hashtable queryParams = new Hashtable();
 				query += DataAccess.BuildFilterCriterias(queryParams, filterCriterias, "AND");
+				query += " AND WFPROCESS_INST.DATE_LIMIT<= WFPROCESS_INST.DATE_CLOSE ";
 				if(dateTo != DateTime.MinValue)
 				{
-					query += " AND WFPROCESS_INST.DATE_LIMIT<= WFPROCESS_INST.DATE_CLOSE " +
-						" AND WFPROCESS_INST.DATE_CLOSE <= @DATE_TO " +
-						" AND WFPROCESS_INST.DATE_CLOSE >= @DATE_FROM ";
-					queryParams.Add("@DATE_FROM", dateFrom);
+					query += " AND WFPROCESS_INST.DATE_CLOSE <= @DATE_TO ";
 					queryParams.Add("@DATE_TO", dateTo);
+				}
+				if(dateFrom != DateTime.MinValue)
+				{
+					query += " AND WFPROCESS_INST.DATE_CLOSE >= @DATE_FROM ";
+					queryParams.Add("@DATE_FROM", dateFrom);
 				}
 				query += " AND WFPROCESS_INST.DATE_LIMIT IS NOT NULL " +
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion 
@@ -523,6 +571,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			int result;
+			try
+			{
 			string query = "SELECT COUNT(ID_PROCESS_INST) AS RESULTAT FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST" +
 				"  FROM WFPROCESS_INST, WFACTIVITY, WFACTIVITY_INST, WFPROCESS" +
@@ -565,7 +615,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST) T1 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -585,12 +639,14 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			double result;
+			try
+			{
 			string select = " AVG(CONVERT(decimal,DATEDIFF(s,DATE_OPEN,DATE_CLOSE))) AS RESULTAT ";
 			string qry = "SELECT " + select + " FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST, WFPROCESS_INST.DATE_CLOSE, WFPROCESS_INST.DATE_OPEN" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
 				"  WHERE WFPROCESS_INST.ID_PROCESS=WFPROCESS.ID_PROCESS ";
-			qry += " AND DATEDIFF(y, WFPROCESS_INST.DATE_OPEN, WFPROCESS_INST.DATE_CLOSE) < 68 ";
+			qry += " AND DATEDIFF(yy, WFPROCESS_INST.DATE_OPEN, WFPROCESS_INST.DATE_CLOSE) < 68 ";
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
 				if(dateTo != DateTime.MinValue)
@@ -627,7 +683,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST, WFPROCESS_INST.DATE_CLOSE, WFPROCESS_INST.DATE_OPEN) T1 ";
 				result = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalar(qry, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion 
@@ -647,12 +707,14 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			double result;
+			try
+			{
 			string select = " AVG(CONVERT(decimal,DATEDIFF(s,DATE_OPEN,DATE_CLOSE))) AS RESULTAT ";
 			string qry = "SELECT " + select + " FROM (" +
 				"  SELECT WFPROCESS_INST.ID_PROCESS_INST, WFPROCESS_INST.DATE_CLOSE, WFPROCESS_INST.DATE_OPEN" +
 				"  FROM WFPROCESS_INST, WFPROCESS" +
 				"  WHERE WFPROCESS_INST.ID_PROCESS=WFPROCESS.ID_PROCESS ";
-			qry += " AND DATEDIFF(y, WFPROCESS_INST.DATE_OPEN, WFPROCESS_INST.DATE_CLOSE) < 68 ";
+			qry += " AND DATEDIFF(yy, WFPROCESS_INST.DATE_OPEN, WFPROCESS_INST.DATE_CLOSE) < 68 ";
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
 				if(dateTo != DateTime.MinValue)
@@ -691,7 +753,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" GROUP BY WFPROCESS_INST.ID_PROCESS_INST, WFPROCESS_INST.DATE_CLOSE, WFPROCESS_INST.DATE_OPEN) T1 ";
 				result = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalar(qry, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
@@ -711,6 +777,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			int result;
+			try
+			{
 			string query = "SELECT AVG(t2.res) AS RES FROM ( ";
 			string select = " CONVERT(varchar(12),DATE_OPEN,111) ";
 			query = query + " SELECT t1.r2, count(ID_PROCESS) as res FROM (" +
@@ -749,7 +817,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 				query = query	+ " GROUP by WFPROCESS_INST.ID_PROCESS, WFPROCESS_INST.ID_PROCESS_INST, " + select + ") T1 GROUP BY t1.r2) T2 ";
 				result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, queryParams, 0), 0);
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion 
@@ -770,9 +842,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 		{
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			DataSet temp, participants;
+			try
+			{
 
 			string query;
-			DataSet temp, participants;
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
 				string filterCriteriasString = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
@@ -1089,7 +1163,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 				participants = DataAccess.ExecuteQuery(query, queryParams, "PARTICIPANTS"); //PARTICIPANTS
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			DataSet result = BuildFinalDataSet(participants, temp, true, false);
 			participants.Dispose();
 			temp.Dispose();
@@ -1113,9 +1191,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 		{
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			DataSet temp, participants;
+			try
+			{
 
 			string query;
-			DataSet temp, participants;
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
 				string filterCriteriasString = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
@@ -1405,7 +1485,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 
 				participants = DataAccess.ExecuteQuery(query, queryParams, "PARTICIPANTS"); //PARTICIPANTS
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			DataSet result = BuildFinalDataSet(participants, temp, true, false);
 			participants.Dispose();
 			temp.Dispose();
@@ -1430,9 +1514,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 		{
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
+			DataSet temp, participants;
+			try
+			{
 
 			string query, select;
-			DataSet temp, participants;
 
 			if(isProcessSupervisorWithLimitedAccessRight)
 			{
@@ -1447,7 +1533,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY " +
 					"  AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL " +
-					"  AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
+					"  AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
 					(dateFrom != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " : " ")
 					+ (dateTo != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " : " ")
 				    + filterCriteriasString + sqlQueryProcessInstancesForSupervisorAsQueryCriteria
@@ -1463,7 +1549,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFPROCESS_INST.ID_PROCESS_inst=WFACTIVITY_INST.ID_PROCESS_inst " +
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY " +
-					"  AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
+					"  AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
 					(dateFrom != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " : " ")
 					+ (dateTo != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " : " ")
 					+ filterCriteriasString + sqlQueryProcessInstancesForSupervisorAsQueryCriteria
@@ -1483,7 +1569,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY AND WFACTIVITY_INST.ID_PROCESS=WFACTIVITY.ID_PROCESS " +
 					"  AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE " +
-					"  AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
+					"  AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
 					(dateFrom != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " : " ")
 					+ (dateTo != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_ASSIGN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
 							" AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " : " ")
@@ -1500,7 +1586,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY AND WFACTIVITY_INST.ID_PROCESS=WFACTIVITY.ID_PROCESS " +
 					"  AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE " +
-					"  AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
+					"  AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
 					(dateFrom != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " : " ")
 					+ (dateTo != DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_ASSIGN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
 						" AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " : " ")
@@ -1534,7 +1620,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY " +
 					"  AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL ";
-				query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+				query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
 				if(dateTo != DateTime.MinValue)
 				{
 					query += " AND WFACTIVITY_INST.DATE_CLOSE <= @DATE_TO ";
@@ -1560,7 +1646,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFPROCESS_INST.ID_PROCESS_inst=WFACTIVITY_INST.ID_PROCESS_inst " +
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY";
-				query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+				query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
 				if(dateTo != DateTime.MinValue)
 				{
 					query += " AND WFACTIVITY_INST.DATE_CLOSE <= @DATE_TO";
@@ -1587,7 +1673,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY AND WFACTIVITY_INST.ID_PROCESS=WFACTIVITY.ID_PROCESS " +
 					"  AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE";
-				query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+				query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
 				if(dateTo != DateTime.MinValue)
 				{
 					query += " AND WFACTIVITY_INST.DATE_ASSIGN <= @DATE_TO " +
@@ -1611,7 +1697,7 @@ namespace Selnotec.Workflow.Processes.Runtime
 					"  AND WFACTIVITY.ID_PROCESS = WFACTIVITY_INST.ID_PROCESS" +
 					"  and WFACTIVITY.ID_ACTIVITY = WFACTIVITY_INST.ID_ACTIVITY AND WFACTIVITY_INST.ID_PROCESS=WFACTIVITY.ID_PROCESS " +
 					"  AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE ";
-				query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+				query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
 				if(dateTo != DateTime.MinValue)
 				{
 					query += " AND WFACTIVITY_INST.DATE_ASSIGN <= @DATE_TO AND WFACTIVITY_INST.DATE_OPEN <= @DATE_TO";
@@ -1640,7 +1726,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 					" ORDER BY WFPARTICIPANT.ID_PARTICIPANT ";
 				participants = DataAccess.ExecuteQuery(query, queryParams, "PARTICIPANTS");
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			DataSet result = BuildFinalDataSet(participants, temp, true, false);
 			participants.Dispose();
 			temp.Dispose();
@@ -1666,6 +1756,8 @@ namespace Selnotec.Workflow.Processes.Runtime
 			bool inTransaction = !DataAccess.IsActiveTransaction;
 			if(inTransaction) { DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted); }
 			DataSet result;
+			try
+			{
 			string query = " SELECT TOP " + nbOfTopProcess.ToString() + " RES AS RES, t2.n2 FROM ( " +
 				" SELECT  T1.n2 as n2, COUNT(T1.reslt) AS res FROM (" +
 				"   SELECT WFPROCESS_INST.ID_PROCESS, WFPROCESS_INST.NAME as n1, WFPROCESS.NAME as n2, Count(*) as reslt" +
@@ -1705,7 +1797,11 @@ namespace Selnotec.Workflow.Processes.Runtime
 				query += " GROUP BY T1.n2 ) T2  ORDER BY RES DESC ";
 				result = DataAccess.ExecuteQuery(query, queryParams, "RESULT"); //RESULT
 			}
+			}
+			finally
+			{
 			if(inTransaction) { DataAccess.CommitTransaction(); }
+			}
 			return result;
 		}
 		#endregion
