@@ -32,8 +32,8 @@ namespace Selnotec.Workflow.Processes.Runtime
         }
 
         /// <summary>
-        /// Checks the viewer's access to the request first, then the user's access to this item.
-        /// Throws UnauthorizedAccessException when either check fails, and
+        /// Checks the viewer's access to the request first, then the user's and the viewer's access to this item.
+        /// Throws UnauthorizedAccessException when any check fails, and
         /// InvalidOperationException when no row matches. Returns only the first row.
         /// </summary>
         public DataRow GetActionData(WorkflowUserIdentity viewer, WorkflowUserIdentity user, ActionDataFilters filters)
@@ -48,6 +48,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             filters.IsProcessSuperUser = user.IsRequestSuperUser(filters.RequestNumber, out var processNumber);
             filters.ProcessNumber = processNumber;
             if (!filters.IsProcessSuperUser && !user.HasProcessDataAccess(filters.ProcessNumber, filters.RelDataNumber))
+                throw new UnauthorizedAccessException("Unauthorized access to the action data.");
+            if (!filters.IsArgUserSameAsViewer && !viewer.IsProcessSuperUser(filters.ProcessNumber) && !viewer.HasProcessDataAccess(filters.ProcessNumber, filters.RelDataNumber))
                 throw new UnauthorizedAccessException("Unauthorized access to the action data.");
 
             // Replaces any existing criteria, so the query matches on ID_RELDATA alone.
