@@ -79,6 +79,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                     labelCount += 1;
                 }
 
+                days = (calendarNow - sinceDate.AddYears(years).AddMonths(divider)).Days;
                 if (days > 0 && labelCount < 2)
                 {
                     result += days.ToString() + labelDay;
@@ -229,6 +230,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // with SQL Server we add the no wait flag it can results in error or deadlock
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            int res;
+            try
+            {
 
             var sqlQuery = "SELECT COUNT(WFPROCESS.LIMIT) AS RES FROM WFPROCESS WHERE WFPROCESS.LIMIT IS NOT NULL ";
             var idList = ToIdList(processesId);
@@ -238,11 +242,15 @@ namespace Selnotec.Workflow.Processes.Runtime
             else if (processesId.Count == 1)
                 sqlQuery += "AND WFPROCESS.ID_PROCESS = " + idList;
 
-            var res = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(sqlQuery, 0), 0);
+            res = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(sqlQuery, 0), 0);
 
+            }
+            finally
+            {
             if (transactionAlreadyActive)
             {
                 DataAccess.CommitTransaction();
+            }
             }
 
             return res != 0;
@@ -258,6 +266,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // with SQL Server we add the no wait flag it can results in error or deadlock
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            int res;
+            try
+            {
 
             var sqlQuery = "SELECT COUNT(WFACTIVITY.LIMIT) AS RES FROM WFPROCESS, WFACTIVITY WHERE WFPROCESS.ID_PROCESS = WFACTIVITY.ID_PROCESS ";
             var idList = ToIdList(processesId);
@@ -269,11 +280,15 @@ namespace Selnotec.Workflow.Processes.Runtime
 
             sqlQuery += " AND WFACTIVITY.LIMIT IS NOT NULL";
 
-            var res = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(sqlQuery, 0), 0);
+            res = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(sqlQuery, 0), 0);
 
+            }
+            finally
+            {
             if (transactionAlreadyActive)
             {
                 DataAccess.CommitTransaction();
+            }
             }
 
             return res != 0;
@@ -339,6 +354,9 @@ namespace Selnotec.Workflow.Processes.Runtime
 
             if (transactionAlreadyActive)
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
+            DataSet relevantData;
+            try
+            {
 
             var strQuery = "SELECT WFRELDATA.ID_RELDATA, "
                           + " NAME, "
@@ -356,10 +374,14 @@ namespace Selnotec.Workflow.Processes.Runtime
                           + "  AND ID_DATATYPE <> 'FILE' "
                           + "  ORDER BY DISP_ORDER";
 
-            var relevantData = DataAccess.ExecuteQuery(strQuery, "RelevantData");
+            relevantData = DataAccess.ExecuteQuery(strQuery, "RelevantData");
 
+            }
+            finally
+            {
             if (transactionAlreadyActive)
                 DataAccess.CommitTransaction();
+            }
 
             return relevantData;
         }
@@ -372,6 +394,9 @@ namespace Selnotec.Workflow.Processes.Runtime
 
             if (transactionAlreadyActive)
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
+            DataSet relevantData;
+            try
+            {
 
             var args = new Hashtable();
             var whereconditions = new List<string>();
@@ -403,10 +428,14 @@ namespace Selnotec.Workflow.Processes.Runtime
 
             strQuery += " ORDER BY WFRELDATA.ID_RELDATA DESC";
 
-            var relevantData = DataAccess.ExecuteQuery(strQuery, args, "RelevantData");
+            relevantData = DataAccess.ExecuteQuery(strQuery, args, "RelevantData");
 
+            }
+            finally
+            {
             if (transactionAlreadyActive)
                 DataAccess.CommitTransaction();
+            }
 
             var relevantDataCopy = relevantData.Copy();
 
@@ -687,7 +716,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                     var dtRow = resultDataTable.NewRow();
                     if (containsUserGroupType)
                     {
-                        dtRow["NAME"] = nameElem.Substring(0, nameElem.IndexOf(' '));
+                        dtRow["NAME"] = nameElem.Substring(0, nameElem.IndexOf(" ("));
                         dtRow["PROCESSNAME"] = nameElem.Substring(nameElem.IndexOf('(') + 1, nameElem.Length - nameElem.IndexOf('(') - 2);
                     }
                     else
@@ -724,9 +753,11 @@ namespace Selnotec.Workflow.Processes.Runtime
             var transactionAlreadyActive = !DataAccess.IsActiveTransaction;
             if (transactionAlreadyActive)
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
+            DataSet requestersDataSet;
+            try
+            {
 
             var strQuery = "";
-            DataSet requestersDataSet;
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 // Using a total different sql query builder
@@ -790,8 +821,12 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                 requestersDataSet = DataAccess.ExecuteQuery(strQuery, args, "Requesters");
             }
+            }
+            finally
+            {
             if (transactionAlreadyActive)
                 DataAccess.CommitTransaction();
+            }
 
             return requestersDataSet;
         }
