@@ -61,6 +61,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             // Process super users bypass the per-item data access check.
             if (!filters.IsProcessSuperUser && !user.HasProcessDataAccess(filters.ProcessNumber, filters.RelDataNumber))
                 throw new UnauthorizedAccessException("Unauthorized access to the request data.");
+            if (!filters.IsArgUserSameAsViewer && !viewer.IsProcessSuperUser(filters.ProcessNumber) && !viewer.HasProcessDataAccess(filters.ProcessNumber, filters.RelDataNumber))
+                throw new UnauthorizedAccessException("Unauthorized access to the request data.");
 
             filters.FilterCriterias = new FilterCriteriaCollection();
             filters.FilterCriterias.Add(new FilterCriteria("ID_RELDATA", filters.RelDataNumber, "R.ID_RELDATA"));
