@@ -143,7 +143,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 // Category names are quoted for the lookup. For example, "A,O'B" becomes
                 // "'A','O''B'". With an empty list this yields "''", and the lookup gets a single
                 // empty name.
-                string separeListCategories = SeparateListName(categoriesList.ToUpper());
+                string separeListCategories = SeparateListName(processCategoryList.ToUpper());
                 string groupCategoriesList = portalsManager.GetCategoryIdToFilter(separeListCategories);
 
                 if (string.IsNullOrEmpty(groupCategoriesList))
@@ -216,7 +216,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             refCount = portalsManager.CountLastVisitRequest(false, strIdForProcessFilter, strListForCategories, myUser.UserId, myUser.UserId, myUser.LastVisitDate, false);
             myDataSet = AddVerifiedRssChannelCategory(myDataSet, refCount, lstCategories, "REQUEST_CLOSED_NB", "RequestClosed", link);
 
-            refCount = portalsManager.CountLastVisitRequest(false, strIdForProcessFilter, strListForCategories, myUser.UserId, myUser.UserId, myUser.LastVisitDate, false);
+            refCount = portalsManager.CountLastVisitRequest(false, strIdForProcessFilter, strListForCategories, myUser.UserId, myUser.UserId, myUser.LastVisitDate, true);
             myDataSet = AddVerifiedRssChannelCategory(myDataSet, refCount, lstCategories, "REQUEST_CLOSED_OVERDUE_NB", "RequestClosedOverdue", link);
             
 
