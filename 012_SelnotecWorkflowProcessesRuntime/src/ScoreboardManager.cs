@@ -100,6 +100,8 @@ namespace Selnotec.Workflow.Processes.Runtime
                      querySQl.Append("WHERE ID_STATE='open' ");
                      querySQl.Append(" AND WFPROCESS.ID_PROCESS = WFPROCESS_INST.ID_PROCESS ");
                      int returnSqlResult;
+                     try
+                     {
 
                      // Both branches produce the same count. The supervisor branch builds the
                      // whole statement as literal SQL and restricts it to the instances returned
@@ -137,12 +139,16 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
-                            // The commit is reached only when no exception was thrown. The flag
+                            // The commit is reached whether or not an exception was thrown. The flag
                             // guarantees that a transaction owned by the caller is never committed
                             // here.
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -168,8 +174,10 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
-
                      int returnSqlResult;
+                     try
+                     {
+
 
                      // The two branches differ only in how the limit date and the filters reach
                      // the database: as a formatted literal here, as bound parameters below.
@@ -226,9 +234,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -255,8 +267,10 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
-
                      int returnSqlResult;
+                     try
+                     {
+
 
                      // This method tests the limit date of the process instance itself.
                      // GetNbOfRequestInProgress tests the limit dates of its activities.
@@ -293,9 +307,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -321,6 +339,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     int returnSqlResult;
+                     try
+                     {
 
                      // Each open activity instance gives one row, so this counts actions, not
                      // requests. A request with two open activities adds 2.
@@ -333,7 +354,6 @@ namespace Selnotec.Workflow.Processes.Runtime
                      querySQl.Append(" AND WFACTIVITY_INST.ID_STATE='open' ");
 
 
-                     int returnSqlResult;
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -354,9 +374,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -382,6 +406,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     int returnSqlResult;
+                     try
+                     {
 
                      // Counts open, unassigned activity instances whose activity definition uses
                      // one of the push assignment types listed below.
@@ -401,7 +428,6 @@ namespace Selnotec.Workflow.Processes.Runtime
                      // push type requires extending this list.
                      querySQl.Append(" AND (WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYINITIATOR' OR WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYACTION_ASSIGNEE' OR WFACTIVITY.ID_ASSIGN_TYPE='PUSH_MANUAL_BYCOORD' OR WFACTIVITY.ID_ASSIGN_TYPE='PUSH_AUTO_HUMAN') ");
 
-                     int returnSqlResult;
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -421,9 +447,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -451,6 +481,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     int returnSqlResult;
+                     try
+                     {
 
                      // Counts open PULL activities that have no assignee, that is, actions still
                      // available to be taken.
@@ -468,7 +501,6 @@ namespace Selnotec.Workflow.Processes.Runtime
                      querySQl.Append("  AND WFACTIVITY.ID_ASSIGN_TYPE='PULL' ");
                      querySQl.Append("  AND WFACTIVITY_INST.ID_USER_ASSIGNEE IS NULL ");
 
-                     int returnSqlResult;
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -495,9 +527,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl.ToString(), originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -530,6 +566,9 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+
+                     try
+                     {
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -699,10 +738,13 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                             tempDataSet = this.DataAccess.ExecuteQuery(querySQl, parameters, "USERS");
                      }
-
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      // The two false flags select the requester layout in BuildFinalDataSet. The
@@ -742,6 +784,8 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     try
+                     {
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -885,9 +929,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             tempDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "PROCESS2");
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      // The first flag is true, which selects the by-process layout in
@@ -920,9 +968,11 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     int returnSqlResult;
+                     try
+                     {
 
                      string querySQl;
-                     int returnSqlResult;
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -967,9 +1017,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             returnSqlResult = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(querySQl, originalParameters, 0));
                      }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      return returnSqlResult;
@@ -1011,6 +1065,8 @@ namespace Selnotec.Workflow.Processes.Runtime
                      // overdue action.
                      finalDataSet.Tables["Result"].Columns.Add("RESULT2", typeof(int));
 
+                     try
+                     {
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
                             string filterCriteriasQuery = Reports.Helper.BuildFilterCriterias(this.DataAccess.ProviderName, filterCriterias, "AND");
@@ -1078,10 +1134,13 @@ namespace Selnotec.Workflow.Processes.Runtime
 
                             this.DataAccess.FillTableFromQuery(querySql, parameters, returnDataSet, "OverdueActionPrtcpnt");
                      }
-
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      // Only participants with at least one open action produce a row. Someone who
@@ -1152,6 +1211,8 @@ namespace Selnotec.Workflow.Processes.Runtime
                      {
                             this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                      }
+                     try
+                     {
 
                      if (isProcessSupervisorWithLimitedAccessRight)
                      {
@@ -1261,9 +1322,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                             tempDataSet = this.DataAccess.ExecuteQuery(querySql, parameters, "PROCESS2");
                         }
 
+                     }
+                     finally
+                     {
                      if (initializeReadUncommitedTransaction)
                      {
                             this.DataAccess.CommitTransaction();
+                     }
                      }
 
                      // The by-process layout flag is set because the tables are keyed by process
