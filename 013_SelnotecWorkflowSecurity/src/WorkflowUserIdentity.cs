@@ -140,7 +140,7 @@ namespace Selnotec.Workflow.Security
 			}
 
 			// Supervisors need both the process role and supervision of this specific request.
-			if (IsMemberOfProcessSupervisor(processId) && IsRequestSupervisor(requestId))
+			if (requestId != -1 && IsMemberOfProcessSupervisor(processId) && IsRequestSupervisor(requestId))
 			{
 				tracer.TraceReturnValue(true);
 				return true;
@@ -808,7 +808,8 @@ namespace Selnotec.Workflow.Security
 			tracer.TraceEnter();
 
 			// Tests the CancelRequest bit (value 2) of the combined supervisor rights.
-			bool result = Convert.ToBoolean(GetProcessSupervisorAccessRights(processId) & (int) SupervisorRights.CancelRequest);
+			int supervisorAccessRights = GetProcessSupervisorAccessRights(processId);
+			bool result = supervisorAccessRights != -1 && Convert.ToBoolean(supervisorAccessRights & (int) SupervisorRights.CancelRequest);
 
             tracer.TraceReturnValue(result);
 			return result;
@@ -823,7 +824,8 @@ namespace Selnotec.Workflow.Security
 			tracer.TraceEnter();
 
 			// Tests the ReassignAction bit (value 1) of the combined supervisor rights.
-			bool result = Convert.ToBoolean(GetProcessSupervisorAccessRights(processId) & (int)SupervisorRights.ReassignAction);
+			int supervisorAccessRights = GetProcessSupervisorAccessRights(processId);
+			bool result = supervisorAccessRights != -1 && Convert.ToBoolean(supervisorAccessRights & (int)SupervisorRights.ReassignAction);
 
             tracer.TraceReturnValue(result);
 			return result;
@@ -2572,12 +2574,12 @@ namespace Selnotec.Workflow.Security
 			tracer.TraceEnter();
 
 			bool isCurrentSupervisor = false;
-			// The queries run inside a transaction only if none was open. The commit is left to
+			int processId = DataAccess.GetInt32FieldValue(GetRequestProcess(processInstanceId), "ID_PROCESS", -1);
+
+			// The supervisor queries run inside a transaction only if none was open. The commit is left to
 			// whoever began the transaction, so an outer one is not ended here.
 			bool hasBegunTransaction = InnerDataAccess.BeginTransaction();
 			tracer.TraceBeginTransaction(hasBegunTransaction);
-
-			int processId = DataAccess.GetInt32FieldValue(GetRequestProcess(processInstanceId), "ID_PROCESS", -1);
 
 			if (IsProcessSupervisor)
 			{
