@@ -67,7 +67,7 @@ namespace Selnotec.Workflow.Web.Services
             string proxyFileName = serviceName + ".dll";
 
             Selnotec.Web.Services.DynamicProxy.Generate(wsdlFile, tempDirectory + clientFileName, tempDirectory + proxyFileName);
-            Assembly wsAssembly = Assembly.LoadFile(tempDirectory + proxyFileName);
+            Assembly wsAssembly = Assembly.Load(File.ReadAllBytes(tempDirectory + proxyFileName));
             foreach (Type tempProxy in wsAssembly.GetTypes())
             {
                 if (tempProxy.IsSubclassOf(typeof(SoapHttpClientProtocol)))
@@ -137,7 +137,7 @@ namespace Selnotec.Workflow.Web.Services
         public static Dictionary<string, string> GetMethods(string proxyAssemblyFilePath)
         {
             string proxyClassName = null;
-            Assembly proxyAssembly = Assembly.LoadFile(proxyAssemblyFilePath);
+            Assembly proxyAssembly = Assembly.Load(File.ReadAllBytes(proxyAssemblyFilePath));
             Dictionary<string, string> methodDictionary = new Dictionary<string, string>();
 
             // First finds the proxy class.
@@ -179,7 +179,7 @@ namespace Selnotec.Workflow.Web.Services
 
             methodSet.Tables.Add(methodTable);
 
-            Assembly proxyAssembly = Assembly.LoadFile(proxyAssemblyFilePath);
+            Assembly proxyAssembly = Assembly.Load(File.ReadAllBytes(proxyAssemblyFilePath));
 
             // First finds the proxy class.
             foreach (Type proxyType in proxyAssembly.GetTypes())
