@@ -233,7 +233,10 @@ namespace Selnotec.Workflow.Web.Services
                             buildedValue += temporaryBuildedValue;
                         }
 
-                        templateText = templateText.Replace(sectionMatch.ToString(), buildedValue);
+                        if (sectionMatch.Success)
+                        {
+                            templateText = templateText.Replace(sectionMatch.ToString(), buildedValue);
+                        }
                     }
                     else if (tagValue.GetType().GetInterface("IDictionary") == null)
                     {
@@ -275,7 +278,10 @@ namespace Selnotec.Workflow.Web.Services
                             buildedValue += temporaryBuildedValue;
                         }
 
-                        templateText = templateText.Replace(sectionMatch.ToString(), buildedValue);
+                        if (sectionMatch.Success)
+                        {
+                            templateText = templateText.Replace(sectionMatch.ToString(), buildedValue);
+                        }
                     }
                 }
             }
