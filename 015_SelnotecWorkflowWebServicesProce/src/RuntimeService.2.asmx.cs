@@ -52,8 +52,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
 			if (!String.IsNullOrEmpty(template))
 			{
-				responseTemplate = Server.MapPath("~/App_Data") + @"\" + template;
-				if (!File.Exists(responseTemplate))
+				var templateFolder = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+				responseTemplate = Path.GetFullPath(Server.MapPath("~/App_Data") + @"\" + template);
+				if (!responseTemplate.StartsWith(templateFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(responseTemplate))
 					throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
 			}
 			else
