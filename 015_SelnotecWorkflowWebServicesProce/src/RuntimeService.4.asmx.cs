@@ -543,8 +543,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             }
             if (!String.IsNullOrEmpty(template))
             {
-                templateFilename = Server.MapPath(@"~/App_Data") + @"\" + template;
-                if (!File.Exists(templateFilename))
+                String dataFolder = Path.GetFullPath(Server.MapPath(@"~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                templateFilename = Path.GetFullPath(Path.Combine(dataFolder, template));
+                if (!templateFilename.StartsWith(dataFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(templateFilename))
                 {
                     throw new SoapException(@"The specified template '" + template + @"' does not exists.", SoapException.ClientFaultCode);
                 }
