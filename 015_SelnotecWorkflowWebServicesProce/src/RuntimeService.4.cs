@@ -339,9 +339,10 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
 			if (!String.IsNullOrEmpty(template))
 			{
-				xslFilePath = this.Server.MapPath("~/App_Data") + "\\" + template;
+				string dataFolder = Path.GetFullPath(this.Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+				xslFilePath = Path.GetFullPath(dataFolder + template);
 				
-				if (!File.Exists(xslFilePath))
+				if (!xslFilePath.StartsWith(dataFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(xslFilePath))
 				{
 					throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
 				}
