@@ -402,7 +402,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             {
                 responseTemplatePath = Server.MapPath("~/App_Data") + "\\" + template;
 
-                if (!File.Exists(responseTemplatePath))
+                if (!IsPathInsideFolder(responseTemplatePath, Server.MapPath("~/App_Data")) || !File.Exists(responseTemplatePath))
                 {
                     throw new SoapException(String.Format("The specified template '{0}' does not exists.", template), SoapException.ClientFaultCode);
                 }
@@ -567,5 +567,19 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
         }
 
         #endregion
+
+        private static Boolean IsPathInsideFolder(String path, String folder)
+        {
+            try
+            {
+                String fullPath = Path.GetFullPath(path);
+                String fullFolder = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                return fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }
