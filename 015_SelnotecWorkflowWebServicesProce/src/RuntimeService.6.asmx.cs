@@ -302,8 +302,8 @@ public partial class RuntimeService : System.Web.Services.WebService
         }
         if (!String.IsNullOrEmpty(template))
         {
-            templatePath = Server.MapPath("~/App_Data") + @"\" + template;
-            if (!File.Exists(templatePath))
+            templatePath = Path.GetFullPath(Server.MapPath("~/App_Data") + @"\" + template);
+            if (!templatePath.StartsWith(Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase) || !File.Exists(templatePath))
             {
                 throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
             }
@@ -557,7 +557,7 @@ public partial class RuntimeService : System.Web.Services.WebService
                         macroValues = nmgr.GetTemplateMacroValues(DataAccess.GetInt32FieldValue(ler, "PROCESS_INST_ID", -1), -1, GetLabel(language, "ProcessInstanceListHtmlContentAssociatedDataDownloadACopy"), null, bDelegationMode ? delegateIdentity : currentIdentity, false, false, bIsAdmin || bIsManager || bIsSupervisor, bUtc, macros);
                     }
                     StringBuilder itemContent = new StringBuilder();
-                    itemContent.Append("<table cellspacing=\"0\" cellpadding=\"0\" style=\"width:100%;padding:0px;margin:0px;white-space:nowrap;border-bottom: solid 1px #D3D3D1;border-top: solid 1px #D3D3D1;\"><tr><td style=\"line-height:45px;padding-left:11px;font-size: 19px;color: #4C4C4C;font-weight: bold;font-family:Tahoma, Arial;text-align:left;background-color:#F9F9F9;filter:progid:DXImageTransform.Microsoft.Gradient(GradientType=0, StartColorStr='#FEFEFE', EndColorStr='#F4F4F4')\">" + DataAccess.GetStringFieldValue(ler, "PROCESS_INST_NAME", string.Empty) + "</td></tr></table>");
+                    itemContent.Append("<table cellspacing=\"0\" cellpadding=\"0\" style=\"width:100%;padding:0px;margin:0px;white-space:nowrap;border-bottom: solid 1px #D3D3D1;border-top: solid 1px #D3D3D1;\"><tr><td style=\"line-height:45px;padding-left:11px;font-size: 19px;color: #4C4C4C;font-weight: bold;font-family:Tahoma, Arial;text-align:left;background-color:#F9F9F9;filter:progid:DXImageTransform.Microsoft.Gradient(GradientType=0, StartColorStr='#FEFEFE', EndColorStr='#F4F4F4')\">" + Context.Server.HtmlEncode(DataAccess.GetStringFieldValue(ler, "PROCESS_INST_NAME", string.Empty)) + "</td></tr></table>");
                     itemContent.Append("<table style=\"border:0px;margin-left:40px;margin-top:10px;\">");
                     itemContent.Append("<tr><td style=\"font-size: 12px;font-weight:bold;text-align:right;\">" + GetLabel(language, "ProcessInstanceListHtmlContentDescription") + "</td><td style=\"font-size: 12px;font-weight:normal;text-align:left;color:#000000;\">" + DataAccess.GetStringFieldValue(ler, "PROCESS_DESC", string.Empty) + "</td></tr>");
                     itemContent.Append("<tr><td style=\"font-size: 12px;font-weight:bold;text-align:right;\">" + GetLabel(language, "ProcessInstanceListHtmlContentLink") + "</td><td style=\"font-size: 12px;font-weight:normal;text-align:left;color:#000000;\"><a href=\"");
