@@ -357,20 +357,27 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
             try
             {
-                // If the notification fails, the insert has already run, yet the client still gets
-                // the insert error and no id.
+                // Only the insert runs here, so only its failure is reported as an insert error.
                 delegationsManager.CreateOrUpdateDelegation(wfDs);
-                if (notifyDelegate)
-                {
-                    var notificationsManager = new NotificationsManager(settings, runtimeUserIdentity, null);
-                    notificationsManager.SendDelegationNotification(delegationId);
-                }
             }
             catch (Exception ex)
             {
                 // Every failure, including a database error, is reported as a client fault. The
                 // original exception is kept as the inner exception.
                 throw new SoapException("An error occurred while inserting the new delegation into the database.", SoapException.ClientFaultCode, ex);
+            }
+            if (notifyDelegate)
+            {
+                try
+                {
+                    var notificationsManager = new NotificationsManager(settings, runtimeUserIdentity, null);
+                    notificationsManager.SendDelegationNotification(delegationId);
+                }
+                catch (Exception)
+                {
+                    // The delegation is already saved, so a notification failure does not stop
+                    // the new id from being returned.
+                }
             }
             wfDs.Dispose();
 
@@ -592,18 +599,25 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
             try
             {
-                // The notification reuses the existing delegation id. A notification failure is
-                // reported as an update error even though the update was saved.
                 delegationsManager.CreateOrUpdateDelegation(dirDs);
-                if (notifyDelegate)
-                {
-                    var notificationsManager = new NotificationsManager(settings, runtimeUserIdentity, null);
-                    notificationsManager.SendDelegationNotification(delegationId);
-                }
             }
             catch (Exception ex)
             {
                 throw new SoapException("An error occurred while updating the existing delegation in the database.", SoapException.ClientFaultCode, ex);
+            }
+            if (notifyDelegate)
+            {
+                // The notification reuses the existing delegation id. The update is already saved,
+                // so a notification failure gets its own fault.
+                try
+                {
+                    var notificationsManager = new NotificationsManager(settings, runtimeUserIdentity, null);
+                    notificationsManager.SendDelegationNotification(delegationId);
+                }
+                catch (Exception ex)
+                {
+                    throw new SoapException("An error occurred while sending delegation notification to the delegate user.", SoapException.ClientFaultCode, ex);
+                }
             }
             dirDs.Dispose();
         }
