@@ -172,8 +172,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Check the specified template
             if (!string.IsNullOrEmpty(templateName))
             {
-                filePath = Server.MapPath("~/App_Data") + "\\" + templateName;
-                if (!File.Exists(filePath))
+                string templateRoot = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                filePath = Path.GetFullPath(templateRoot + templateName);
+                if (!filePath.StartsWith(templateRoot, StringComparison.OrdinalIgnoreCase) || !File.Exists(filePath))
                 {
                     throw new SoapException("The specified template '" + templateName + "' does not exists.", SoapException.ClientFaultCode);
                 }
@@ -371,6 +372,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
                     {
                         dr["PROCESS_NAME"] = Server.HtmlEncode(dr["PROCESS_NAME"].ToString());
                         dr["PROCESS_DESC"] = Server.HtmlEncode(dr["PROCESS_DESC"].ToString());
+                        dr["PARTICIPANT_NAME"] = Server.HtmlEncode(dr["PARTICIPANT_NAME"].ToString());
                         dr["PARTICIPANT_DESC"] = Server.HtmlEncode(dr["PARTICIPANT_DESC"].ToString());
 
                         categoryDv.RowFilter = "ID_PROCESS=" + dr["PROCESS_ID"];
