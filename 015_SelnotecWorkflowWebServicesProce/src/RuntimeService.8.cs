@@ -154,8 +154,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Verifies if the output has to be displayed using the default way or the way defined in the specified template.
             if (!string.IsNullOrEmpty(templatePath))
             {
-                templateFile = Server.MapPath("~/App_Data") + "\\" + templatePath;
-                if (!File.Exists(templateFile))
+                string templateRoot = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                templateFile = Path.GetFullPath(templateRoot + templatePath);
+                if (!templateFile.StartsWith(templateRoot, StringComparison.OrdinalIgnoreCase) || !File.Exists(templateFile))
                 {
                     throw new SoapException("The specified template '" + templatePath + "' does not exists.", SoapException.ClientFaultCode);
                 }
