@@ -770,7 +770,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             xmlDocument.XmlResolver = null;
             try
             {
-                xmlDocument.Load(new StreamReader(formDataContext.Tables["parameter"].Rows[0]["filePath"].ToString()));
+                using (var formDataReader = new StreamReader(formDataContext.Tables["parameter"].Rows[0]["filePath"].ToString()))
+                    xmlDocument.Load(formDataReader);
             }
             catch (Exception exp)
             {
