@@ -243,9 +243,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                 dataRow["DIRECTION"] = paramDirection;
                                 // Any value other than "Y", including a missing checkbox, is
                                 // stored as "N". An unchecked or disabled checkbox is not posted
-                                // at all.
+                                // at all. Once the parameter is in use, REQUIRED is kept as loaded.
                                 dataRow["DEFAULT"] = @default == "Y" ? "Y" : "N";
-                                dataRow["REQUIRED"] = required == "Y" ? "Y" : "N";
+                                if (forAdd || nbUtilization <= 0)
+                                {
+                                    dataRow["REQUIRED"] = required == "Y" ? "Y" : "N";
+                                }
                             }
                             else
                             {
@@ -384,10 +387,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 // the manager decides from the name.
                 allowedRemoveButton = !isWsAuto && applicationsManager.CanRemoveParameter(applicationId, paramName);
                 forbiddenButton = !applicationsManager.CanUpdateParameter(applicationId, paramName);
-                // disabledText and forbiddenButton come from the same call with opposite sense.
-                // While updates are allowed, the text fields are disabled and the save buttons are
-                // enabled.
-                disabledText = applicationsManager.CanUpdateParameter(applicationId, paramName);
+                // disabledText and forbiddenButton come from the same call with the same sense.
+                // While updates are allowed, the text fields and the save buttons are enabled.
+                disabledText = !applicationsManager.CanUpdateParameter(applicationId, paramName);
             }
             else
             {
