@@ -395,12 +395,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
 						if (strID_APP_TYPE.Equals("WEBSERVICE") & bUPDATE)
 						{
-							// Every file starting with "WebService_<id>" is removed, which covers
+							// Every file named "WebService_<id>" or starting with "WebService_<id>_" is removed, which covers
 							// all proxy versions; a .dll that cannot be deleted only raises an
 							// alert so the row deletion still stands.
 							foreach (string strDirectory in Directory.GetFiles(pageController.ApplicationWebServicesProxiesPath, "WebService_" + nID_APPLICATION.ToString() + "*.*", SearchOption.TopDirectoryOnly))
 							{
-								if (File.Exists(strDirectory))
+								if (File.Exists(strDirectory) && (string.Equals(Path.GetFileNameWithoutExtension(strDirectory), "WebService_" + nID_APPLICATION.ToString(), StringComparison.OrdinalIgnoreCase) || Path.GetFileNameWithoutExtension(strDirectory).StartsWith("WebService_" + nID_APPLICATION.ToString() + "_", StringComparison.OrdinalIgnoreCase)))
 								{
 									if (!strDirectory.EndsWith(".dll"))
 									{
