@@ -62,9 +62,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			int version = GetLatestProxyVersion(idApplication, pageController) + 1;
 			string proxyFileFullName = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + idApplication.ToString() + "_" + version.ToString();
 			
-			// Regeneration goes on only when the application is linked to a process activity.
+			// Regeneration goes on only when the application is not linked to a process activity.
 			// Otherwise an error is shown and nothing is written to disk.
-			if (aManager.IsApplicationAssociatedToAProcessActivity(idApplication) == false)
+			if (aManager.IsApplicationAssociatedToAProcessActivity(idApplication) == true)
 			{
 				pageController.WriteErrorMessage(
 					pageController.GetLabel("ErrorTitleDeletionNotAllowed"),
@@ -90,14 +90,29 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				return;
 			}
 
+			// The application form posts the stored password as spaces of the same length: the
+			// stored one is then decrypted, as the application save does.
+			if (!string.IsNullOrEmpty(password) && string.IsNullOrEmpty(password.Trim()))
+			{
+				string storedPassword = DataAccess.GetStringFieldValue(aManager.GetApplication(idApplication, new string[] { "PASSWORD" }, pageController.CurrentUserIdentity.LanguageCode.ToUpper(), false).Tables["APPLICATIONS"].Rows[0], "PASSWORD");
+				if (!string.IsNullOrEmpty(storedPassword))
+				{
+					password = pageController.ApplicationSecurityPasswordSymmetricEncryptionMode == "AES"
+						? Selnotec.My.Security.CryptographyHelper.DecryptAes(storedPassword, pageController.ApplicationSecurityPasswordSymmetricEncryptionKey)
+						: (string.IsNullOrEmpty(pageController.ApplicationSecurityPasswordSymmetricEncryptionKey) ? Selnotec.My.Security.CryptographyHelper.MD5Decrypt(storedPassword) : Selnotec.My.Security.CryptographyHelper.MD5Decrypt(storedPassword, pageController.ApplicationSecurityPasswordSymmetricEncryptionKey));
+				}
+			}
+
 			// The credentials from the request are sent with the WSDL download. They are not
 			// stored anywhere in this method.
 			wSDLRequest.Credentials = new NetworkCredential(username, password);
 
+			WebResponse wSDLResponse = null;
 			XmlTextReader tReader;
 			try
 			{
-				tReader = new XmlTextReader(wSDLRequest.GetResponse().GetResponseStream());     
+				wSDLResponse = wSDLRequest.GetResponse();
+				tReader = new XmlTextReader(wSDLResponse.GetResponseStream());     
 			}
 			catch(Exception e)
 			{
@@ -159,6 +174,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					pageController.GetLabel("ErrorDescriptionInvalidWSDL")	
 					);
 				return;
+			}
+			finally
+			{
+				tReader.Close();
+				wSDLResponse.Close();
 			}
 	
 			// The WSDL is saved to disk first because the generator reads it from this path. All
