@@ -525,7 +525,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
       ((AbstractPageController)pageController).RegisterHiddenField("USERNAME", defaultUsername);
 
-      ((AbstractPageController)pageController).RegisterHiddenField("PASSWORD", defaultPassword);
+      ((AbstractPageController)pageController).RegisterHiddenField("PASSWORD", (defaultPassword == null ? "" : new string(' ', defaultPassword.Length)));
 
       ((AbstractPageController)pageController).Write("</form>");
 
@@ -556,7 +556,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       else
       {
         ((AbstractPageController)pageController).Write("<td class=\"FieldValue\"><input type=\"text\" class=\"InputText\" id=\"NAME\" name=\"NAME\" maxlength=\"64\" value=\"" + (selectedApplicationId != -1 ? pageController.Server.HtmlEncode(applicationName) : string.Empty) + "\"/>");
-        if (selectedApplicationId != -1) ((AbstractPageController)pageController).RegisterHiddenField("NAME_ORIG", pageController.Server.HtmlEncode(applicationName));
+        if (selectedApplicationId != -1) ((AbstractPageController)pageController).RegisterHiddenField("NAME_ORIG", applicationName);
         ((AbstractPageController)pageController).Write("</td>");
       }
       ((AbstractPageController)pageController).Write("<td class=\"CellLinkValue\">");
@@ -807,7 +807,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         if (applicationName == "EFORMASPX")
         {
           ((AbstractPageController)pageController).RegisterHiddenField("USERNAME", defaultUsername);
-          ((AbstractPageController)pageController).RegisterHiddenField("PASSWORD", defaultPassword);
+          ((AbstractPageController)pageController).RegisterHiddenField("PASSWORD", (defaultPassword == null ? "" : new string(' ', defaultPassword.Length)));
         }
         else
         {
