@@ -358,10 +358,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     pageController.Write ("<input type=\"checkbox\" id=\"SELECTION\" name=\"SELECTION\" onclick=\"enableDeleteButton(this,document.getElementById('FORM_SELECTION')," + i + ");document.getElementById('FORM_SELECTION').SELECTION_ALL.checked=false;\" value=\"" + delegationIdentifier + "\"/>", false);
                     pageController.Write ("</td>");
                     pageController.Write ("<td class=\"CellText\">", false);
-                    pageController.Write ("<a class=\"Link\" href=\"javascript:{edit('DELEGATION_FORM'," + delegationIdentifier + ",document.getElementById('FORM_FILTER'),document.getElementById('FORM_FILTER').ID_DELEGATE)}\" title=\"" + pageController.GetLabel ("TooltipEdit") + pageController.Server.HtmlEncode (strProcessName) + "\">" + strProcessName + "</a>", false);
+                    pageController.Write ("<a class=\"Link\" href=\"javascript:{edit('DELEGATION_FORM'," + delegationIdentifier + ",document.getElementById('FORM_FILTER'),document.getElementById('FORM_FILTER').ID_DELEGATE)}\" title=\"" + pageController.GetLabel ("TooltipEdit") + pageController.Server.HtmlEncode (strProcessName) + "\">" + pageController.Server.HtmlEncode (strProcessName) + "</a>", false);
                     pageController.Write ("</td>");
                     pageController.Write ("<td class=\"CellText\">", false);
-                    pageController.Write ("<span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strParticipantName) + "\">" + StringsHelper.Ellipses    (strParticipantName, 70) + "</span>", false);
+                    pageController.Write ("<span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strParticipantName) + "\">" + pageController.Server.HtmlEncode (StringsHelper.Ellipses    (strParticipantName, 70)) + "</span>", false);
                     pageController.Write ("</td>");
                     pageController.Write ("<td class=\"CellText\">", false);
                     pageController.Write ("<span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strFullName) + "\">" + pageController.Server.HtmlEncode (StringsHelper.Ellipses    (strFullName, 25)) + "</span>", false);
@@ -412,6 +412,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         public static void Save (PageController pageController)
         {
+            #region Secure access to page
+            if (pageController.CurrentUserIdentity.IsAdministrator == false)
+            {
+                pageController.WriteErrorMessage(
+                    pageController.GetLabel ("ErrorTitleSecurity"),
+                    pageController.GetLabel ("ErrorDescriptionUnauthorizedAccess")
+                                                );
+                return;
+            }
+            #endregion
+
             #region Save parameters
             int    lngId              = pageController.GetInt32HttpParameter    ("ID_DELEGATE",  -1);
 
@@ -1099,7 +1110,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write ("<tr class=\"Row\">");
             pageController.Write ("<td class=\"FieldCaption\"><span class=\"Label\">" + pageController.GetLabel ("DelegationFormBodyUserField") + "</span></td>");
             if (iNbuser > 1)
-                pageController.Write ("<td class=\"FieldValue\"><a class=\"StaticLink\" href=\"javascript:user_select();\"><span id=\"SPAN_USER\">" + (blnEdition ? pageController.Server.HtmlEncode(strname) + " (" + strTimezone + ")" : pageController.GetLabel ("DelegationFormBodyAddParametersField")) + "</span></a>", false);
+                pageController.Write ("<td class=\"FieldValue\"><a class=\"StaticLink\" href=\"javascript:user_select();\"><span id=\"SPAN_USER\">" + (blnEdition ? pageController.Server.HtmlEncode(strname) + " (" + pageController.Server.HtmlEncode(strTimezone) + ")" : pageController.GetLabel ("DelegationFormBodyAddParametersField")) + "</span></a>", false);
             else
                 pageController.Write ("<td class=\"FieldValue\"><a class=\"StaticLink\" href=\"javascript:user_select();\"><span id=\"SPAN_USER\">" + (blnEdition ? pageController.Server.HtmlEncode(strname) : pageController.GetLabel ("DelegationFormBodyAddParametersField")) + "</span></a>", false);
             pageController.Write ("<input type=\"hidden\" name=\"ID_USER\" value=\"" + (blnEdition ? iUserId.ToString() : "") + "\"></td>");
@@ -1258,7 +1269,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("  } else {");
             pageController.Write("\t    window.parent.$WFD_SHOW_FORM_DELEGATE_DOC.document.getElementById('" + Microsoft.Security.Application.Encoder.JavaScriptEncode(strControlName, false) + "').textContent=selectedItem.getAttributeNode('displayname').value;");
             pageController.Write("  }");
-            pageController.Write("\twindow.parent.$WFD_SHOW_FORM_DELEGATE_DOC.document.getElementById('" + Microsoft.Security.Application.Encoder.JavaScriptEncode(strFormName, false) + "')." + pageController.Server.HtmlEncode(strInputName) + ".value=id;");
+            pageController.Write("\twindow.parent.$WFD_SHOW_FORM_DELEGATE_DOC.document.getElementById('" + Microsoft.Security.Application.Encoder.JavaScriptEncode(strFormName, false) + "')['" + Microsoft.Security.Application.Encoder.JavaScriptEncode(strInputName, false) + "'].value=id;");
             pageController.Write("\twindow.parent.$WFD_SHOW_FORM_DELEGATE_DOC.fieldsHasChanged(true);");
             pageController.Write("\tif (!bNotClose) window.parent.$WFD_DELEGATION_LVL2.dialog('close');");
             pageController.Write("\treturn true;");
