@@ -553,7 +553,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 // Written as a hidden copy of the original name. removeGroup() copies it back into
                 // GROUPNAME before a delete.
-                pageController.RegisterHiddenField("GROUPNAME_ORIG", pageController.Server.HtmlEncode(groupName));
+                pageController.RegisterHiddenField("GROUPNAME_ORIG", groupName);
             }
             pageController.Write("</td>");
             pageController.Write("</tr>");
@@ -1731,7 +1731,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     try
                     {
                         // This overload also takes the group id, so the group being edited is
-                        // considered separately from others with the same name. A false result
+                        // considered separately from others with the same name; it returns true
+                        // when no other group of the directory has the name. A false result
                         // stops the save with a not-unique error.
                         isUniqueGroupName = directoriesManager.GroupExists(strGroupName, intIdGroup, intIdDirectory);
                     }
