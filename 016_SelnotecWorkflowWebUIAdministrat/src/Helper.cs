@@ -282,8 +282,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         public static void TextEditor(PageController pageController)
         {
-            // Without a LIMIT, -1 is written into the page. verifSize then trims any non-empty
-            // text to nothing, and the textarea gets maxlength="-1".
+            // Without a LIMIT, -1 is written into the page. verifSize then skips the size
+            // check, and the textarea gets maxlength="-1".
             Int32 maxlength = pageController.GetInt32HttpParameter("LIMIT", -1);
             String textValue = pageController.GetHttpParameter("CONTENT", String.Empty);
             String textTitle = pageController.GetHttpParameter("TITLE", String.Empty);
@@ -368,7 +368,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             /* Utility*/
             /*verify the maxlength of region*/
             pageController.Write("function verifSize(oText) {");
-            pageController.Write("\tif (oText.value.length>" + maxlength.ToString() + ") {");
+            pageController.Write("\tif (" + maxlength.ToString() + " >= 0 && oText.value.length>" + maxlength.ToString() + ") {");
             pageController.Write("      alert( ");
             pageController.Write("          \"" + Selnotec.My.Text.StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ProcessHelpTextSelectAlertMaximumChars")) + "\", ");
             pageController.Write("          \"" + Selnotec.My.Text.StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ProcessWorkflowDesignTitleDialogError")) + "\"");
