@@ -502,7 +502,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         pageController.Write("<tr class=\"" + ((!lastAssignedWebPartItemCountEven) ? "Row" : "AltRow") + "\" " + "id=\"line" + Convert.ToString(lineIndex) + "\" onmouseover=\"setTableRowStyle(this);\" onmouseout=\"setTableRowStyle(this);\">");
 
                         pageController.Write("<td class=\"CellText\" width=\"610\">");
-                        pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("TooltipEdit") + name + " v" + version + "\" href=\"javascript:{gotoProcess(" + processId + ", " + folderId + ", " + version + ");}\"><img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + ((status == "TEST") ? "process_test_s.gif" : "process_s.gif") + "\" border=\"0\">" + StringsHelper.Ellipses(name,40) + "</a> v" + version, false);
+                        pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("TooltipEdit") + pageController.Server.HtmlEncode(name) + " v" + version + "\" href=\"javascript:{gotoProcess(" + processId + ", " + folderId + ", " + version + ");}\"><img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + ((status == "TEST") ? "process_test_s.gif" : "process_s.gif") + "\" border=\"0\">" + pageController.Server.HtmlEncode(StringsHelper.Ellipses(name,40)) + "</a> v" + version, false);
                         pageController.Write("</td>");
                         pageController.Write("<td class=\"CellText\" width=\"200\">");
                         if (status.Equals("TEST"))
@@ -522,7 +522,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         }
                         pageController.Write("</td>");
                         pageController.Write("<td class=\"CellText\" width=\"410\">");
-                        pageController.Write("<span class=\"Label\"><a class=\"Link\" title=\"" + pageController.GetLabel("FolderListTooltipShow", folderName) + "\" href=\"javascript:{gotoFolder(" + folderId + ");}\">" + StringsHelper.Ellipses(folderName, pageController.AdministrationTruncateValue) + "</a></span>");
+                        pageController.Write("<span class=\"Label\"><a class=\"Link\" title=\"" + pageController.GetLabel("FolderListTooltipShow", pageController.Server.HtmlEncode(folderName)) + "\" href=\"javascript:{gotoFolder(" + folderId + ");}\">" + pageController.Server.HtmlEncode(StringsHelper.Ellipses(folderName, pageController.AdministrationTruncateValue)) + "</a></span>");
                         pageController.Write("</td>");
                         pageController.Write("<td class=\"CellDate\" width=\"180\">");
                         pageController.Write("<span class=\"Label\">" + pageController.FormatUtcToLocal(lastModDate, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern) + "</span>");
@@ -835,7 +835,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool sessionExpiredWhenloginIn = (pageController.GetHttpParameter("SESSION_EXPIRES", "N") == "Y");
             if (pageController.Request.Cookies["SessionLoginExpiry"] != null)
             {
-                if (Convert.ToDateTime(pageController.Response.Cookies["SessionLoginExpiry"]?.Value) < DateTime.UtcNow)
+                if (Convert.ToDateTime(pageController.Request.Cookies["SessionLoginExpiry"]?.Value) < DateTime.UtcNow)
                 {
                     pageController.DeleteCookie("SessionLoginExpiry");
                     pageController.Write("<script type=\"text/javascript\">");
