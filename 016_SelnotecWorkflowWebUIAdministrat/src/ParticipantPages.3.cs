@@ -277,7 +277,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     filterCollection = new FilterCriteriaCollection();
                     if (groupItem != string.Empty)
                     {
-                        filterCollection.Add(new FilterCriteria("ID_GROUP", groupItem, ComparisonOperators.GreaterThanStrict));
+                        filterCollection.Add(new FilterCriteria("ID_GROUP", groupItem, ComparisonOperators.In));
                         participantGroups = participantsManager.GetGroups(new string[] { "ID_GROUP", "GROUPNAME", "ID_DIRECTORY", "DIRNAME" }, sort, filterCollection);
                     }
                     else
