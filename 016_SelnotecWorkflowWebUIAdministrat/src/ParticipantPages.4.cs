@@ -276,6 +276,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				pageController.Write("              }");
 				pageController.Write("          }");
 				pageController.Write("     }");
+				pageController.Write("     return true;");
 				pageController.Write("}");
             
 
