@@ -136,7 +136,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 break;
 
               default:
-                users = objParticipants.GetParticipant( idParticipant, new string[] { "*" }, true, "USERS" );
+                // Coordinators posted in COORD_ITEM replace the stored ones, so these are loaded too.
+                users = objParticipants.GetParticipant( idParticipant, new string[] { "*" }, true, idParticipantType == "COORDINATOR" && pageController.GetHttpParameter( "COORD_ITEM", string.Empty ) != string.Empty ? "COORD_USERS" : "USERS" );
                 break;
             }
 
@@ -191,10 +192,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
               }
             }
 
-            // Coordinator rows are only added when the participant is created. When an existing
-            // participant is edited, COORD_ITEM is ignored, and because every previous mapping was
-            // deleted above, old coordinator rows are not re-created.
-            if (addForm && pageController.GetHttpParameter( "ID_PARTICIPANT_TYPE", string.Empty ) == "COORDINATOR")
+            // Coordinator rows are added from COORD_ITEM, for a new participant as for an edited
+            // one (whose stored coordinators were then loaded and deleted above).
+            if (pageController.GetHttpParameter( "ID_PARTICIPANT_TYPE", string.Empty ) == "COORDINATOR")
             {
               arrUsers = pageController.GetHttpParameter( "COORD_ITEM", string.Empty ).Split( Convert.ToChar( "," ) ).GetEnumerator();
 
