@@ -447,7 +447,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			{
 				// NAME_ORIG exists only in edit mode, which is the only mode where the delete
 				// button calls removeParticipant.
-				pageController.RegisterHiddenField("NAME_ORIG", pageController.Server.HtmlEncode(sParticipantName));
+				pageController.RegisterHiddenField("NAME_ORIG", sParticipantName);
 			}
 			pageController.Write("</td>");
 			pageController.Write("</tr>");
@@ -603,7 +603,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			pageController.Write("<td class=\"FieldValue\" >", false);
 			pageController.Write("<div id=\"DIRECTORY_OFF\" " + (((sIdParticipantType != "HUMAN") & showInUpadteMode) ? "style=\"display:none\"" : (string.Empty)) + " class=\"InputTextSimulatorDisabled\">" + pageController.GetLabel("ParticipantFormBodyAssociatedUsers_0") + "</div>", false);
 			pageController.Write("<div id=\"DIRECTORY_ON\" class=\"InputTextSimulator\" " + (((sIdParticipantType != "HUMAN") & showInUpadteMode) ? (string.Empty) : "style=\"display:none\"") + " ><a class=\"StaticLink\" href=\"javascript:user_selectPartipant('Directories');\">", false);
-			pageController.Write(participantManager.CountDirectoriesFromParticipant(iParticipantId) == 0 ? pageController.GetLabel("ParticipantFormBodyAssociatedDirectory_0") : StringsHelper.Ellipses(GetParticipantAssociationString(participantManager, iParticipantId, "DIRECTORIES", "; ", pageController), 90), false);
+			pageController.Write(participantManager.CountDirectoriesFromParticipant(iParticipantId) == 0 ? pageController.GetLabel("ParticipantFormBodyAssociatedDirectory_0") : pageController.Server.HtmlEncode(StringsHelper.Ellipses(GetParticipantAssociationString(participantManager, iParticipantId, "DIRECTORIES", "; ", pageController), 90)), false);
 			pageController.Write("</a></div></td>");
 
 			// ###   Display associated coordinators for the  participant  ###
