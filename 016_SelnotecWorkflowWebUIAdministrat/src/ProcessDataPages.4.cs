@@ -413,6 +413,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         drProcessRelData = dsProcessData.Tables["WFPROCESS_RELDATA"].Rows[0];
                         drDataset = dsProcessData.Tables["WFDATASET"].Rows[0];
 
+                        if (DataAccess.GetInt32FieldValue(drProcessData, "ID_PROCESS", -1) != intIdProcess)
+                        {
+                            pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                            return;
+                        }
+
                         // The old name is captured before the row is overwritten. The condition
                         // rewrite after the save needs it to find the old references.
                         strOldProcessDataName = drProcessData["NAME"].ToString();
