@@ -29,7 +29,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 		/// <summary>
 		/// Writes the whole page through pageController in one pass. It returns early after writing
 		/// only an error message if the user is neither an administrator nor a manager of the
-		/// process folder.
+		/// process folder, or if the requested field does not belong to the process.
 		/// </summary>
 		public static void ShowForm( PageController pageController )
 		{
@@ -125,6 +125,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					displaySize			=		DataAccess.GetInt32FieldValue( dataset.Tables[ 0 ].Rows[ 0 ], "DISP_SIZE", -1 );
 					readOnly			=		DataAccess.GetStringFieldValue( dataset.Tables[ 0 ].Rows[ 0 ], "READ_ONLY", "N" );
 					dataSetId			=		DataAccess.GetInt32FieldValue( dataset.Tables[ 0 ].Rows[ 0 ], "ID_DATASET_DEFAULT", -1 );
+					if( processDataManager.GetRelDataId( name, idProcess ) != idReldata )
+					{
+						dataset.Dispose();
+						pageController.WriteErrorMessage( pageController.GetLabel( "ErrorTitleSecurity" ), pageController.GetLabel( "ErrorDescriptionUnauthorizedAccess" ) );
+						return;
+					}
 				}
 				dataset.Dispose();
 				// A FILE field cannot be picked from the subflow XML file or from the HTML form,
