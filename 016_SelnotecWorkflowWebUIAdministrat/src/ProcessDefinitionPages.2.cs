@@ -226,7 +226,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // around the current folder; its exact meaning is set by FilterCriteria.
             filters.Add(new FilterCriteria("ID_FOLDER", folderId, ComparisonOperators.Combined));
 
-            if (save)
+            if (save && folderId != -1)
             {
                 //Veifiy if an process exist with the same name in the folder choosed
 
