@@ -202,11 +202,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					filterDateEnd = filterDateEnd.AddDays(1);
 				}
 
+				string filterStatus = pageController.GetHttpParameter("FILTER_STATUS", string.Empty);
+				if (!pageController.CurrentUserIdentity.IsAdministrator && !pageController.EngineAllowManagerToDeleteRealProcessInstances)
+				{
+					filterStatus = "TEST";
+				}
+
 				DataSet datasetProcess = processDefinitionManager.GetProcessInstanceToDelete(
 					processId,
 					pageController.GetHttpParameter("VERSION", string.Empty),
 					pageController.GetHttpParameter("FILTER_ID", string.Empty),
-					pageController.GetHttpParameter("FILTER_STATUS", string.Empty),
+					filterStatus,
 					pageController.GetHttpParameter("FILTER_STATE", string.Empty),
 					filterDateBegin,
 					filterDateEnd);
@@ -276,11 +282,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				pageController.Write("<td class=\"CellLabel\"><span class=\"Label\">" + pageController.GetLabel("ProcessTestMainPanelLauchingTitle") + "</span></td>");
 				pageController.Write("<td class=\"CellValue\" colspan=\"2\" valign=\"center\">");
 				pageController.Write("<input class=\"InputText inputDate\" type=\"text\" maxlength=\"13\" style=\"width:80px;\" name=\"FILTER_DATE_BEGIN\" value=\"", true);
-				pageController.Write(pageController.GetHttpParameter("FILTER_DATE_BEGIN") ?? string.Empty, true);
+				pageController.Write(System.Web.HttpUtility.HtmlAttributeEncode(pageController.GetHttpParameter("FILTER_DATE_BEGIN") ?? string.Empty), true);
 				pageController.Write("\" onChange=\"$(this).valid();\">");
 				pageController.Write("&nbsp;&nbsp;<span class=\"Label\">" + pageController.GetLabel("ProcessTestMainPanelLauchingFieldTo") + "</span>&nbsp;");
 				pageController.Write("<input class=\"InputText inputDate\" type=\"text\" maxlength=\"13\" style=\"width:80px;\" name=\"FILTER_DATE_END\" value=\"", true);
-				pageController.Write(pageController.GetHttpParameter("FILTER_DATE_END") ?? string.Empty, true);
+				pageController.Write(System.Web.HttpUtility.HtmlAttributeEncode(pageController.GetHttpParameter("FILTER_DATE_END") ?? string.Empty), true);
 				pageController.Write("\" onChange=\"$(this).valid();\">");
 				pageController.Write("</td>");
 				pageController.Write("</tr>");
