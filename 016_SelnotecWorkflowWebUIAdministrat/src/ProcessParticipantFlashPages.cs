@@ -190,7 +190,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 						{
 							try
 							{
-								if (globalParticipant)
+								if (processesParticipantMgr.IsGlobalParticipant(participantIdentifier))
 								{
 									processesParticipantMgr.DeleteParticipantFromProcess(participantIdentifier, processIdentifier, pageController.CurrentUserIdentity);
 								}
