@@ -75,7 +75,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             }
             // Read-only applies only when all three hold: the restrict setting is "Y", the
             // participant has global scope, and the caller is not an administrator.
-            bool readOnlyMode = ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" & bGlobalScope && !pageController.CurrentUserIdentity.IsAdministrator;
+            bool readOnlyMode = ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" & (bGlobalScope || (!bIsNewParticipant && processParticipantsManager.IsGlobalParticipant(iParticipantId))) && !pageController.CurrentUserIdentity.IsAdministrator;
             try
             {
                 intUserCount = processParticipantsManager.CountUsers();
