@@ -71,8 +71,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
 			//Verifiy user identity rights (administrator or manager coordinates)
 			bool restrict = (ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y");
-			// GLOBAL_SCOPE is taken from the request, not from the stored participant, so it
-			// drives both the uniqueness rules and the restriction.
+			// GLOBAL_SCOPE is taken from the request, so it drives the uniqueness rules. The
+			// restriction also looks at the stored participant's scope.
 			bool globalScope = (pageController.GetHttpParameter("GLOBAL_SCOPE") == "Y");
 
 			// Administrator can manage all directories
@@ -107,7 +107,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			// The restriction only applies to a non-administrator editing a participant flagged
 			// global, and only when the AdministrationRestrictManagerToModifyGlobalParticipant
 			// setting is Y. In that case the dialog is read-only and a save is refused.
-			restrict = restrict && globalScope && !pageController.CurrentUserIdentity.IsAdministrator;
+			bool storedGlobalScope = !blnAddMode && restrict && !pageController.CurrentUserIdentity.IsAdministrator && objProcessParticipantManager.IsGlobalParticipant(intIdParticipant);
+			restrict = restrict && (globalScope || storedGlobalScope) && !pageController.CurrentUserIdentity.IsAdministrator;
 
 			//If user has clicked on OK button of this form then update the database
 			if (saveRequest)
