@@ -117,7 +117,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // init.
             bool bCanNotModifyGlobalParticipants = ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y"
                                                    &&
-                                                    globalscope && !pageController.CurrentUserIdentity.IsAdministrator;
+                                                    (globalscope || (!newParticipantId && processParticipantsManager.IsGlobalParticipant(participantId))) && !pageController.CurrentUserIdentity.IsAdministrator;
 
             bool isMappedToAllUsers;
             try
@@ -199,8 +199,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         }
 
                         // For an existing global participant, a false result from the check that
-                        // excludes this identifier is treated as a name clash. The flag is used in
-                        // the opposite sense from the new-participant check above.
+                        // excludes this identifier is treated as a name clash: that overload
+                        // returns true when no other participant has the name.
                         if (!processParticipantOwnerStrictlyUnique && globalscope)
                         {
                             pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueRecord"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorTitleNotUniqueParticipantName")));
@@ -392,8 +392,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                 foreach (DataRow activityRow in participantDataSet.Tables["WFACTIVITY"].Rows)
                                 {
                                     activityRow["ID_ASSIGN_TYPE"] = "PUSH_AUTO_HUMAN";
-                                    activityRow["ID_PROCESS_ASSIGN"] = null;
-                                    activityRow["ID_RELDATA_ASSIGN"] = null;
+                                    activityRow["ID_PROCESS_ASSIGN"] = DBNull.Value;
+                                    activityRow["ID_RELDATA_ASSIGN"] = DBNull.Value;
                                 }
                             }
                         }
