@@ -126,7 +126,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // Restriction for Manager Global Participant
             bool restrictManagerGlobalParticipant = 
                  (ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"]  == "Y") &&
-                 HTTP_GLOBAL_SCOPE &&
+                 (HTTP_GLOBAL_SCOPE || (!participantCreationMode && objPartiDesignMgr.IsGlobalParticipant(HTTP_ID_PARTICIPANT))) &&
                  (!((UserIdentity)pageController.CurrentUserIdentity).IsAdministrator);
 
 
@@ -870,9 +870,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     intIdGroup = DataAccess.GetInt32FieldValue(row, "ID_GROUP");
                     strGroupName = DataAccess.GetStringFieldValue(row, "GROUPNAME");
                     string strDirName = DataAccess.GetStringFieldValue(row, "DIRNAME");
-                    // Only the group name is HTML-encoded here; the directory name is written as
-                    // is.
-                    pageController.Write("<option value=\"" + intIdGroup.ToString() + "\">" + pageController.Server.HtmlEncode(strGroupName) + " (" + strDirName + ")</option>",false);
+                    // Both the group name and the directory name are HTML-encoded here.
+                    pageController.Write("<option value=\"" + intIdGroup.ToString() + "\">" + pageController.Server.HtmlEncode(strGroupName) + " (" + pageController.Server.HtmlEncode(strDirName) + ")</option>",false);
                 }
 
                 pageController.Write("</select>",false);
