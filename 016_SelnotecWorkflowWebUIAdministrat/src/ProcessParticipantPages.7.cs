@@ -21,6 +21,15 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			int idProcess					= pageController.GetInt32HttpParameter("ID_PROCESS", -1);
 			String participantName			= pageController.GetHttpParameter("PARTICIPANT_NAME", String.Empty);
 			String description				= pageController.GetHttpParameter("DESCRIPTION", String.Empty);
+			//control of incoming administrative parameters
+			if ( !pageController.CurrentUserIdentity.IsAdministrator )
+			{
+				if ( !pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idFolder))
+				{
+					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+					return;
+				}
+			}
 		      
 			// participants object 
 			ProcessParticipantsManager processParticipantsManager = new ProcessParticipantsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString); 
@@ -96,7 +105,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       bool isDeletionMulti	= multiDeletion == "Y"; 
       bool isDeletion		    = deletion	== "Y"; 
       bool isUpdate			    =	(idParticipant	!= -1) && (!isDeletion); 
-      bool restrictManagerToModifyGlobalPart	= ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" && globalScope &&
+      bool restrictManagerToModifyGlobalPart	= ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" && (globalScope || (idParticipant != -1 && processParticipantsManager.IsGlobalParticipant(idParticipant))) &&
                                               !pageController.CurrentUserIdentity.IsAdministrator;
       // -- H T M L -- 
       // header 
@@ -168,7 +177,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         try
         {
           // if it is a global participant
-          if (globalScope)
+          if (processParticipantsManager.IsGlobalParticipant(idParticipant))
           {
             // if it is a standard deletion, then only detach participants
             processParticipantsManager.DeleteParticipantFromProcess(idParticipant, idProcess, pageController.CurrentUserIdentity);
