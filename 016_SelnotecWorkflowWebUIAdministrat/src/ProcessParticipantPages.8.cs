@@ -36,6 +36,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
 			string strProcessFolderName;
 
+			string processStatusId = string.Empty;
+
 			DataSet dsProcessFolder = null;
 
 			DataSet dsProcess = null;
