@@ -12,15 +12,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
   public partial class ProcessReportPages
   {
     /// <summary>
-    /// Shared by every caller of this class. It is overwritten for each participant just before
+    /// One per request thread. It is overwritten for each participant just before
     /// that participant's HTML is written.
     /// </summary>
+    [ThreadStatic]
     private static string linkId = null;
 
     /// <summary>
     /// Paired with linkId. Both are rebuilt from their counters on each pass, so one participant's
     /// link and table get matching suffixes.
     /// </summary>
+    [ThreadStatic]
     private static string tableId = null;
 
     /// <summary>
