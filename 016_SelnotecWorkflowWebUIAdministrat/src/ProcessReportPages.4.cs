@@ -36,10 +36,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
     public partial class ProcessReportPages
     {
         /// <summary>
-        /// These counters are static, so their values carry over between calls. They rise by one
-        /// after each item, which keeps ids distinct within one page.
+        /// These counters are kept per request thread, so their values carry over between calls of
+        /// one page. They rise by one after each item, which keeps ids distinct within one page.
         /// </summary>
+        [ThreadStatic]
         private static int linkCounter = 1;
+        [ThreadStatic]
         private static int tableCounter = 1;
 
         private static void Show_Data(
@@ -336,7 +338,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // or followed by a dotted member, e.g. "<Amount>" or "<Amount.Value>" for an
                     // item named "Amount". The name is trimmed first, so stored surrounding spaces
                     // do not stop a match.
-                    var searchString = new Regex(@"<\b(" + nameData.Trim() + @")(\.?[^<>\.]*)\b>");
+                    var searchString = new Regex(@"<\b(" + Regex.Escape(nameData.Trim()) + @")(\.?[^<>\.]*)\b>");
                     // A null condition is tested as an empty string, so Regex.IsMatch is never
                     // given null.
                     if (searchString.IsMatch(condition ?? string.Empty))
@@ -344,8 +346,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         // An ID_ACTIVITY_FROM of -1 is the default GetInt32FieldValue returns for
                         // that column; such a row is labelled with the start label instead of an
                         // activity name.
-                        auxCondition = (idActivityFrom != -1) ? 
-                            pageController.Server.HtmlEncode(nameActivityFrom) : pageController.GetLabel("ProcessReportPageDataConditionStart");
+                        auxCondition = (auxCondition != null ? auxCondition + "; " : string.Empty) + ((idActivityFrom != -1) ? 
+                            pageController.Server.HtmlEncode(nameActivityFrom) : pageController.GetLabel("ProcessReportPageDataConditionStart"));
                         auxCondition += "-&gt;";
 
                         // The same -1 default on ID_ACTIVITY_TO selects the end label, giving text
