@@ -194,10 +194,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("		break;");
             pageController.Write("	case('printClip'):");
             pageController.Write("		var arrayOfStrings = args.split(',');");
-            // XPDLPATH is a nested URL built from the directory part of ScriptPath. Its own query
+            // XPDLPATH is a nested URL built from the file name part of ScriptPath. Its own query
             // string is not encoded, so everything after its first '&' reaches the print query as
             // separate parameters.
-            pageController.Write("		openHiddenWin('" + pageController.ScriptPath + "?QUERY=PROCESS_WORKFLOW_PRINT_FLASH_FRAME&XPDLPATH=admin/" + pageController.ScriptPath.Substring(0, pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=PROCESS_EXPORT_XPDL&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&CANVAS_WIDTH='+arrayOfStrings[0]+'&CANVAS_HEIGHT='+arrayOfStrings[1]+'','WinActivity',800,550,true);");
+            pageController.Write("		openHiddenWin('" + pageController.ScriptPath + "?QUERY=PROCESS_WORKFLOW_PRINT_FLASH_FRAME&XPDLPATH=admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=PROCESS_EXPORT_XPDL&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&CANVAS_WIDTH='+arrayOfStrings[0]+'&CANVAS_HEIGHT='+arrayOfStrings[1]+'','WinActivity',800,550,true);");
             pageController.Write("		break;");
             pageController.Write("	case('popupUpdateTransition'):");
             pageController.Write("		var arrayOfStrings = args.split(',');");
