@@ -219,7 +219,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("setVariable('wfCanvas_strListActivityInst_Started','" + System.Web.HttpUtility.JavaScriptStringEncode(strListActivityInst_Started) + "');");
             // The canvas appends an activity instance id to this URL, so it must end with
             // "ID_ACTIVITY_INST=".
-            pageController.Write("setVariable('wfCanvas_strurlEditActivityInst','/" + Helper.GetCurrentBaseUrl (pageController)+pageController.ScriptPath+ "?QUERY=ACTIVITY_INSTANCE_FORM&NO_REDIRECTION=Y&ID_PROCESS_INST=" + iIdTable.ToString() + "&ID_ACTIVITY_INST=');");
+            pageController.Write("setVariable('wfCanvas_strurlEditActivityInst','" + Helper.GetCurrentBaseUrl (pageController)+pageController.ScriptPath+ "?QUERY=ACTIVITY_INSTANCE_FORM&NO_REDIRECTION=Y&ID_PROCESS_INST=" + iIdTable.ToString() + "&ID_ACTIVITY_INST=');");
             pageController.Write("setVariable('wfCanvas_strSuperUser','" + strSuperUser + "');");
             pageController.Write("setVariable('wfCanvas_IdProcess_Inst','" + iIdTable.ToString() + "');");
 
