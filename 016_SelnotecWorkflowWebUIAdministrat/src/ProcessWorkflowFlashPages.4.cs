@@ -233,13 +233,14 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
                                 // Synchronous and asynchronous subflow activities are performed by
                                 // SYSTEM and keep no Performer element, so only the participant
-                                // value reported back to the opener is set. Other types look up
-                                // the participant name from its numeric id.
+                                // value reported back to the opener is set. Route activities keep
+                                // their SYSTEM performer. Other types look up the participant name
+                                // from its numeric id.
                                 if (strIdExecType.Equals("SYNCHR") || strIdExecType.Equals("ASYNCHR"))
                                 {
                                     strParticipant = "SYSTEM";
                                 }
-                                else
+                                else if (!strIDActivityType.Equals("ROUTE"))
                                 {
                                     oItem.SelectSingleNode("xp:Performer", manager).InnerText = processWorkflowsManager.GetParticipantName(Convert.ToInt32(strParticipant));
                                 }
@@ -250,13 +251,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                 {
                                     foreach (XmlAttribute oAttribute in oXmlNode.Attributes)
                                     {
-                                        if (oAttribute.Name.Equals("NAME") && oAttribute.Value.Equals("AssignType"))
+                                        if (oAttribute.Name.Equals("Name") && oAttribute.Value.Equals("AssignType"))
                                         {
-                                            // This writes to the attribute of the next sibling
-                                            // element, not of the element whose attribute matched,
-                                            // and it compares against the attribute name "NAME" in
-                                            // upper case.
-                                            oXmlNode.NextSibling.Attributes["Value"].Value = strIDAssignType;
+                                            // This writes the Value attribute of the element whose
+                                            // Name attribute is AssignType.
+                                            oXmlNode.Attributes["Value"].Value = strIDAssignType;
                                         }
                                     }
                                 }
