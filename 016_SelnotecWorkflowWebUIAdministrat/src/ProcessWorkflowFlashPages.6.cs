@@ -280,9 +280,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			// Cancel sets bClickButton first so that the unload handler does not notify the opener
 			// a second time, then tells the opener directly that nothing was added.
 			pageController.Write("<input class=\"Button\" type=\"button\" value=\"" + pageController.GetLabel("ProcessWorkflowFormFooterButtonCancel") + "\" onclick=\"bClickButton=true;window.close();if(window.opener.addNewActivity!=null){window.opener.addNewActivity('false',' ',' ',' ',' ');}\"></input>");
-			// OK sets bClickButton before add(). If verif fails, the flag stays true, so a later
-			// close of the window no longer notifies the opener through the unload handler.
-			pageController.Write("<input class=\"Button\" type=\"button\" value=\"" + pageController.GetLabel("ProcessWorkflowFormFooterButtonOk") + "\" onclick=\"bClickButton=true;add();\"></input>", false);
+			// OK sets bClickButton only when verif passes, so a later close of the window after a
+			// failed check still notifies the opener through the unload handler.
+			pageController.Write("<input class=\"Button\" type=\"button\" value=\"" + pageController.GetLabel("ProcessWorkflowFormFooterButtonOk") + "\" onclick=\"if(verif()){bClickButton=true;add();}\"></input>", false);
 			pageController.Write("</td></tr>");
 			pageController.Write("</table>");
 			pageController.Write("</form>");
