@@ -262,9 +262,25 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							}
 							else
 							{
+								// Activities already processed in earlier iterations stay
+								// deleted, so the order is rebuilt before returning.
+								processWorkflowsManager.ReOrderProcessWorkflow(idProcess);
+								xpdlReOrderNeeded = true;
 								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionCannotDeleteActivityAssignAsMethod"));
-								// Returning here leaves the activities already processed in
-								// earlier iterations deleted, and skips the reorder.
+								pageController.Write("<script type=\"text/javascript\">");
+								pageController.Write("if (parent!=null) {");
+								pageController.Write("	if (typeof(parent.WFCANVASFLASH)!='undefined') {");
+								pageController.Write("		parent.WFCANVASFLASH.setVariable('wfCanvas_strUserCanDoOperation','true');");
+								pageController.Write("		parent.WFCANVASFLASH.wfCanvas_blnAddUpdateActivity();");
+								pageController.Write("		parent.WFCANVASFLASH.removeActivityState(" + (xpdlReOrderNeeded ? "true" : "false") + ");");
+								pageController.Write("	}");
+								pageController.Write("}");
+								pageController.Write("if (window.opener != null) {");
+								pageController.Write("	if (typeof(window.opener.addNewActivity) != 'undefined') {");
+								pageController.Write("		window.opener.userCanDoOperation('true');");
+								pageController.Write("	}");
+								pageController.Write("}");
+								pageController.Write("</script>");
 								return;
 							}
 						}
@@ -626,6 +642,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				catch (Exception exception)
 				{
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("ErrorDescriptionSQLError"), exception);
+					pageController.Write("<script type=\"text/javascript\">");
+					pageController.Write("if (window.opener != null) {");
+					pageController.Write("	if (typeof(window.opener.addNewActivity) != 'undefined') {");
+					pageController.Write("		window.opener.userCanDoOperation('true');");
+					pageController.Write("	}");
+					pageController.Write("}");
+					pageController.Write("</script>");
 					return;
 				}
 			}
