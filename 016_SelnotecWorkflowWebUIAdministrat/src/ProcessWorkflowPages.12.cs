@@ -261,7 +261,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("		break;");
 
 			pageController.Write("	case('popupUrlDuplicateActivity'):");
-			pageController.Write("		openHiddenWin('" + pageController.ScriptPath + "?QUERY=PROCESS_FORM_SAVE&ID_PROCESS=" + idProcess.ToString() + "&DUPLICATE_REQUEST=Y&ID_ACTIVITY=4&CLOSE=Y','WinActivity',400,250,true);");
+			pageController.Write("		openHiddenWin('" + pageController.ScriptPath + "?QUERY=PROCESS_FORM_SAVE&ID_PROCESS=" + idProcess.ToString() + "&DUPLICATE_REQUEST=Y&ID_ACTIVITY='+args+'&CLOSE=Y','WinActivity',400,250,true);");
 			pageController.Write("		break;");
 
 			// POP UP FOR ACTIVITY
@@ -654,7 +654,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			// The message text is inserted into a double-quoted JS literal. The "{0}" placeholder
 			// is then replaced with args in the browser; String.replace with a string pattern
 			// changes only the first occurrence.
-			pageController.Write("		var msg = new String(\"" + pageController.GetLabel("ProcessWorkflowFlashAlertActionDeletion") + "\")");
+			pageController.Write("		var msg = new String(\"" + StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ProcessWorkflowFlashAlertActionDeletion")) + "\")");
                         
             pageController.Write("       $.confirm( ");
             pageController.Write("          msg.replace(\"{0}\",args), ");
