@@ -33,6 +33,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             int idActivityTo = -1;
             int idActivityFrom = -1;
             int idTransition = -1;
+            int idEventTransition = -1;
 
             DataSet dsActivity = null;
             DataSet dsTransition = null;
@@ -64,11 +65,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
                               (pageController.GetHttpParameter("REMOVE_COMMENT", string.Empty).Equals(string.Empty)) &&
                               (pageController.GetHttpParameter("UPDATE_COMMENT", string.Empty).Equals(string.Empty)));
 
-            // Any source activity name counts as a new transition unless a condition, removal or
-            // condition-transition flag is set. That means a transition update that also sends
-            // NAME_ACTIVITY_FROM sets this flag as well.
+            // Any source activity name counts as a new transition unless a condition, removal,
+            // condition-transition or transition update flag is set.
             bool bAddTransition = ((!String.IsNullOrEmpty(actionFromName)) &&
                                    (pageController.GetHttpParameter("ADD_CONDITION", string.Empty).Equals(string.Empty)) &&
+                                   (pageController.GetHttpParameter("UPDATE_TRANSITION", string.Empty).Equals(string.Empty)) &&
                                    (pageController.GetHttpParameter("REMOVE_TRANSITION", string.Empty).Equals(string.Empty)) &&
                                    (pageController.GetHttpParameter("ADD_TRANSITIONCONDITION", string.Empty).Equals(string.Empty)));
 
@@ -140,6 +141,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                                                      : new FilterCriteria("ID_ACTIVITY_TO", ComparisonOperators.IsNull));
                     filter.Add(new FilterCriteria("ID_PROCESS", idProcess));
                     dsResult = processWorkflowsManager.GetProcessTransitions(new string[] { "ID_TRANSITION" }, null, filter);
+                    idEventTransition = DataAccess.GetInt32FieldValue(dsResult.Tables[0].Rows[0], "ID_TRANSITION", -1);
                 }
                 #endregion
 
@@ -378,7 +380,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 // posted value is carried on instead.
                 if (pageController.GetHttpParameter("ID_TRANSITION", string.Empty).Length == 0)
                 {
-                    pageController.RegisterHiddenField("ID_TRANSITION", DataAccess.GetInt32FieldValue(dsResult.Tables[0].Rows[0], "ID_TRANSITION", -1));
+                    pageController.RegisterHiddenField("ID_TRANSITION", idEventTransition);
                 }
                 pageController.Write(@"<SCRIPT>");
                 pageController.Write(@"document.getElementById('FORM_FILTER').QUERY.value='PROCESS_WORKFLOW_FORM_CONDITION';");
