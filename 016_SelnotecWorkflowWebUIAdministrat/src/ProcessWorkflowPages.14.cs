@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Security.Principal;
 using System.Xml;
 using System.Xml.Serialization;
@@ -28,6 +29,11 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 
             int processId = pageController.GetInt32HttpParameter("ID_PROCESS", -1);
 
+            if(!pageController.CurrentUserIdentity.IsAdministrator && !pageController.CurrentUserIdentity.IsMemberOfProcessManager(processId)) {
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                return;
+            }
+
             //fetch the XPDL from the database
             ProcessXpdlManager processXpdlManager = new ProcessXpdlManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
             ProcessWorkflowsManager processWorkflow = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
@@ -45,7 +51,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 
             //remove the File extended attribute if any (from old WF imports)
             XmlNodeList xmlNodeList = xpdlDoc.SelectNodes("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:DataFields/xp:DataField/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='File']", nsmgr);
-            foreach(XmlNode node in xmlNodeList) {
+            foreach(XmlNode node in xmlNodeList.Cast<XmlNode>().ToList()) {
                 XmlNode parentNode = node.ParentNode;
                 parentNode.RemoveChild(node);
                 if((parentNode.ChildNodes.Count == 0) && (parentNode.Attributes.Count == 0)) {
