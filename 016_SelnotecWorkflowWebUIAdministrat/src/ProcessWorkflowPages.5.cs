@@ -60,7 +60,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // The key columns are written back with the values from the filter before NAME is
             // changed, so the update targets the same activity and process.
             row["ID_ACTIVITY"] = idActivity;
-            row["ID_PROCESS_ASSIGN_AS"] = processId;
+            row["ID_PROCESS"] = processId;
             row["NAME"] = newActivityName;
 
             pwManager.UpdateProcessWorkflow(dataSet, pageController.CurrentUserIdentity);
