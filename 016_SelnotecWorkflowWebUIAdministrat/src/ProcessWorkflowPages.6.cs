@@ -172,7 +172,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 #region JS Part
 
                 pageController.Write("<script type=\"text/javascript\">");
-                pageController.Write("  window.parent.$WFD_PARAMETER_EDIT_BROWSE.dialog('option', 'title', \"" + activityDesc + "\")");
+                pageController.Write("  window.parent.$WFD_PARAMETER_EDIT_BROWSE.dialog('option', 'title', \"" + StringsHelper.FormatUnicodeStringToHexa(activityDesc) + "\")");
                 
                 pageController.Write("function convertUnicodetoString(stringUnicode) {");
                 pageController.Write("	var arrTest = stringUnicode.split('\\\\u');");
