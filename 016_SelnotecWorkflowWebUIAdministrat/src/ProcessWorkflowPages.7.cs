@@ -66,10 +66,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			FilterCriteriaCollection filters = new FilterCriteriaCollection();
 			filters.Add(new FilterCriteria("ID_PROCESS", intProcessID));
 			filters.Add(new FilterCriteria("ID_ACTIVITY", intActivityID));
-			// The read-only flag is read before any add or delete runs. The write branch below
-			// does not check it, and it only decides whether the add and delete controls are
-			// rendered.
+			// The read-only flag is read before any add or delete runs. An add request on a
+			// read-only process is dropped, and the flag also decides whether the add and
+			// delete controls are rendered.
 			bool blnIsReadOnly = manager.IsProcessReadOnly(intProcessID);
+			if (blnIsReadOnly)
+				blnAddTransition = false;
 			// The source activity name is looked up once and reused in the canvas calls and in
 			// every condition link.
 			string strActivityFromName = manager.GetActivityName(intProcessID, intActivityID);
