@@ -76,7 +76,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			ProcessWorkflowsManager mgr = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
 
 			// Save the automatic notifications.
-			if (saveAutoNotify)
+			if (saveAutoNotify && !mgr.IsProcessReadOnly(idProcess))
 			{
 				filterCollection = new FilterCriteriaCollection();
 				filterCollection.Add(new FilterCriteria("ID_PROCESS",idProcess));
@@ -722,9 +722,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								break;
 							case "INITIATOR":
 								recipient = pageController.GetLabel("ProcessWorkflowFormNotifyLabelActionInitiator");
-								// INITIATOR stores the translated label in mapTo, not the key,
-								// unlike REQUESTER, which stores the literal.
-								mapTo = recipient;
+								// INITIATOR stores the key in mapTo, like REQUESTER, which
+								// stores the literal.
+								mapTo = "INITIATOR";
 								break;
 							case "EMAILS_ADDR":
 								// The full address list goes into a hidden input named after the
