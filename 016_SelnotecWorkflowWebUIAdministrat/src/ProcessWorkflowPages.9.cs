@@ -502,9 +502,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							}
 							else
 							{
-								// This link is built with Helper.ReplaceJs, not
-								// ToJsAttributeArgument, and dataType is inserted unencoded.
-								paramValue = "<a class=\"" + (actionsAreDisabled ? "DisabledLink" : "Link\" href=\"javascript:addData('" + Helper.ReplaceJs(param) + "',true,'" + dataType + "')") + "\" title=\"" + pageController.GetLabel("ProcessWorkflowFormEditParameter") + "\">" + pageController.GetLabel("ProcessWorkflowFormToDefine") + "</a>";
+								// This link is built with ToJsAttributeArgument for both
+								// arguments.
+								paramValue = "<a class=\"" + (actionsAreDisabled ? "DisabledLink" : "Link\" href=\"javascript:addData('" + ToJsAttributeArgument(param) + "',true,'" + ToJsAttributeArgument(dataType) + "')") + "\" title=\"" + pageController.GetLabel("ProcessWorkflowFormEditParameter") + "\">" + pageController.GetLabel("ProcessWorkflowFormToDefine") + "</a>";
 							}
 
 							dsParams.Dispose();
