@@ -62,6 +62,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             safeName = safeName.Replace(";", "");
             safeName = safeName.Replace(")", "");
             safeName = safeName.Replace("(", "");
+            safeName = System.Text.RegularExpressions.Regex.Replace(safeName, @"[\\`\p{Cc}\u2028\u2029]", "");
             
             return safeName;
         }
