@@ -429,9 +429,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.RegisterHiddenField("ID_DIRECTORY", iDirectoryId);
             pageController.RegisterHiddenField("INPUT_NAME", strInputName);
             pageController.RegisterHiddenField("FORM_NAME", strFormName);
-            // When SUBMIT_FORM is absent, it defaults to Y on the round trip, even though a
-            // missing value made blnSubmitForm false on this request.
-            pageController.RegisterHiddenField("SUBMIT_FORM", pageController.GetHttpParameter("SUBMIT_FORM", "Y"));
+            // When SUBMIT_FORM is absent, it defaults to N on the round trip, matching the false
+            // value blnSubmitForm took on this request.
+            pageController.RegisterHiddenField("SUBMIT_FORM", pageController.GetHttpParameter("SUBMIT_FORM", "N"));
             pageController.RegisterHiddenField("HEADER_TITLE", strHeaderTitle);
             pageController.RegisterHiddenField("WINDOW_TITLE", strWindowTitle);
             pageController.RegisterHiddenField("ID_SPACE", pageController.GetHttpParameter("ID_SPACE", ""));
