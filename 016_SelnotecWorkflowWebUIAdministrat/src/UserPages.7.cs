@@ -415,8 +415,16 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			DataSet userDataSetGroup = directoryManager.GetDirectoryFromUser(idUser);
 			DataSet replaceUserDataSetDirectory = directoryManager.GetDirectoryFromUser(nameUserToReplace);
 
-			// This reads the first directory row for each user. Both users are expected to have a
-			// directory row.
+			// This reads the first directory row for each user. A user without a directory row is
+			// reported as an error.
+			if (userDataSetGroup.Tables["DIRECTORY"].Rows.Count == 0 || replaceUserDataSetDirectory.Tables["DIRECTORY"].Rows.Count == 0)
+			{
+				replaceUserDataSetDirectory.Dispose();
+				userDataSetGroup.Dispose();
+				groupsAux.Dispose();
+				pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleRecordNotExist"), pageController.GetLabel("ErrorDescriptionRecordNotExist"));
+				return;
+			}
 			int idDirectoryUser1 = DataAccess.GetInt32FieldValue(userDataSetGroup.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
 			int idDirectoryUser2 = DataAccess.GetInt32FieldValue(replaceUserDataSetDirectory.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
 			string directoryName = DataAccess.GetStringFieldValue(userDataSetGroup.Tables["DIRECTORY"].Rows[0]["DIRNAME"]);
