@@ -254,8 +254,9 @@ namespace Selnotec.Workflow.Web.UI.Administration {
       pageController.Write("<span class=\"Label\">" + pageController.GetLabel("UserFormHeaderFilterOn") + "</span>", false);
       pageController.Write("</td>");
       pageController.Write("<td class=\"FormValue\">", false);
-      // The profile entries must already be written out at this point, because the same list is
-      // now given the searchable fields and the group name entry and re-sorted by display text.
+      // The profile entries are already written out at this point, so the list is started afresh
+      // and given the searchable fields and the group name entry and re-sorted by display text.
+      filteredFields = new KeyedList();
       BuildFilteredFields(pageController, filteredFields);
       filteredFields.Add("GROUPNAME", pageController.GetLabel("UserFormHeaderFilterSearchOnGroupName"));
       filteredFields.Sort(KeyedListSortOrder.ByValues);
