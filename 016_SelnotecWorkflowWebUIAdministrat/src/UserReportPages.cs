@@ -15,11 +15,16 @@ namespace Selnotec.Workflow.Web.UI.Administration
   /// </summary>
   public class UserReportPages
   {
+    [ThreadStatic]
     static int userId;
+    [ThreadStatic]
     static string lastName;
+    [ThreadStatic]
     static string firstName;
+    [ThreadStatic]
     static string directoryName;
     
+    [ThreadStatic]
     static ReportManager myReportManager;
 
     /// <summary>
