@@ -1,6 +1,7 @@
 using Selnotec.My;
 using Selnotec.Workflow.Processes.Design;
 using System;
+using System.Linq;
 using System.Web.Services;
 using System.Xml;
 
@@ -58,9 +59,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             XmlNodeList transitionFromNodes = xpdl.DocumentElement?.SelectNodes("xp:WorkflowProcesses/xp:WorkflowProcess/xp:Transitions/xp:Transition[@From=" + ToXPathLiteral(activityName) + "]", xpdlNamespaceManager);
             if (transitionFromNodes != null)
             {
-                // SelectNodes returns a list that stays valid while nodes are removed from the
-                // document, so removing inside the loop skips nothing.
-                foreach (XmlNode transitionNode in transitionFromNodes)
+                // The matched nodes are copied before removal, so removing inside the loop
+                // skips nothing.
+                foreach (XmlNode transitionNode in transitionFromNodes.Cast<XmlNode>().ToList())
                 {
                     transitionNode.ParentNode?.RemoveChild(transitionNode);
                 }
@@ -69,7 +70,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             XmlNodeList transitionToNodes = xpdl.DocumentElement?.SelectNodes("xp:WorkflowProcesses/xp:WorkflowProcess/xp:Transitions/xp:Transition[@To=" + ToXPathLiteral(activityName) + "]", xpdlNamespaceManager);
             if (transitionToNodes != null)
             {
-                foreach (XmlNode transitionNode in transitionToNodes)
+                foreach (XmlNode transitionNode in transitionToNodes.Cast<XmlNode>().ToList())
                 {
                     transitionNode.ParentNode?.RemoveChild(transitionNode);
                 }
