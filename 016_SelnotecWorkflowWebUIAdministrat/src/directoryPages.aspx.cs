@@ -1339,8 +1339,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("{");
             pageController.Write("	var sortBy = document.getElementById('FORM_PRIORITY').SORTBY.value;");
             pageController.Write("	var orderBy = document.getElementById('FORM_PRIORITY').ORDER.value;");
-            // The confirm callback that submits the move exists only inside this branch, so a
-            // click has no effect when the list is already sorted by display order ascending.
+            // When the list is not sorted by display order ascending, the move is submitted only
+            // after confirmation; otherwise it is submitted directly.
             pageController.Write("	if (sortBy!='DISP_ORDER' || orderBy!='ASC')");
             pageController.Write("	{");
             pageController.Write("      $.confirm( ");
@@ -1354,6 +1354,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("          },");
             pageController.Write("          function(){ return; }, 400");
             pageController.Write("	    );");
+            pageController.Write("  }");
+            pageController.Write("  else");
+            pageController.Write("  {");
+            pageController.Write("      document.getElementById('FORM_PRIORITY').SELECTION_ROW_ID.value=dispOrder;");
+            pageController.Write("      document.getElementById('FORM_PRIORITY').ACTION.value=idOrder;");
+            pageController.Write("      document.getElementById('FORM_PRIORITY').ID_DIRECTORY.value=idDirectory;");
+            pageController.Write("      document.getElementById('FORM_PRIORITY').submit();");
             pageController.Write("  }");
             pageController.Write("}");
             pageController.Write("</script>");
@@ -2001,8 +2008,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                             pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), ex.Message);
                                             return;
                                         }
-                                    default:
-                                        break;
+                                    default:    // If no special mode are defined, consider Version 5 encryption
+                                        goto case "V5";
                                 }
                             }
                             else
