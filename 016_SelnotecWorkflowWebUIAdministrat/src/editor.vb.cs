@@ -122,9 +122,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             else
                 title = isReadOnly ? pageController.GetLabel("ProcessDataTextEditorTitleViewText") : pageController.GetLabel("ProcessDataTextEditorTitleEditText");
 
-            // The title goes into a single-quoted JavaScript string without escaping, so a label
-            // containing an apostrophe would end that string early.
-            pageController.Write("if(window.parent.$WFD_DATA_LVL2 != null) { window.parent.$WFD_DATA_LVL2.dialog('option', 'title', '" + title + "'); }");
+            // The title goes into a single-quoted JavaScript string, so it is JavaScript-encoded
+            // to keep an apostrophe in a label from ending that string early.
+            pageController.Write("if(window.parent.$WFD_DATA_LVL2 != null) { window.parent.$WFD_DATA_LVL2.dialog('option', 'title', '" + System.Web.HttpUtility.JavaScriptStringEncode(title) + "'); }");
 
             pageController.Write("window.parent.$WFD_DATA_LVL2.dialog({ ");
             pageController.Write("  resize: function(event,ui){ resizeFormEditor(); }");
