@@ -27,6 +27,11 @@ namespace Selnotec.Workflow.Web.UI.Configuration
 		/// <param name="pageController">Le contrôleur de la page.</param>
 		public static void Save(PageController pageController)
 		{
+			if (!pageController.CurrentUserIdentity.IsAdministrator)
+			{
+				pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+				return;
+			}
             string query = pageController.GetHttpParameter("REDIRECT_QUERY");
 			string title = pageController.GetLabel("AdmConfigHeaderTitle");
 
