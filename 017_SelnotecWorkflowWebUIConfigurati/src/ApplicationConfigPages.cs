@@ -386,6 +386,13 @@ namespace Selnotec.Workflow.Web.UI.Configuration
     /// <param name="pageController">Page with application settings fields</param>
     public static void Save(PageController pageController)
     {
+      if (!pageController.CurrentUserIdentity.IsAdministrator)
+      {
+        // Check Admin
+        pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+        return;
+      }
+
       string redirQuery = pageController.GetHttpParameter("REDIRECT_QUERY");
 
       Hashtable appSettingsToApdate = new Hashtable();
