@@ -144,7 +144,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
                 {
 
                     // The user is using the special relative path (which is relative to the root of the current web site)
-                    var directoryInfo = new DirectoryInfo(pageController.ResolveUrl(folderPath));
+                    var directoryInfo = new DirectoryInfo(pageController.Server.MapPath(folderPath));
 
                     pageController.Write(directoryInfo.Exists
                                              ? "true~" + pageController.GetLabel("JavaScriptAlertPathValid")
