@@ -122,7 +122,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				return;
 			}
 
-			if (doAction.Equals("START") || doAction.Equals("ASSIGN-START"))
+			if (doAction.Equals("START") || doAction.Equals("ASSIGN-START") || doAction.Equals("START-COMPLETE") || doAction.Equals("ASSIGN-START-COMPLETE"))
 			{
 				if (sAssignType != "PULL" && iUserID != iUserIdAssignee)
 				{
@@ -462,12 +462,16 @@ namespace Selnotec.Workflow.Web.UI.Portal
 					pageController.Write("          \"" + StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ActivityInstanceFormProcessAbortNotifyParticipantDoYouWantToNotifyTheParticipantsOfTheOngoingActions")) + "\", ");
 					pageController.Write("          \"" + StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ProcessDialogTitleMessage")) + "\", ");
 					pageController.Write("          function(){  ");
-					pageController.Write("                  document.getElementById('FORM_ACTIVITY').NOTIFY_PARTICIPANT.value=Y;");
+					pageController.Write("                  document.getElementById('FORM_ACTIVITY').NOTIFY_PARTICIPANT.value='Y';");
+					pageController.Write("                  document.getElementById('FORM_ACTIVITY').submit();");
 					pageController.Write("          },");
-					pageController.Write("          function(){ document.getElementById('FORM_ACTIVITY').NOTIFY_PARTICIPANT.value=N; } ");
+					pageController.Write("          function(){ document.getElementById('FORM_ACTIVITY').NOTIFY_PARTICIPANT.value='N'; document.getElementById('FORM_ACTIVITY').submit(); } ");
 					pageController.Write("      ); ");
 				}
-				pageController.Write("              document.getElementById('FORM_ACTIVITY').submit();");
+				else
+				{
+					pageController.Write("              document.getElementById('FORM_ACTIVITY').submit();");
+				}
 				pageController.Write("          },");
 				pageController.Write("          function(){ return false; } ");
 				pageController.Write("      ); ");
@@ -1766,7 +1770,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 							}
 						}
 
-						pageController.Write("<option " + (selected ? "selected" : string.Empty) + " value=\"" + DataAccess.GetInt32FieldValue(oRowView, "ID_USER", -1).ToString() + "\">" + pageController.GetLabel("FullNamePattern", DataAccess.GetStringFieldValue(oRowView, "FIRSTNAME", string.Empty), DataAccess.GetStringFieldValue(oRowView, "LASTNAME", string.Empty)) + " (" + DataAccess.GetStringFieldValue(oRowView, "USERNAME", string.Empty) + ")</option>");
+						pageController.Write("<option " + (selected ? "selected" : string.Empty) + " value=\"" + DataAccess.GetInt32FieldValue(oRowView, "ID_USER", -1).ToString() + "\">" + pageController.GetLabel("FullNamePattern", pageController.Server.HtmlEncode(DataAccess.GetStringFieldValue(oRowView, "FIRSTNAME", string.Empty)), pageController.Server.HtmlEncode(DataAccess.GetStringFieldValue(oRowView, "LASTNAME", string.Empty))) + " (" + pageController.Server.HtmlEncode(DataAccess.GetStringFieldValue(oRowView, "USERNAME", string.Empty)) + ")</option>");
 					}
 
 					AssociatedUser?.Dispose();
