@@ -426,7 +426,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				// match the requester text, the label names just that one, while the statistics
 				// cover all of them.
 				DataRow row = dsRequester.Tables["Requesters"].Rows[dsRequester.Tables["Requesters"].Rows.Count - 1];
-				string fullName = pageController.GetLabel(ApplicationLabels.FullNamePattern, row["FIRSTNAME"].ToString(), row["LASTNAME"].ToString());
+				string fullName = pageController.Server.HtmlEncode(pageController.GetLabel(ApplicationLabels.FullNamePattern, row["FIRSTNAME"].ToString(), row["LASTNAME"].ToString()));
 				label += pageController.GetLabel(ApplicationLabels.GeneralFormHeaderRequesterName, fullName);
 				dsRequester.Dispose();
 			}
@@ -898,9 +898,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				{
 					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_1_Pie) + @",,Master,Master_Pie,2"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_1_Pie) + @"</option>", false);
 					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_2_Pie) + @",,Master,Master_Pie,3"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_2_Pie) + @"</option>", false);
-					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_3_Pie) + @",,Master,Master_Pie,4"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_3_Pie) + @"</option>", false);
+					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_4_Pie) + @",,Master,Master_Pie,4"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_4_Pie) + @"</option>", false);
 					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_5_Pie) + @",,Master,Master_Pie,5"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_5_Pie) + @"</option>", false);
-					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_6_Pie) + @",,Master,Master_Pie,6"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_6_Pie) + @"</option>", false);
+					pageController.Write(@"<option value=""" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolumeTitle_7_Pie) + @",,Master,Master_Pie,6"">" + pageController.GetLabel(ApplicationLabels.ActivityParticipantsRequestsVolume_7_Pie) + @"</option>", false);
 				}
 				pageController.Write(@"</select>", false);
 
