@@ -347,7 +347,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 // The title names the last requester in the lookup result, even when several
                 // requesters matched.
                 DataRow dr = dsRequesters.Tables["Requesters"].Rows[dsRequesters.Tables["Requesters"].Rows.Count - 1];
-                string requesterName = pageController.GetLabel("FullNamePattern", new string[] { dr["FIRSTNAME"].ToString(), dr["LASTNAME"].ToString() });
+                string requesterName = pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", new string[] { dr["FIRSTNAME"].ToString(), dr["LASTNAME"].ToString() }));
                 
                 requestPeriodTitle = requestPeriodTitle + pageController.GetLabel("GeneralFormHeaderRequesterName", requesterName);
             }
@@ -428,11 +428,15 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write("</script>");
             }
 
-            // All request-level figures are computed with the process and test filters only. The
-            // requester filter is added afterwards, so it affects only the action figures that
+            // All request-level figures are computed with the process, test and requester filters.
+            // The requester filter is then moved to the action table for the action figures that
             // follow.
             try
             {
+                if (!String.IsNullOrEmpty(strListOfRequester))
+                {
+                    mainFilters.Add(new My.Data.FilterCriteria("WFPROCESS_INST.ID_USER_REQUESTER", strListOfRequester, My.Data.ComparisonOperators.In));
+                }
                 nbOfDifferentRequesters = reportManager.CountNbOfDifferentRequester(mainFilters, strCondition, parameters, startDate, endDate, pageController.CurrentUserIdentity.IsProcessSupervisorWithLimitedAccessRight, strSuperUserRequests);
                 nbOfRunningRequests = reportManager.CountNbOfRunningRequest(mainFilters, strCondition, parameters, startDate, endDate, pageController.CurrentUserIdentity.IsProcessSupervisorWithLimitedAccessRight, strSuperUserRequests);
                 nbOfRequestsOverdueInProgress = reportManager.CountNbOfOverdueRequestInProgress(mainFilters, strCondition, parameters, startDate, endDate, pageController.CurrentUserIdentity.IsProcessSupervisorWithLimitedAccessRight, strSuperUserRequests);
