@@ -579,6 +579,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
             foreach (string param in request.Split(new char[] { '&' }))
             {
                 string[] paramValue = param.Split(new char[] { '=' });
+                if (paramValue.Length < 2)
+                    continue;
                 oldReq.Add(paramValue[0], pageController.Server.UrlDecode(paramValue[1]));
             }
 
