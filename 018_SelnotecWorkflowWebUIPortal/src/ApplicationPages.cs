@@ -458,10 +458,12 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
       // Retrieve the application name
       string applicationName;
+      bool isAsyncApplication;
       try
       {
         dsTmp = objApplication.GetApplicationRedirectionInformation(applicationId);
         applicationName = DataAccess.GetStringFieldValue(dsTmp.Tables["WFAPPLICATION"].Rows[0], "NAME", string.Empty);
+        isAsyncApplication = DataAccess.GetStringFieldValue(dsTmp.Tables["WFAPPLICATION"].Rows[0], "ID_APP_TYPE", string.Empty).Equals("WEBPROCASYNC");
       }
       catch (Exception ex)
       {
@@ -473,9 +475,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
         if (dsTmp != null) dsTmp.Dispose();
       }
 
-      // Check if the user is participant of the process before completing any action
+      // Check if the user is participant of the process before completing any action; only the reply
+      // of an asynchronous web procedure (by the action's own application type) is exempt
       WorkflowUserIdentity completedByUser = pageController.IsDelegationMode ? pageController.DelegatedUserIdentity : pageController.CurrentUserIdentity;
-      if (!isAsyncCall && !completedByUser.IsMemberOfProcessParticipant(processId))
+      if (!(isAsyncCall && isAsyncApplication) && !completedByUser.IsMemberOfProcessParticipant(processId))
       {
         pageController.WriteErrorMessage(pageController.GetLabel("ApplicationCompleteCheckIfUserIsParticipantOfActionErrorTitleSecurity"),
                                          pageController.GetLabel("ApplicationCompleteCheckIfUserIsParticipantOfActionErrorYouAreNotAParticipantOfTheActionsRequest"));
