@@ -506,7 +506,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 useProcessDataList = true;
             }
 
-            string dateCheck = !idState.Equals("closed") ? "AI.DATE_LIMIT" : "AI.DATE_ASSIGN";
+            string dateCheck = !idState.Equals("closed") ? "AI.DATE_OPEN" : "AI.DATE_ASSIGN";
 
             // DATE FROM
             if (!string.IsNullOrEmpty(period))
