@@ -1188,13 +1188,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
           {
             // The weekday label key is "CommentsPagesShowListDay" followed by the DayOfWeek
             // number, with Sunday as 0 and Saturday as 6.
-            commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentDate.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
+            commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentUserTz.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
           }
           else
           {
             commentDateUserLang = pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortDatePattern) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
           }
-          pageController.Write("<span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString()) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
+          pageController.Write("<span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + pageController.Server.HtmlEncode(string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString())) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
           // Delete icons appear only on open requests, because the server refuses deletion on
           // closed ones.
           if (isOpen)
@@ -1410,13 +1410,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
               }
               else if (commentUserTz >= nowUserTz.Date.AddDays(-4))
               {
-                commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentDate.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
+                commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentUserTz.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
               }
               else
               {
                 commentDateUserLang = pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortDatePattern) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
               }
-              output.Append("<span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString()) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
+              output.Append("<span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + pageController.Server.HtmlEncode(string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString())) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
               if (isOpen)
               {
                 if (isManager || (writeAllowed && (Convert.ToInt32(commentRow["ID_USER_AUTHOR"]) == pageController.CurrentUserIdentity.UserId)))
@@ -1847,7 +1847,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           }
           else if (commentUserTz >= nowUserTz.Date.AddDays(-4))
           {
-            commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentDate.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
+            commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentUserTz.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
           }
           else
           {
@@ -1857,7 +1857,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // the host page, since this panel's script does not write it. The request name is
           // HTML-encoded because it is used in the title attribute.
           pageController.Write("  <a class=\"Link\" href=\"javascript:{editProcessFromComment(" + commentRow["ID_PROCESS_INST"]?.ToString() + ");}\" title=\"" + pageController.Server.HtmlEncode(commentRow["PROCESS_INST_NAME"].ToString()) + "\">" + pageController.GetLabel("CommentsPagesShowListRequestNumber") + commentRow["ID_PROCESS_INST"]?.ToString() + "</a>&nbsp;&nbsp;");
-          pageController.Write("  <span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString()) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
+          pageController.Write("  <span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + pageController.Server.HtmlEncode(string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString())) + "</span></strong></span>&nbsp;&nbsp;&nbsp;");
           pageController.Write("                </td>");
           pageController.Write("              </tr>");
           pageController.Write("              <tr class=\"Row\">");
@@ -1992,14 +1992,14 @@ namespace Selnotec.Workflow.Web.UI.Portal
               }
               else if (commentUserTz >= nowUserTz.Date.AddDays(-4))
               {
-                commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentDate.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
+                commentDateUserLang = pageController.GetLabel("CommentsPagesShowListDay" + Convert.ToUInt32(commentUserTz.DayOfWeek)) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
               }
               else
               {
                 commentDateUserLang = pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortDatePattern) + " " + pageController.GetLabel("CommentsPagesShowListAt") + " " + pageController.FormatUtcToLocal(commentDate, pageController.DateTimeFormat.ShortTimePattern);
               }
               output.Append("  <a class=\"Link\" href=\"javascript:{editProcessFromComment(" + commentRow["ID_PROCESS_INST"]?.ToString() + ");}\" title=\"" + pageController.Server.HtmlEncode(commentRow["PROCESS_INST_NAME"].ToString()) + "\">" + pageController.GetLabel("CommentsPagesShowListRequestNumber") + commentRow["ID_PROCESS_INST"]?.ToString() + "</a>&nbsp;&nbsp;");
-              output.Append("  <span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString()) + "</span></strong></span>");
+              output.Append("  <span class=\"CommentHeaderText\"><strong><span class=\"Text DateText\">" + commentDateUserLang + "</span></strong><span class=\"Text\">&nbsp;&ndash;&nbsp;</span><strong><span class=\"Text NameText\">" + pageController.Server.HtmlEncode(string.Format(pageController.GetLabel("FullNamePattern"), commentRow["AUTHOR_FIRSTNAME"].ToString(), commentRow["AUTHOR_LASTNAME"].ToString())) + "</span></strong></span>");
               output.Append("          </td>");
               output.Append("        </tr>");
               output.Append("        <tr class=\"Row\">");
