@@ -436,7 +436,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						}
 						else
 						{
-							pageController.Write("<td class=\"CellText" + strTDClassMod + "\" ><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strPROCESS_DESCRIPTION) + "\">" + StringsHelper.Ellipses(pageController.PortalDisplayCodeNames == true ? strPROCESS_NAME : strPROCESS_DESCRIPTION, 50) + "</span></td>");
+							pageController.Write("<td class=\"CellText" + strTDClassMod + "\" ><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strPROCESS_DESCRIPTION) + "\">" + pageController.Server.HtmlEncode(StringsHelper.Ellipses(pageController.PortalDisplayCodeNames == true ? strPROCESS_NAME : strPROCESS_DESCRIPTION, 50)) + "</span></td>");
 						}
 
 						//Participant
@@ -446,7 +446,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						}
 						else
 						{
-							pageController.Write("<td class=\"CellText" + strTDClassMod + "\" ><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strPARTICIPANT_DESCRIPTION) + "\">" + StringsHelper.Ellipses((pageController.PortalDisplayCodeNames == true ? strPARTICIPANT_NAME : strPARTICIPANT_DESCRIPTION), 50) + "</span></td>");
+							pageController.Write("<td class=\"CellText" + strTDClassMod + "\" ><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strPARTICIPANT_DESCRIPTION) + "\">" + pageController.Server.HtmlEncode(StringsHelper.Ellipses((pageController.PortalDisplayCodeNames == true ? strPARTICIPANT_NAME : strPARTICIPANT_DESCRIPTION), 50)) + "</span></td>");
 						}
 
 						//Delegate's name
