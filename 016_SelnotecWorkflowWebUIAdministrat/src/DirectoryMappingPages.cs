@@ -265,10 +265,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			    ldapUsersAttributes = !string.IsNullOrEmpty(ldapUsersQuery) ? LdapConnector.GetLdapAttributes(
 				    ldapUsersQuery.EndsWith(";") ? ldapUsersQuery : ldapUsersQuery + ";") : null;
 			    // A select is shown unless the query asks for "*". Then the attributes cannot be
-			    // listed, so a text box is shown instead. The select is also chosen when the list
-			    // is null or empty.
-			    activeMapping = ldapUsersAttributes == null || ldapUsersAttributes.Count <= 0
-				                    || !ldapUsersAttributes.Contains("*");
+			    // listed, so a text box is shown instead. So is it when the list is null or empty.
+			    activeMapping = ldapUsersAttributes != null && ldapUsersAttributes.Count > 0
+				                    && !ldapUsersAttributes.Contains("*");
 		    }
 			// Recovery of directory fields
 			string[] requiredFields = SynchronizationManager.GetRequiredUserFields(syncField); 
@@ -400,8 +399,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 		    {
 			    ldapGroupsAttributes = !string.IsNullOrEmpty(ldapGroupsQuery) ? LdapConnector.GetLdapAttributes(
 				    ldapGroupsQuery.EndsWith(";") ? ldapGroupsQuery : ldapGroupsQuery + ";") : null;
-			    activeMapping = ldapGroupsAttributes == null || ldapGroupsAttributes.Count <= 0
-				                    || !ldapGroupsAttributes.Contains("*");
+			    activeMapping = ldapGroupsAttributes != null && ldapGroupsAttributes.Count > 0
+				                    && !ldapGroupsAttributes.Contains("*");
 		    }
 
 			// Recovery of directory fields
