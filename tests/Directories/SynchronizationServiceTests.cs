@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using NUnit.Framework;
+using Selnotec.Directories.Synchronization.Connectors;
 using Selnotec.Workflow.Directories;
 
 namespace Selnotec.Tests.Directories {
@@ -34,6 +35,12 @@ namespace Selnotec.Tests.Directories {
 			Assert.That(log, Does.Contain("USER/ADDED").And.Contain(";jdoe: User=jdoe"));
 			Assert.That(log, Does.Contain("The license file is missing, invalid or your trial period has expired."));
 			Assert.That(new DirectoriesManager(TestDatabase.ProviderName, TestDatabase.ConnectionString).UserExists("jdoe"), Is.False);
+		}
+
+		[Test]
+		public void LdapQueryKeepsItsOwnScopeAndGetsSubtreeOnlyWithoutOne() {
+			Assert.That(LdapConnector.FormatLdapQuery("LDAP://dc1/DC=corp;(objectClass=user);cn,sn;onelevel"), Is.EqualTo("<LDAP://dc1/DC=corp>;(objectClass=user);cn,sn;onelevel;"));
+			Assert.That(LdapConnector.FormatLdapQuery("<LDAP://dc1/DC=corp>;(objectClass=user);cn,sn"), Is.EqualTo("<LDAP://dc1/DC=corp>;(objectClass=user);cn,sn;subtree"));
 		}
 
 		[Test]

@@ -21,6 +21,7 @@ namespace Selnotec.Tests.My {
 		public void DaysOfWeekSettingMapsOneToSunday() {
 			Assert.That(ConvertHelper.ConvertDaysOfWeek(new[] { "1", "7" }), Is.EqualTo(new[] { DayOfWeek.Sunday, DayOfWeek.Saturday }));
 			Assert.That(ConvertHelper.ConvertDaysOfWeek(new[] { "" }), Is.Null);
+			Assert.That(ConvertHelper.ConvertDaysOfWeek("2,7,".Split(',')), Is.EqualTo(new[] { DayOfWeek.Monday, DayOfWeek.Saturday }));
 		}
 
 		[Test]
