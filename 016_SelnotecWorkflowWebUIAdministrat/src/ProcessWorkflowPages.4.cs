@@ -180,8 +180,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           // SELECTION is a comma-separated list of identifiers, and entries that are not integers
           // are skipped. Deletion stops at the first activity that others reference through
-          // "assign as". Activities already deleted in the loop stay deleted, and the reorder step
-          // is skipped.
+          // "assign as". Activities already deleted in the loop stay deleted, so the order is
+          // rebuilt before that stop.
           string[] arrActivityId = pageController.GetHttpParameter("SELECTION", string.Empty).Split(Convert.ToChar(","));
           foreach (string strActivityId in arrActivityId)
           {
@@ -212,6 +212,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                   depNames += (depNames == string.Empty ? DataAccess.GetStringFieldValue(row, "NAME") : ", " +
                     DataAccess.GetStringFieldValue(row, "NAME"));
 
+                processWorkflowsManager.ReOrderProcessWorkflow(idProcess);
                 pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"),
                   pageController.GetLabel("ErrorDescriptionCannotDeleteActivityAssignAsMethod",
                   new string[] { lockedActivityName, depNames }));
