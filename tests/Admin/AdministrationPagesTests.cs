@@ -174,7 +174,7 @@ namespace Selnotec.Tests.Admin {
 
 			// the activity dialog of the canvas renames the activity
 			Post("QUERY", "SAVE_ACTIVITY_FROM_WORKFLOW", "ID_PROCESS", process, "NAME_ACTIVITY_FROM", "SUBMIT", "NAME_ACTIVITY_TO", "REQUEST");
-			Assert.That(Count("SELECT COUNT(*) FROM WFACTIVITY WHERE ID_PROCESS=@P0 AND NAME='REQUEST'", processId), Is.EqualTo(1));
+			Assert.That(Count("SELECT COUNT(*) FROM WFACTIVITY WHERE ID_PROCESS=@P0 AND NAME='REQUEST' AND ID_PROCESS_ASSIGN_AS IS NULL", processId), Is.EqualTo(1));
 
 			// the export writes into the page, so the unlock page replaces it; the import makes no version
 			WebSite.Response export = site.Get(Page, "QUERY=PROCESS_EXPORT_XPDL&ID_PROCESS=" + process);
@@ -182,6 +182,17 @@ namespace Selnotec.Tests.Admin {
 			string xpdl = (string)new ProcessXpdlManager(context.Db).ExportProcessCore(new Hashtable { { "processId", processId }, { "currentUserIdentity", context.Admin } }, context.Settings)["processDefinition"];
 			Upload(("XPDL_FILE", "process.xml", xpdl), "QUERY", "PROCESS_IMPORT_XPDL", "UPLOAD", "Y", "ID_FOLDER", context.FolderId.ToString());
 			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS WHERE NAME=@P0", "ADM_FLOW_" + suffix), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void ActiveProcessKeepsItsNotificationFlagsWhenTheNotifyFormPosts() {
+			int processId = new ProcessDefinitionsManager(context.Db).GetWfCounter("WFPROCESS.ID_PROCESS");
+			context.Insert("WFPROCESS", ("ID_PROCESS", processId), ("NAME", "ADM_ACTIVE_" + suffix), ("VERSION", 1), ("ID_PROCESS_STATUS", "ACTIVE"), ("ID_FOLDER", context.FolderId));
+			context.Insert("WFACTIVITY", ("ID_PROCESS", processId), ("ID_ACTIVITY", 1), ("NAME", "SUBMIT"), ("ID_ACTIVITY_TYPE", "MANUAL"), ("ID_ASSIGN_TYPE", "PULL"),
+				("DISP_ORDER", 1), ("VISIBLE", "Y"), ("NOTIFY_TODO", "Y"), ("NOTIFY_ASSIGN_TODO", "Y"));
+			// the form of a read-only process has its check boxes disabled, so it posts none of them
+			Post("QUERY", "PROCESS_WORKFLOW_FORM_NOTIFY", "ID_PROCESS", processId.ToString(), "ID_ACTIVITY", "1", "SAVE_AUTO_NOTIFY", "Y", "CLOSE", "Y");
+			Assert.That(Count("SELECT COUNT(*) FROM WFACTIVITY WHERE ID_PROCESS=@P0 AND NOTIFY_TODO='Y' AND NOTIFY_ASSIGN_TODO='Y'", processId), Is.EqualTo(1));
 		}
 
 		[Test]
