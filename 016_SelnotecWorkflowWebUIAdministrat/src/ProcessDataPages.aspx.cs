@@ -20,13 +20,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
     public partial class ProcessDataPages
     {
         /// <summary>
-        /// Being static, this one value belongs to the class rather than to a page instance, so it
-        /// outlives each request. It is shared by every request and every user served by the same
-        /// application domain. Whichever request assigns it last decides what the others then read.
-        /// It is null until some part of this partial class assigns it. It goes back to null
-        /// whenever the application domain restarts, and it is not shared between separate worker
-        /// processes or servers.
+        /// Status of the process the header was written for. Each thread keeps its own value, so
+        /// a request running at the same time cannot overwrite it mid-render.
         /// </summary>
+        [System.ThreadStatic]
         private static string processStatusId;
 
     }
