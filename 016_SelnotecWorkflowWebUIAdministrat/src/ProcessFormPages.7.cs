@@ -33,8 +33,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
         public const string WebformsDefaultFilename = "Default.aspx";
 
         /// <summary>
-        /// Status of the process the header was written for; ShowHeader sets it.
+        /// Status of the process the header was written for; ShowHeader sets it. Each thread keeps
+        /// its own value, so a request running at the same time cannot overwrite it mid-render.
         /// </summary>
+        [ThreadStatic]
         private static string processStatusId;
 
         /// <summary>
