@@ -23,6 +23,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
     /// </summary>
     public partial class ProcessWorkflowPages
     {
+        [ThreadStatic]
         private static string processStatusId;
         // Defines a constant margin (in pixels) at the bottom, so that we can avoid
         // the vertical scroll bar from appearing.
