@@ -882,7 +882,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 // The original name is kept so a delete can submit it even after the field has
                 // been edited.
-                pageController.RegisterHiddenField("NAME_ORIG", pageController.Server.HtmlEncode(name));
+                pageController.RegisterHiddenField("NAME_ORIG", name);
             }
             pageController.Write("</td>");
             pageController.Write("</tr>");
