@@ -815,7 +815,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       pageController.Write("<td class=\"FieldValue\"><input type=\"text\" class=\"InputText\" name=\"NAME\" size=\"" + 56 + "\" maxlength=\"" + 64 + "\" value=\"" + (updateMode ? pageController.Server.HtmlEncode(processFolderName) : string.Empty) + "\"/>");
       if (updateMode)
       {
-        pageController.RegisterHiddenField("NAME_ORIG", pageController.Server.HtmlEncode(processFolderName));
+        pageController.RegisterHiddenField("NAME_ORIG", processFolderName);
       }
       pageController.Write("</td>");
       pageController.Write("</tr>");
