@@ -809,10 +809,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
           "<td class=\"FieldValue\"><input type=\"text\" class=\"InputText\" id=\"USERNAME\" name=\"USERNAME\" maxlength=\"255\" value=\"" +
           (idUser != - 1 ? pageController.Server.HtmlEncode(username) : "") + "\" " + (readOnly == "Y" ? "disabled=\"disabled\" " : "") + "/>");
         
-        // Add hidden field with original value of user name after string encoding (prevents cross-site scripting attack)
+        // Add hidden field with original value of user name (RegisterHiddenField encodes it)
     
         if(idUser != - 1)
-          pageController.RegisterHiddenField("USERNAME_ORIG", pageController.Server.HtmlEncode(username));
+          pageController.RegisterHiddenField("USERNAME_ORIG", username);
         pageController.Write("</td>");
         pageController.Write("</tr>");
 
