@@ -797,7 +797,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 // The original name backs removeDirectory, which restores it before submitting a
                 // delete.
-                pageController.RegisterHiddenField("DIRNAME_ORIG", HttpContext.Current.Server.HtmlEncode(directoryName));
+                pageController.RegisterHiddenField("DIRNAME_ORIG", directoryName);
             }
             pageController.Write("</td>");
 			pageController.Write("</tr>");
