@@ -256,6 +256,32 @@ namespace Selnotec.Tests.Admin {
 		}
 
 		[Test]
+		public void ParameterOfAUsedApplicationKeepsItsRequiredFlagWhenSaved() {
+			// a used application shows REQUIRED as text only, so the form posts no REQUIRED
+			int applicationId = context.NextId("WFAPPLICATION", "ID_APPLICATION");
+			context.Insert("WFAPPLICATION", ("ID_APPLICATION", applicationId), ("NAME", "ADM_APP_PARAM_" + suffix), ("DESCRIPTION", "Application"), ("ID_APP_TYPE", "WEBAPP"),
+				("URL", "http://localhost/app"), ("DISP_ORDER", applicationId), ("ACTIVE", "Y"));
+			context.Insert("WFAPPLICATION_PARAM", ("ID_APPLICATION", applicationId), ("NUM_PARAM", 1), ("NAME", "AMOUNT"), ("DESCRIPTION", "Amount"), ("DIRECTION", "IN"),
+				("ID_DATATYPE", "NUMERIC"), ("REQUIRED", "Y"));
+			Post("QUERY", "APPLICATION_PARAMETERS_FORM", "ID_APPLICATION", applicationId.ToString(), "NUM_PARAM", "1", "NB_UTILIZATION", "1", "SAVE_REQUEST", "Y",
+				"PARAM_NAME", "AMOUNT", "PARAM_DESCRIPTION", "Total amount", "PARAM_DATATYPE", "NUMERIC", "PARAM_DIRECTION", "IN");
+			Assert.That(Count("SELECT COUNT(*) FROM WFAPPLICATION_PARAM WHERE ID_APPLICATION=@P0 AND DESCRIPTION='Total amount' AND REQUIRED='Y'", applicationId), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void GlobalParticipantIsOnlyDetachedFromTheProcessItIsDeletedFrom() {
+			int processId = ProcessWithForm("ADM_DETACH");
+			int participantId = context.NextId("WFPARTICIPANT", "ID_PARTICIPANT");
+			context.Insert("WFPARTICIPANT", ("ID_PARTICIPANT", participantId), ("NAME", "ADM_GLOBAL_" + suffix), ("GLOBAL_SCOPE", "Y"), ("ID_PARTICIPANT_TYPE", "ROLE"));
+			context.Insert("WFPROCESS_PARTICIPANT", ("ID_PROCESS", processId), ("ID_PARTICIPANT", participantId), ("ID_PARTICIPANT_ROLE", "ACTOR"), ("DISP_ORDER", 1));
+			// the delete request names no GLOBAL_SCOPE
+			Post("QUERY", "PROCESS_PARTICIPANT_SAVE", "WFGEN_CSRF_TOKEN", Token, "ID_PROCESS", processId.ToString(), "ID_FOLDER", context.FolderId.ToString(),
+				"ID_PARTICIPANT", participantId.ToString(), "DEL_REQUEST", "Y");
+			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS_PARTICIPANT WHERE ID_PROCESS=@P0 AND ID_PARTICIPANT=@P1", processId, participantId), Is.EqualTo(0));
+			Assert.That(Count("SELECT COUNT(*) FROM WFPARTICIPANT WHERE ID_PARTICIPANT=@P0", participantId), Is.EqualTo(1));
+		}
+
+		[Test]
 		public void DelegationIsCopiedToTheOtherVersionOfItsProcess() {
 			// two active versions of a process, each with its own participant APPROVER mapped to the test user
 			string name = "ADM_DELEGATE_" + suffix;
