@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Selnotec.My.Collections;
 using Selnotec.My.Convertion;
@@ -656,7 +657,7 @@ namespace Selnotec.Workflow.Processes.Design
                         XmlNode ficProcNode in
                             newDoc.SelectNodes(
                                 "//xp:Package/xp:WorkflowProcesses/xp:WorkflowProcess/xp:DataFields/xp:DataField/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='File']",
-                                nsmgr))
+                                nsmgr).Cast<XmlNode>().ToList())
                     {
                         xNode = ficProcNode.ParentNode;
                         xNode.RemoveChild(ficProcNode);
