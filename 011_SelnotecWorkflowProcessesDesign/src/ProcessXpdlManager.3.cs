@@ -319,11 +319,10 @@ namespace Selnotec.Workflow.Processes.Design {
                     AddXmlElement(xmlXpdlDocument, participantNode, "ExtendedAttribute", null, attributeCollection);
 
                     // Swimlane sizes come from the XPDL stored with the process and are copied
-                    // unchanged when found. The participant name is put into the XPath without
-                    // escaping, so a name with an apostrophe makes the expression invalid.
+                    // unchanged when found.
                     extAttributeNode = xmlExportDocument.SelectSingleNode(
-                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id='" + participantName +
-                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneWidth']", xmlImportNamespaceManager);
+                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id=" + ToXPathLiteral(participantName) +
+                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneWidth']", xmlImportNamespaceManager);
                     // When no stored width is found, for example because XPDL_WF is null and
                     // xmlExportDocument is empty, the default width of 180 is written.
                     if (extAttributeNode != null) {
@@ -335,8 +334,8 @@ namespace Selnotec.Workflow.Processes.Design {
                         AddXmlElement(xmlXpdlDocument, participantNode, "ExtendedAttribute", null, attributeCollection);
                     }
                     extAttributeNode = xmlExportDocument.SelectSingleNode(
-                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id='" + participantName +
-                        "']/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneHeight']", xmlImportNamespaceManager);
+                        "//xp:WorkflowProcesses/xp:WorkflowProcess/xp:Participants/xp:Participant[@Id=" + ToXPathLiteral(participantName) +
+                        "]/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='SwimLaneHeight']", xmlImportNamespaceManager);
                     // When no stored height is found, the default height of 97 is written.
                     if (extAttributeNode != null) {
                         participantNode.AppendChild(xmlXpdlDocument.ImportNode(extAttributeNode, true));
