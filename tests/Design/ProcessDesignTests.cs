@@ -96,6 +96,48 @@ namespace Selnotec.Tests.Design {
 		}
 
 		[Test]
+		public void DuplicatedGlobalListKeepsItsItems() {
+			var lists = new ListsManager(context.Db);
+			WfgList list = lists.ExtractListFromCsv("\"Code\",\"Label\"\n\"TEXT\",\"TEXT\"\n\"A\",\"Apple\"\n\"B\",\"Bread\"\n");
+			list.Name = "DESIGN_DUP_" + context.FolderId;
+			list.LastUpdateUserId = context.Admin.UserId;
+			int listId = lists.SaveList(list, CultureInfo.InvariantCulture).IdList;
+
+			int copyId = lists.CreateGlobalList(new Hashtable { { "name", list.Name + "_COPY" } }, context.Admin, listId);
+
+			string Items(int id) => string.Join(";", context.Db.ExecuteQuery("SELECT FIELD1_TEXT, FIELD2_TEXT FROM WFLIST_ITEMS WHERE ID_LIST=@ID ORDER BY DISP_ORDER", new Hashtable { { "@ID", id } }, "T")
+				.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray)));
+			Assert.AreNotEqual(listId, copyId);
+			Assert.AreEqual("A,Apple;B,Bread", Items(copyId));
+			Assert.AreEqual(Items(listId), Items(copyId));
+		}
+
+		[Test]
+		public void ProcessUpdateWithoutStorageFlagKeepsDatabaseStorage() {
+			var definitions = new ProcessDefinitionsManager(context.Db);
+			int processId = definitions.CreateProcess(new Hashtable { { "name", "DESIGN_STORE_" + context.FolderId }, { "description", "Design test" }, { "isBuiltInForm", false }, { "isDatabaseStorageForFiles", true } },
+				context.Admin, null, context.FolderId, context.Settings);
+
+			definitions.UpdateProcess(new Hashtable { { "description", "Changed" } }, context.Admin, processId, null, context.Settings);
+
+			Assert.AreEqual("Y", context.Db.ExecuteScalar("SELECT RELDATA_STOREINDB FROM WFPROCESS WHERE ID_PROCESS=@ID", new Hashtable { { "@ID", processId } }));
+		}
+
+		[Test]
+		public void FolderManagerAddsUserToProcessParticipant() {
+			int processId = CreateProcess("DESIGN_ASSOC_" + context.FolderId);
+			int reviewersId = new ProcessParticipantsManager(context.Db).CreateLocalProcessParticipant(
+				new Hashtable { { "name", "REVIEWERS" }, { "description", "Reviewers" }, { "type", "ROLE" } }, context.Admin, processId, new[] { 1 }, null, null, null, context.Settings);
+			string username = (string)context.Db.ExecuteScalar("SELECT USERNAME FROM USERS WHERE ID_USER=@USER", new Hashtable { { "@USER", context.MemberId } });
+			var manager = new WorkflowUserIdentity(context.MemberId, context.Db);
+
+			new ParticipantsManager(context.Db).AddAssociationsToParticipant("<Associations><Users><User><Username>" + username + "</Username></User></Users></Associations>",
+				null, reviewersId, null, -1, processId, false, manager, true);
+
+			Assert.IsTrue(new WorkflowUserIdentity(context.MemberId, context.Db).IsMemberOfParticipant(reviewersId));
+		}
+
+		[Test]
 		public void ApplicationParametersAreReadBack() {
 			var applications = new ApplicationsManager(context.Db);
 			int applicationId = applications.CreateApplication(new Hashtable { { "name", "DESIGN_APP_" + context.FolderId }, { "description", "Design test" }, { "type", "WEBAPP" }, { "url", "http://localhost/app" }, { "contentType", "application/json" }, { "contextFormat", "JSON" } },
