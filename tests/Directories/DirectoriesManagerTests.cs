@@ -79,5 +79,25 @@ namespace Selnotec.Tests.Directories {
 				manager.DeleteUserWithBusinessLogic("dirtest.required");
 			}
 		}
+
+		[Test]
+		public void LastMemberOfAGroupUsedByTwoParticipantsIsKept() {
+			int member = CreateUser("dirtest.groupmember");
+			int groupId = CreateGroup("DirTestMappedGroup", null);
+			manager.AddUsersToGroup(new Hashtable { { "groupId", groupId }, { "userIds", new[] { member } } }, null, false);
+			Hashtable parameters = new Hashtable { { "@ID_GROUP", groupId } };
+			manager.InnerDataAccess.ExecuteNonQuery("INSERT INTO WFPARTICIPANT (ID_PARTICIPANT, NAME) VALUES (-8, 'DirTestFirst'), (-7, 'DirTestSecond')", parameters);
+			manager.InnerDataAccess.ExecuteNonQuery("INSERT INTO WFPARTICIPANT_MAPTO (ID_PARTICIPANT, NUM_MAPTO, MAPTO, ID_GROUP) VALUES (-8, 1, 'GROUPS', @ID_GROUP), (-7, 1, 'GROUPS', @ID_GROUP)", parameters);
+			try {
+				Assert.That(manager.TryToDeleteUser(member, new WorkflowDirectoryDeletionRules(manager)), Is.EqualTo(DirectoryDeletionLevels.None));
+				Assert.That(manager.UserExists("dirtest.groupmember"), Is.True);
+			} finally {
+				manager.InnerDataAccess.ExecuteNonQuery("DELETE FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT IN (-8, -7)", new Hashtable());
+				manager.InnerDataAccess.ExecuteNonQuery("DELETE FROM WFPARTICIPANT WHERE ID_PARTICIPANT IN (-8, -7)", new Hashtable());
+				manager.RemoveUsersFromGroup(new Hashtable { { "groupId", groupId }, { "userIds", new[] { member } } }, null, false);
+				manager.DeleteGroupWithBusinessLogic(new Hashtable { { "groupId", groupId } });
+				if (manager.UserExists("dirtest.groupmember")) manager.DeleteUserWithBusinessLogic("dirtest.groupmember");
+			}
+		}
 	}
 }

@@ -125,6 +125,13 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void ApplicationParametersArePaged() {
+			JToken page = Dispatch("getApplicationParameters", new { name = "EFORMASPX", page = new { number = 2, size = 4 } }, "admin");
+			Assert.That(page["responseList"].Select(p => (string)p["name"]), Is.EqualTo(new[] { "FORM_DRAFT", "FORM_FIELDS_HIDDEN", "FORM_FIELDS_READONLY", "FORM_FIELDS_REQUIRED" }));
+			Assert.That((bool)page["hasNextPage"], Is.True);
+		}
+
+		[Test]
 		public void UnauthorisedContextIsRefused() {
 			Assert.Throws<AuthenticationException>(() => facade.DispatchAsync("getViewer", Expando(new { args = new { } })).GetAwaiter().GetResult());
 			Assert.Throws<AuthenticationException>(() => Dispatch("getViewer", new { }, "nobody_" + process.UserId));
