@@ -29,6 +29,11 @@ namespace Selnotec.Workflow.Web.UI.Configuration
         /// <param name="pageController">The current PageController.</param>
         public static void Save(PageController pageController)
         {
+            if (!pageController.CurrentUserIdentity.IsAdministrator)
+            {
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                return;
+            }
             string applicationDbConnectionString = null;
 
             string idDirectories = null;
