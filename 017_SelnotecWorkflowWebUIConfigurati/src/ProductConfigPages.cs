@@ -19,6 +19,11 @@ namespace Selnotec.Workflow.Web.UI.Configuration
     {
         public static void Save(PageController pageController)
         {
+            if (!pageController.CurrentUserIdentity.IsAdministrator)
+            {
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
+                return;
+            }
             string redirectQuery = pageController.GetHttpParameter("REDIRECT_QUERY");
 
             System.Collections.Hashtable table = new System.Collections.Hashtable();
