@@ -77,6 +77,22 @@ namespace Selnotec.Tests.Configuration {
 		}
 
 		[Test]
+		public void SaveOfAConfigurationUserWhoIsNoAdministratorLeavesWebConfig() {
+			int userId = Selnotec.Tests.Security.SecurityTestUsers.Add("config_user", Selnotec.My.Security.CryptographyHelper.MD5Encrypt("Config-pass1"));
+			var site = new WebSite(config => Regex.Replace(config, "<add key=\"ApplicationConfigAllowedUsersLogin\" [^>]*>",
+				"<add key=\"ApplicationConfigAllowedUsersLogin\" value=\"admin, config_user\" />"), typeof(RecordedConfigPage));
+			try {
+				site.Get(Page, "QUERY=ADMIN_SAVE&ADMIN_LIST_PAGE_SIZE=42", "config_user:Config-pass1");
+				StringAssert.DoesNotContain("value=\"42\"", File.ReadAllText(Path.Combine(site.PhysicalPath, "web.config")));
+			}
+			finally {
+				try { site.Delete(); }
+				catch (CannotUnloadAppDomainException) { Directory.Delete(site.PhysicalPath, true); }
+				Selnotec.Tests.Security.SecurityTestUsers.Remove(userId);
+			}
+		}
+
+		[Test]
 		public void GeneralSaveKeepsTheSignInModuleAndTheSkinName() {
 			string saved;
 			var site = new WebSite(config => config, typeof(RecordedConfigPage));
