@@ -856,7 +856,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 if ((null != result) && result.Tables["Requesters"].Rows.Count > 0)
                 {
                     DataRow dr = result.Tables["Requesters"].Rows[result.Tables["Requesters"].Rows.Count - 1];
-                    requestersName = pageController.GetLabel("FullNamePattern", dr["FIRSTNAME"].ToString(), dr["LASTNAME"].ToString());
+                    requestersName = pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", dr["FIRSTNAME"].ToString(), dr["LASTNAME"].ToString()));
                     strPeriod = strPeriod + pageController.GetLabel("GeneralFormHeaderRequesterName", requestersName);
                 }
                 else if (!string.IsNullOrEmpty(searchRequester))
