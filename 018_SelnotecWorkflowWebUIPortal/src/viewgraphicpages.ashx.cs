@@ -9,6 +9,7 @@ using Microsoft.Security.Application;
 using Encoder = Microsoft.Security.Application.Encoder;
 using System;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Xml;
@@ -562,7 +563,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             xmlNamespaceManager.AddNamespace("xp", "http://www.wfmc.org/2002/XPDL1.0");
 
             XmlNodeList xmlNodeListFileData = xmlDoc.SelectNodes("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:DataFields/xp:DataField/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='File']", xmlNamespaceManager);
-            foreach (XmlNode xmlNodeFileData in xmlNodeListFileData)
+            foreach (XmlNode xmlNodeFileData in xmlNodeListFileData.Cast<XmlNode>().ToList())
             {
                 XmlNode parentXmlNodeFileData = xmlNodeFileData.ParentNode;
 
@@ -606,7 +607,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             xmlNamespaceManager.AddNamespace("xp", "http://www.wfmc.org/2002/XPDL1.0");
 
             XmlNodeList xmlNodeListFileData = xmlDoc.SelectNodes("//xp:WorkflowProcesses/xp:WorkflowProcess/xp:DataFields/xp:DataField/xp:ExtendedAttributes/xp:ExtendedAttribute[@Name='File']", xmlNamespaceManager);
-            foreach (XmlNode xmlNodeFileData in xmlNodeListFileData)
+            foreach (XmlNode xmlNodeFileData in xmlNodeListFileData.Cast<XmlNode>().ToList())
             {
                 XmlNode parentXmlNodeFileData = xmlNodeFileData.ParentNode; 
                 
