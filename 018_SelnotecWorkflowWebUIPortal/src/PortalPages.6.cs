@@ -32,7 +32,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 			// this has to be handle first!
 			// an expired session has to be handled before any other page is displayed!
 			if (pageController.Request.Cookies["SessionLoginExpiry"] != null &&
-				Convert.ToDateTime(pageController.Response.Cookies["SessionLoginExpiry"].Value) < DateTime.UtcNow)
+				Convert.ToDateTime(pageController.Request.Cookies["SessionLoginExpiry"].Value) < DateTime.UtcNow)
 			{
 				pageController.DeleteCookie("SessionLoginExpiry");
 				pageController.Write("<script type=\"text/javascript\">");
