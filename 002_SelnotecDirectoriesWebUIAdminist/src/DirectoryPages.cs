@@ -979,7 +979,7 @@ namespace Selnotec.Directories.Web.UI.Administration {
       pageController.Write(StringLookup.Get(459) + (directoryUpdate ? pageController.Server.HtmlEncode(directoryLabel) : "") + StringLookup.Get(176) + (isLocked == StringLookup.Get(105) || isLabelLocked == StringLookup.Get(105) ? StringLookup.Get(460) : "") + StringLookup.Get(461));
 
       if (directoryUpdate) {
-        pageController.RegisterHiddenField(StringLookup.Get(462), pageController.Server.HtmlEncode(directoryLabel));
+        pageController.RegisterHiddenField(StringLookup.Get(462), directoryLabel);
       }
 
       pageController.Write(StringLookup.Get(56));
