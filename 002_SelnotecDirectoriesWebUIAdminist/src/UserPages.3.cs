@@ -691,7 +691,7 @@ namespace Selnotec.Directories.Web.UI.Administration
             {
                 // The loaded user name is also kept in a hidden field, separate from the editable
                 // input.
-                pageController.RegisterHiddenField(StringLookup.eb(1868), pageController.Server.HtmlEncode(userName));
+                pageController.RegisterHiddenField(StringLookup.eb(1868), userName);
             }
 
             pageController.Write(StringLookup.eb(56));
