@@ -404,7 +404,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             // Microsoft SQL Only (No MySQL / Oracle Implementation)
             var resultDurationSec = " AVG(CONVERT(decimal,DATEDIFF(s,DATE_OPEN,DATE_CLOSE))) AS RESULTAT ";
             var query = "SELECT " + resultDurationSec + "FROM WFPROCESS_INST WHERE DATE_CLOSE IS NOT NULL AND DATE_OPEN IS NOT NULL " +
-                        " AND DATEDIFF(y, DATE_OPEN, DATE_CLOSE) < 68 ";
+                        " AND DATEDIFF(yy, DATE_OPEN, DATE_CLOSE) < 68 ";
 
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -447,7 +447,7 @@ namespace Selnotec.Workflow.Processes.Runtime
             var query = "SELECT " + resultDurationSec +
                         "FROM WFPROCESS_INST WHERE DATE_CLOSE IS NOT NULL AND DATE_OPEN IS NOT NULL " +
                         " AND (DATE_LIMIT>=DATE_CLOSE OR DATE_LIMIT IS NULL) " +
-                        " AND DATEDIFF(y, DATE_OPEN, DATE_CLOSE) < 68 ";
+                        " AND DATEDIFF(yy, DATE_OPEN, DATE_CLOSE) < 68 ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 query += " AND DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
@@ -1272,7 +1272,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                        " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                        " AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL " +
                        " AND WFACTIVITY_INST.DATE_OPEN IS NOT NULL " +
-                       " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68" +
+                       " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68" +
                        (dateFrom != System.DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " : " ") +
                        (dateTo != System.DateTime.MinValue ? " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) + " " : " ") +
                        filterCriteriasForSupervisor +
@@ -1289,7 +1289,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                      " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                      " AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL " +
                      " AND WFACTIVITY_INST.DATE_OPEN IS NOT NULL " +
-                     " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
+                     " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68 " +
                      " AND WFACTIVITY_INST.DATE_CLOSE <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                      " AND WFACTIVITY_INST.DATE_CLOSE >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) +
                      " AND (WFACTIVITY_INST.DATE_LIMIT >= WFACTIVITY_INST.DATE_CLOSE OR WFACTIVITY_INST.DATE_LIMIT IS NULL) " +
@@ -1307,7 +1307,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                        " AND WFACTIVITY.ID_ACTIVITY=WFACTIVITY_INST.ID_ACTIVITY" +
                        " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                        " AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE" +
-                       " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68" +
+                       " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68" +
                        " AND WFACTIVITY_INST.DATE_ASSIGN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                        " AND WFACTIVITY_INST.DATE_OPEN <= " + DataAccess.DbmsNativeSql.FormatDateTime(dateTo) +
                        " AND WFACTIVITY_INST.DATE_OPEN >= " + DataAccess.DbmsNativeSql.FormatDateTime(dateFrom) + " " +
@@ -1360,7 +1360,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                        " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                         " AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL " +
                         " AND WFACTIVITY_INST.DATE_OPEN IS NOT NULL ";
-                query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+                query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
                 query += "  AND WFACTIVITY_INST.DATE_CLOSE <= @DATE_TO" +
                         "  AND WFACTIVITY_INST.DATE_CLOSE >=  @DATE_FROM";
                 parameters.Add("@DATE_FROM", dateFrom);
@@ -1377,7 +1377,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                        " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                         " AND WFACTIVITY_INST.DATE_CLOSE IS NOT NULL " +
                         " AND WFACTIVITY_INST.DATE_OPEN IS NOT NULL  ";
-                query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+                query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
                 query += "  AND WFACTIVITY_INST.DATE_CLOSE <= @DATE_TO" +
                         "  AND WFACTIVITY_INST.DATE_CLOSE >=  @DATE_FROM" +
                         "  AND (WFACTIVITY_INST.DATE_LIMIT>= WFACTIVITY_INST.DATE_CLOSE OR WFACTIVITY_INST.DATE_LIMIT IS NULL) ";
@@ -1397,7 +1397,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                        " AND WFACTIVITY.ID_ACTIVITY=WFACTIVITY_INST.ID_ACTIVITY" +
                        " AND WFACTIVITY.ID_PROCESS=WFACTIVITY_INST.ID_PROCESS " +
                         " AND WFACTIVITY_INST.DATE_ASSIGN<=WFACTIVITY_INST.DATE_CLOSE";
-                query += " AND DATEDIFF(y, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
+                query += " AND DATEDIFF(yy, WFACTIVITY_INST.DATE_OPEN, WFACTIVITY_INST.DATE_CLOSE) < 68";
                 query += "  AND WFACTIVITY_INST.DATE_ASSIGN <= @DATE_TO" +
                         "  AND WFACTIVITY_INST.DATE_OPEN <=  @DATE_TO" +
                         "  AND WFACTIVITY_INST.DATE_OPEN >= @DATE_FROM ";
