@@ -460,11 +460,11 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
     {
       try
       {
-        // The root always ends in exactly one backslash, so a sibling folder whose name merely
-        // begins with the same text (App_Data2, for example) fails the prefix test below. Without
-        // the trailing separator, "C:\site\App_Data2\x.xml" would pass a test against
+        // The root always ends in exactly one directory separator, so a sibling folder whose name
+        // merely begins with the same text (App_Data2, for example) fails the prefix test below.
+        // Without the trailing separator, "C:\site\App_Data2\x.xml" would pass a test against
         // "C:\site\App_Data".
-        var root = System.IO.Path.GetFullPath(baseFolder).TrimEnd('\\') + "\\";
+        var root = System.IO.Path.GetFullPath(baseFolder).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
         // GetFullPath collapses ".." and "." segments before the prefix check. For example,
         // "..\web.config" resolves outside the root and is rejected, while "rss\list.xml" stays
         // inside it.
