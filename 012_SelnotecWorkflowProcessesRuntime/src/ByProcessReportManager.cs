@@ -51,6 +51,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -86,9 +88,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -104,6 +110,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -129,9 +137,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -147,6 +159,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -173,9 +187,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -191,6 +209,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -230,9 +250,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -249,6 +273,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -275,9 +301,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -293,6 +323,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -323,9 +355,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -341,6 +377,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // si le supeur de process a des droit limité sur les process, alors on ne prend en compte que ce qu'il a le droit de voir !
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -384,9 +422,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 nbResult = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return nbResult;
         }
@@ -401,6 +443,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // Microsoft SQL Only (No MySQL / Oracle Implementation)
             var resultDurationSec = " AVG(CONVERT(decimal,DATEDIFF(s,DATE_OPEN,DATE_CLOSE))) AS RESULTAT ";
             var query = "SELECT " + resultDurationSec + "FROM WFPROCESS_INST WHERE DATE_CLOSE IS NOT NULL AND DATE_OPEN IS NOT NULL " +
@@ -425,9 +469,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -442,6 +490,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             // Microsoft SQL Only (No MySQL / Oracle Implementation)
             var resultDurationSec = " AVG(CONVERT(decimal,DATEDIFF(s,DATE_OPEN,DATE_CLOSE))) AS RESULTAT ";
             var query = "SELECT " + resultDurationSec +
@@ -467,9 +517,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -485,6 +539,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var resultCreateDate = " CONVERT(varchar(12),DATE_OPEN,111) ";
             var query = "SELECT SUM(T1.RESULTAT) AS RES FROM ( " +
                         " SELECT " + resultCreateDate + " AS RESUL, COUNT(ID_PROCESS) AS RESULTAT " +
@@ -515,9 +571,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 nbDays = spDays.Days;
                 nbResult = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0) / nbDays;
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             // round the float with a precision of 2
             nbResult = double.Parse(String.Format("{0:F2}", nbResult));
@@ -534,6 +594,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT TOP " + nbOfTopRequester.ToString() + " RES AS RES, LASTNAME, FIRSTNAME, LASTNAME + ' ' + FIRSTNAME as [REQUESTER] FROM ( ";
             query += " SELECT ID_USER_REQUESTER, LASTNAME, FIRSTNAME, COUNT( WFPROCESS_INST.ID_USER_REQUESTER) as res " +
                       " FROM WFPROCESS_INST, USERS " +
@@ -564,9 +626,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 dsResult = DataAccess.ExecuteQuery(query, parameters, "RESULT");                    
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return dsResult;
         }
@@ -581,6 +647,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(ID_USER_ASSIGNEE) AS RESULT " +
                         "FROM ( SELECT ID_USER_ASSIGNEE " +
                             " FROM WFACTIVITY_INST, WFACTIVITY, WFPROCESS_PARTICIPANT, WFPROCESS_INST " +
@@ -615,9 +683,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -632,6 +704,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY_INST.ID_PROCESS_INST) AS RESULT " +
                         "FROM WFACTIVITY_INST, WFPROCESS_INST " +
                         "WHERE WFACTIVITY_INST.ID_PROCESS_INST=WFPROCESS_INST.ID_PROCESS_INST ";
@@ -659,9 +733,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -676,6 +754,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY_INST.ID_PROCESS_INST) AS RESULT" +
                         " FROM WFACTIVITY_INST, WFPROCESS_INST" +
                         " WHERE WFACTIVITY_INST.DATE_LIMIT IS NOT NULL " +
@@ -704,9 +784,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -721,6 +805,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY_INST.ID_PROCESS_INST) AS RESULT" +
                         " FROM WFACTIVITY_INST, WFPROCESS_INST" +
                         " WHERE WFACTIVITY_INST.DATE_OPEN IS NOT NULL " +
@@ -749,9 +835,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -766,6 +856,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY_INST.ID_PROCESS_INST) AS RESULT" +
                         " FROM WFACTIVITY_INST, WFPROCESS_INST" +
                         " WHERE WFACTIVITY_INST.DATE_OPEN IS NOT NULL " + 
@@ -793,9 +885,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -810,6 +906,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY.ID_PROCESS) AS RESULT" +
                         " FROM WFACTIVITY_INST, WFACTIVITY, WFPROCESS_INST" +
                         " WHERE WFACTIVITY_INST.ID_PROCESS=WFACTIVITY.ID_PROCESS" +
@@ -846,9 +944,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -863,6 +965,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT COUNT(WFACTIVITY.ID_PROCESS) AS RESULT" +
                         " FROM WFACTIVITY_INST, WFACTIVITY, WFPROCESS_INST" +
                         " WHERE WFACTIVITY.ID_ACTIVITY=WFACTIVITY_INST.ID_ACTIVITY" +
@@ -897,9 +1001,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 result = DataAccess.GetInt32FieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return result;
         }
@@ -914,6 +1022,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             var query = "SELECT TOP " + nbOfTopParticipant.ToString() + " * FROM ( ";
             query += " SELECT USERS.LASTNAME, USERS.FIRSTNAME, COUNT(USERS.FIRSTNAME) as RES " +
                       " FROM ( " +
@@ -957,9 +1067,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 dsResult = DataAccess.ExecuteQuery(query, parameters, "RESULT");                    
             }
             //Close the transaction
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return dsResult;
         }
@@ -975,6 +1089,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 var filterCriteriasForSupervisor = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
@@ -1231,9 +1347,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 dsResult2 = DataAccess.ExecuteQuery(query, actionParameters, "ACTIONS");
             }
             //Close the transaction
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             // on limite les résultats aux actions choisies dans l'éditeur : 
             // attention on met false et true en paramètre car on ne veut pas du reformatage des action (cela impact les données en les modifiants)
@@ -1256,6 +1376,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 DataAccess.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 var filterCriteriasForSupervisor = Reports.Helper.BuildFilterCriterias(DataAccess.ProviderName, filterCriterias, "AND");
@@ -1443,9 +1565,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 dsResult2 = DataAccess.ExecuteQuery(query, actionParameters, "ACTIONS2");
             }
             //Close the transaction
+            }
+            finally
+            {
             if (needCommit)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             // on limite les résultats aux actions choisies dans l'éditeur : 
             // attention on met false et true en paramètre car on ne veut pas du reformatage des action (cela impact les données en les modifiants)
