@@ -135,13 +135,15 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            int countRequests;
+            try
+            {
 
             sql.Append("SELECT COUNT(*) ");
             sql.Append("FROM WFPROCESS_INST, WFPROCESS, USERS ");
             sql.Append("WHERE WFPROCESS_INST.ID_PROCESS=WFPROCESS.ID_PROCESS AND ");
             sql.Append("  USERS.ID_USER=WFPROCESS_INST.ID_USER_REQUESTER ");
 
-            int countRequests;
             // The limited-supervisor branch builds literal SQL instead of using parameters,
             // because sqlQueryProcessInstancesForSupervisor is inserted as text. The process name
             // is quoted by doubling single quotes.
@@ -190,9 +192,13 @@ namespace Selnotec.Workflow.Processes.Runtime
                 countRequests = DataAccess.GetInt32FieldValue(this.DataAccess.ExecuteScalar(sql.ToString(), parameters), 0);
             }
 
+            }
+            finally
+            {
             if (beginTransaction)
             {
                 DataAccess.CommitTransaction();
+            }
             }
 
             return countRequests;
@@ -227,6 +233,8 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 this.DataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
 
             //###########################################################################
             //### STEP 0: we retrieve all process instances (ID and other information): no relevant data yet
@@ -670,9 +678,13 @@ namespace Selnotec.Workflow.Processes.Runtime
 
             dataSetValues.Dispose();
 
+            }
+            finally
+            {
             if (beginTransaction)
             {
                 DataAccess.CommitTransaction();
+            }
             }
             return dataSetRes;
         }
