@@ -74,6 +74,16 @@ namespace Selnotec.Tests.Runtime {
 		}
 
 		[Test]
+		public void FeedCountsOnlyRequestsClosedAfterTheirLimitAsOverdue() {
+			data.Exec("UPDATE WFPROCESS_INST SET ID_STATE='closed', DATE_CLOSE=@NOW WHERE ID_PROCESS=@P", "@NOW", System.DateTime.UtcNow);
+			var settings = new Selnotec.Workflow.Engine.Settings(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "web", "web.config"));
+			System.Xml.XmlDocument feed = RssManager.GetCountersRss("http://localhost/show.aspx", "REQUEST_CLOSED_NB,REQUEST_CLOSED_OVERDUE_NB", string.Empty, string.Empty, null, false,
+				data.Identity(data.Requester), new PortalsManager(data.Da), settings);
+			Assert.That(feed.SelectNodes("rss/channel/item").Cast<System.Xml.XmlNode>().Select(item => item["category"].InnerText + "=" + item["description"].InnerText),
+				Is.EqualTo(new[] { "REQUEST_CLOSED_NB=2", "REQUEST_CLOSED_OVERDUE_NB=1" }));
+		}
+
+		[Test]
 		public void SupervisorFollowsTheRequestsAndActionsOfHisProcess() {
 			WorkflowUserIdentity supervisor = data.Identity(data.Supervisor);
 			Assert.That(supervisor.ProcessesAsSupervisor.Keys.Cast<object>().Select(System.Convert.ToInt32), Has.Member(RuntimeTestData.ProcessId));
