@@ -27,5 +27,12 @@ namespace Selnotec.Tests.Runtime {
 			Assert.That(new ScoreboardManager(data.Da).CountNbOfRunningRequest(process, string.Empty, new Hashtable(), false, null), Is.EqualTo(2));
 			Assert.That(new DataReportManager(data.Da).GetRequestsCount(RuntimeTestData.ProcessName, null, string.Empty, new Hashtable(), false, null), Is.EqualTo(2));
 		}
+
+		[Test]
+		public void AverageDurationCountsARequestThatTookMoreThan68Days() {
+			DateTime closed = DateTime.UtcNow.Date;
+			data.Exec("UPDATE WFPROCESS_INST SET ID_STATE='closed', DATE_OPEN=@OPEN, DATE_CLOSE=@CLOSE WHERE ID_PROCESS_INST=@R", "@R", RuntimeTestData.FirstRequest, "@OPEN", closed.AddDays(-100), "@CLOSE", closed);
+			Assert.That(new GeneralReportManager(data.Da).GetAverageOfRealizationDuration(process, DateTime.MinValue, DateTime.MinValue, false, null), Is.EqualTo(100 * 86400).Within(1));
+		}
 	}
 }
