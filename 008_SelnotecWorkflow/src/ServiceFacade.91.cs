@@ -194,7 +194,7 @@ namespace Selnotec.Workflow
         private static string GetTempFilePath(string tempFolderPath, string fileName)
         {
             string filePath = tempFolderPath + @"\" + fileName;
-            string folderFullPath = System.IO.Path.GetFullPath(tempFolderPath).TrimEnd('\\') + @"\";
+            string folderFullPath = System.IO.Path.GetFullPath(tempFolderPath).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
             string fileFullPath = System.IO.Path.GetFullPath(filePath);
             if (!fileFullPath.StartsWith(folderFullPath, StringComparison.OrdinalIgnoreCase))
             {
