@@ -85,6 +85,19 @@ namespace Selnotec.Tests.Engine {
 		}
 
 		[Test]
+		public void ApplicationGetsOnlyTheParametersItsMethodDeclares() {
+			process.Param(EngineTestProcess.Compute, "note", "IN", process.AmountId);
+			try {
+				int requestId = Submit(5000);
+
+				Assert.That(DataAccess.GetStringFieldValue(Action(requestId, "COMPUTE"), "ID_SUBSTATE"), Is.EqualTo("completed"));
+				Assert.That(manager.GetRequestContext(requestId).Tables["parameter"].Select("name='SIZE'")[0]["textValue"], Is.EqualTo("LARGE"));
+			} finally {
+				process.Db.ExecuteNonQuery("DELETE FROM WFACTIVITY_PARAM WHERE ID_PROCESS=@ID_PROCESS AND PARAM='note'", new Hashtable { { "@ID_PROCESS", process.ProcessId } });
+			}
+		}
+
+		[Test]
 		public void CancelledRequestIsClosedAndAborted() {
 			int requestId = manager.CreateRequest(process.ProcessId, user, user);
 
