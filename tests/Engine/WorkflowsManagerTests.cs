@@ -98,6 +98,23 @@ namespace Selnotec.Tests.Engine {
 		}
 
 		[Test]
+		public void ActionOfAParticipantWithoutMembersIsLeftUnassigned() {
+			const string Move = "UPDATE WFPARTICIPANT_MAPTO SET ID_PARTICIPANT=-ID_PARTICIPANT WHERE ID_PARTICIPANT={0}" +
+				"(SELECT ID_PARTICIPANT FROM WFACTIVITY WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=@ID_ACTIVITY)";
+			var parameters = new Hashtable { { "@ID_PROCESS", process.ProcessId }, { "@ID_ACTIVITY", EngineTestProcess.Review } };
+			process.Db.ExecuteNonQuery(string.Format(Move, ""), parameters);
+			try {
+				int requestId = Submit(50);
+
+				DataRow review = Action(requestId, "REVIEW");
+				Assert.That(DataAccess.GetStringFieldValue(review, "ID_STATE"), Is.EqualTo("open"));
+				Assert.That(review["ID_USER_ASSIGNEE"], Is.EqualTo(DBNull.Value));
+			} finally {
+				process.Db.ExecuteNonQuery(string.Format(Move, "-"), parameters);
+			}
+		}
+
+		[Test]
 		public void CancelledRequestIsClosedAndAborted() {
 			int requestId = manager.CreateRequest(process.ProcessId, user, user);
 
