@@ -485,8 +485,8 @@ namespace Selnotec.Workflow.Engine
             }
         }
         /// <summary>
-        /// Matching is case-sensitive and lowercase only. An unknown name leaves its slot at the
-        /// default, DayOfWeek.Sunday, so the result length always equals the input length.
+        /// Matching is case-sensitive and lowercase only. An unknown name, such as the empty entry
+        /// of a trailing comma, is skipped.
         /// </summary>
         public static DayOfWeek[] StringToDayOfWeek(string[] pTabWeekDaysOff)
         {
@@ -517,9 +517,13 @@ namespace Selnotec.Workflow.Engine
                     case "saturday":
                         daysOff[i] = DayOfWeek.Saturday;
                         break;
+                    default:
+                        i--;
+                        break;
                 }
                 i++;
             }
+            Array.Resize(ref daysOff, i);
             return daysOff;
         }
         public static string FormatXsDateTime(
