@@ -240,10 +240,12 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
                 // Timeout is in milliseconds and is never above 60000, because
                 // RetriveOptionalParameters caps it.
                 webrequest.Timeout = timeOut;
-                HttpWebResponse response = (HttpWebResponse)webrequest.GetResponse();
-                StreamReader sr = new StreamReader(response.GetResponseStream());
-                responseContent = sr.ReadToEnd();
-                responseStatus = Convert.ToInt32(response.StatusCode);
+                using (HttpWebResponse response = (HttpWebResponse)webrequest.GetResponse())
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                {
+                    responseContent = sr.ReadToEnd();
+                    responseStatus = Convert.ToInt32(response.StatusCode);
+                }
 
                 try
                 {
