@@ -130,7 +130,7 @@ namespace Selnotec.Workflow.Applications.RestApiClient
             var isErrorIgnored = context.GetParameterValue("APP_RESPONSE_IGNORE_ERROR", false);
             try
             {
-                var webResponse = (HttpWebResponse)webRequest.GetResponse();
+                using var webResponse = (HttpWebResponse)webRequest.GetResponse();
                 var responseStatus = Convert.ToInt32(webResponse.StatusCode);
                 var responseContent = ReadStream(webResponse.GetResponseStream());
                 var responseContentType = webResponse.ContentType;
