@@ -52,9 +52,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
 			if (!String.IsNullOrEmpty(template))
 			{
-				var templateFolder = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-				responseTemplate = Path.GetFullPath(Server.MapPath("~/App_Data") + @"\" + template);
-				if (!responseTemplate.StartsWith(templateFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(responseTemplate))
+				responseTemplate = ResolveTemplatePath(Server.MapPath("~/App_Data"), template);
+				if (responseTemplate == null || !File.Exists(responseTemplate))
 					throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
 			}
 			else

@@ -377,9 +377,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
             if (!string.IsNullOrEmpty(template))
             {
-                templatePath = Server.MapPath("~/App_Data") + @"\" + template;
+                templatePath = ResolveTemplatePath(Server.MapPath("~/App_Data"), template);
 
-                if (!Path.GetFullPath(templatePath).StartsWith(Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase) || !File.Exists(templatePath))
+                if (templatePath == null || !File.Exists(templatePath))
                 {
                     throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
                 }

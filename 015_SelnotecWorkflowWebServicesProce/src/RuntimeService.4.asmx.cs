@@ -543,9 +543,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             }
             if (!String.IsNullOrEmpty(template))
             {
-                String dataFolder = Path.GetFullPath(Server.MapPath(@"~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                templateFilename = Path.GetFullPath(Path.Combine(dataFolder, template));
-                if (!templateFilename.StartsWith(dataFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(templateFilename))
+                templateFilename = ResolveTemplatePath(Server.MapPath(@"~/App_Data"), template);
+                if (templateFilename == null || !File.Exists(templateFilename))
                 {
                     throw new SoapException(@"The specified template '" + template + @"' does not exists.", SoapException.ClientFaultCode);
                 }

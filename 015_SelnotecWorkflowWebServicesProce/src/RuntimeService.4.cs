@@ -339,10 +339,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
 			if (!String.IsNullOrEmpty(template))
 			{
-				string dataFolder = Path.GetFullPath(this.Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-				xslFilePath = Path.GetFullPath(dataFolder + template);
+				xslFilePath = ResolveTemplatePath(this.Server.MapPath("~/App_Data"), template);
 				
-				if (!xslFilePath.StartsWith(dataFolder, StringComparison.OrdinalIgnoreCase) || !File.Exists(xslFilePath))
+				if (xslFilePath == null || !File.Exists(xslFilePath))
 				{
 					throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
 				}

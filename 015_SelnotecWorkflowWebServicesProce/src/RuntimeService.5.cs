@@ -400,9 +400,9 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Template content
             if (!String.IsNullOrEmpty(template))
             {
-                responseTemplatePath = Server.MapPath("~/App_Data") + "\\" + template;
+                responseTemplatePath = ResolveTemplatePath(Server.MapPath("~/App_Data"), template);
 
-                if (!IsPathInsideFolder(responseTemplatePath, Server.MapPath("~/App_Data")) || !File.Exists(responseTemplatePath))
+                if (responseTemplatePath == null || !File.Exists(responseTemplatePath))
                 {
                     throw new SoapException(String.Format("The specified template '{0}' does not exists.", template), SoapException.ClientFaultCode);
                 }
@@ -567,19 +567,5 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
         }
 
         #endregion
-
-        private static Boolean IsPathInsideFolder(String path, String folder)
-        {
-            try
-            {
-                String fullPath = Path.GetFullPath(path);
-                String fullFolder = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                return fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
     }
 }

@@ -302,8 +302,8 @@ public partial class RuntimeService : System.Web.Services.WebService
         }
         if (!String.IsNullOrEmpty(template))
         {
-            templatePath = Path.GetFullPath(Server.MapPath("~/App_Data") + @"\" + template);
-            if (!templatePath.StartsWith(Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase) || !File.Exists(templatePath))
+            templatePath = ResolveTemplatePath(Server.MapPath("~/App_Data"), template);
+            if (templatePath == null || !File.Exists(templatePath))
             {
                 throw new SoapException("The specified template '" + template + "' does not exists.", SoapException.ClientFaultCode);
             }

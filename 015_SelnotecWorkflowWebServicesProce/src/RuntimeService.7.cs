@@ -172,9 +172,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Check the specified template
             if (!string.IsNullOrEmpty(templateName))
             {
-                string templateRoot = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                filePath = Path.GetFullPath(templateRoot + templateName);
-                if (!filePath.StartsWith(templateRoot, StringComparison.OrdinalIgnoreCase) || !File.Exists(filePath))
+                filePath = ResolveTemplatePath(Server.MapPath("~/App_Data"), templateName);
+                if (filePath == null || !File.Exists(filePath))
                 {
                     throw new SoapException("The specified template '" + templateName + "' does not exists.", SoapException.ClientFaultCode);
                 }

@@ -154,9 +154,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             // Verifies if the output has to be displayed using the default way or the way defined in the specified template.
             if (!string.IsNullOrEmpty(templatePath))
             {
-                string templateRoot = Path.GetFullPath(Server.MapPath("~/App_Data")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                templateFile = Path.GetFullPath(templateRoot + templatePath);
-                if (!templateFile.StartsWith(templateRoot, StringComparison.OrdinalIgnoreCase) || !File.Exists(templateFile))
+                templateFile = ResolveTemplatePath(Server.MapPath("~/App_Data"), templatePath);
+                if (templateFile == null || !File.Exists(templateFile))
                 {
                     throw new SoapException("The specified template '" + templatePath + "' does not exists.", SoapException.ClientFaultCode);
                 }
