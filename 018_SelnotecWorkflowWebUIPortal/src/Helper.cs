@@ -151,7 +151,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				limit = tempTable.Rows.Count;
 			for (int i = 0; i < limit; i++)
 				result.Rows.Add(tempTable.Rows[i].ItemArray);
-            dataSet.Tables.Remove("Result");
+            dataSet.Tables.Remove(tableName);
             dataSet.Tables.Add(result);
         }
 
@@ -184,7 +184,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 			foreach (DataRow row in tempTable.Rows)
 				result.Rows.Add(row.ItemArray);
 
-            dataSet.Tables.Remove("Result");
+            dataSet.Tables.Remove(tableName);
             dataSet.Tables.Add(result);
         }
 
@@ -278,11 +278,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
 				{
 					existingNode.Add(dRow[mainColumn].ToString());
 
-					dView.RowFilter = dataSet.Tables[tableName].Columns[mainColumn].ColumnName + "='" + dRow[mainColumn] + "'";
+					dView.RowFilter = dataSet.Tables[tableName].Columns[mainColumn].ColumnName + "='" + dRow[mainColumn].ToString().Replace("'", "''") + "'";
 					if (dView.Count > 1)
 					{
 						DataRow[] dataRows;
-						dataRows = dataSet.Tables[tableName].Select(dataSet.Tables[tableName].Columns[mainColumn].ColumnName + "='" + dRow[mainColumn] + "'");
+						dataRows = dataSet.Tables[tableName].Select(dataSet.Tables[tableName].Columns[mainColumn].ColumnName + "='" + dRow[mainColumn].ToString().Replace("'", "''") + "'");
 
 						foreach (DataRow dataRow in dataRows)
 						{
@@ -482,7 +482,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                             //FROM
                             pageController.Write("<td class=\"CellValue\">", false);
-                            pageController.Write("<input type=\"text\" class=\"InputText inputDate\" maxlength=\"13\" style=\"width:90px;\" id=\"VALUEDATA1_" + (relevantDataCount).ToString() + "\" name=\"VALUEDATA1_" + (relevantDataCount).ToString() + "\" value=\"" + valueDateComparison1 + "\" onChange=\"\" onBlur=\"\">", false);
+                            pageController.Write("<input type=\"text\" class=\"InputText inputDate\" maxlength=\"13\" style=\"width:90px;\" id=\"VALUEDATA1_" + (relevantDataCount).ToString() + "\" name=\"VALUEDATA1_" + (relevantDataCount).ToString() + "\" value=\"" + pageController.Server.HtmlEncode(valueDateComparison1) + "\" onChange=\"\" onBlur=\"\">", false);
                             pageController.Write("</td>");
 
                             //TO
@@ -492,7 +492,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                             //TO
                             pageController.Write("<td class=\"CellValue\">", false);
-                            pageController.Write("<input type=\"text\" class=\"InputText inputDate\" maxlength=\"13\" style=\"width:90px;\" id=\"VALUEDATA2_" + (relevantDataCount).ToString() + "\" name=\"VALUEDATA2_" + (relevantDataCount).ToString() + "\" value=\"" + valueDateComparison2 + "\" onChange=\"\" onBlur=\"\">", false);
+                            pageController.Write("<input type=\"text\" class=\"InputText inputDate\" maxlength=\"13\" style=\"width:90px;\" id=\"VALUEDATA2_" + (relevantDataCount).ToString() + "\" name=\"VALUEDATA2_" + (relevantDataCount).ToString() + "\" value=\"" + pageController.Server.HtmlEncode(valueDateComparison2) + "\" onChange=\"\" onBlur=\"\">", false);
 
                             pageController.Write("<input type=\"text\" style=\"display:none\" id=\"VALUEDATA1\" name=\"VALUEDATA1\" value=\"\" />");
                             pageController.Write("<input type=\"text\" style=\"display:none\" id=\"VALUEDATA2\" name=\"VALUEDATA2\" value=\"\" />");
@@ -521,7 +521,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                             pageController.Write("<td class=\"CellValue\">", false);
                             if (dataType == "NUMERIC")
                             {
-								pageController.Write("<input class=\"InputText number\" name=\"VALUEDATA1\" id=\"VALUEDATA1\" style=\"width:90px\" type=\"text\" maxlength=\"34\" value=\"" + valueNumComparison + "\" />", false);
+								pageController.Write("<input class=\"InputText number\" name=\"VALUEDATA1\" id=\"VALUEDATA1\" style=\"width:90px\" type=\"text\" maxlength=\"34\" value=\"" + pageController.Server.HtmlEncode(valueNumComparison) + "\" />", false);
 						    }
                             else
                             {
@@ -1023,7 +1023,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                             readHeaderHtml += "<a class=\"LinkDownload\"" + (isOnClick ? " onclick=\"javascript:{" + link + "}\" href=\"javascript:void(0);\">" : " href=\"javascript:{" + link + "}\">");
 
                                             if (!String.IsNullOrEmpty(filenameIcon))
-                                                readHeaderHtml += "<img class=\"Icon\" title=\"" + fileName + "\" src=\"" + pageController.ImagesFolderPath + filenameIcon + "\">";
+                                                readHeaderHtml += "<img class=\"Icon\" title=\"" + pageController.Server.HtmlEncode(fileName) + "\" src=\"" + pageController.ImagesFolderPath + filenameIcon + "\">";
 
                                             readHeaderHtml += pageController.Server.HtmlEncode(pageController.GetLabel("ActivityInstanceFormSubRequestDownloadACopy")) + "</a>";
                                         }
@@ -1032,7 +1032,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                             readHeaderHtml += "<a class=\"LinkDownload\"" + (isOnClick ? " onclick=\"javascript:{" + link + "}\" href=\"javascript:void(0);\">" : " href=\"javascript:{" + link + "}\">");
 
                                             if (!String.IsNullOrEmpty(filenameIcon))
-                                                readHeaderHtml += "<img class=\"Icon\" title=\"" + fileName + "\" src=\"" + pageController.ImagesFolderPath + filenameIcon + "\">";
+                                                readHeaderHtml += "<img class=\"Icon\" title=\"" + pageController.Server.HtmlEncode(fileName) + "\" src=\"" + pageController.ImagesFolderPath + filenameIcon + "\">";
 
                                             readHeaderHtml += pageController.GetLabel("ActivityInstanceFormSubRequestDownloadACopy");
                                             readHeaderHtml += "</a>";
@@ -1161,7 +1161,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                             var filenameIcon = GetFileIcon(dataFile);
 
                                             if (filenameIcon != string.Empty)
-                                                bufferUrl = "<img class=\"Icon\" title=\"" + dataFile + "\" border=\"0\" src='" + pageController.ImagesFolderPath + filenameIcon + "'>";
+                                                bufferUrl = "<img class=\"Icon\" title=\"" + pageController.Server.HtmlEncode(dataFile) + "\" border=\"0\" src='" + pageController.ImagesFolderPath + filenameIcon + "'>";
                                             else
                                                 bufferUrl = "<span class=\"Label\">&nbsp;</span>";
 
@@ -1203,7 +1203,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                     {
                                         bufferUrl = GetFileIcon(DataAccess.GetStringFieldValue(record, "DATA_VALUE_FILENAME"));
                                         if (bufferUrl != string.Empty)
-                                            bufferUrl = "<img class=\"Icon\" title=\"" + dataFile + "\" border=\"0\" src=\"" + pageController.ImagesFolderPath + bufferUrl + "\" >";
+                                            bufferUrl = "<img class=\"Icon\" title=\"" + pageController.Server.HtmlEncode(dataFile) + "\" border=\"0\" src=\"" + pageController.ImagesFolderPath + bufferUrl + "\" >";
                                         else
                                             bufferUrl = "<span class=\"Label\">&nbsp;</span>";
                                         link = mgrProcDat.GetWorkflowDataFilePath(row,true) + " target=\"_blank\"";
@@ -2457,16 +2457,33 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 }
             }
 
+            // The portal's own absolute address stays allowed: the service facade sends back URLs built on it.
+            if (!String.IsNullOrEmpty(ConfigurationManager.AppSettings["ApplicationUrl"]))
+                allowedHttpUrls.Add(ConfigurationManager.AppSettings["ApplicationUrl"].Trim().ToLowerInvariant());
+
 			string fcomp = url.ToLowerInvariant();
 
-            if (!fcomp.StartsWith("http://") &&
-                !fcomp.StartsWith("https://") &&
+            if (!((fcomp.StartsWith("http://") || fcomp.StartsWith("https://")) && MatchesAllowedUrl(fcomp, allowedHttpUrls)) &&
                 !fcomp.StartsWith("/") &&
                 !allowedHttpUrls.Contains(fcomp))
 				return defaultUrl;
 
 			// Sanitize and encode the redirection URL in order to block XSS attempts.
 			return Microsoft.Security.Application.Encoder.JavaScriptEncode(url, false);
+		}
+
+		private static bool MatchesAllowedUrl(string url, List<string> allowedUrls)
+		{
+			foreach (string allowed in allowedUrls)
+			{
+				if (allowed.Length == 0)
+					continue;
+				if (url == allowed)
+					return true;
+				if (url.StartsWith(allowed) && (allowed.EndsWith("/") || "/?#".IndexOf(url[allowed.Length]) >= 0))
+					return true;
+			}
+			return false;
 		}
 
 		/// <summary>
