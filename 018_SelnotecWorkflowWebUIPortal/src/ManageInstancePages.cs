@@ -1232,7 +1232,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         blnDisplayDateLimitColumn = true;
                     }
 
-                    pageController.Write("<table id=\"" + viewNumero + "\" class=\"ListBody draggable\" summary=\"" + lngSORT + "\" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" style=\"display:none;\">");
+                    pageController.Write("<table id=\"" + pageController.Server.HtmlEncode(viewNumero) + "\" class=\"ListBody draggable\" summary=\"" + lngSORT + "\" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" style=\"display:none;\">");
                     pageController.Write("<tr class=\"Row\">");
                     if (lngTYPE_DISPLAY.Equals("1")) {
                         if (!blnHasFolderFilter) {
