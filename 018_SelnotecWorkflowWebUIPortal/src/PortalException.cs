@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Selnotec.Workflow.Web.UI.Portal
 {
@@ -12,6 +13,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
 		/// The message passes straight to the base exception.
 		/// </summary>
 		public PortalException(string errorMessage) : base(errorMessage)
+		{
+		}
+
+		protected PortalException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 	}
