@@ -180,13 +180,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write("</tr>");
             }
             pageController.Write("</table>");
-            pageController.Write("</div>");
             // These closing tags balance the "Tab" div and the outer FAVORITE_LIST table opened
             // above.
             pageController.Write("</div>");
-            pageController.Write("</td>");
-            pageController.Write("</tr>");
-            pageController.Write("</table>");
             pageController.Write("</td>");
             pageController.Write("</tr>");
             pageController.Write("</table>");
