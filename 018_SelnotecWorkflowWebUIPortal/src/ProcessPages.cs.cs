@@ -207,6 +207,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             if (id_user == 0)
             {
                 RemoteError(pageController, pageController.GetLabel("ProcessPagesErrorTitleInvalidUser"), pageController.GetLabel("ProcessPagesErrorMessageUserNotFoundInDB"));
+                return;
             }
 
             WorkflowUserIdentity workflowUserIdentity;
@@ -349,16 +350,16 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                                 System.IO.Directory.CreateDirectory(absPath + "\\" + relPath);
                                 pageController.Request.Files[name].SaveAs(absPath + "\\" + relPath + "\\" +
-                                                                          pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOf("\\", StringComparison.Ordinal) + 1));
+                                                                          pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOfAny(new[] { '\\', '/' }) + 1));
                                 newRow["name"] = name;
                                 newRow["dataType"] = _type;
                                 newRow["direction"] = "IN";
-                                newRow["fileName"] = pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOf('\\') + 1);
+                                newRow["fileName"] = pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                                 newRow["fileSize"] = pageController.Request.Files[name].ContentLength;
                                 newRow["fileContentType"] = pageController.Request.Files[name].ContentType;
                                 newRow["fileOriginalPath"] = pageController.Request.Files[name].FileName;
                                 newRow["filePath"] = absPath + "\\" + relPath + "\\" +
-                                                     pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOf("\\", StringComparison.Ordinal) + 1);
+                                                     pageController.Request.Files[name].FileName.Substring(pageController.Request.Files[name].FileName.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                             }
                             else
                             {
@@ -408,6 +409,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 RemoteError(pageController, pageController.GetLabel("ProcessPagesErrorTitleProcesscreateinstance"), errorDescription);
                 return;
             }
+
+            idUser = id_user;
+            idUserRequester = workflowUserIdentity.UserId;
 
             if (string.IsNullOrEmpty(pageController.GetHttpParameter("BACKURL_SUBMIT")))
             {
