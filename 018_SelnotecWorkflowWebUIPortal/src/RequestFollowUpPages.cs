@@ -1175,7 +1175,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						pageController.Write("<span class=\"Label\">", false);
 						pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToDoActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">", false);
 						pageController.Write("<img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + "activity_s.svg\"></a>", false);
-						pageController.Write("<a class=\"Link\" title=\"" + (!(DataAccess.GetInt32FieldValue(oDataRowView, "ID_APPLICATION", -1) == -1) && bHideRunAction ? pageController.GetLabel("ProcessInstanceFormActionsToDoLaunchAction") : pageController.GetLabel("ProcessInstanceFormActionsToDoActionInformation")) + "\" href=\"javascript:{" + ((DataAccess.GetInt32FieldValue(oDataRowView, "ID_APPLICATION", -1) == -1) ? "edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) : "run(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1)) + ")}\">" + Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70), false);
+						pageController.Write("<a class=\"Link\" title=\"" + (!(DataAccess.GetInt32FieldValue(oDataRowView, "ID_APPLICATION", -1) == -1) && bHideRunAction ? pageController.GetLabel("ProcessInstanceFormActionsToDoLaunchAction") : pageController.GetLabel("ProcessInstanceFormActionsToDoActionInformation")) + "\" href=\"javascript:{" + ((DataAccess.GetInt32FieldValue(oDataRowView, "ID_APPLICATION", -1) == -1) ? "edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) : "run(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1)) + ")}\">" + pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)), false);
 						pageController.Write("</a>");
 						if (!pageController.PortalDisplayCodeNames)
 						{
@@ -1319,11 +1319,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
 								pageController.Write("<img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + "activity_s.svg\"></a>", false);
 								if (!(DataAccess.GetInt32FieldValue(oDataRowView, "ID_APPLICATION", -1) == -1) && bHideRunAction)
 								{
-									pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToDoLaunchAction") + "\" href=\"javascript:{run(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">" + Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70) + "</a>", false);
+									pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToDoLaunchAction") + "\" href=\"javascript:{run(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">" + pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)) + "</a>", false);
 								}
 								else
 								{
-									pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToDoActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">" + Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70) + "</a>", false);
+									pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToDoActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">" + pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)) + "</a>", false);
 								}
 
 
@@ -1428,7 +1428,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						pageController.Write("<span class=\"Label\">", false);
 						pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsToAssignActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(odrv, "ID_ACTIVITY_INST", -1) + ")}\">", false);
 						pageController.Write("<img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + "activity_s.svg\">", false);
-						pageController.Write(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70) + "</a>", false);
+						pageController.Write(pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)) + "</a>", false);
 						pageController.Write("</span></td>");
 
 						// Description
@@ -1530,7 +1530,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						pageController.Write("<span class=\"Label\">", false);
 						pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormOtherActionsToDoActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">", false);
 						pageController.Write("<img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + "activity_s.svg\">", false);
-						pageController.Write(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70) + "</a>", false);
+						pageController.Write(pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)) + "</a>", false);
 						pageController.Write("</span></td>");
 						// Description
 						if (pageController.PortalDisplayCodeNames)
@@ -1673,7 +1673,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 					pageController.Write("<span class=\"Label\">", false);
 					pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("ProcessInstanceFormActionsHistoryActionInformation") + "\" href=\"javascript:{edit(" + DataAccess.GetInt32FieldValue(oDataRowView, "ID_ACTIVITY_INST", -1) + ")}\">", false);
 					pageController.Write("<img class=\"Icon\" src=\"" + pageController.ImagesFolderPath + "activity_s.svg\">", false);
-					pageController.Write(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70) + "</a>", false);
+					pageController.Write(pageController.Server.HtmlEncode(Selnotec.My.Text.StringsHelper.Ellipses(sActivityName, 70)) + "</a>", false);
 
 					// Subprocess
 					//----------------------
@@ -1925,6 +1925,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
 			int iIdProcess = DataAccess.GetInt32FieldValue(oRequestDS.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS", -1);
 			if (!(pageController.IsDelegationMode ? pageController.DelegatedUserIdentity.IsMemberOfProcessParticipant(iIdProcess) : pageController.CurrentUserIdentity.IsMemberOfProcessParticipant(iIdProcess)))
+			{
+				pageController.WriteErrorMessage(pageController.GetLabel("ProcessInstanceDataCheckIfUserParticipantOfRequestErrorTitleSecurity"), pageController.GetLabel("ProcessInstanceDataCheckIfUserParticipantOfRequestErrorYouAreNotAParticipantOfTheRequestNumber", iInstanceProcess));
+				return;
+			}
+
+			Selnotec.Workflow.Security.WorkflowUserIdentity oIdentity = pageController.IsDelegationMode ? pageController.DelegatedUserIdentity : pageController.CurrentUserIdentity;
+			if (!(oIdentity.IsAdministrator || oIdentity.IsMemberOfProcessManager(iIdProcess) || oIdentity.IsRequestSupervisor(iInstanceProcess) || oIdentity.HasActedInRequest(iInstanceProcess) || oIdentity.IsMemberOfProcessRequestViewer(iIdProcess)))
 			{
 				pageController.WriteErrorMessage(pageController.GetLabel("ProcessInstanceDataCheckIfUserParticipantOfRequestErrorTitleSecurity"), pageController.GetLabel("ProcessInstanceDataCheckIfUserParticipantOfRequestErrorYouAreNotAParticipantOfTheRequestNumber", iInstanceProcess));
 				return;
