@@ -98,6 +98,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
             string strPortalView = pageController.GetHttpParameter("PORTAL_VIEW", string.Empty);
             int intNumView = pageController.GetInt32HttpParameter("NUM_VIEW", int.MinValue);
             string strViewDelete = pageController.GetHttpParameter("VIEW_DELETE", string.Empty);
+            if (!pageController.IsDalviVioCsrfTokenValid())
+            {
+                pageController.WriteErrorMessage("Security CSRF Detection", "The DalviVio CSRF token is missing or invalid!");
+                return;
+            }
             if (!string.IsNullOrEmpty(strViewDelete))
             {
                 ViewsListManager viewsListManager = new ViewsListManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
@@ -931,7 +936,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         pageController.Write("<a class=\"Link EditView\" title=\"" + pageController.GetLabel("ViewsListPagesShowListEditLink") + " " + pageController.Server.HtmlEncode(strDescription) + "\" href=\"javascript:void(0);\" onClick=\"showUpdateForm(viewsInfo[" + intCont + "].userId, viewsInfo[" + intCont + "].numView, viewsInfo[" + intCont + "].currentDescription, viewsInfo[" + intCont + "].isPortal, viewsInfo[" + intCont + "].isShared, viewsInfo[" + intCont + "].processId, viewsInfo[" + intCont + "].IsAllowToShareView, this)\">" + pageController.GetLabel("ViewsListPagesShowListEditLink") + "</a>");
                     }
                 }
-                pageController.Write("<a class=\"Link ShareView\" title=\"" + pageController.GetLabel("ViewsListPagesShowListShareLink") + "\" href=\"#\" onclick=\"showSharedWindow(viewsInfo[" + intCont + "].userId, viewsInfo[" + intCont + "].numView, this, '" + query + "')\">" + pageController.GetLabel("ViewsListPagesShowListShareLink") + "</a>");
+                pageController.Write("<a class=\"Link ShareView\" title=\"" + pageController.GetLabel("ViewsListPagesShowListShareLink") + "\" href=\"#\" onclick=\"showSharedWindow(viewsInfo[" + intCont + "].userId, viewsInfo[" + intCont + "].numView, this, '" + StringsHelper.FormatUnicodeStringToHexa(query) + "')\">" + pageController.GetLabel("ViewsListPagesShowListShareLink") + "</a>");
                 pageController.Write("</td>");
                 pageController.Write("<td class=\"CellText" + rowClass + "\"><span class=\"Label\">&nbsp;</span></td>");
                 pageController.Write("</tr>");
