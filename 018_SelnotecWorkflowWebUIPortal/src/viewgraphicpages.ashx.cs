@@ -279,7 +279,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             pageController.Write(
                      "src=\"" + pageController.ScriptPath + "?QUERY=PROCESS_WORKFLOW_GRAPHICAL_REQUEST&ID_PROCESS_INST=" + lngProcessDefinitionInstanceId + "&ID_PROCESS=" +
                      lngProcessDefinitionId + "&SUPERUSER=" + (blnIsSuperUserParameter ? "Y" : string.Empty) + (activityInstanceId > 0 ? "&ID_ACTIVITY=" + activityInstanceId : "") + "&FILTER_PROCESSID=" +
-                     filterProcessId + "&INLINE=" + inline + "&ID_USER_DELEGATOR=" + idDelegateUser + "\"", false);
+                     filterProcessId + "&INLINE=" + pageController.Server.UrlEncode(inline) + "&ID_USER_DELEGATOR=" + idDelegateUser + "\"", false);
             pageController.Write("></iframe>", false);
             pageController.Write("</div>");
             pageController.Write("</td>");
@@ -320,6 +320,18 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
             DataAccess dataAccess = new DataAccess(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
             ViewGraphicManager viewGraphicManager = new ViewGraphicManager(dataAccess);
+            DataSet dsRequest = viewGraphicManager.GetRequest(intID_PROCESS_INST);
+            bool blnInstanceOfProcess = dsRequest.Tables["WFPROCESS_INST"].Rows.Count > 0
+                && DataAccess.GetInt32FieldValue(dsRequest.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS", -1) == lngProcessDefinitionId;
+            dsRequest.Dispose();
+            if (!blnInstanceOfProcess)
+            {
+                pageController.WriteErrorMessage(
+                    pageController.GetLabel("ViewGraphicPagesErrorTitleSecurity"),
+                    pageController.GetLabel("ViewGraphicPagesErrorMessageYouDoNotHaveAccessToTheGraphicalView"));
+
+                return;
+            }
             DataSet dsActivity = viewGraphicManager.GetRequestSubProcessActions(intID_PROCESS_INST);
 
             string strActivityInstanceIDList = string.Empty;
@@ -396,7 +408,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 strInfosActions += ",";
 
                var labelshortName = string.Format("{0}-{1}", idActivityInst, actionName);
-               var labelDateLimit = pageController.FormatUtcToLocal(DateTime.MinValue, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern);
+               var labelDateLimit = pageController.FormatUtcToLocal(dateLimit, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern);
                var labelDateOpen = pageController.FormatUtcToLocal(dateOpen, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern);
                var labelDateStart = pageController.FormatUtcToLocal(dateStart, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern);
                var labelDateClose = pageController.FormatUtcToLocal(dateClose, pageController.DateTimeFormat.ShortDatePattern + " " + pageController.DateTimeFormat.ShortTimePattern);
