@@ -79,12 +79,12 @@ namespace Infragistics.UltraChart.Core.Layers
 
             bool showClientSideEvents = false;
 
-            // The "as" cast gives null on a host that is not this web control, and the next line
-            // then fails.
+            // The "as" cast gives null on a host that is not this web control, and such hosts
+            // leave client events off.
             Infragistics.WebUI.UltraWebChart.UltraChart ctl = ChartComponent as Infragistics.WebUI.UltraWebChart.UltraChart;
             // Click events are only passed on when output is Flash and a client click handler is
             // set.
-            if (ctl.DeploymentScenario.RenderingType == Infragistics.UltraChart.Shared.Styles.RenderingType.Flash && ctl.ClientSideEvents.ClientOnMouseClick != "")
+            if (ctl != null && ctl.DeploymentScenario.RenderingType == Infragistics.UltraChart.Shared.Styles.RenderingType.Flash && ctl.ClientSideEvents.ClientOnMouseClick != "")
             {
                 showClientSideEvents = true;
             }
