@@ -317,7 +317,7 @@ namespace Infragistics.UltraChart.Render.ActiveImage
 							}
 						}
 					}
-					else if (p is Polygon)   
+					if (p is Polygon)   
 					{		
 						// add points from area chart
 						Polygon pp = (Polygon)p;
