@@ -117,9 +117,10 @@ namespace Infragistics.UltraChart.Resources.Appearance
 			Point topLeft = new Point( renderPoint.X - size.Width / 2, renderPoint.Y - size.Height / 2 );
 			Box box = new Box( new Rectangle( topLeft, size ) );
 
-			// Dereferences PE before the null check below, so PE must be set here.
-			bool bNoUpdate = this.PE.GetNoUpdate();
-			this.PE.SetNoUpdate( true );
+			// Records and suspends PE updates only when PE is set.
+			bool bNoUpdate = this.PE != null && this.PE.GetNoUpdate();
+			if ( this.PE != null )
+				this.PE.SetNoUpdate( true );
 			// Property changes of the PaintElement are not propagated while the box's
 			// stroke and fill are set up here; the previous state is restored afterwards.
 			if(this.PE!=null)
@@ -152,19 +153,20 @@ namespace Infragistics.UltraChart.Resources.Appearance
 				}
 			}
 			// Restores the earlier no-update state even if it was already true.
-			this.PE.SetNoUpdate( bNoUpdate );
+			if ( this.PE != null )
+				this.PE.SetNoUpdate( bNoUpdate );
 
 			// The text gets a clone of the style so the primitive's style is separate from this
 			// annotation's.
-			Text text = new Text( box.rect, this.Text, this.TextStyle.Clone() );
+			Text text = new Text( box.rect, this.Text, this.TextStyle != null ? this.TextStyle.Clone() : new LabelStyle() );
 
 			if ( text.labelStyle == null )
 			{
 				text.labelStyle = new LabelStyle();
 			}
 
-			// Horizontal text is rotated 90 degrees about the render point together with the box.
-			if ( this.TextStyle.Orientation == TextOrientation.Horizontal )
+			// Vertical left-facing text is rotated 90 degrees about the render point together with the box.
+			if ( text.labelStyle.Orientation == TextOrientation.VerticalLeftFacing )
 			{
 				int rotationAngle = 90;
 				Point renderPoint2 = renderPoint;
@@ -176,7 +178,7 @@ namespace Infragistics.UltraChart.Resources.Appearance
 
 				this.AddRotatedPrimitives( rotationAngle, renderPoint2, primitives, scene );
 			}
-			else if ( this.TextStyle.Orientation == TextOrientation.VerticalRightFacing )
+			else if ( text.labelStyle.Orientation == TextOrientation.VerticalRightFacing )
 			{
 				int rotationAngle = -90;
 				Point renderPoint2 = renderPoint;
@@ -188,10 +190,10 @@ namespace Infragistics.UltraChart.Resources.Appearance
 
 				this.AddRotatedPrimitives( rotationAngle, renderPoint2, primitives, scene );
 			}
-			else if ( this.TextStyle.Orientation == TextOrientation.Custom )
+			else if ( text.labelStyle.Orientation == TextOrientation.Custom )
 			{
 				// Custom angles are negated so a positive RotationAngle turns counterclockwise.
-				int rotationAngle = -this.TextStyle.RotationAngle; // CUSTOM ORIENTATION IS ROTATED COUNTERCLOCKWISE
+				int rotationAngle = -text.labelStyle.RotationAngle; // CUSTOM ORIENTATION IS ROTATED COUNTERCLOCKWISE
 				Point renderPoint2 = renderPoint;
 				Primitive[] primitives = new Primitive[]
 				{
