@@ -1117,8 +1117,8 @@ namespace Selnotec.Workflow.Web.UI.Reports
                             ? ResourceStrings.GetString(932) + pageController.GetLabel(ResourceStrings.GetString(933))
                             : requestCount.ToString() + ResourceStrings.GetString(391) + pageController.GetLabel(ResourceStrings.GetString(931))) +
                     ResourceStrings.GetString(230));
-                pageController.Write(ResourceStrings.GetString(937) + preferenceKey + ResourceStrings.GetString(938) + pageController.ImagesFolderPath + ResourceStrings.GetString(939), false);
-                pageController.Write(ResourceStrings.GetString(937) + preferenceKey + ResourceStrings.GetString(940) + pageController.ImagesFolderPath + ResourceStrings.GetString(941), false);
+                pageController.Write(ResourceStrings.GetString(937) + pageController.Server.HtmlEncode(preferenceKey) + ResourceStrings.GetString(938) + pageController.ImagesFolderPath + ResourceStrings.GetString(939), false);
+                pageController.Write(ResourceStrings.GetString(937) + pageController.Server.HtmlEncode(preferenceKey) + ResourceStrings.GetString(940) + pageController.ImagesFolderPath + ResourceStrings.GetString(941), false);
                 pageController.Write(ResourceStrings.GetString(238));
                 pageCount = pageController.CountPages(requestCount);
                 if (pageCount < 2)
@@ -1134,7 +1134,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
                 pageController.Write(ResourceStrings.GetString(239));
                 pageController.Write(ResourceStrings.GetString(285));
                 pageController.Write(ResourceStrings.GetString(945));
-                pageController.Write(ResourceStrings.GetString(946) + preferenceKey + ResourceStrings.GetString(947) + hiddenColumns + ResourceStrings.GetString(948));
+                pageController.Write(ResourceStrings.GetString(946) + pageController.Server.HtmlEncode(preferenceKey) + ResourceStrings.GetString(947) + hiddenColumns + ResourceStrings.GetString(948));
 
                 // Init column header
                 pageController.Write(ResourceStrings.GetString(140));
