@@ -375,7 +375,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
             originalForm = new Hashtable();
 
             // BUILD FORM with parameter from last form 
-            pageController.Write("<form style=\"margin:0px;\" method=\"POST\"  id=\"" + formName + "\" action=\"" + pageController.ScriptPath + ((pageController.Request.ServerVariables.Get("QUERY_STRING") != string.Empty) ? "?" + pageController.Request.ServerVariables.Get("QUERY_STRING") : string.Empty) + "\" target=\"" + FrameNameToRefresh + "\">", false);
+            pageController.Write("<form style=\"margin:0px;\" method=\"POST\"  id=\"" + formName + "\" action=\"" + pageController.ScriptPath + ((pageController.Request.ServerVariables.Get("QUERY_STRING") != string.Empty) ? "?" + HttpUtility.HtmlAttributeEncode(pageController.Request.ServerVariables.Get("QUERY_STRING")) : string.Empty) + "\" target=\"" + FrameNameToRefresh + "\">", false);
 
             // Prends toutes les valeurs du formulaire posté
             foreach (string paramName in pageController.Request.Form.Keys)
@@ -1486,7 +1486,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
             {
                 if (Regex.IsMatch(value, regexUrlPattern))
                 {
-                    targetHtml = Regex.Replace(value, regexUrlPattern, "<a class=\"LinkDownload\" href=\"$1\">" + StringsHelper.Ellipses(value, truncate) + "</a>");
+                    targetHtml = "<a class=\"LinkDownload\" href=\"" + HttpUtility.HtmlAttributeEncode(value) + "\">" + pageController.Server.HtmlEncode(StringsHelper.Ellipses(value, truncate)) + "</a>";
                 }
                 else if (Regex.IsMatch(value, regexMailPattern))
                 {
