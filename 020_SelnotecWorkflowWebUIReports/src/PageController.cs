@@ -316,7 +316,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
             #endregion
                 // Commas in the column name become underscores in the element Id, so "a,b" gives
                 // Id "a_b". The mouse-over script still receives the name unchanged.
-                Write("    <th" + (!string.IsNullOrEmpty(name) ? " Id=\"" + name.Replace(',', '_') + "\"" : string.Empty) + " class=\"" + type + "\" style=\"WIDTH: " + width + ";" + (!string.IsNullOrEmpty(onMouseOverStyle) ? " BACKGROUND-COLOR:" + onMouseOverStyle : string.Empty) + "\" onMouseOver=\"javascript:OnOrderedColumnHeaderMouseOver('" + name + "','" + onMouseOverStyle + "')\"" + @"/>", false);
+                Write("    <th" + (!string.IsNullOrEmpty(name) ? " Id=\"" + name.Replace(',', '_') + "\"" : string.Empty) + " class=\"" + type + "\" style=\"WIDTH: " + width + ";" + (!string.IsNullOrEmpty(onMouseOverStyle) ? " BACKGROUND-COLOR:" + onMouseOverStyle : string.Empty) + "\" onMouseOver=\"javascript:OnOrderedColumnHeaderMouseOver('" + name + "','" + onMouseOverStyle + "')\"" + ">" + label, false);
 
                 // The arrow image is shown only on the column currently sorted. It shows the
                 // opposite of orderBy, so "asc" displays descActive.gif.
