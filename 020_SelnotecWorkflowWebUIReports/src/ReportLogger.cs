@@ -354,7 +354,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
 
             registeredFields = new Hashtable();
 
-            viewer.Write((ResourceStrings.ea(1112) + formName + ResourceStrings.ea(1113) + viewer.ScriptPath + ((viewer.Request.ServerVariables.Get(ResourceStrings.ea(1114)) != string.Empty) ? (ResourceStrings.ea(1115) + viewer.Request.ServerVariables.Get(ResourceStrings.ea(1114))) : string.Empty) + ResourceStrings.ea(1116) + target + ResourceStrings.ea(170)), false);
+            viewer.Write((ResourceStrings.ea(1112) + formName + ResourceStrings.ea(1113) + viewer.ScriptPath + ((viewer.Request.ServerVariables.Get(ResourceStrings.ea(1114)) != string.Empty) ? (ResourceStrings.ea(1115) + viewer.Server.HtmlEncode(viewer.Request.ServerVariables.Get(ResourceStrings.ea(1114)))) : string.Empty) + ResourceStrings.ea(1116) + target + ResourceStrings.ea(170)), false);
             bool include;
             foreach (string key in viewer.Request.Form.Keys)
             {
@@ -509,7 +509,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
             {
                 resultTable.Rows.Add(sourceTable.Rows[rowIndex].ItemArray);
             }
-            dataSet.Tables.Remove(ResourceStrings.ea(458));
+            dataSet.Tables.Remove(tableName);
             dataSet.Tables.Add(resultTable);
         }
 
@@ -544,7 +544,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
             {
                 resultTable.Rows.Add(row.ItemArray);
             }
-            dataSet.Tables.Remove(ResourceStrings.ea(458));
+            dataSet.Tables.Remove(tableName);
             dataSet.Tables.Add(resultTable);
         }
 
@@ -691,13 +691,13 @@ namespace Selnotec.Workflow.Web.UI.Reports
                         viewer.Write((ResourceStrings.ea(240) + (viewer.GetLabel(ResourceStrings.ea(229)) + ResourceStrings.ea(230))), false);
                         viewer.Write(ResourceStrings.ea(238));
                         viewer.Write(ResourceStrings.ea(154), false);
-                        viewer.Write((ResourceStrings.ea(1185) + (filterIndex + (ResourceStrings.ea(1186) + (filterIndex + (ResourceStrings.ea(1187) + (fromDate + ResourceStrings.ea(1188))))))), false);
+                        viewer.Write((ResourceStrings.ea(1185) + (filterIndex + (ResourceStrings.ea(1186) + (filterIndex + (ResourceStrings.ea(1187) + (viewer.Server.HtmlEncode(fromDate) + ResourceStrings.ea(1188))))))), false);
                         viewer.Write(ResourceStrings.ea(238));
                         viewer.Write(ResourceStrings.ea(154), false);
                         viewer.Write((ResourceStrings.ea(151) + (viewer.GetLabel(ResourceStrings.ea(235)) + ResourceStrings.ea(230))), false);
                         viewer.Write(ResourceStrings.ea(238));
                         viewer.Write(ResourceStrings.ea(154), false);
-                        viewer.Write((ResourceStrings.ea(1189) + (filterIndex + (ResourceStrings.ea(1190) + (filterIndex + (ResourceStrings.ea(1187) + (toDate + ResourceStrings.ea(170))))))), false);
+                        viewer.Write((ResourceStrings.ea(1189) + (filterIndex + (ResourceStrings.ea(1190) + (filterIndex + (ResourceStrings.ea(1187) + (viewer.Server.HtmlEncode(toDate) + ResourceStrings.ea(170))))))), false);
                         viewer.Write(ResourceStrings.ea(1191));
                         viewer.Write(ResourceStrings.ea(1192));
                         viewer.Write(ResourceStrings.ea(1193));
@@ -726,7 +726,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
                         viewer.Write(ResourceStrings.ea(154), false);
                         if ((fieldType == ResourceStrings.ea(1196)))
                         {
-                            viewer.Write((ResourceStrings.ea(1199) + value + ResourceStrings.ea(289)), false);
+                            viewer.Write((ResourceStrings.ea(1199) + viewer.Server.HtmlEncode(value) + ResourceStrings.ea(289)), false);
                         }
                         else
                         {
@@ -1252,12 +1252,12 @@ namespace Selnotec.Workflow.Web.UI.Reports
 
                     // update dataView.RowFilter so that only those dataRows that contains the row filtering
                     // data are returned
-                    view.RowFilter = (dataSet.Tables[tableName].Columns[colIndex].ColumnName + (ResourceStrings.ea(1261) + (row[colIndex].ToString() + ResourceStrings.ea(260))));
+                    view.RowFilter = (dataSet.Tables[tableName].Columns[colIndex].ColumnName + (ResourceStrings.ea(1261) + (row[colIndex].ToString().Replace(ResourceStrings.ea(260), ResourceStrings.ea(337)) + ResourceStrings.ea(260))));
 
                     // we found duplicate data
                     if (view.Count > 1)
                     {
-                        foreach (System.Data.DataRow duplicateRow in dataSet.Tables[tableName].Select((dataSet.Tables[tableName].Columns[colIndex].ColumnName + (ResourceStrings.ea(1261) + (row[colIndex].ToString() + ResourceStrings.ea(260))))))
+                        foreach (System.Data.DataRow duplicateRow in dataSet.Tables[tableName].Select((dataSet.Tables[tableName].Columns[colIndex].ColumnName + (ResourceStrings.ea(1261) + (row[colIndex].ToString().Replace(ResourceStrings.ea(260), ResourceStrings.ea(337)) + ResourceStrings.ea(260))))))
                         {
                             duplicateRow[colIndex] = (duplicateRow[colIndex] + (ResourceStrings.ea(979) + duplicateRow[checkingColIndex]));
                         }
@@ -1329,11 +1329,11 @@ namespace Selnotec.Workflow.Web.UI.Reports
             {
                 if (System.Text.RegularExpressions.Regex.IsMatch(value, firstPattern))
                 {
-                    result = System.Text.RegularExpressions.Regex.Replace(value, firstPattern, (ResourceStrings.ea(1325) + (StringsHelper.Ellipses(value, length) + ResourceStrings.ea(1102))));
+                    result = System.Text.RegularExpressions.Regex.Replace(viewer.Server.HtmlEncode(value), firstPattern, (ResourceStrings.ea(1325) + (viewer.Server.HtmlEncode(StringsHelper.Ellipses(value, length)).Replace("$", "$$") + ResourceStrings.ea(1102))));
                 }
                 else if (System.Text.RegularExpressions.Regex.IsMatch(value, secondPattern))
                 {
-                    result = System.Text.RegularExpressions.Regex.Replace(value, secondPattern, (ResourceStrings.ea(1326) + (StringsHelper.Ellipses(value, length) + ResourceStrings.ea(1102))));
+                    result = System.Text.RegularExpressions.Regex.Replace(viewer.Server.HtmlEncode(value), secondPattern, (ResourceStrings.ea(1326) + (viewer.Server.HtmlEncode(StringsHelper.Ellipses(value, length)).Replace("$", "$$") + ResourceStrings.ea(1102))));
                 }
                 else
                 {
