@@ -110,8 +110,8 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
             // physical.
             partialFilePath =
                 (folderPath.StartsWith("/")) ? server.MapPath(folderPath) : folderPath;
-            // The Replace result is thrown away, so any "/" left in a physical path stays in it.
-            partialFilePath.Replace('/', '\\');
+            // Any "/" left in a physical path is turned into "\" before the path is split.
+            partialFilePath = partialFilePath.Replace('/', '\\');
             if (new DirectoryInfo(partialFilePath).Exists) return;
 
             folders = new ArrayList(partialFilePath.Split('\\'));
@@ -439,7 +439,10 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
                 curXPath = curXPath + "/" + sXPath;
             }
             // newNode is set only when at least one step was created, so a path that already
-            // exists fully leaves it null here.
+            // exists fully uses the existing node instead.
+            if (newNode == null) {
+                newNode = xmlDom.SelectSingleNode(curXPath, xmlNamespace);
+            }
             if (text != null) {
                 newNode.InnerText = (String.IsNullOrEmpty(text)) ? string.Empty : text;
             }
@@ -450,7 +453,9 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
             }
             // Appending again moves the node to the end of curNode's children. curNode is set only
             // when a step was created.
-            curNode.AppendChild(newNode);
+            if (curNode != null) {
+                curNode.AppendChild(newNode);
+            }
             return (newNode);
         }
 
