@@ -79,8 +79,8 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
             } else {
                 partialFilePath = folderPath;
             }
-            // The Replace result is thrown away, so any "/" left in a physical path stays in it.
-            partialFilePath.Replace('/', '\\');
+            // Any "/" left in a physical path is turned into a backslash.
+            partialFilePath = partialFilePath.Replace('/', '\\');
             if (new DirectoryInfo(partialFilePath).Exists) return;
 
             folders = new ArrayList(partialFilePath.Split('\\'));
