@@ -385,8 +385,8 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
                 // Used when no DataFolder is set. HttpContext.Current must be present here, or
                 // this line throws.
                 string tmpPath = HttpContext.Current.Server.MapPath("~/App_Data");
-                if (!String.IsNullOrEmpty(tmpPath) && tmpPath.ToLower().Contains("bin")) {
-                    tmpPath = tmpPath.ToLower().Replace("bin", @"\");
+                if (!String.IsNullOrEmpty(tmpPath) && tmpPath.ToLower().Contains(@"\bin\")) {
+                    tmpPath = tmpPath.ToLower().Replace(@"\bin\", @"\");
                 }
                 return tmpPath;
             } else {
@@ -413,8 +413,8 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
                     return configurationFilePath.ToLower().Replace("web.config",
                             String.Empty).Replace("/", @"\") + "App_Data";
                 } else {
-                    return configurationFilePath.ToLower().Replace("xmltodatabase.exe.config",
-                            String.Empty).Replace("/", @"\") + "App_Data";
+                    return Path.Combine(Path.GetDirectoryName(configurationFilePath).ToLower(),
+                            "App_Data");
                 }
             } else {
                 return dataPath;
