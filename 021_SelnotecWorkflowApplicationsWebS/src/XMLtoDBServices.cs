@@ -89,10 +89,10 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
             double ret;
             try {
                 // With no provider, a comma is taken as the decimal mark: "3,5" becomes 3.5 and is
-                // returned as "3.5". Parsing still uses the current culture, so its group
-                // separator is accepted too.
+                // returned as "3.5". Parsing uses the invariant culture, so the dot is always the
+                // decimal mark.
                 if (formatProvider == null) {
-                    num = Double.Parse(string2parse.Replace(',', '.'));
+                    num = Double.Parse(string2parse.Replace(',', '.'), CultureInfo.InvariantCulture);
                     ret = num;
                     // The invariant culture makes the result always use "." as the decimal mark,
                     // whatever the server culture.
@@ -216,10 +216,10 @@ namespace Selnotec.Workflow.Applications.Web.Services.XmlToDatabase
                             Convert.ToString(ctxt[fieldName].Value).Replace("'", "''")
                         );
                     } else if (ctxt[fieldName].Type == typeof(double)) {
-                        // The double is written with the current culture, so the decimal mark can
-                        // be a comma.
+                        // The double is written with the invariant culture, so the decimal mark is
+                        // always a dot.
                         startString = startString.Replace(
-                            fieldPattern,((double) ctxt[fieldName].Value).ToString()
+                            fieldPattern,((double) ctxt[fieldName].Value).ToString(CultureInfo.InvariantCulture)
                         );
                     } else if (ctxt[fieldName].Type == typeof(DateTime)) {
                         startString = startString.Replace(
