@@ -356,7 +356,7 @@ namespace Selnotec.Workflow.Reports
             {
                 strRequestSql = @"select count(processInstanceId) from vwByGeneral req1 
                                   where requestDeadLine<=" + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo) +
-                                  " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo) +
+                                  " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateFrom) +
                                   " and submissionDate <= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo) +
                                   Helper.BuildFilterCriterias(this.dataAccess.ProviderName, filterCriterias, " and " ) +
                                   " and " + sqlQueryProcessInstancesForSupervisor +
@@ -448,7 +448,7 @@ namespace Selnotec.Workflow.Reports
                 strRequestSql = "select count(processInstanceId)"
                              + " from vwByGeneral req1"
                              + " where activityDeadLine<=" + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo)
-                             + " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo)
+                             + " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateFrom)
                              + " and submissionDate <= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo) + " "
                              + Helper.BuildFilterCriterias(this.dataAccess.ProviderName, filterCriterias, " and ")
                              + " and " + sqlQueryProcessInstancesForSupervisor
@@ -1020,12 +1020,11 @@ namespace Selnotec.Workflow.Reports
                 localParameters = Helper.MergeHashtables(localParameters, parametersRelevantData);
 
                 TimeSpan ts = dateTo - dateFrom;
-                nbOfDays = ts.Days;
+                nbOfDays = Math.Max(1, ts.Days);
 
                 // ts.Days counts whole days only and drops the rest. From the 1st at 00:00 to the
                 // 11th at 00:00 gives 10, so a scalar of 25 gives 2.5. A range shorter than 24
-                // hours gives 0, and dividing a double by 0 gives Infinity or NaN rather than
-                // throwing.
+                // hours counts as one day.
                 nbOfRequestsPerDay = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalar(strRequestSql, localParameters)) / nbOfDays;
             }
             else
@@ -1040,7 +1039,7 @@ namespace Selnotec.Workflow.Reports
                 strRequestSql += " group by " + strCast; //covers the "group by" statement
 
                 TimeSpan ts = dateTo - dateFrom;
-                nbOfDays = ts.Days;
+                nbOfDays = Math.Max(1, ts.Days);
 
                 // Same whole-day divisor as the parameterised branch. This branch uses literal
                 // dates, so its scalar comes from ExecuteScalarDirect.
@@ -1108,9 +1107,8 @@ namespace Selnotec.Workflow.Reports
             else
                 strRequestSql = "select top " + nbOfTopRequester + " ";
 
-            // count - count % 2 rounds each requester's count down to an even number. For example
-            // 7 becomes 6 and 8 stays 8, so two requesters with 6 and 7 requests tie at 6.
-            strRequestSql += "requester,count(processInstanceId) - count(processInstanceId) % 2 resultValue from vwByGeneral req1"
+            // Each requester's count of requests is the ranking value.
+            strRequestSql += "requester,count(processInstanceId) resultValue from vwByGeneral req1"
                           + " where requester is not null";
 
 
@@ -1147,8 +1145,8 @@ namespace Selnotec.Workflow.Reports
             }
             else
             {
-                strRequestSql += " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo)
-                              + " and submissionDate <= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateFrom) + " "
+                strRequestSql += " and submissionDate >= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateFrom)
+                              + " and submissionDate <= " + Helper.SQLDateFormat(this.dataAccess.ProviderName, dateTo) + " "
                               + Helper.BuildFilterCriterias(this.dataAccess.ProviderName, filterCriterias, " and ")
                               + " and " + sqlQueryProcessInstancesForSupervisor
                               + " "
@@ -1391,8 +1389,8 @@ namespace Selnotec.Workflow.Reports
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
                 localParameters = new Hashtable ();
-                // Rows with a null activity deadline are counted as overdue in this branch.
-                strRequestSql += " and (cloturedate>@dateTo or cloturedate is null) and (activitydeadline<@dateTo or activitydeadline is null) and submissionDate >= @dateFrom and submissionDate <= @dateTo";
+                // Rows with a null activity deadline are not counted as overdue.
+                strRequestSql += " and (cloturedate>@dateTo or cloturedate is null) and activitydeadline<@dateTo and submissionDate >= @dateFrom and submissionDate <= @dateTo";
 
                 localParameters.Add("@dateFrom", dateFrom);
                 localParameters.Add("@dateTo", dateTo);
@@ -1803,9 +1801,9 @@ namespace Selnotec.Workflow.Reports
             else
                 strRequestSql = "select top " + nbOfTopParticipant.ToString() + " ";
 
-            // Same even-rounding of counts as in the top requesters query: a participant with 5
-            // instances reports 4.
-            strRequestSql += "participant,count(processInstanceId) - count(processInstanceId) % 2 resultValue from vwByGeneral req1 where participant is not null";
+            // Same plain count as in the top requesters query: a participant with 5 instances
+            // reports 5.
+            strRequestSql += "participant,count(processInstanceId) resultValue from vwByGeneral req1 where participant is not null";
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -2093,9 +2091,8 @@ namespace Selnotec.Workflow.Reports
                 request += dataAccess.BuildFilterCriterias (localParameters,
                                                                filterCriterias,
                                                                " and ");
-                // "assignationDate = @dateTo" requires an exact match with the range end,
-                // including its time part.
-                request += conditionOnRelevantData + " and assignationDate = @dateTo group by processName";
+                // Only actions that have an assignation date are counted as in progress.
+                request += conditionOnRelevantData + " and assignationDate is not null group by processName";
 
                 //Merge with parametersRelevantData
                 localParameters = Helper.MergeHashtables(localParameters, parametersRelevantData);
@@ -2301,7 +2298,7 @@ namespace Selnotec.Workflow.Reports
                               + " processName,avg(" + strCast + ") resultValue from vwByGeneral req1"
                               + " where (CloseDate <= activitydeadline "
                               + " and closure is not null"
-                              + " and ((closure = 'Fulfil' and cloturedate >= @dateTo) or (closure <> 'Fulfil' and closure <> 'CancelForSuppression')))";
+                              + " and ((closure = 'Fulfil' and cloturedate >= @dateFrom) or (closure <> 'Fulfil' and closure <> 'CancelForSuppression')))";
                 // The activity-date null test is added on SQL Server only.
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                     strRequestSql += " and activityDate is not null";
