@@ -168,7 +168,7 @@ namespace Selnotec.Workflow.Reports
 					objParams.Add("@ProcessName",processName);
 				}
 				else{
-					objParams.Add("@ProcessName",string.Empty);
+					objParams.Add("@ProcessName","%");
 				}
 				strSql.Append(dataAccessDataReports.BuildFilterCriterias(objParams,filterCriterias,"AND"));
 				if (!string.IsNullOrEmpty(conditionOnRelevantData)){
@@ -207,19 +207,19 @@ namespace Selnotec.Workflow.Reports
 				dataAccessDataReports.BeginTransaction(IsolationLevel.ReadUncommitted);
 			}
 			
-			strSelect = "SELECT PROCESSINSTANCE.PROCESSINSTANCE_KEY AS ID";
+			strSelect = "SELECT PRI.PROCESSINSTANCE_KEY AS ID";
 			
 			if (sortBy == "ID"){
-				strSqlOrderByClause = " ORDER BY PROCESSINSTANCE.PROCEXEINST_KEY " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
+				strSqlOrderByClause = " ORDER BY PRI.PROCEXEINST_KEY " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
 			}
 			else if (sortBy == "PROCESSINSTANCE.PROCESSNAME"){
-				strSqlOrderByClause = " ORDER BY PROCESSINSTANCE.PROCESSNAME " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
+				strSqlOrderByClause = " ORDER BY PRI.PROCESSNAME " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
 			}
 			else if (sortBy == "PROCESSINSTANCE.INSTANCESTATUS"){
-				strSqlOrderByClause = " ORDER BY PROCESSINSTANCE.INSTANCESTATUS " + (sortOrder.Equals("ASC") ? "ASC" : "DESC") + ", PROCESSINSTANCE.PI_MODIFDATE " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
+				strSqlOrderByClause = " ORDER BY PRI.INSTANCESTATUS " + (sortOrder.Equals("ASC") ? "ASC" : "DESC") + ", PRI.PI_MODIFDATE " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
 			}
 			else if (sortBy == "PROCESSINSTANCE.PI_MODIFDATE"){
-				strSqlOrderByClause = " ORDER BY PROCESSINSTANCE.PI_MODIFDATE " + (sortOrder.Equals("ASC") ? "ASC" : "DESC") + ", PROCESSINSTANCE.INSTANCESTATUS " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
+				strSqlOrderByClause = " ORDER BY PRI.PI_MODIFDATE " + (sortOrder.Equals("ASC") ? "ASC" : "DESC") + ", PRI.INSTANCESTATUS " + (sortOrder.Equals("ASC") ? "ASC" : "DESC");
 			}
 			else{
 				isNotSpecific = true;
@@ -273,15 +273,15 @@ namespace Selnotec.Workflow.Reports
 			strSql = new StringBuilder();
 			
 			strSql.Append(strSelect);
-			strSql.Append(",PROCESSINSTANCE.PROCEXEINST_KEY ");
-			strSql.Append(",PROCESSINSTANCE.PROCESSNAME ");
-			strSql.Append(",PROCESSINSTANCE.INSTANCESTATUS ");
-			strSql.Append(",PROCESSINSTANCE.INSTANCEDATA ");
-			strSql.Append(",PROCESSINSTANCE.PI_UUID ");
-			strSql.Append(",PROCESSINSTANCE.PI_CREATDATE ");
-			strSql.Append(",PROCESSINSTANCE.PI_MODIFDATE ");
-			strSql.Append(",PROCESSINSTANCE.PI_SECURLEVEL ");
-			strSql.Append(",PROCESSINSTANCE.PIDATAORIGIN ");
+			strSql.Append(",PRI.PROCEXEINST_KEY ");
+			strSql.Append(",PRI.PROCESSNAME ");
+			strSql.Append(",PRI.INSTANCESTATUS ");
+			strSql.Append(",PRI.INSTANCEDATA ");
+			strSql.Append(",PRI.PI_UUID ");
+			strSql.Append(",PRI.PI_CREATDATE ");
+			strSql.Append(",PRI.PI_MODIFDATE ");
+			strSql.Append(",PRI.PI_SECURLEVEL ");
+			strSql.Append(",PRI.PIDATAORIGIN ");
 			if (isNotSpecific){
 				strSql.Append(",FORMPROCESSINSTANCE.FORMPROCINST_KEY ");
 				strSql.Append(",FORMPROCESSINSTANCE.AYNT_TXT$TEMPLATENAME ");
@@ -338,7 +338,7 @@ namespace Selnotec.Workflow.Reports
 					objParams.Add("@ProcessName",processName);
 				}
 				else{
-					objParams.Add("@ProcessName",string.Empty);
+					objParams.Add("@ProcessName","%");
 				}
 				strFilterCriterias = dataAccessDataReports.BuildFilterCriterias(objParams,filterCriterias,"AND");
 				strSql.Append(strFilterCriterias);
@@ -427,8 +427,8 @@ namespace Selnotec.Workflow.Reports
 			strSql.Append("SELECT UUID ");
 			strSql.Append("            ,DATASETINSTANCENAME ");
 			strSql.Append("            ,DATASETNAME ");
-			strSql.Append("            ,(CASE PUBLICDATA$AYNT_TXT$TaskName IS NOT NULL ");
-			strSql.Append("                WHEN 1 THEN PUBLICDATA$AYNT_TXT$TaskName ");
+			strSql.Append("            ,(CASE WHEN PUBLICDATA$AYNT_TXT$TaskName IS NOT NULL ");
+			strSql.Append("                THEN PUBLICDATA$AYNT_TXT$TaskName ");
 			strSql.Append("                ELSE PUBLICDATA$AYNT_TEXT$TaskName ");
 			strSql.Append("             END) AS TASKNAME ");
 			if (pageNumber == 0 && pageSize == 0){
@@ -466,11 +466,11 @@ namespace Selnotec.Workflow.Reports
 						strSql.Append(conditionOnRelevantData);
 					}
 				}
+				strSql.Append(")) ");
 			}else{
 				strSql.Append("            FROM (SELECT * ");
 				strSql.Append("            FROM DATASET AS DST_MAIN_TABLE ");
 				strSql.Append("            WHERE DST_MAIN_TABLE.UUID IN ( ");
-				strSql.Append("AS DST_FILTERED ");
 				
 				if (dsResult.Tables["AYNT_MAIN_TABLE"].Rows.Count > 0)
 				{
@@ -503,7 +503,11 @@ namespace Selnotec.Workflow.Reports
 					strSql.Append(")");
 				}
 				else{
-					strSql.Append("    SELECT PROCEXEINST_KEY FROM PROCESSINSTANCE WHERE PROCESSNAME LIKE @ProcessName ");
+					strSql.Append("    SELECT PROCEXEINST_KEY FROM PROCESSINSTANCE WHERE PROCESSNAME LIKE @ProcessName) ");
+					if (objParams == null){
+						objParams = new Hashtable();
+						objParams.Add("@ProcessName",string.IsNullOrEmpty(processName) ? "%" : processName);
+					}
 				}
 				strSql.Append(") ");
 			}
@@ -539,7 +543,7 @@ namespace Selnotec.Workflow.Reports
 			strSql.Append("WHERE (CLOSINGDATE IS NULL) ");
 			dtvTmp.RowFilter = string.Empty;
 			
-			if (pageNumber == 0 && pageSize == 0 && !isProcessSupervisorWithLimitedAccessRight){
+			if ((pageNumber == 0 && pageSize == 0 && !isProcessSupervisorWithLimitedAccessRight) || (!(pageNumber == 0 && pageSize == 0) && dsResult.Tables["AYNT_MAIN_TABLE"].Rows.Count == 0)){
 				dsTmp = dataAccessDataReports.ExecuteQuery(strSql.ToString(),objParams,"TasksTable");
 			}else{
 				dsTmp = dataAccessDataReports.ExecuteQuery(strSql.ToString(),"TasksTable");
