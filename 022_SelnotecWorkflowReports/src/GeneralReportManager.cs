@@ -59,7 +59,7 @@ namespace Selnotec.Workflow.Reports
             {
                 parameters = new Hashtable();
                 parameters.Add("item", strRequester.Replace("''", "'"));
-                str = "SELECT DISTINCT pr.Name, pr.Login, pr.FirstName FROM PROCESSINSTANCE PI JOIN PARTICIPANT pr ON PI.USERCREATORID = pr.ID WHERE PR.ISPERSONALIZED = 0 AND (LOWER(pr.Name) LIKE LOWER(@item) OR LOWER(pr.Login) LIKE LOWER(@item)";
+                str = "SELECT DISTINCT pr.Name, pr.Login, pr.FirstName FROM PROCESSINSTANCE PI JOIN PARTICIPANT pr ON PI.USERCREATORID = pr.ID" + ((!string.IsNullOrEmpty(filterCategory) && (filterCategory != "0")) ? " JOIN PROCESS p ON p.ID = PI.PROCESSID" : string.Empty) + " WHERE PR.ISPERSONALIZED = 0 AND (LOWER(pr.Name) LIKE LOWER(@item) OR LOWER(pr.Login) LIKE LOWER(@item)";
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     str = str + " OR LOWER(pr.FirstName) LIKE LOWER(@item)";
@@ -68,7 +68,7 @@ namespace Selnotec.Workflow.Reports
                 {
                     str = str + " OR LOWER(pr.FirstName) LIKE LOWER(@item)";
                 }
-                str = str + ")" + ((!string.IsNullOrEmpty(filterCategory) && (filterCategory != "0")) ? " JOIN PROCESS p ON p.ID = PI.PROCESSID" : string.Empty) + " WHERE 1=1" + ((!string.IsNullOrEmpty(filterCategory) && (filterCategory != "0")) ? " AND p.CATEGORYID = " + Convert.ToInt32(filterCategory) + " " : string.Empty);
+                str = str + ")" + ((!string.IsNullOrEmpty(filterCategory) && (filterCategory != "0")) ? " AND p.CATEGORYID = " + Convert.ToInt32(filterCategory) + " " : string.Empty);
                 if (filterFolder != "0")
                 {
                     str = str + " AND pi.ProcessFolderId = " + Convert.ToInt32(filterFolder) + " ";
@@ -82,19 +82,19 @@ namespace Selnotec.Workflow.Reports
                 str = string.Concat(moduleArray1);
                 if (dateFrom != DateTime.MinValue)
                 {
-                    str += " AND (PI.STARTDATE >= " + Helper.SQLDateFormat(ReportDataAccess.ProviderName, dateFrom) + " ";
+                    str += " AND PI.STARTDATE >= " + Helper.SQLDateFormat(ReportDataAccess.ProviderName, dateFrom) + " ";
                 }
                 if (dateTo != DateTime.MinValue)
                 {
-                    str = str + " AND (PI.STARTDATE <= " + Helper.SQLDateFormat(ReportDataAccess.ProviderName, dateTo) + " ";
+                    str = str + " AND PI.STARTDATE <= " + Helper.SQLDateFormat(ReportDataAccess.ProviderName, dateTo) + " ";
                 }
-                str = str + " ) ORDER BY pr.Name";
+                str = str + " ORDER BY pr.Name";
                 dataset = dataAccess.ExecuteQuery(str, parameters, "PROCESSINSTANCEDATA");
             }
             else
             {
                 parameters = new Hashtable();
-                strRequester = "'" + strRequester.Replace("''", "'") + "'";
+                strRequester = strRequester.Replace("''", "'");
                 str = "SELECT DISTINCT pr.Name, pr.Login, pr.FirstName FROM PROCESSINSTANCE PI JOIN PARTICIPANT pr ON (PI.USERCREATORID = pr.ID";
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
@@ -151,12 +151,12 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
-            str = "SELECT COUNT(DISTINCT USERCREATORID) FROM PROCESSINSTANCE P";
+            str = "SELECT COUNT(DISTINCT USERCREATORID) FROM PROCESSINSTANCE P WHERE 1=1";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 if (dateFrom != DateTime.MinValue)
                 {
-                    str = str + " WHERE P.STARTDATE >= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateFrom) + " ";
+                    str = str + " AND P.STARTDATE >= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateFrom) + " ";
                 }
                 if (dateTo != DateTime.MinValue)
                 {
@@ -173,7 +173,7 @@ namespace Selnotec.Workflow.Reports
                 parameters = new Hashtable();
                 if (dateFrom != DateTime.MinValue)
                 {
-                    str += " WHERE P.STARTDATE >= @DateWithTime1";
+                    str += " AND P.STARTDATE >= @DateWithTime1";
                     parameters.Add("DateWithTime1", dateFrom);
                 }
                 if (dateTo != DateTime.MinValue)
@@ -225,7 +225,7 @@ namespace Selnotec.Workflow.Reports
                     parameters.Add("DateWithTime2", dateTo);
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
-                str += ")";
+                str += " ";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
@@ -246,7 +246,7 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
-            str = "SELECT COUNT (DISTINCT Tl.PROCESSINSTANCEID) FROM VW_PROCESSINSTANCE PI ";
+            str = "SELECT COUNT (DISTINCT T1.PROCESSINSTANCEID) FROM VW_PROCESSINSTANCE PI JOIN TIMELIMIT T1 ON T1.PROCESSINSTANCEID = PI.PROCESSINSTANCEID WHERE 1=1 ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 str += Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
@@ -266,6 +266,7 @@ namespace Selnotec.Workflow.Reports
                 if (dateTo != DateTime.MinValue)
                 {
                     str += " AND PI.PROCESSINSTANCESTATE=1 AND T1.EXPIRYDATE <= @DLTodEnd AND PI.STARTDATE <= @P4";
+                    parameters.Add("DLTodEnd", dateTo);
                     parameters.Add("P4", dateTo);
                 }
                 str += " LIMIT 1";
@@ -438,7 +439,7 @@ namespace Selnotec.Workflow.Reports
                     str = str + " AND P.ENDDATE >= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateFrom) + " ";
                 }
                 str += Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
-                string[] moduleArray1 = new string[] { str, "AND PI.PROCESSINSTANCEID in (", sqlQueryProcessInstancesForSupervisor, ")" };
+                string[] moduleArray1 = new string[] { str, " AND P.PROCESSINSTANCEID in (", sqlQueryProcessInstancesForSupervisor, ")" };
                 str = string.Concat(moduleArray1);
                 str += "AND P.PROCESSINSTANCESTATE IN (2,3) LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(str), 0);
@@ -457,7 +458,7 @@ namespace Selnotec.Workflow.Reports
                     parameters.Add("start", dateFrom);
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
-                str += "AND P.PROCESSINSTANCESTATE IN (2,3) LIMIT 1";
+                str += " AND P.PROCESSINSTANCESTATE IN (2,3) LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
@@ -486,16 +487,16 @@ namespace Selnotec.Workflow.Reports
             {
                 diffSecondFunc = " EXTRACT (EPOCH from ABS(p.ENDDATE - p.STARTDATE))";
             }
-            str = "SELECT  IFNULL(AVG(" + diffSecondFunc + ")/3600.00, 0) from VW_PROCESSINSTANCE P";
+            str = "SELECT  IFNULL(AVG(" + diffSecondFunc + ")/3600.00, 0) from VW_PROCESSINSTANCE P WHERE 1=1";
             if (dataAccess.ProviderDbms == Dbms.Access)
             {
-                str = str + " WHERE (p.enddate is not null) AND (p.startdate is not null)";
+                str = str + " AND (p.enddate is not null) AND (p.startdate is not null)";
             }
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 if (dateTo != DateTime.MinValue)
                 {
-                    str = str + " WHERE P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
+                    str = str + " AND P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
                 }
                 if (dateFrom != DateTime.MinValue)
                 {
@@ -512,7 +513,7 @@ namespace Selnotec.Workflow.Reports
                 parameters = new Hashtable();
                 if (dateTo != DateTime.MinValue)
                 {
-                    str += " WHERE P.ENDDATE <= @end";
+                    str += " AND P.ENDDATE <= @end";
                     parameters.Add("end", dateTo);
                 }
                 if (dateFrom != DateTime.MinValue)
@@ -521,7 +522,7 @@ namespace Selnotec.Workflow.Reports
                     parameters.Add("start", dateFrom);
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
-                str += "AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL";
+                str += " AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL";
                 num = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0.0);
             }
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
@@ -608,15 +609,15 @@ namespace Selnotec.Workflow.Reports
             }
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
-                str = "SELECT DIFF = CASE ";
+                str = "SELECT SUM(CASE ";
                 str2 = "DATEDIFF(DAY, ENDDATE, STARTDATE)";
             }
             else
             {
-                str = "SELECT (CASE ";
+                str = "SELECT SUM(CASE ";
                 str2 = "(P.ENDDATE::date - P.STARTDATE::date)";
             }
-            str = str + " WHEN " + str2 + " = 0 THEN 1 ELSE 0 END ";
+            str = str + " WHEN " + str2 + " = 0 THEN 1 ELSE 0 END) FROM PROCESSINSTANCE P WHERE P.PROCESSINSTANCESTATE IN (2,3) AND P.ENDDATE IS NOT NULL";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 if (dateFrom != DateTime.MinValue)
@@ -630,7 +631,7 @@ namespace Selnotec.Workflow.Reports
                 str += Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
                 string[] moduleArray1 = new string[] { str, " AND P.ID in (", sqlQueryProcessInstancesForSupervisor, ")" };
                 str = string.Concat(moduleArray1);
-                str = str + " FROM PROCESSINSTANCE P WHERE P.PROCESSINSTANCESTATE in (2,3) AND P.ENDDATE IS NOT NULL" + str2 + ";";
+                str = str + ";";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(str), 0);
             }
             else
@@ -647,7 +648,7 @@ namespace Selnotec.Workflow.Reports
                     parameters.Add("end", dateTo);
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
-                str = str + " FROM PROCESSINSTANCE P WHERE P.PROCESSINSTANCESTATE IN (2,3) AND P.ENDDATE IS NOT NULL" + str2 + ";";
+                str = str + ";";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
@@ -965,7 +966,7 @@ namespace Selnotec.Workflow.Reports
                 }
                 else
                 {
-                    dataBaseSpecificDurationAverageFunc = "(sum(p.ENDDATE) - sum(p.STARTDATE) - sum(a.ADJUSTMENTDURATION))/3600.00";
+                    dataBaseSpecificDurationAverageFunc = "(sum(a.DURATION) - sum(a.ADJUSTMENTDURATION))/3600.00";
                 }
                 str = "SELECT DISTINCT P.email AS [" + dataAccess.DbmsNativeSql.EncloseReservedKeyword("PT.Email") + "], P.name AS [PT.Name], P.login AS [PT.Login], " + dataBaseSpecificDurationAverageFunc + " AS [PT.DurationofActivityProcessed] from WIDERESOURCEASSIGN WR JOIN ACTIVITYINSTANCE A ON WR.ACTIVITYINSTANCEID = A.ID JOIN VW_PROCESSINSTANCE PI ON PI.PROCESSINSTANCEID = A.PROCESSINSTANCEID WHERE 1=1" + ((dataAccess.ProviderDbms == Dbms.Access) ? " AND A.DURATION IS NOT NULL" : " ") + ((dateFrom != DateTime.MinValue) ? (" AND PI.CREATEDDATE >= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateFrom) + " ") : " ") + ((dateTo != DateTime.MinValue) ? (" AND PI.CREATEDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ") : " ") + str2 + str3 + " AND PI.PROCESSINSTANCESTATE IN (2,3) AND A.STATE IN (5,6) GROUP BY P.NAME,P.login,P.email ORDER BY P.NAME";
                 dataset = dataAccess.ExecuteQueryDirect(str, "DurationofActivityProcessed");
@@ -1111,11 +1112,11 @@ namespace Selnotec.Workflow.Reports
             }
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
-                str = "SELECT  P.NAME AS \"P.Name\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 0 ELSE 1 END) AS \"P.NbOfRunningProcessInstance\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 1 ELSE 0 END) AS \"P.NbOfClosedProcessInstance\" ,SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN CASE WHEN EXISTS (SELECT PI.ID FROM TIMELIMIT T WHERE (T.PROCESSINSTANCEID = PI.ID AND T.EXPIRYDATE<PI.ENDDATE AND T.EXPIRYDATE IS NOT NULL)) THEN 1 ELSE 0 END ELSE 0 END) AS \"P.NbOfOverdueProcessInstance\" FROM PROCESSINSTANCE PI JOIN PROCESS P ON PI.PROCESSID=P.ID";
+                str = "SELECT TOP " + nbOfTopProcess.ToString() + " P.NAME AS \"P.Name\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 0 ELSE 1 END) AS \"P.NbOfRunningProcessInstance\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 1 ELSE 0 END) AS \"P.NbOfClosedProcessInstance\" ,SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN CASE WHEN EXISTS (SELECT PI.ID FROM TIMELIMIT T WHERE (T.PROCESSINSTANCEID = PI.ID AND T.EXPIRYDATE<PI.ENDDATE AND T.EXPIRYDATE IS NOT NULL)) THEN 1 ELSE 0 END ELSE 0 END) AS \"P.NbOfOverdueProcessInstance\" FROM PROCESSINSTANCE PI JOIN PROCESS P ON PI.PROCESSID=P.ID";
             }
             else
             {
-                str = "SELECT TOP " + nbOfTopProcess.ToString() + " P.NAME AS [P.Name], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 0 ELSE 1 END) AS [P.NbOfRunningProcessInstance], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 1 ELSE 0 END) AS [P.NbOfClosedProcessInstance], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN CASE WHEN EXISTS (SELECT PI.ID FROM TIMELIMIT T WHERE (T.PROCESSINSTANCEID = PI.ID AND T.EXPIRYDATE<PI.ENDDATE AND T.EXPIRYDATE IS NOT NULL)) THEN 1 ELSE 0 END ELSE 0 END) AS [P.NbOfOverdueProcessInstance] FROM PROCESSINSTANCE PI JOIN PROCESS P ON PI.PROCESSID=P.ID ";
+                str = "SELECT P.NAME AS [P.Name], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 0 ELSE 1 END) AS [P.NbOfRunningProcessInstance], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 1 ELSE 0 END) AS [P.NbOfClosedProcessInstance], SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN CASE WHEN EXISTS (SELECT PI.ID FROM TIMELIMIT T WHERE (T.PROCESSINSTANCEID = PI.ID AND T.EXPIRYDATE<PI.ENDDATE AND T.EXPIRYDATE IS NOT NULL)) THEN 1 ELSE 0 END ELSE 0 END) AS [P.NbOfOverdueProcessInstance] FROM PROCESSINSTANCE PI JOIN PROCESS P ON PI.PROCESSID=P.ID ";
             }
             str += " WHERE 1=1";
             if (isProcessSupervisorWithLimitedAccessRight)
@@ -1132,9 +1133,9 @@ namespace Selnotec.Workflow.Reports
                 string[] moduleArray1 = new string[] { str, " AND PI.ID in (", sqlQueryProcessInstancesForSupervisor, ")" };
                 str = string.Concat(moduleArray1);
                 str += " GROUP BY P.NAME order by 3 desc, 2 desc";
-                if (dataAccess.ProviderDbms == Dbms.SqlServer)
+                if (dataAccess.ProviderDbms != Dbms.SqlServer)
                 {
-                    str = str + " LIMIT " + (nbOfTopProcess + 1);
+                    str = str + " LIMIT " + nbOfTopProcess;
                 }
                 else
                 {
@@ -1157,9 +1158,9 @@ namespace Selnotec.Workflow.Reports
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
                 str += " GROUP BY P.NAME ORDER BY 3 DESC, 2 DESC";
-                if (dataAccess.ProviderDbms == Dbms.SqlServer)
+                if (dataAccess.ProviderDbms != Dbms.SqlServer)
                 {
-                    str = str + " LIMIT " + (nbOfTopProcess + 1);
+                    str = str + " LIMIT " + nbOfTopProcess;
                 }
                 else
                 {
