@@ -83,6 +83,8 @@ namespace Selnotec.Workflow.Reports
 
                 //Get the years
                 years = Convert.ToInt32(Math.Floor(duration / 31536000));
+                //Days remaining after the years and months
+                days = (dtTmp - dtNow.AddYears(years).AddMonths(months)).Days;
                 //If there are at least 2 units (months, days ...), the duration is displayed with them
                 result = 0;
                 if (years > 0)
@@ -207,14 +209,14 @@ namespace Selnotec.Workflow.Reports
             htSqlParams = new Hashtable();
             sqlQueryProcessesInFldOrCat = new StringBuilder();
             sqlQueryProcessesInFldOrCat.Append("SELECT PROCESS_ID,Version,");
-            sqlQueryProcessesInFldOrCat.Append("MAX(PROCESS_NAME) AS PROCESS_NAME,");
+            sqlQueryProcessesInFldOrCat.Append("MAX(PROCESS_NAME) AS PROCESS_NAME ");
             if (!string.IsNullOrEmpty(filterCategory) && filterCategory != Const.RADIOBUTTON_COLLECTION_FILTER_CAT_FLD_ALL)
             {
                 sqlQueryProcessesInFldOrCat.Append("FROM WDF_PROCESS INNER JOIN WDF_PROCESS_FLD ON WDF_PROCESS.FLD_ID=WDF_PROCESS_FLD.FLD_ID ");
                 sqlQueryProcessesInFldOrCat.Append("WHERE STD_NAME = 'MAIN' ");
                 sqlQueryProcessesInFldOrCat.Append("AND WDF_PROCESS.DEL_DATE IS NULL ");
                 sqlQueryProcessesInFldOrCat.Append("AND WDF_PROCESS_FLD.CAT_ID=:");
-                sqlQueryProcessesInFldOrCat.Append(Const.PARAM_CATEGORY_ID);
+                sqlQueryProcessesInFldOrCat.Append(Const.PARAM_CATEGORY_ID + " ");
                 htSqlParams.Add(Const.PARAM_CATEGORY_ID, System.Convert.ToInt32(filterCategory));
             }
             else
@@ -226,7 +228,7 @@ namespace Selnotec.Workflow.Reports
             if (filterFolder != Const.RADIOBUTTON_COLLECTION_FILTER_CAT_FLD_ALL)
             {
                 sqlQueryProcessesInFldOrCat.Append("AND FLD_ID=:");
-                sqlQueryProcessesInFldOrCat.Append(Const.PARAM_FOLDER_ID);
+                sqlQueryProcessesInFldOrCat.Append(Const.PARAM_FOLDER_ID + " ");
                 htSqlParams.Add(Const.PARAM_FOLDER_ID, System.Convert.ToInt32(filterFolder));
             }
             else if (isProcessManager && visibleFoldersCollection != null)
@@ -456,7 +458,7 @@ namespace Selnotec.Workflow.Reports
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
             query = "SELECT WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_RELEVANTDATA AS IDPRD_RELEVANT_DATA, LOGICAL_OPERATOR, ";
-            query += " VALUE, OPERATOR FROM WDF_PREDICATE_OPERANDS INNER JOIN WDF_PREDICATE_OPERATOR_CONDITIONS ON WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_OPERAND = WDF_PREDICATE_OPERATOR_CONDITIONS.IDWDF_PREDICATE_OPERAND WHERE WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE = " + idPred;
+            query += " VALUE, OPERATOR FROM WDF_PREDICATE_OPERANDS INNER JOIN WDF_PREDICATE_OPERATOR_CONDITIONS ON WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_OPERAND = WDF_PREDICATE_OPERATOR_CONDITIONS.IDWDF_PREDICATE_OPERAND WHERE WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE = (" + idPred + ")";
             query += " ORDER BY WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_RELEVANTDATA ASC, WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_OPERAND ASC";
             DataSet dsRelevantData = _dataAccess.ExecuteQuery(query, "RELEVANT_DATA");
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
@@ -558,7 +560,8 @@ namespace Selnotec.Workflow.Reports
             string query = null;
             Hashtable htSqlParams = new Hashtable();
 
-            query = "SELECT PROCESS_ID AS HIST_PROCESS_ID,Version,PROCESS_NAME,DESCRIPTION,DECODE(FLD_ID,NULL,'NO','YES') AS VISIBLE FROM WDF_PROCESS WHERE PROCESS_ID IN (" + ToIdList((visibleProcessIdList ?? string.Empty).Split(',')) + ") " + (removeTest ? "AND STD_NAME <> 'TEST' " : "") + "AND PROCESS_NAME=:PROCESS_NAME ORDER BY Version";
+            string idList = ToIdList((visibleProcessIdList ?? string.Empty).Split(','));
+            query = "SELECT PROCESS_ID AS HIST_PROCESS_ID,Version,PROCESS_NAME,DESCRIPTION,DECODE(FLD_ID,NULL,'NO','YES') AS VISIBLE FROM WDF_PROCESS WHERE PROCESS_ID IN (" + (idList.Length > 0 ? idList : "NULL") + ") " + (removeTest ? "AND STD_NAME <> 'TEST' " : "") + "AND PROCESS_NAME=:PROCESS_NAME ORDER BY Version";
             htSqlParams.Add(Const.PARAM_PROCESS_NAME, processName);
             return _dataAccess.ExecuteQuery(query, htSqlParams, "PROCESS_HISTORIC");
         }
@@ -634,7 +637,7 @@ namespace Selnotec.Workflow.Reports
 
             query = "SELECT DESCRIPTION FROM WDF_PROCESS WHERE PROCESS_ID=:PROCESS_ID";
             htSqlParams.Add(Const.PARAM_PROCESS_ID, processId);
-            return (string) _dataAccess.ExecuteScalar(query, htSqlParams);
+            return _dataAccess.ExecuteScalar(query, htSqlParams) as string;
         }
 
         /// <summary>
