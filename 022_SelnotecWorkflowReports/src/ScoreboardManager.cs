@@ -43,6 +43,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         stringBuilder.Append(f.du(650));
         stringBuilder.Append(f.du(651));
         stringBuilder.Append(f.du(652));
@@ -60,8 +61,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -74,6 +78,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             stringBuilder.Append(f.du(654));
             stringBuilder.Append(f.du(655));
@@ -106,8 +111,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -120,6 +128,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             stringBuilder.Append(f.du(650));
             stringBuilder.Append(f.du(651));
@@ -144,8 +153,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -158,6 +170,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         stringBuilder.Append(f.du(665));
         stringBuilder.Append(f.du(666));
         stringBuilder.Append(f.du(667));
@@ -176,8 +189,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -190,6 +206,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         stringBuilder.Append(f.du(665));
         stringBuilder.Append(f.du(670));
         stringBuilder.Append(f.du(671));
@@ -212,8 +229,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -226,6 +246,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         stringBuilder.Append(f.du(677));
         stringBuilder.Append(f.du(678));
         stringBuilder.Append(f.du(679));
@@ -252,8 +273,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(stringBuilder.ToString(), hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -270,6 +294,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             text = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, f.du(23));
             str = f.du(35) + sqlQueryProcessInstancesForSupervisor + f.du(25);
@@ -312,8 +337,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             dataSet2 = dataAccess.ExecuteQuery(selectCommand, hashtable, f.du(627));
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         DataSet result = __nf4e48e664a603543865edc77(dataSet2, dataSet, false);
         dataSet2.Dispose();
@@ -333,6 +361,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             text = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, f.du(23));
             str = f.du(35) + sqlQueryProcessInstancesForSupervisor + f.du(25);
@@ -375,8 +404,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             dataSet2 = dataAccess.ExecuteQuery(selectCommand, hashtable, f.du(726));
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         DataSet result = __nf4e48e664a603543865edc77(dataSet2, dataSet, true);
         dataSet2.Dispose();
@@ -392,6 +424,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             str = f.du(734) + Helper.SQLDateFormat(dataAccess.ProviderName, DateTime.Now.ToUniversalTime()) + f.du(22);
             str += Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, f.du(23));
@@ -408,8 +441,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             result = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, hashtable, 0), 0);
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         return result;
     }
@@ -427,6 +463,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         dataSet3 = new DataSet();
         dataSet3.Tables.Add(f.du(628));
         dataSet3.Tables[f.du(628)].Columns.Add(f.du(131), typeof(int));
@@ -471,8 +508,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             dataAccess.FillTableFromQuery(text, hashtable, dataSet, f.du(746));
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         foreach (DataRowView item in dataSet.Tables[f.du(742)].DefaultView) {
             DataRow dataRow = dataSet3.Tables[f.du(628)].NewRow();
@@ -503,6 +543,7 @@ public class ScoreboardManager : ReportManager {
         if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
             dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
         }
+        try {
         if (isProcessSupervisorWithLimitedAccessRight) {
             text = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, f.du(23));
             str = f.du(35) + sqlQueryProcessInstancesForSupervisor + f.du(25);
@@ -535,8 +576,11 @@ public class ScoreboardManager : ReportManager {
             hashtable = Helper.MergeHashtables(hashtable, parametersRelevantData);
             dataSet2 = dataAccess.ExecuteQuery(selectCommand, hashtable, f.du(726));
         }
-        if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
-            dataAccess.CommitTransaction();
+        }
+        finally {
+            if (flag && dataAccess.ProviderDbms == Dbms.SQLServer) {
+                dataAccess.CommitTransaction();
+            }
         }
         DataSet result = __nf4e48e664a603543865edc77(dataSet2, dataSet, true);
         dataSet2.Dispose();
