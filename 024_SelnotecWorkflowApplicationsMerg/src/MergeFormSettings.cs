@@ -120,7 +120,7 @@ namespace Selnotec.Workflow.Applications.MergeForm
                 }
                 else // assuming it is a desktop application...
                 {
-                    lsDataPath = CleanupFolder(lsConfigSource, ConfigurationValueLoad(lbWebApplication, loHostApplicationConfigFile, "SyncFolderPath"));
+                    lsDataPath = CleanupFolder(System.IO.Path.GetDirectoryName(lsConfigSource).TrimEnd('\\') + @"\", ConfigurationValueLoad(lbWebApplication, loHostApplicationConfigFile, "SyncFolderPath"));
                 }
             }
 
