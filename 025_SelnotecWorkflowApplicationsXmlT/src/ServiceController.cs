@@ -148,7 +148,7 @@ namespace Selnotec.Workflow.Applications.XmlTrans
 				{
 					// Removes any element whose tag contains "password", together with its
 					// content, before the entry reaches disk.
-					Selnotec.My.Logs.LogsHelper.LogFile.WriteLogEntry(text, Regex.Replace(newLogEntry, "(<[^<>]*password[^<>]*>)([^<>]*)([^<>]*</[^<>]*password[^<>]*>)", string.Empty));
+					Selnotec.My.Logs.LogsHelper.LogFile.WriteLogEntry(text, Regex.Replace(newLogEntry, "(<[^<>]*password[^<>]*>)([^<>]*)([^<>]*</[^<>]*password[^<>]*>)", string.Empty, RegexOptions.IgnoreCase));
 					break;
 				}
 				catch (Exception ex2)
