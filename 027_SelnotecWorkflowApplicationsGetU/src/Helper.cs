@@ -343,7 +343,7 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
             iCycle = Convert.ToInt32((lAddedFileLength / STREAM_SIZE) + (((lAddedFileLength % STREAM_SIZE) > 0) ? 1 : 0));
             for (int j = 0; j < iCycle; j++)
             {
-              iByteArraySize = ((j == iCycle - 1) ? Convert.ToInt32(lAddedFileLength % STREAM_SIZE) : STREAM_SIZE);
+              iByteArraySize = (((j == iCycle - 1) && ((lAddedFileLength % STREAM_SIZE) > 0)) ? Convert.ToInt32(lAddedFileLength % STREAM_SIZE) : STREAM_SIZE);
               buffer = new byte[iByteArraySize];
               fsAddedFile.Read(buffer, 0, iByteArraySize);
               fsDestinationFile.Write(buffer, 0, iByteArraySize);
