@@ -133,7 +133,7 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
 
               if (results != null)
               {
-                results += (!results.Contains(ids) ? and + ids : "");
+                results += (Array.IndexOf(results.Split(new string[] { and }, StringSplitOptions.None), ids) < 0 ? and + ids : "");
               }
               else
               {
@@ -144,7 +144,7 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
               {
                 if (tempSubResults != null)
                 {
-                  tempSubResults += (!tempSubResults.Contains(subtexts) ? and + subtexts : "");
+                  tempSubResults += (Array.IndexOf(tempSubResults.Split(new string[] { and }, StringSplitOptions.None), subtexts) < 0 ? and + subtexts : "");
                 }
                 else
                 {
