@@ -152,6 +152,7 @@ namespace Selnotec.Workflow.Applications.AdobeSign
                     if (validStatusList.Contains(adobeSignStatus))
                     {
                         HttpResponseMessage downloadcombinedDocumentResponse = httpClient.GetAsync(HostServer + $"/api/rest/v6/agreements/{adobeSignAgreementId}/combinedDocument").Result;
+                        downloadcombinedDocumentResponse.EnsureSuccessStatusCode();
                         var streamToWrite = downloadcombinedDocumentResponse.Content.ReadAsStreamAsync().Result;
                         // The file is named document.pdf and staged under the temp folder before
                         // being attached to ADOBESIGN_DOCUMENT.
