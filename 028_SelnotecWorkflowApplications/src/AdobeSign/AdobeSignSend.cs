@@ -87,14 +87,13 @@ namespace Selnotec.Workflow.Applications.AdobeSign
             }
 
             Signers = new List<(string, string, string)>();
-            if (contextDalviVio.Contains(SignersNameListParam))
+            if (contextDalviVio.Contains(SignersNameListParam) || contextDalviVio.Contains(SignersEmailListParam))
             {
                 // Only the first character is used: a separator of ";|" splits on ';' alone.
                 var DataSeparator = ContextHelper.GetParameterValue(contextDalviVio, DataSeparatorParam, ",").ToCharArray();
-                List<string> signersName = ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, "").Split(DataSeparator[0]).ToList();
-                // An absent email list becomes "" and splits into one empty item. For example,
-                // names "A,B" give 2 against 1 and fail the count check below.
-                List<string> signersEmail = ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, "").Split(DataSeparator[0]).ToList();
+                List<string> signersName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, "").Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersNameParam);
+                // An absent email list is read from the numbered email parameters instead.
+                List<string> signersEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, "").Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersEmailParam);
                 string SignersRole= ContextHelper.GetParameterValue(contextDalviVio, SignersRoleListParam, "");
                 // An empty role list is treated as no roles at all. Splitting "" would have
                 // produced one empty role and broken the count check.
@@ -116,7 +115,7 @@ namespace Selnotec.Workflow.Applications.AdobeSign
 
                 for (int i = 0; i < signersName.Count; i++)
                 {
-                    string temprole = "";
+                    string temprole = ContextHelper.GetParameterValue(contextDalviVio, $"{SignersRoleParam}{i + 1}", "");
                     if (signersRole.Count != 0)
                     {
                         temprole = signersRole[i];
@@ -247,6 +246,15 @@ namespace Selnotec.Workflow.Applications.AdobeSign
             }
 
             return contextDalviVio?.GetXml();
+        }
+        private List<string> GetNumberedValues(string paramName)
+        {
+            var values = new List<string>();
+            for (int i = 1; contextDalviVio.Contains($"{paramName}{i}"); i++)
+            {
+                values.Add(ContextHelper.GetParameterValue(contextDalviVio, $"{paramName}{i}", ""));
+            }
+            return values;
         }
         /// <summary>
         /// Builds and posts the agreement from the uploaded document ids and Signers, then stores
