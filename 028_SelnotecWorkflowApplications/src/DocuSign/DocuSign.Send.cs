@@ -120,7 +120,11 @@ namespace Selnotec.Workflow.Applications.DocuSign
                 List<string> SignerName = ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, string.Empty).Split(DataSeparator[0]).ToList();
                 List<string> SignerEmail = ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, string.Empty).Split(DataSeparator[0]).ToList();
                 string SignersAccessCodeListString = ContextHelper.GetParameterValue(contextDalviVio, SignersAccessCodeListParam, string.Empty);
-                List<string> SignerAccessCode = string.IsNullOrEmpty(SignersAccessCodeListString) ? new List<string>() : SignersAccessCodeListString.Split(DataSeparator[0]).ToList();
+                List<string> SignerAccessCode = string.IsNullOrEmpty(SignersAccessCodeListString)
+                    ? (contextDalviVio.Contains(SignersAccessCodeParam + 1)
+                        ? Enumerable.Range(1, SignerName.Count).Select(i => ContextHelper.GetParameterValue(contextDalviVio, $"{SignersAccessCodeParam}{i}", string.Empty)).ToList()
+                        : new List<string>())
+                    : SignersAccessCodeListString.Split(DataSeparator[0]).ToList();
 
                 if (SignerName.Count != SignerEmail.Count)
                 {
