@@ -86,7 +86,7 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
                             // ReSharper disable once PossibleNullReferenceException
                             var directory = (string)context[parameterName].Value;
                             queryParameters.Add(parameterName, directory);
-                            queryParameters["IS_DEFAULT_DIR"] = !string.IsNullOrEmpty(directory);
+                            queryParameters["IS_DEFAULT_DIR"] = string.IsNullOrEmpty(directory) || (bool)queryParameters["IS_DEFAULT_DIR"];
                         }
                         else
                         {
