@@ -209,7 +209,7 @@ namespace Selnotec.Workflow.Applications
                     }
 
                     // Process current EndObject
-                    if (reader.TokenType.ToString() == "EndObject")
+                    if (reader.TokenType.ToString() == "EndObject" && !Regex.IsMatch(reader.Path, @"\[\d+\]$"))
                     {
                         string lastOrDefaultPart = currentNameSpace.Split('.').LastOrDefault();
                         if (!string.IsNullOrEmpty(lastOrDefaultPart) && lastOrDefaultPart.Length > 0)
