@@ -400,7 +400,7 @@ namespace Selnotec.Workflow.Applications.RestApiClient
             var requestHeaders = GetRequestHeaders(context);
             foreach (var requestHeader in requestHeaders)
             {
-                webRequest.Headers.Add(requestHeader.Key, requestHeader.Value);
+                SetRequestHeader(webRequest, requestHeader.Key, (string)requestHeader.Value);
                 // Only a header named exactly "Authorization" is masked in the log.
                 WriteLog($"Request Header Name: {requestHeader.Key}, Request Header Value: {(requestHeader.Key == "Authorization" ? "***" : requestHeader.Value)}",
                     Debugging);
@@ -432,6 +432,31 @@ namespace Selnotec.Workflow.Applications.RestApiClient
                 requestStream?.Dispose();
             }
             return webRequest;
+        }
+
+        private static void SetRequestHeader(HttpWebRequest webRequest, string name, string value)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "accept":
+                    webRequest.Accept = value;
+                    break;
+                case "user-agent":
+                    webRequest.UserAgent = value;
+                    break;
+                case "content-type":
+                    webRequest.ContentType = value;
+                    break;
+                case "referer":
+                    webRequest.Referer = value;
+                    break;
+                case "host":
+                    webRequest.Host = value;
+                    break;
+                default:
+                    webRequest.Headers.Add(name, value);
+                    break;
+            }
         }
 
         /// <summary>
