@@ -224,9 +224,12 @@ namespace Selnotec.Workflow.Applications.SendMessage
             #region Get Response
             try
             {
-                WebResponse response = request.GetResponse();
-                StreamReader reader = new StreamReader((response.GetResponseStream()) ?? throw new InvalidOperationException());
-                JObject successJson = JObject.Parse(reader.ReadToEnd());
+                JObject successJson;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader((response.GetResponseStream()) ?? throw new InvalidOperationException()))
+                {
+                    successJson = JObject.Parse(reader.ReadToEnd());
+                }
 
                 // SelectToken returns null for a missing field, so a success body without one of
                 // these fields throws; that exception is logged and rethrown by the general
