@@ -692,7 +692,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
         {
             try
             {
-                return xmlFieldFormatCultureFormatProvider == null ? double.Parse(value.Replace(',', '.')).ToString(CultureInfo.InvariantCulture) : double.Parse(value, xmlFieldFormatCultureFormatProvider).ToString(CultureInfo.InvariantCulture);
+                return xmlFieldFormatCultureFormatProvider == null ? double.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) : double.Parse(value, xmlFieldFormatCultureFormatProvider).ToString(CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -769,7 +769,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                     }
                     else if (contextDalviVio[paramName].Type == typeof(double))
                     {
-                        query = query.Replace(wfgenParameter, contextDalviVio[paramName].Value.ToString());
+                        query = query.Replace(wfgenParameter, Convert.ToString(contextDalviVio[paramName].Value, CultureInfo.InvariantCulture));
                     }
                     else if (contextDalviVio[paramName].Type == typeof(DateTime))
                     {
