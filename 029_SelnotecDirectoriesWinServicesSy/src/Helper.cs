@@ -27,12 +27,11 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
                 // levels is tagged "id.InnerException.InnerException".
                 innerEx = GetXmlErrorDescription(callerId + ".InnerException", e.InnerException);
             }
-            // Only the stack trace is wrapped in CDATA; source and message are inserted unescaped,
-            // so a message containing '<' or '&' yields malformed XML. The type shown is that of
-            // the base exception, not of e itself.
+            // Only the stack trace is wrapped in CDATA; source and message are XML-escaped.
+            // The type shown is that of the base exception, not of e itself.
             return string.Format("<exception callerId=\"{5}\">" +
                 "<source>{0}</source>" + "<message>{1}</message>" + "<type>{2}</type>" + "<stackTrace>" + "<![CDATA[{3}]]>" + "</stackTrace>" + "<innerException>{4}</innerException>" + "</exception>",
-                e.Source, e.Message, e.GetBaseException().GetType().ToString(), e.StackTrace, innerEx, callerId);
+                System.Security.SecurityElement.Escape(e.Source), System.Security.SecurityElement.Escape(e.Message), e.GetBaseException().GetType().ToString(), e.StackTrace, innerEx, callerId);
         }
 
         /// <summary>
