@@ -14,6 +14,7 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
         private const string AppGlobalResourcesPath = "/App_GlobalResources";
         private const string LogPath = "/LogFiles/Dir/Synchro/";
         private const string MainDatabaseSource = "MainDbSource";
+        private static readonly Dictionary<string, DateTime> LastScheduledRunMinutes = new Dictionary<string, DateTime>();
 
         /// <summary>
         /// Builds the synchronization settings from the web application's web.config, using fixed
@@ -73,11 +74,21 @@ namespace Selnotec.Directories.Win.Services.SynchronizationService
                 DateTime directorySynchronizationStartHour = Selnotec.My.Convertion.ConvertHelper.Parse(directorySynchronizationStartHourFromConfiguration, DateTime.UtcNow.Date);
 
                 // Local clock time is compared with the configured hour and minute. The timer
-                // fires about every 30 seconds, so this check can pass more than once in the same
-                // minute.
-                if (DateTime.Now.Hour != directorySynchronizationStartHour.Hour || DateTime.Now.Minute != directorySynchronizationStartHour.Minute)
+                // fires about every 30 seconds, so a run already started in the same minute is
+                // skipped.
+                DateTime now = DateTime.Now;
+                if (now.Hour != directorySynchronizationStartHour.Hour || now.Minute != directorySynchronizationStartHour.Minute)
                 {
                     return;
+                }
+                DateTime currentMinute = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
+                lock (LastScheduledRunMinutes)
+                {
+                    if (LastScheduledRunMinutes.TryGetValue(webConfigFilePath, out DateTime lastRunMinute) && lastRunMinute == currentMinute)
+                    {
+                        return;
+                    }
+                    LastScheduledRunMinutes[webConfigFilePath] = currentMinute;
                 }
             }
 
