@@ -314,9 +314,10 @@ namespace Selnotec.Workflow.Win.Services.EngineService {
                         // not serviceController, which is released below.
                         var tempApiFilesLifespan = serviceController.EngineServiceTempApiFilesLifespan;
                         var tempApiFilesPath = serviceController.ApplicationTempApiFilesPath;
-                        // The timer period is the lifespan in days converted to milliseconds. For
+                        // The timer period is the lifespan in days converted to milliseconds,
+                        // capped at the timer's maximum of int.MaxValue ms. For
                         // example, 2 days gives 2 * 86400000 = 172800000 ms.
-                        cleanUpTimer = new System.Timers.Timer(serviceController.EngineServiceTempApiFilesLifespan * 86400000);
+                        cleanUpTimer = new System.Timers.Timer(Math.Min((double)serviceController.EngineServiceTempApiFilesLifespan * 86400000, int.MaxValue));
                         cleanUpTimer.Elapsed += delegate (object sender, System.Timers.ElapsedEventArgs args)
                         {
                             CleanUp(
