@@ -1362,6 +1362,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                                     catch (Exception ee)
                                     {
                                         Helper.WriteLog(appRootPath, "Error calling DalviVioRuntimeService for closing action: " + ee.Message, logTraceLevel);
+                                        CanDeleteEmail = false;
                                         isAssignmentResetRequired = true;
                                     }
 
@@ -1657,12 +1658,11 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                                 scriptCode.Append(script.Substring(strHTMLFieldIndex));
                                 int strSecondHalfIndex = scriptCode.ToString().Substring(1).IndexOf(
                                     "var objFormElement = document.getElementById");
-                                if (strSecondHalfIndex < 0 && logTraceLevel >= 3)
+                                // no other field's script follows: the field's script runs to the end
+                                if (strSecondHalfIndex < 0)
                                 {
-
-                                    Helper.WriteLog(appRootPath, "Cannot find index of key in archive : " + param, logTraceLevel);
+                                    strSecondHalfIndex = scriptCode.Length;
                                 }
-                                else
                                 {
                                     slastHalf = scriptCode.ToString().Substring(strSecondHalfIndex);
 
