@@ -249,11 +249,15 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                         "where w.name='FORM_DATA' "), "and wir.id_process_inst=", processInstId.ToString()));
 
                     archiveCreationDay = archiveCreationDay.Substring(0, (archiveCreationDay.IndexOf(" ", StringComparison.Ordinal) + 1)).Trim();
-                    var day = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Day);
-                    var month = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Month);
-                    var year = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Year);
+                    var fullFilePath = string.Empty;
+                    if (archiveCreationDay != string.Empty)
+                    {
+                        var day = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Day);
+                        var month = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Month);
+                        var year = string.Format("{0:00}", Convert.ToDateTime(archiveCreationDay).Year);
 
-                    var fullFilePath = year + "\\" + month + "\\" + day + "\\";
+                        fullFilePath = year + "\\" + month + "\\" + day + "\\";
+                    }
 
                     if (fullFilePath != string.Empty && datasetId != string.Empty)
                         formArchivePath = requestFormDataFolderPath + fullFilePath + datasetId + "-1.htm";
