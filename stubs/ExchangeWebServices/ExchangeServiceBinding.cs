@@ -169,6 +169,8 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval.EWS
 
 		public InternetHeaderType[] InternetMessageHeaders { get; set; }
 
+		public ExtendedPropertyType[] ExtendedProperty { get; set; }
+
 		public DateTime DateTimeSent { get; set; }
 	}
 
@@ -194,6 +196,34 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval.EWS
 		public string HeaderName { get; set; }
 
 		public string Value { get; set; }
+	}
+
+	public class ExtendedPropertyType
+	{
+		public PathToExtendedFieldType ExtendedFieldURI { get; set; }
+
+		public object Item { get; set; }
+	}
+
+	public class PathToExtendedFieldType
+	{
+		public DistinguishedPropertySetType DistinguishedPropertySetId { get; set; }
+
+		public bool DistinguishedPropertySetIdSpecified { get; set; }
+
+		public string PropertyName { get; set; }
+
+		public MapiPropertyTypeType PropertyType { get; set; }
+	}
+
+	public enum DistinguishedPropertySetType
+	{
+		InternetHeaders
+	}
+
+	public enum MapiPropertyTypeType
+	{
+		String
 	}
 
 	public class BodyType

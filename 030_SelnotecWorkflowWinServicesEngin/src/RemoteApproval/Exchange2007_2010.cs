@@ -235,6 +235,17 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                 var messageHeader = new InternetHeaderType();
                 messageHeader.HeaderName = emailHeaderKey;
                 messageHeader.Value = threadIndex;
+                if (!string.IsNullOrEmpty(messageHeader.HeaderName) && !string.IsNullOrEmpty(messageHeader.Value))
+                {
+                    var headerProperty = new ExtendedPropertyType();
+                    headerProperty.ExtendedFieldURI = new PathToExtendedFieldType();
+                    headerProperty.ExtendedFieldURI.DistinguishedPropertySetId = DistinguishedPropertySetType.InternetHeaders;
+                    headerProperty.ExtendedFieldURI.DistinguishedPropertySetIdSpecified = true;
+                    headerProperty.ExtendedFieldURI.PropertyName = messageHeader.HeaderName;
+                    headerProperty.ExtendedFieldURI.PropertyType = MapiPropertyTypeType.String;
+                    headerProperty.Item = messageHeader.Value;
+                    emailMessage.ExtendedProperty = new ExtendedPropertyType[] { headerProperty };
+                }
 
                 // Add primary recipient
 
