@@ -90,7 +90,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
 
                if ((customMsg == string.Empty) && exception != null)
                {
-                  errorOutput = exceptionMsg;
+                  errorOutput = exception.Message;
                }
                else if ((customMsg == string.Empty) && (exception == null))
                {
