@@ -218,9 +218,9 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
             {
                 try
                 {
-                    // Uses a client-credentials style form post. The values are joined without URL
-                    // encoding, so a secret containing '&' or '=' would corrupt the request.
-                    var authResult = Helper.PostString(AuthAccessTokenUri, "client_id=" + AuthClientId + "&client_secret=" + AuthClientSecret + "&scope=" + AuthScope);
+                    // Uses a client-credentials form post. The values are URL encoded before they
+                    // are joined.
+                    var authResult = Helper.PostString(AuthAccessTokenUri, "grant_type=client_credentials&client_id=" + Uri.EscapeDataString(AuthClientId ?? "") + "&client_secret=" + Uri.EscapeDataString(AuthClientSecret ?? "") + "&scope=" + Uri.EscapeDataString(AuthScope ?? ""));
                     var OAuthParser = new EAGetMail.OAuthResponseParser();
                     OAuthParser.Load(authResult);
                     authAccessToken = OAuthParser.AccessToken;
@@ -531,7 +531,11 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
             // Any error recorded earlier, including one from a single message, skips the Expunge
             // or Quit below, so messages marked for deletion on POP or IMAP may not be removed in
             // this run.
-            if (ErrorMessage != String.Empty) return;
+            if (ErrorMessage != String.Empty)
+            {
+                try { oClient.Close(); } catch (Exception) { }
+                return;
+            }
 
             //delete flagged-as-delete email from server
             try
