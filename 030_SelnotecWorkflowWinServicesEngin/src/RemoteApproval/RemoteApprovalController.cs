@@ -451,6 +451,8 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
 
             // Marks the worker busy from here until the reset at the end of the method.
             workStartTime = DateTime.Now;
+            try
+            {
 
             // Cleanup runs only for a positive life span. The meaning of its unit is left to
             // IOHelper.DeleteFiles.
@@ -555,8 +557,16 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                     break;
             }
             
-            // Clears the busy flag so the next timer tick can run the mail processing again.
-            workStartTime = DateTime.MinValue;
+            }
+            catch (Exception ex)
+            {
+                remoteApprovalEventLog.WriteEntry(@"Remote approval processing failed. " + ex, EventLogEntryType.Error);
+            }
+            finally
+            {
+                // Clears the busy flag so the next timer tick can run the mail processing again.
+                workStartTime = DateTime.MinValue;
+            }
         }
     }
 }
