@@ -363,7 +363,8 @@ namespace Selnotec.Workflow.Win.Services.EngineService
             applicationUrl = GetWebConfigSetting(xmldoc, xmlNamespaces, prefix, "ApplicationUrl");
             applicationWebServiceProxiesPath = Helper.GetApplicationDataPath(webConfigPath, applicationDataPath) + WS_PROXIES_PATH;
             applicationTempApiFilesPath = Helper.GetApplicationDataPath(webConfigPath, applicationDataPath) + API_TEMP_PATH;
-            serverUrl = applicationUrl.Substring(0, applicationUrl.IndexOf("/", applicationUrl.IndexOf("//", 0) + 2));
+            Int32 hostEnd = applicationUrl.IndexOf("/", applicationUrl.IndexOf("//", 0) + 2);
+            serverUrl = hostEnd < 0 ? applicationUrl : applicationUrl.Substring(0, hostEnd);
             portalUniqueLanguage = GetWebConfigSetting(xmldoc, xmlNamespaces, prefix, "PortalUniqueLanguage");
             // This overwrites the true initializer, so a missing key gives false. The same happens
             // to EngineNotificationTextDetection below.
