@@ -1205,7 +1205,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         blnHasDateLimit = true; // in case of alert : #41276
                     }
 
-                    pageController.Write("<table id=\"" + strObjectCounterView + "\" class=\"ListBody draggable\" summary=\"" + strViewColState + "\" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" style=\"display:none;\">");
+                    pageController.Write("<table id=\"" + pageController.Server.HtmlEncode(strObjectCounterView) + "\" class=\"ListBody draggable\" summary=\"" + strViewColState + "\" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" style=\"display:none;\">");
                     pageController.Write("<tr class=\"Row\">");
                     ////////////////////////////////////////////////////////Bug #21284//////////////////////////////////////////////
                     if (strTYPE == "1") {
