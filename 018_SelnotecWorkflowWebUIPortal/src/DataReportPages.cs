@@ -870,7 +870,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                 ActivityPages.BuildSaveWindowScripts(pageController);
 
-                Helper.BuildListHeader(pageController, "DATA", processName, strPeriod);
+                Helper.BuildListHeader(pageController, "DATA", pageController.Server.HtmlEncode(processName), strPeriod);
 
                 if (!isPopup)
                 {
@@ -1044,8 +1044,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write("<td class=\"Cell\" width=\"100%\"><span class=\"Title\">" +
                                         (dataRequestCount == 1 ? "1 " + pageController.GetLabel("DataListHeaderRequestFound") : dataRequestCount == 0 ? pageController.GetLabel("DataListHeaderNoRequestFound") : (dataRequestCount.ToString() + " " + pageController.GetLabel("DataListHeaderRequestsFound"))) +
                                      "</span>");
-                pageController.Write("<img id=\"" + strSavedPreferenceName + ".AjaxUpdateImage\" class=\"AjaxImage\" style=\"display:none;\" src=\"" + pageController.ImagesFolderPath + "ajax-loader-indicator.gif\">", false);
-                pageController.Write("<img id=\"" + strSavedPreferenceName + ".AjaxErrorImage\" class=\"AjaxImage\" style=\"display:none;\" src=\"" + pageController.ImagesFolderPath + "ajax-error-indicator.svg\" onclick=\"$(this).fadeOut();\">", false);
+                pageController.Write("<img id=\"" + pageController.Server.HtmlEncode(strSavedPreferenceName) + ".AjaxUpdateImage\" class=\"AjaxImage\" style=\"display:none;\" src=\"" + pageController.ImagesFolderPath + "ajax-loader-indicator.gif\">", false);
+                pageController.Write("<img id=\"" + pageController.Server.HtmlEncode(strSavedPreferenceName) + ".AjaxErrorImage\" class=\"AjaxImage\" style=\"display:none;\" src=\"" + pageController.ImagesFolderPath + "ajax-error-indicator.svg\" onclick=\"$(this).fadeOut();\">", false);
                 pageController.Write("</td>");
                 int pageCount = pageController.CountPages(dataRequestCount, null);
                 if (pageCount < 2)
@@ -1061,7 +1061,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write("</table>");
 
                 pageController.Write("<div id=\"dataTableContainer\">");
-                pageController.Write("<table id=\"" + strSavedPreferenceName + "\" class=\"Table draggable\" " + // add class draggable to apply the drag javascript
+                pageController.Write("<table id=\"" + pageController.Server.HtmlEncode(strSavedPreferenceName) + "\" class=\"Table draggable\" " + // add class draggable to apply the drag javascript
                     "summary=\"" + strSavedPreferenceColOrder + "\" " + // summary attribute holds the saved column order
                     "cellspacing=\"0\" cellpadding=\"0\" style=\"display:none;\">");
                 pageController.Write("<tr class=\"Row\">");
