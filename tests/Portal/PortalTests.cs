@@ -203,6 +203,17 @@ namespace Selnotec.Tests.Portal {
 		}
 
 		[Test]
+		public void GraphicalFollowUpShowsTheActionsDueDate() {
+			int requestId = Submitted();
+			Scalar("UPDATE WFACTIVITY_INST SET DATE_LIMIT='2031-05-17 12:00:00' WHERE ID_PROCESS_INST=@P0 AND ID_ACTIVITY_INST=@P1", requestId, Action(requestId, "REVIEW"));
+			Scalar("UPDATE WFPROCESS SET XPDL_WF='<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\" />' WHERE ID_PROCESS=@P0", process.ProcessId);
+
+			WebSite.Response response = site.Get("PortalBehindTheLicence.aspx", "QUERY=PROCESS_WORKFLOW_GRAPHICAL_REQUEST&ID_PROCESS_INST=" + requestId + "&ID_PROCESS=" + process.ProcessId);
+
+			StringAssert.IsMatch("dateMin : \"[^\"]*2031", response.Text);
+		}
+
+		[Test]
 		public void SearchIsSavedAsAViewWhoseNumberReachesTheClient() {
 			string search = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes("QUERY=ADVANCED_SEARCH_LIST&TYPE=2&FILTER_PROCESSID=" + process.ProcessId));
 
