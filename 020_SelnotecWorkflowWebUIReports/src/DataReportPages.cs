@@ -943,7 +943,7 @@ namespace Selnotec.Workflow.Web.UI.Reports
                 }
 
                 reportUrl = pageController.ScriptPath + ResourceStrings.GetString(922) + pageController.GetHttpParameter(ResourceStrings.GetString(890)) + reportUrl;
-                processTitle = pageController.PortalDisplayCodeNames ? processName : StringsHelper.Ellipses(processDescription, 100);
+                processTitle = pageController.PortalDisplayCodeNames ? pageController.Server.HtmlEncode(processName) : StringsHelper.Ellipses(processDescription, 100);
                 ActivityPages.BuildSaveWindowScripts(pageController);
                 ReportLogger.RenderExportForm(pageController, ResourceStrings.GetString(845), processTitle, periodDescription);
                 if (!isPrintable)
