@@ -332,12 +332,12 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
-            str = "SELECT COUNT(DISTINCT P.ID ) FROM VW_PROCESSINSTANCE p";
+            str = "SELECT COUNT(DISTINCT P.ID ) FROM VW_PROCESSINSTANCE p WHERE 1=1";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 if (dateTo != DateTime.MinValue)
                 {
-                    str = str + " WHERE P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
+                    str = str + " AND P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
                 }
                 if (dateFrom != DateTime.MinValue)
                 {
@@ -354,7 +354,7 @@ namespace Selnotec.Workflow.Reports
                 parameters = new Hashtable();
                 if (dateTo != DateTime.MinValue)
                 {
-                    str += " where p.enddate <= @end";
+                    str += " AND p.enddate <= @end";
                     parameters.Add("end", dateTo);
                 }
                 if (dateFrom != DateTime.MinValue)
@@ -384,7 +384,7 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
-            str = "SELECT COUNT(DISTINCT PI.ID) FROM VW_PROCESSINSTANCE PI ";
+            str = "SELECT COUNT(DISTINCT PI.ID) FROM VW_PROCESSINSTANCE PI JOIN TIMELIMIT T1 ON T1.PROCESSINSTANCEID = PI.PROCESSINSTANCEID WHERE 1=1 ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 str += Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
@@ -551,16 +551,16 @@ namespace Selnotec.Workflow.Reports
             {
                 diffSecondFunc = " EXTRACT (EPOCH from ABS(p.ENDDATE - p.STARTDATE))";
             }
-            str = "SELECT  IFNULL(AVG(" + diffSecondFunc + ")/3600.00, 0) from VW_PROCESSINSTANCE P";
+            str = "SELECT  IFNULL(AVG(" + diffSecondFunc + ")/3600.00, 0) from VW_PROCESSINSTANCE P WHERE 1=1";
             if (dataAccess.ProviderDbms == Dbms.Access)
             {
-                str = str + " WHERE (p.enddate is not null) AND (p.startdate is not null)";
+                str = str + " AND (p.enddate is not null) AND (p.startdate is not null)";
             }
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 if (dateTo != DateTime.MinValue)
                 {
-                    str = str + " WHERE P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
+                    str = str + " AND P.ENDDATE <= " + Helper.SQLDateFormat(dataAccess.ProviderName, dateTo) + " ";
                 }
                 if (dateFrom != DateTime.MinValue)
                 {
@@ -577,7 +577,7 @@ namespace Selnotec.Workflow.Reports
                 parameters = new Hashtable();
                 if (dateTo != DateTime.MinValue)
                 {
-                    str += " WHERE P.ENDDATE <= @end";
+                    str += " AND P.ENDDATE <= @end";
                     parameters.Add("end", dateTo);
                 }
                 if (dateFrom != DateTime.MinValue)
@@ -586,7 +586,7 @@ namespace Selnotec.Workflow.Reports
                     parameters.Add("start", dateFrom);
                 }
                 str += dataAccess.BuildFilterCriterias(parameters, filterCriterias, "AND");
-                str += "AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL AND P.PROCESSINSTANCEID NOT IN (SELECT T3.PROCESSINSTANCEID FROM TIMELIMIT T3 WHERE T3.EXPIRYDATE < P.ENDDATE AND T3.EXPIRYDATE IS NOT NULL)";
+                str += " AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL AND P.PROCESSINSTANCEID NOT IN (SELECT T3.PROCESSINSTANCEID FROM TIMELIMIT T3 WHERE T3.EXPIRYDATE < P.ENDDATE AND T3.EXPIRYDATE IS NOT NULL)";
                 num = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0.0);
             }
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
