@@ -127,6 +127,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // In the unrestricted path, dates and filter values go in as named parameters. In the
             // supervisor path below, dates are inlined as literals because the supervisor clause
@@ -177,6 +179,9 @@ namespace Selnotec.Workflow.Reports
                 nbOfDifferentRequester = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             // The commit mirrors the begin exactly: same ownership flag and same provider test.
             // Changing one condition without the other leaves a transaction open or commits one
             // this method never started.
@@ -186,6 +191,7 @@ namespace Selnotec.Workflow.Reports
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfDifferentRequester;
@@ -226,6 +232,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -277,12 +285,16 @@ namespace Selnotec.Workflow.Reports
                 nbRunningRequest = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbRunningRequest;
@@ -323,6 +335,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -367,12 +381,16 @@ namespace Selnotec.Workflow.Reports
             }
 
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOverdueRequest;
@@ -413,6 +431,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -459,12 +479,16 @@ namespace Selnotec.Workflow.Reports
                 nbRunningRequestWithOverdueActions = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbRunningRequestWithOverdueActions;
@@ -505,6 +529,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -552,12 +578,16 @@ namespace Selnotec.Workflow.Reports
                 nbClosedRequests = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbClosedRequests;
@@ -598,6 +628,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -643,12 +675,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfClosedRequestsWithDelay = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfClosedRequestsWithDelay;
@@ -689,6 +725,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == false)
             {
@@ -733,12 +771,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfClosedRequestsWithDelay = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfClosedRequestsWithDelay;
@@ -780,6 +822,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // Oracle date subtraction gives days. Multiplying by 24*60*60 converts to seconds, so
             // a 1.5-day request gives 129600. SQL Server datediff(second, ...) yields the same
@@ -834,12 +878,16 @@ namespace Selnotec.Workflow.Reports
                 avgRealizationDuration = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return avgRealizationDuration;
@@ -881,6 +929,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (dataAccess.ProviderDbms == Dbms.Oracle)
                 strCast = "to_number(to_single_byte (to_char ((closureDate - submissionDate) * 24 * 60*60, 'FM999999999990.00'), 'RN'), '9999999999.99')";
@@ -930,12 +980,16 @@ namespace Selnotec.Workflow.Reports
                 avgRealizationDuration = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if(isTransactionContinued)
             {
                 if(dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return avgRealizationDuration;
@@ -978,6 +1032,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // The Oracle and SQL Server expressions must both reduce submissionDate to its
             // calendar day, because the same text serves as the grouping key at the end of the
@@ -1046,12 +1102,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfRequestsPerDay = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalarDirect(strRequestSql)) / nbOfDays;
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             // This rounds to two decimals through a string. "N2" formats and double.Parse reads
@@ -1099,6 +1159,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // Oracle has no "top". The ranking query is wrapped in an outer select so that
             // "rownum" filters rows after the inner "order by" has sorted them.
@@ -1162,12 +1224,16 @@ namespace Selnotec.Workflow.Reports
                 datasetResults = dataAccess.ExecuteQueryDirect(strRequestSql, "TopRequesters");
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return datasetResults;
@@ -1210,6 +1276,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // "where 1 = 1" lets every later clause start with " and " regardless of which branch
             // adds it.
@@ -1254,12 +1322,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfDifferentParticipant = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfDifferentParticipant;
@@ -1299,6 +1371,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // Distinct instance ids are counted, so several open actions of one instance count
             // once.
@@ -1336,12 +1410,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfRunningAction = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfRunningAction;
@@ -1381,6 +1459,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // count(*) counts rows, not instances, so one instance with three overdue actions adds
             // 3.
@@ -1420,12 +1500,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfOverdueAction = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
 
@@ -1466,6 +1550,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // Distinct instances with at least one closure date are counted.
             strRequestSql = "SELECT count(distinct processInstanceId) FROM vwByGeneral req1 where cloturedate is not null";
@@ -1502,12 +1588,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfClosedAction = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfClosedAction;
@@ -1547,6 +1637,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // An action is late when its closure date is after its activity deadline. A null on
             // either side fails the comparison and the row is excluded.
@@ -1584,12 +1676,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfClosedActionWithOverdue = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfClosedActionWithOverdue;
@@ -1629,6 +1725,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // An action waits for assignment while it has no participant. Each assignment id is
             // counted, not each instance.
@@ -1666,12 +1764,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfActionToAssign = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfActionToAssign;
@@ -1711,6 +1813,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             strRequestSql = "SELECT count(assignmentId) FROM vwByGeneral req1 where participant is not null";
 
@@ -1748,12 +1852,16 @@ namespace Selnotec.Workflow.Reports
                 nbOfActionToDo = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalarDirect(strRequestSql));
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return nbOfActionToDo;
@@ -1795,6 +1903,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (dataAccess.ProviderDbms == Dbms.Oracle)
                 strRequestSql = "select * from (select ";
@@ -1857,12 +1967,16 @@ namespace Selnotec.Workflow.Reports
                 datasetResults = dataAccess.ExecuteQueryDirect(strRequestSql, "TopRequesters");
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             return datasetResults;
@@ -1911,6 +2025,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             // Supervisor path: the filter text and the supervisor clause are built once and reused
             // by every query below, so each table is filtered identically.
@@ -2126,12 +2242,16 @@ namespace Selnotec.Workflow.Reports
                 localDataset = dataAccess.ExecuteQuery(request, localParameters, "processesIdData");
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             // Merging happens after the commit, so it works purely on the in-memory tables.
@@ -2186,6 +2306,8 @@ namespace Selnotec.Workflow.Reports
                     dataAccess.BeginTransaction (IsolationLevel.ReadUncommitted);
                 }
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight == true)
             {
@@ -2411,12 +2533,16 @@ namespace Selnotec.Workflow.Reports
                 localDataset = dataAccess.ExecuteQuery(strRequestSql, localParameters, "processesIdData");
             }
 
+            }
+            finally
+            {
             if (isTransactionContinued)
             {
                 if (dataAccess.ProviderDbms == Dbms.SqlServer)
                 {
                     dataAccess.CommitTransaction();
                 }
+            }
             }
 
             DataSet mergedDataset = this.MergeDataSetResultsForProcess(localDataset, dsResults, false);
