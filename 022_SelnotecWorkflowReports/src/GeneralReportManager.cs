@@ -55,6 +55,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 parameters = new Hashtable();
@@ -134,9 +136,13 @@ namespace Selnotec.Workflow.Reports
                 str += " ORDER BY pr.Name";
                 dataset = dataAccess.ExecuteQuery(str, parameters, "PROCESSINSTANCEDATA");
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return dataset;
         }
@@ -151,6 +157,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT(DISTINCT USERCREATORID) FROM PROCESSINSTANCE P WHERE 1=1";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -185,9 +193,13 @@ namespace Selnotec.Workflow.Reports
                 str += " LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -203,6 +215,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT(DISTINCT PI.ID) FROM VW_PROCESSINSTANCE PI WHERE PI.PROCESSINSTANCESTATE = 1";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -228,9 +242,13 @@ namespace Selnotec.Workflow.Reports
                 str += " ";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -246,6 +264,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT (DISTINCT T1.PROCESSINSTANCEID) FROM VW_PROCESSINSTANCE PI JOIN TIMELIMIT T1 ON T1.PROCESSINSTANCEID = PI.PROCESSINSTANCEID WHERE 1=1 ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -272,9 +292,13 @@ namespace Selnotec.Workflow.Reports
                 str += " LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -290,6 +314,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT (DISTINCT PI.ID) FROM VW_PROCESSINSTANCE PI JOIN VW_ACTIVITYINSTANCE A ON PI.ID = A.PROCESSINSTANCEID ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -315,9 +341,13 @@ namespace Selnotec.Workflow.Reports
                 str += " LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -332,6 +362,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT(DISTINCT P.ID ) FROM VW_PROCESSINSTANCE p WHERE 1=1";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -366,9 +398,13 @@ namespace Selnotec.Workflow.Reports
                 str += " AND P.PROCESSINSTANCESTATE IN (2,3) LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -384,6 +420,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT(DISTINCT PI.ID) FROM VW_PROCESSINSTANCE PI JOIN TIMELIMIT T1 ON T1.PROCESSINSTANCEID = PI.PROCESSINSTANCEID WHERE 1=1 ";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -410,9 +448,13 @@ namespace Selnotec.Workflow.Reports
                 str += " LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -427,6 +469,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             str = "SELECT COUNT(DISTINCT P.ID ) FROM VW_PROCESSINSTANCE P JOIN VW_ACTIVITYINSTANCE A ON P.ID = A.PROCESSINSTANCEID";
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -461,9 +505,13 @@ namespace Selnotec.Workflow.Reports
                 str += " AND P.PROCESSINSTANCESTATE IN (2,3) LIMIT 1";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -479,6 +527,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
                 diffSecondFunc = "ABS(ROUND(DATEDIFF(SECOND, P.STARTDATE, P.ENDDATE), 0))";
@@ -525,9 +575,13 @@ namespace Selnotec.Workflow.Reports
                 str += " AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL";
                 num = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0.0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -543,6 +597,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
                 diffSecondFunc = "ABS(ROUND(DATEDIFF(SECOND, P.STARTDATE, P.ENDDATE), 0))";
@@ -589,9 +645,13 @@ namespace Selnotec.Workflow.Reports
                 str += " AND P.PROCESSINSTANCESTATE IN(2,3) AND P.ENDDATE IS NOT NULL AND P.PROCESSINSTANCEID NOT IN (SELECT T3.PROCESSINSTANCEID FROM TIMELIMIT T3 WHERE T3.EXPIRYDATE < P.ENDDATE AND T3.EXPIRYDATE IS NOT NULL)";
                 num = DataAccess.GetDoubleFieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0.0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -607,6 +667,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
                 str = "SELECT SUM(CASE ";
@@ -651,9 +713,13 @@ namespace Selnotec.Workflow.Reports
                 str = str + ";";
                 num = DataAccess.GetInt32FieldValue(dataAccess.ExecuteScalar(str, parameters, 0), 0);
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return num;
         }
@@ -672,6 +738,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 str2 = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
@@ -800,9 +868,13 @@ namespace Selnotec.Workflow.Reports
                 str = str + " GROUP BY P.NAME,P.login,NBOFACTIVITYOVERDUE,P.email ORDER BY P.login";
                 dataset2 = dataAccess.ExecuteQuery(str, parameters, "REQUESTERS");
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             DataSet set3 = Helper.CopyResultsSetToTableCollect(dataset2, dataset, true);
             dataset2.Dispose();
@@ -824,6 +896,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 str2 = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
@@ -931,9 +1005,13 @@ namespace Selnotec.Workflow.Reports
                 str += " GROUP BY P.name,P.login,P.email ORDER BY P.name";
                 dataset2 = dataAccess.ExecuteQuery(str, parameters, "PARTICIPANTDATA");
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             DataSet set3 = Helper.CopyResultsSetToTableCollect(dataset2, dataset, true);
             dataset2.Dispose();
@@ -956,6 +1034,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (isProcessSupervisorWithLimitedAccessRight)
             {
                 str2 = Helper.BuildFilterCriterias(dataAccess.ProviderName, filterCriterias, "AND");
@@ -1090,9 +1170,13 @@ namespace Selnotec.Workflow.Reports
                 str += " GROUP BY P.name,P.login,P.email ORDER BY P.name";
                 dataset2 = dataAccess.ExecuteQuery(str, parameters, "PARTICIPANTDATA");
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             DataSet set3 = Helper.CopyResultsSetToTableCollect(dataset2, dataset, true);
             dataset2.Dispose();
@@ -1110,6 +1194,8 @@ namespace Selnotec.Workflow.Reports
             {
                 dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
             if (dataAccess.ProviderDbms == Dbms.SqlServer)
             {
                 str = "SELECT TOP " + nbOfTopProcess.ToString() + " P.NAME AS \"P.Name\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 0 ELSE 1 END) AS \"P.NbOfRunningProcessInstance\", SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN 1 ELSE 0 END) AS \"P.NbOfClosedProcessInstance\" ,SUM(CASE WHEN PI.ENDDATE IS NOT NULL THEN CASE WHEN EXISTS (SELECT PI.ID FROM TIMELIMIT T WHERE (T.PROCESSINSTANCEID = PI.ID AND T.EXPIRYDATE<PI.ENDDATE AND T.EXPIRYDATE IS NOT NULL)) THEN 1 ELSE 0 END ELSE 0 END) AS \"P.NbOfOverdueProcessInstance\" FROM PROCESSINSTANCE PI JOIN PROCESS P ON PI.PROCESSID=P.ID";
@@ -1168,9 +1254,13 @@ namespace Selnotec.Workflow.Reports
                 }
                 dataset = dataAccess.ExecuteQuery(str, parameters, "PROCESSDATA");
             }
+            }
+            finally
+            {
             if (flag && (dataAccess.ProviderDbms == Dbms.Access))
             {
                 dataAccess.CommitTransaction();
+            }
             }
             return dataset;
         }
