@@ -324,6 +324,9 @@ namespace Selnotec.Workflow.Reports
             {
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            int resultCount;
+            try
+            {
 
             query = "SELECT COUNT(WDF_LEAD.LDT_ID) AS NB_LEAD FROM WDF_LEAD JOIN WDF_PROCESS ON WDF_LEAD.PROCESS_ID = WDF_PROCESS.PROCESS_ID";
             if (processesId.Count > 1)
@@ -335,11 +338,15 @@ namespace Selnotec.Workflow.Reports
                 query += " WHERE WDF_PROCESS.PROCESS_ID=" + ToIdList(processesId);
             }
 
-            int resultCount = DataAccess.GetInt32FieldValue(_dataAccess.ExecuteScalar(query, 0), 0);
+            resultCount = DataAccess.GetInt32FieldValue(_dataAccess.ExecuteScalar(query, 0), 0);
 
+            }
+            finally
+            {
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
             {
                 _dataAccess.CommitTransaction();
+            }
             }
 
             return resultCount != 0;
@@ -366,6 +373,9 @@ namespace Selnotec.Workflow.Reports
             {
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            int resultCount;
+            try
+            {
 
             query = "SELECT COUNT(WDF_ACTION.ACT_ID) AS NB_ACTION_LEAD FROM WDF_ACTION LEFT JOIN WDF_UA ON WDF_ACTION.ACT_ID=WDF_UA.IDWDF_UA INNER JOIN WDF_PROCESS ON WDF_ACTION.PROCESS_ID=WDF_PROCESS.PROCESS_ID";
             if (processesId.Count > 1)
@@ -379,11 +389,15 @@ namespace Selnotec.Workflow.Reports
 
             query += " AND WDF_UA.IDWDF_UA IS NOT NULL";
 
-            int resultCount = DataAccess.GetInt32FieldValue(_dataAccess.ExecuteScalar(query, 0), 0);
+            resultCount = DataAccess.GetInt32FieldValue(_dataAccess.ExecuteScalar(query, 0), 0);
 
+            }
+            finally
+            {
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
             {
                 _dataAccess.CommitTransaction();
+            }
             }
 
             return resultCount != 0;
@@ -457,13 +471,20 @@ namespace Selnotec.Workflow.Reports
             {
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            DataSet dsRelevantData;
+            try
+            {
             query = "SELECT WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_RELEVANTDATA AS IDPRD_RELEVANT_DATA, LOGICAL_OPERATOR, ";
             query += " VALUE, OPERATOR FROM WDF_PREDICATE_OPERANDS INNER JOIN WDF_PREDICATE_OPERATOR_CONDITIONS ON WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_OPERAND = WDF_PREDICATE_OPERATOR_CONDITIONS.IDWDF_PREDICATE_OPERAND WHERE WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE = (" + idPred + ")";
             query += " ORDER BY WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_RELEVANTDATA ASC, WDF_PREDICATE_OPERANDS.IDWDF_PREDICATE_OPERAND ASC";
-            DataSet dsRelevantData = _dataAccess.ExecuteQuery(query, "RELEVANT_DATA");
+            dsRelevantData = _dataAccess.ExecuteQuery(query, "RELEVANT_DATA");
+            }
+            finally
+            {
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
             {
                 _dataAccess.CommitTransaction();
+            }
             }
             return dsRelevantData;
         }
@@ -483,6 +504,8 @@ namespace Selnotec.Workflow.Reports
             {
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
 
             htSqlParams = new Hashtable();
             paramsList = new List<string>();
@@ -507,9 +530,13 @@ namespace Selnotec.Workflow.Reports
             query += " GROUP BY WDF_PROCESS_DATA_PER_CPI.PROCESS_DATAITEMID, DATAITEM_NAME, WDF_PRC_DATA_ITEM.DATAITEM_DATATYPE ORDER BY MAX(PROCESS_NAME) ASC";
             dsTmp = _dataAccess.ExecuteQuery(query, htSqlParams, "COMMON_RD_LIST");
 
+            }
+            finally
+            {
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
             {
                 _dataAccess.CommitTransaction();
+            }
             }
 
             dsResult = dsTmp.Copy();
@@ -908,6 +935,8 @@ namespace Selnotec.Workflow.Reports
             {
                 _dataAccess.BeginTransaction(IsolationLevel.ReadUncommitted);
             }
+            try
+            {
 
             if (isProcessSupervisorWithLimitedAccessRight)
             {
@@ -980,9 +1009,13 @@ namespace Selnotec.Workflow.Reports
                 dsResult = _dataAccess.ExecuteQuery(sqlQueryProcessSuperList, htSqlParams, "PROCESS_REQUESTER");
             }
 
+            }
+            finally
+            {
             if (initiateTransaction && _dataAccess.ProviderDbms == Dbms.SQLServer)
             {
                 _dataAccess.CommitTransaction();
+            }
             }
             return dsResult;
         }
