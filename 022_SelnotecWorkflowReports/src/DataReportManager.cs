@@ -134,6 +134,7 @@ namespace Selnotec.Workflow.Reports
 			if (mustCommit && dataAccessDataReports.ProviderDbms == Selnotec.My.Data.Dbms.SqlServer) {
 				dataAccessDataReports.BeginTransaction(IsolationLevel.ReadUncommitted);
 			}
+			try {
 			strSql.Append("SELECT Count(*) ");
 			strSql.Append("FROM PROCESSINSTANCE PRI ");
 			strSql.Append("CROSS APPLY FORMPROCESSINSTANCE FPI ");
@@ -178,8 +179,10 @@ namespace Selnotec.Workflow.Reports
 				total = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dataAccessDataReports.ExecuteScalar(strSql.ToString(),objParams),0);
 			}
 			
+			} finally {
 			if (mustCommit && dataAccessDataReports.ProviderDbms == Selnotec.My.Data.Dbms.SqlServer) {
 				dataAccessDataReports.CommitTransaction();
+			}
 			}
 			return total;
 		} //GetRequestsCount
@@ -206,6 +209,7 @@ namespace Selnotec.Workflow.Reports
 			if (mustCommit && dataAccessDataReports.ProviderDbms == Selnotec.My.Data.Dbms.SqlServer) {
 				dataAccessDataReports.BeginTransaction(IsolationLevel.ReadUncommitted);
 			}
+			try {
 			
 			strSelect = "SELECT PRI.PROCESSINSTANCE_KEY AS ID";
 			
@@ -572,8 +576,10 @@ namespace Selnotec.Workflow.Reports
 			
 			dsTmp.Dispose();
 			
+			} finally {
 			if (mustCommit && dataAccessDataReports.ProviderDbms == Selnotec.My.Data.Dbms.SqlServer) {
 				dataAccessDataReports.CommitTransaction();
+			}
 			}
 			return dsResult;
 		} //GetRequests
