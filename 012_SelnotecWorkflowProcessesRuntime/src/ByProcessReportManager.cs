@@ -555,7 +555,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                          (!String.IsNullOrEmpty(conditionOnRelevantData) ? conditionOnRelevantData + " " : " ") +
                          " GROUP BY " + resultCreateDate + ") T1 ";
                 TimeSpan spDays = dateTo - dateFrom;
-                nbDays = spDays.Days;
+                nbDays = Math.Max(1, spDays.Days);
                  nbResult = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalarDirect(query), 0) / nbDays;
             }
             else
@@ -568,7 +568,7 @@ namespace Selnotec.Workflow.Processes.Runtime
                 query += " GROUP BY " + resultCreateDate + ")T1";
                 parameters = Reports.Helper.MergeHashtables(parameters, parametersRelevantData);
                 TimeSpan spDays = dateTo - dateFrom;
-                nbDays = spDays.Days;
+                nbDays = Math.Max(1, spDays.Days);
                 nbResult = DataAccess.GetDoubleFieldValue(DataAccess.ExecuteScalar(query, parameters, 0), 0) / nbDays;
             }
             }
