@@ -29,6 +29,12 @@ namespace Selnotec.Tests.Runtime {
 		}
 
 		[Test]
+		public void RequestsPerDayOverLessThanADayCountsItAsOneDay() {
+			DateTime now = DateTime.UtcNow;
+			Assert.That(new ByProcessReportManager(data.Da).CountNbOfRequestsPerDay(process, string.Empty, new Hashtable(), now.AddHours(-12), now, false, null), Is.EqualTo(2));
+		}
+
+		[Test]
 		public void AverageDurationCountsARequestThatTookMoreThan68Days() {
 			DateTime closed = DateTime.UtcNow.Date;
 			data.Exec("UPDATE WFPROCESS_INST SET ID_STATE='closed', DATE_OPEN=@OPEN, DATE_CLOSE=@CLOSE WHERE ID_PROCESS_INST=@R", "@R", RuntimeTestData.FirstRequest, "@OPEN", closed.AddDays(-100), "@CLOSE", closed);
