@@ -163,7 +163,7 @@ namespace Selnotec.Workflow.Applications.GetUsersFromDir
                 sExceptionMessageErrorPart = val;
                 if (results != null)
                 {
-                  results += (!results.Contains(val) ? and + val : "");
+                  results += (Array.IndexOf(results.Split(new string[] { and }, StringSplitOptions.None), val) < 0 ? and + val : "");
                 }
                 else
                 {
