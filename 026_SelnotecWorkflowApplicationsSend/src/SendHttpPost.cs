@@ -99,9 +99,10 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
             else
             {
                 CleanUp(contextDalviVio);
-                // The context is disposed here and no exception is raised, so execution continues
-                // into the optional parameters without a URL.
+                // The context is disposed here and the step fails, since nothing can be sent
+                // without a URL.
                 if (logHelper != null) logHelper.WriteLog(Resource.MissingAPP_URL, Convert.ToInt32(logLevel.LOG_SIMPLE));
+                throw new SoapException(Resource.MissingAPP_URL, SoapException.ServerFaultCode);
             }
 
             //Optional parameters
