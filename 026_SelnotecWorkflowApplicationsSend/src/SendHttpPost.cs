@@ -448,7 +448,7 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
         }
         /// <summary>
         /// Flattens JSON into dotted paths. For example, {"a":{"b":1}} gives "a.b"="1". Null values
-        /// are skipped, and a duplicate path throws on Add.
+        /// and arrays are skipped, and a duplicate path throws on Add.
         /// </summary>
         private Dictionary<string, string> JsonToDotSeparatedString(string json)
         {
@@ -460,6 +460,8 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
             {
                 while (reader.Read())
                 {
+                    // Arrays are not mapped; the reader moves to the matching end of the array.
+                    if (reader.TokenType.ToString() == "StartArray") reader.Skip();
                     if (reader.TokenType.ToString() == "PropertyName")
                     {
                         previousChainWay += "." + reader.Value;
