@@ -194,6 +194,24 @@ namespace Selnotec.Tests.Applications {
 		}
 
 		[Test]
+		public void OlderSendHttpPostPostsTheInParametersAndSkipsTheArraysOfTheJsonReply() {
+			// SENDHTTPPOST pointed at 026's older assembly, by its file in the site's bin folder.
+			string dll = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "web", "bin", "Selnotec.Workflow.Applications.SendHttpPost.dll"));
+			string point = "UPDATE WFAPPLICATION SET ASSEMBLY=@ASSEMBLY, CLASS=@CLASS, WEBMETHOD=@WEBMETHOD WHERE NAME='SENDHTTPPOST'";
+			process.Db.ExecuteNonQuery(point, new Hashtable { { "@ASSEMBLY", dll }, { "@CLASS", "Selnotec.Workflow.Applications.SendHttpPost.SendHttpPost" }, { "@WEBMETHOD", "Send" } });
+			try {
+				reply = "{\"order\":{\"lines\":[{\"qty\":1},{\"qty\":2}],\"id\":\"A-17\"}}";
+				ContextParameters result = Run("SENDHTTPPOST", P("APP_URL", responderUrl + "orders"), P("CUSTOMER", "Ada"), P("APP_RESPONSE_STATUS", null), P("order.id", null));
+				Assert.That(lastRequest, Does.StartWith("POST /orders ").And.Contains("\"CUSTOMER\": \"Ada\""));
+				Assert.That(result["APP_RESPONSE_STATUS"].Value, Is.EqualTo("200"));
+				Assert.That(result["order.id"].Value, Is.EqualTo("A-17"));
+				Assert.That(RunError("SENDHTTPPOST", P("CUSTOMER", "Ada")), Does.Contain("APP_URL missing from the process context."));
+			} finally {
+				process.Db.ExecuteNonQuery(point, new Hashtable { { "@ASSEMBLY", "Selnotec.Workflow.Applications" }, { "@CLASS", "Selnotec.Workflow.Applications.RestApiClient.RestApiClient" }, { "@WEBMETHOD", "SendHttpPost" } });
+			}
+		}
+
+		[Test]
 		public void JsonToDataFillsTheOutParametersOnly() {
 			ContextParameters result = Run("JSONTODATA", P("JSON_CONTENT", "{\"a\":{\"b\":\"x\",\"n\":2.5},\"c\":\"in\"}"), P("a.b", null), P("a.n", 0.0, "OUT"), P("c", "kept"));
 			Assert.That(result["a.b"].Value, Is.EqualTo("x"));
