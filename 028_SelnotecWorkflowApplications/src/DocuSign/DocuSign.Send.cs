@@ -111,14 +111,15 @@ namespace Selnotec.Workflow.Applications.DocuSign
 
             Signers = new List<Tuple<string, string, string>>();
 
-            if (contextDalviVio.Contains(SignersNameListParam))
+            if (contextDalviVio.Contains(SignersNameListParam) || contextDalviVio.Contains(SignersEmailListParam))
             {
                 // Only the first character is used as the separator. For example, ";|" splits on
                 // ';' alone.
                 char[] DataSeparator = ContextHelper.GetParameterValue(contextDalviVio, DataSeparatorParam, ",").ToCharArray();
                 // Entries are not trimmed, so "a, b" yields " b" as the second value.
-                List<string> SignerName = ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, string.Empty).Split(DataSeparator[0]).ToList();
-                List<string> SignerEmail = ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, string.Empty).Split(DataSeparator[0]).ToList();
+                // A form given as numbered parameters beside the other's list is read from them.
+                List<string> SignerName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, string.Empty).Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersNameParam);
+                List<string> SignerEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, string.Empty).Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersEmailParam);
                 string SignersAccessCodeListString = ContextHelper.GetParameterValue(contextDalviVio, SignersAccessCodeListParam, string.Empty);
                 List<string> SignerAccessCode = string.IsNullOrEmpty(SignersAccessCodeListString)
                     ? (contextDalviVio.Contains(SignersAccessCodeParam + 1)
@@ -190,6 +191,16 @@ namespace Selnotec.Workflow.Applications.DocuSign
             }
 
             return contextDalviVio.GetXml();
+        }
+
+        private List<string> GetNumberedValues(string paramName)
+        {
+            var values = new List<string>();
+            for (int i = 1; contextDalviVio.Contains($"{paramName}{i}"); i++)
+            {
+                values.Add(ContextHelper.GetParameterValue(contextDalviVio, $"{paramName}{i}", string.Empty));
+            }
+            return values;
         }
 
         /// <summary>
