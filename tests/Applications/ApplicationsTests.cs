@@ -142,6 +142,14 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(rows.Tables[0].Rows[1]["NAME"], Is.EqualTo("O'Hara"));
 		}
 
+		[Test, SetCulture("fr-FR")]
+		public void XmlToDatabaseWritesAFractionalParameterWithADecimalPoint() {
+			Run("XMLTODATABASE", P("XML", WriteFile("empty.xml", "<categories />")), P("RATE", 2.5), P("TRANSACTION", "RATE"), P("TRANSACTIONS_TEXT",
+				"<transactions><transaction name=\"RATE\"><databases><database connectionstringname=\"MainDbSource\" transaction=\"Y\">"
+				+ "<command>INSERT INTO WFCATEGORY (ID_CATEGORY, NAME) VALUES (9103, {PARAM:RATE})</command></database></databases></transaction></transactions>"));
+			Assert.That(process.Db.ExecuteScalar("SELECT NAME FROM WFCATEGORY WHERE ID_CATEGORY = 9103"), Is.EqualTo("2.5"));
+		}
+
 		[Test]
 		public void XmlTransWritesTheTransformedResultFile() {
 			FileInfo xml = WriteFile("names.xml", "<names><name>Ada</name><name>Alan</name></names>");
@@ -171,6 +179,15 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(result["RESULT_LIST"].Value, Is.EqualTo("admin"));
 			Assert.That(result["RESULT_LIST_EMAIL"].Value, Is.EqualTo("admin@localhost"));
 			Assert.That(result["RESULT_COUNT"].Value, Is.EqualTo("1"));
+		}
+
+		[Test]
+		public void GetUsersFromDirTakesTheDefaultDirectoryForEachQueryWithoutOne() {
+			ContextParameters result = Run("GETUSERSFROMDIR", P("QUERY1_CMD", "USERNAME LIKE 'adm%'"), P("QUERY1_DIR", "SELNOTEC"),
+				P("QUERY2_CMD", "USERNAME LIKE 'adm%'"), P("QUERY2_DIR", ""), P("QUERY2_RESULT_COUNT", null));
+			Assert.That(result["QUERY2_RESULT_COUNT"].Value, Is.EqualTo("1"));
+			result = Run("GETUSERSFROMDIR", P("QUERY1_CMD", "USERNAME LIKE 'adm%'"), P("QUERY2_CMD", "USERNAME LIKE 'adm%'"), P("QUERY2_DIR", "SELNOTEC"), P("QUERY1_RESULT_COUNT", null));
+			Assert.That(result["QUERY1_RESULT_COUNT"].Value, Is.EqualTo("1"));
 		}
 
 		[Test]
@@ -212,11 +229,24 @@ namespace Selnotec.Tests.Applications {
 		}
 
 		[Test]
+		public void RestApiClientSendsAnAcceptHeader() {
+			reply = "{}";
+			ContextParameters result = Run("RESTAPICLIENT", P("APP_URL", responderUrl + "ping"), P("APP_HEADER_Accept", "application/json"), P("APP_RESPONSE_STATUS", null));
+			Assert.That(result["APP_RESPONSE_STATUS"].Value, Is.EqualTo("200"));
+		}
+
+		[Test]
 		public void JsonToDataFillsTheOutParametersOnly() {
 			ContextParameters result = Run("JSONTODATA", P("JSON_CONTENT", "{\"a\":{\"b\":\"x\",\"n\":2.5},\"c\":\"in\"}"), P("a.b", null), P("a.n", 0.0, "OUT"), P("c", "kept"));
 			Assert.That(result["a.b"].Value, Is.EqualTo("x"));
 			Assert.That(result["a.n"].Value, Is.EqualTo(2.5));
 			Assert.That(result["c"].Value, Is.EqualTo("kept"));
+		}
+
+		[Test]
+		public void JsonToDataKeepsThePathOfAPropertyAfterAnArrayOfObjects() {
+			ContextParameters result = Run("JSONTODATA", P("JSON_CONTENT", "{\"a\":{\"l\":[{\"x\":1}],\"b\":\"y\"}}"), P("a.b", null));
+			Assert.That(result["a.b"].Value, Is.EqualTo("y"));
 		}
 
 		[Test]
