@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Web;
 using System.Xml.Linq;
 using MimeKit;
 using NUnit.Framework;
@@ -36,6 +38,45 @@ namespace Selnotec.Tests.EngineService {
 			});
 		}
 
+		[Test]
+		public void OAuth2MailboxAsksTheTokenEndpointForClientCredentialsWithItsSecretAsSet() {
+			// A token endpoint on 127.0.0.1 that keeps the form posted to it and answers with a token.
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string tokenUri = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/token/";
+			probe.Stop();
+			var endpoint = new HttpListener();
+			endpoint.Prefixes.Add(tokenUri);
+			endpoint.Start();
+			NameValueCollection form = null;
+			var answer = new Thread(() => {
+				HttpListenerContext http = endpoint.GetContext();
+				using (var body = new StreamReader(http.Request.InputStream))
+					form = HttpUtility.ParseQueryString(body.ReadToEnd());
+				byte[] token = Encoding.UTF8.GetBytes("{\"access_token\":\"token-1\",\"token_type\":\"Bearer\"}");
+				http.Response.ContentType = "application/json";
+				http.Response.OutputStream.Write(token, 0, token.Length);
+				http.Response.Close();
+			}) { IsBackground = true };
+			answer.Start();
+			var process = new EngineTestProcess();
+			process.Load();
+			try {
+				StartRemoteApproval(process, ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "EXCHANGE_EWS_OAUTH2"),
+					("RemoteApprovalIncomingServerAddress", "127.0.0.1"), ("RemoteApprovalIncomingServerUsername", "approval@example.test"),
+					("RemoteApprovalAuthClientId", "engine-service"), ("RemoteApprovalAuthClientSecret", "Kx8Q~p+2/Zr="),
+					("RemoteApprovalAuthScope", "https://outlook.office365.com/.default"), ("RemoteApprovalAuthAccessTokenUri", tokenUri),
+					("RemoteApprovalRefreshInterval", "3600000"));
+				Assert.That(answer.Join(TimeSpan.FromSeconds(60)), Is.True);
+				Assert.That(form["grant_type"], Is.EqualTo("client_credentials"));
+				Assert.That(form["client_id"], Is.EqualTo("engine-service"));
+				Assert.That(form["client_secret"], Is.EqualTo("Kx8Q~p+2/Zr="));
+			} finally {
+				endpoint.Close();
+				Directory.Delete(process.SitePath, true);
+			}
+		}
+
 		/// <summary>
 		/// REVIEW made a web form asking one question, a request whose REVIEW is open, then the reviewer's reply
 		/// "Q1: [yes]" (with the given subject and headers) read from a POP3 mailbox by the engine service's remote
@@ -60,20 +101,10 @@ namespace Selnotec.Tests.EngineService {
 					int reviewId = DataAccess.GetInt32FieldValue(manager.GetAction(requestId, "REVIEW"), "ID_ACTIVITY_INST");
 					mailbox.Messages.Add($"From: Reviewer <engine{process.ReviewerId}@example.test>\r\nTo: approval@example.test\r\n{replyHeaders(process, requestId, reviewId)}" +
 						"Date: Mon, 01 Jan 2024 10:00:00 +0000\r\nMessage-ID: <reply@example.test>\r\n\r\nQ1: [yes]\r\n");
-					EngineServiceConsoleTests.AddSettings(process.SitePath, settings.Concat(new[] { ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "POP"),
+					StartRemoteApproval(process, settings.Concat(new[] { ("RemoteApprovalEnabled", "Y"), ("RemoteApprovalMailServerType", "POP"),
 						("RemoteApprovalIncomingServerAddress", "127.0.0.1"), ("RemoteApprovalMailServerPort", mailbox.Port.ToString()),
 						("RemoteApprovalIncomingServerUsername", "approval"), ("RemoteApprovalIncomingServerPassword", "secret"),
 						("RemoteApprovalLogTraceLevel", "4"), ("RemoteApprovalRefreshInterval", "3600000") }).ToArray());
-
-					// The service reads the site's web.config from its own WebConfigPath setting, so it runs in a domain of its own.
-					// The domain is left loaded (its next read is an hour away): under Mono, mail read in a new domain after
-					// another such domain was unloaded crashes the runtime now and then.
-					string serviceConfig = Path.Combine(process.SitePath, "service.config");
-					XDocument config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-					config.Root.AddFirst(new XElement("appSettings", new XElement("add", new XAttribute("key", "WebConfigPath"), new XAttribute("value", Path.Combine(process.SitePath, "web.config")))));
-					config.Save(serviceConfig);
-					AppDomain service = AppDomain.CreateDomain("RemoteApproval", null, new AppDomainSetup { ApplicationBase = TestContext.CurrentContext.TestDirectory, ConfigurationFile = serviceConfig });
-					((RemoteApprovalStarter)service.CreateInstanceAndUnwrap(typeof(RemoteApprovalStarter).Assembly.FullName, typeof(RemoteApprovalStarter).FullName)).Start(Path.Combine(process.SitePath, "web.config"));
 					var watch = Stopwatch.StartNew();
 					while (mailbox.Messages.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(60))
 						Thread.Sleep(200);
@@ -85,6 +116,22 @@ namespace Selnotec.Tests.EngineService {
 					Directory.Delete(process.SitePath, true);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Adds the settings to the site's web.config and starts the engine service's remote approval on it. The service
+		/// reads the site's web.config from its own WebConfigPath setting, so it runs in a domain of its own. The domain
+		/// is left loaded (its next read is an hour away): under Mono, mail read in a new domain after another such
+		/// domain was unloaded crashes the runtime now and then.
+		/// </summary>
+		private static void StartRemoteApproval(EngineTestProcess process, params (string Key, string Value)[] settings) {
+			EngineServiceConsoleTests.AddSettings(process.SitePath, settings);
+			string serviceConfig = Path.Combine(process.SitePath, "service.config");
+			XDocument config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+			config.Root.AddFirst(new XElement("appSettings", new XElement("add", new XAttribute("key", "WebConfigPath"), new XAttribute("value", Path.Combine(process.SitePath, "web.config")))));
+			config.Save(serviceConfig);
+			AppDomain service = AppDomain.CreateDomain("RemoteApproval", null, new AppDomainSetup { ApplicationBase = TestContext.CurrentContext.TestDirectory, ConfigurationFile = serviceConfig });
+			((RemoteApprovalStarter)service.CreateInstanceAndUnwrap(typeof(RemoteApprovalStarter).Assembly.FullName, typeof(RemoteApprovalStarter).FullName)).Start(Path.Combine(process.SitePath, "web.config"));
 		}
 	}
 
