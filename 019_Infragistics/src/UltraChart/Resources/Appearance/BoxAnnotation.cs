@@ -407,14 +407,16 @@ namespace Infragistics.UltraChart.Resources.Appearance
 		#endregion Clone
 
 		/// <summary>
-		/// Throws if PE, TextStyle or Border has been set to null.
+		/// Throws if Border has been set to null.
 		/// </summary>
 		protected internal override void SetComponent( IChartComponent chartComponent )
 		{
 			base.SetComponent( chartComponent );
 
-			this.PE.SetComponent( chartComponent );
-			this.TextStyle.SetComponent( chartComponent );
+			if ( this.PE != null )
+				this.PE.SetComponent( chartComponent );
+			if ( this.TextStyle != null )
+				this.TextStyle.SetComponent( chartComponent );
 			this.Border.SetComponent( chartComponent );
 		}
 	}
