@@ -521,7 +521,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService {
                 // down.
                 innerExceptionMessage = GetXmlErrorDescription(callerId + ".InnerException", e.InnerException);
             }
-            return string.Format("<exception callerId=\"{5}\"><source>{0}</source><message>{1}</message><type>{2}</type><stackTrace><![CDATA[{3}]]></stackTrace><innerException>{4}</innerException></exception>", e.Source, e.Message, e.GetBaseException().GetType().ToString(), e.StackTrace, innerExceptionMessage, callerId);
+            return string.Format("<exception callerId=\"{5}\"><source>{0}</source><message>{1}</message><type>{2}</type><stackTrace><![CDATA[{3}]]></stackTrace><innerException>{4}</innerException></exception>", System.Security.SecurityElement.Escape(e.Source), System.Security.SecurityElement.Escape(e.Message), e.GetBaseException().GetType().ToString(), e.StackTrace, innerExceptionMessage, callerId);
 
         }
 
