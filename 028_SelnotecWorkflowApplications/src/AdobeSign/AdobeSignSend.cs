@@ -91,9 +91,9 @@ namespace Selnotec.Workflow.Applications.AdobeSign
             {
                 // Only the first character is used: a separator of ";|" splits on ';' alone.
                 var DataSeparator = ContextHelper.GetParameterValue(contextDalviVio, DataSeparatorParam, ",").ToCharArray();
-                List<string> signersName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, "").Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersNameParam);
+                List<string> signersName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, "").Split(DataSeparator[0]).ToList() : ContextHelper.GetNumberedValues(contextDalviVio, SignersNameParam);
                 // An absent email list is read from the numbered email parameters instead.
-                List<string> signersEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, "").Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersEmailParam);
+                List<string> signersEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, "").Split(DataSeparator[0]).ToList() : ContextHelper.GetNumberedValues(contextDalviVio, SignersEmailParam);
                 string SignersRole= ContextHelper.GetParameterValue(contextDalviVio, SignersRoleListParam, "");
                 // An empty role list is treated as no roles at all. Splitting "" would have
                 // produced one empty role and broken the count check.
@@ -246,15 +246,6 @@ namespace Selnotec.Workflow.Applications.AdobeSign
             }
 
             return contextDalviVio?.GetXml();
-        }
-        private List<string> GetNumberedValues(string paramName)
-        {
-            var values = new List<string>();
-            for (int i = 1; contextDalviVio.Contains($"{paramName}{i}"); i++)
-            {
-                values.Add(ContextHelper.GetParameterValue(contextDalviVio, $"{paramName}{i}", ""));
-            }
-            return values;
         }
         /// <summary>
         /// Builds and posts the agreement from the uploaded document ids and Signers, then stores

@@ -118,8 +118,8 @@ namespace Selnotec.Workflow.Applications.DocuSign
                 char[] DataSeparator = ContextHelper.GetParameterValue(contextDalviVio, DataSeparatorParam, ",").ToCharArray();
                 // Entries are not trimmed, so "a, b" yields " b" as the second value.
                 // A form given as numbered parameters beside the other's list is read from them.
-                List<string> SignerName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, string.Empty).Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersNameParam);
-                List<string> SignerEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, string.Empty).Split(DataSeparator[0]).ToList() : GetNumberedValues(SignersEmailParam);
+                List<string> SignerName = contextDalviVio.Contains(SignersNameListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersNameListParam, string.Empty).Split(DataSeparator[0]).ToList() : ContextHelper.GetNumberedValues(contextDalviVio, SignersNameParam);
+                List<string> SignerEmail = contextDalviVio.Contains(SignersEmailListParam) ? ContextHelper.GetParameterValue(contextDalviVio, SignersEmailListParam, string.Empty).Split(DataSeparator[0]).ToList() : ContextHelper.GetNumberedValues(contextDalviVio, SignersEmailParam);
                 string SignersAccessCodeListString = ContextHelper.GetParameterValue(contextDalviVio, SignersAccessCodeListParam, string.Empty);
                 List<string> SignerAccessCode = string.IsNullOrEmpty(SignersAccessCodeListString)
                     ? (contextDalviVio.Contains(SignersAccessCodeParam + 1)
@@ -191,16 +191,6 @@ namespace Selnotec.Workflow.Applications.DocuSign
             }
 
             return contextDalviVio.GetXml();
-        }
-
-        private List<string> GetNumberedValues(string paramName)
-        {
-            var values = new List<string>();
-            for (int i = 1; contextDalviVio.Contains($"{paramName}{i}"); i++)
-            {
-                values.Add(ContextHelper.GetParameterValue(contextDalviVio, $"{paramName}{i}", string.Empty));
-            }
-            return values;
         }
 
         /// <summary>

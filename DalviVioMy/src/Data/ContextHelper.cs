@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -128,6 +129,19 @@ namespace DalviVio.My.Data
         public static T GetParameterValue<T>(ContextParameters contextParameters, string name, T defaultValue)
         {
             return contextParameters.GetParameterValue(name, defaultValue);
+        }
+
+        /// <summary>
+        /// Gets the values of name1, name2… in order, up to the first missing index.
+        /// </summary>
+        public static List<string> GetNumberedValues(ContextParameters contextParameters, string name)
+        {
+            var values = new List<string>();
+            for (int i = 1; contextParameters.Contains($"{name}{i}"); i++)
+            {
+                values.Add(GetParameterValue(contextParameters, $"{name}{i}", string.Empty));
+            }
+            return values;
         }
 
         public static void SetParameterValue(ContextParameters contextParameters, string name, object value)
