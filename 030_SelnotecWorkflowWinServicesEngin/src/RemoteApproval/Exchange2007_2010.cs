@@ -533,7 +533,7 @@ namespace Selnotec.Workflow.Win.Services.EngineService.RemoteApproval
                                         // null value means no error was reported.
                                         string coreFuncRes = CoreProcess.ProcessEmailResponse();
 
-                                        // Trigger email notification (#132)
+                                        // Trigger email notification
                                         foreach (CoreProcess.NotificationStruct item2 in CoreProcess.NotificationEmailList)
                                         {
                                             string sendResult = SendEmail(item2.SenderEmail, item2.RecipientEmail, item2.Subject, item2.EmailContent, item2.ThreadIndex, item2.EmailAttachments);
