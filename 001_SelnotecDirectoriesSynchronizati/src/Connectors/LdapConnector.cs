@@ -700,7 +700,7 @@ public class LdapConnector
     //Private methods
     private static Hashtable ParseLdapQuery(string ldapQuery)
     {
-        string[] text1 = null;
+        string[] attributes = null;
         var separator = " ,";
         var result = new Hashtable();
         var pattern = new Regex(@"\<([^;]*)\>;([^;]*);([^;]*);(.*)");
@@ -726,7 +726,7 @@ public class LdapConnector
         // and leaves empty entries between ", ".
         for (var i = 0; i < 10; i++)
         {
-            text1 = value.Split(separator.ToCharArray(), i);
+            attributes = value.Split(separator.ToCharArray(), i);
         }
 
         result["ROOT"] = items[1];
@@ -734,7 +734,7 @@ public class LdapConnector
         result["ROOT"] = ReplaceCi(Convert.ToString(result["ROOT"]), "ldap://", "LDAP://");
         result["FILTER"] = items[2];
         result["SCOPE"] = items[4].Replace(";", "");
-        result["ATTRIBUTS"] = text1;
+        result["ATTRIBUTS"] = attributes;
         result["ROOT_PREFIX"] = prefix.Match(Convert.ToString(result["ROOT"])).Value;
 
         if (string.IsNullOrEmpty(Convert.ToString(result["ROOT_PREFIX"])))

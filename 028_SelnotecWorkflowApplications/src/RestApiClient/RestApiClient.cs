@@ -741,32 +741,32 @@ namespace Selnotec.Workflow.Applications.RestApiClient
             }
             var buffer = new byte[bufferLength];
             var count = 0;
-            int num;
-            while ((num = stream.Read(buffer, count, buffer.Length - count)) > 0)
+            int read;
+            while ((read = stream.Read(buffer, count, buffer.Length - count)) > 0)
             {
-                count += num;
+                count += read;
                 if (count != buffer.Length)
                 {
                     continue;
                 }
                 // When the buffer is exactly full, one extra byte is probed. At end of stream the
                 // full buffer is returned as is, with no copy and no growth.
-                var num2 = stream.ReadByte();
-                if (num2 == -1)
+                var nextByte = stream.ReadByte();
+                if (nextByte == -1)
                 {
                     return buffer;
                 }
-                var array2 = new byte[buffer.Length * 2];
-                Array.Copy(buffer, array2, buffer.Length);
+                var largerBuffer = new byte[buffer.Length * 2];
+                Array.Copy(buffer, largerBuffer, buffer.Length);
                 // The probed byte is already consumed from the stream, so it must be stored at
                 // position count before reading resumes.
-                array2[count] = (byte)num2;
-                buffer = array2;
+                largerBuffer[count] = (byte)nextByte;
+                buffer = largerBuffer;
                 count++;
             }
-            var array3 = new byte[count];
-            Array.Copy(buffer, array3, count);
-            return array3;
+            var result = new byte[count];
+            Array.Copy(buffer, result, count);
+            return result;
         }
 
         /// <summary>
