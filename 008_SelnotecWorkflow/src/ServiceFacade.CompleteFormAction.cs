@@ -18,36 +18,36 @@ namespace Selnotec.Workflow
         /// </summary>
         private object CompleteFormAction(WorkflowUserIdentity viewer, dynamic payload)
         {
-            GetActionNumbersAndActivityNameFromInput(payload, out int actioNum, out int actInstNum, out string actName);
+            GetActionNumbersAndActivityNameFromInput(payload, out int requestNumber, out int actionNumber, out string activityName);
 
             string mutationId = HasProperty(payload.args, "input.clientMutationId") ? (string)payload.args.input.clientMutationId : null;
 
-            WorkflowUserIdentity _operationUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out bool isDelegated);
+            WorkflowUserIdentity operationUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out bool isDelegated);
 
             // Access is checked against the operating identity before anything is looked up or
             // submitted, so an unauthorized caller changes nothing.
-            if (!viewer.HasViewerRequestAccess(actioNum, _operationUserIdentity))
+            if (!viewer.HasViewerRequestAccess(requestNumber, operationUserIdentity))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the request.");
             }
 
             // -1 stands in when the looked-up action lacks ID_ACTIVITY_INST.
-            var analyzer = new WorkflowsManager(settings, null);
+            var workflowsManager = new WorkflowsManager(settings, null);
 
             // the currently selected action is used (open is the default to complete a WF form)
-            actInstNum = DataAccess.GetInt32FieldValue(
-                string.IsNullOrEmpty(actName) ?
-                    analyzer.GetAction(actioNum, actInstNum) :           // to pick the default
-                    analyzer.GetAction(actioNum, actName, "open"),  // to pick based on name
+            actionNumber = DataAccess.GetInt32FieldValue(
+                string.IsNullOrEmpty(activityName) ?
+                    workflowsManager.GetAction(requestNumber, actionNumber) :           // to pick the default
+                    workflowsManager.GetAction(requestNumber, activityName, "open"),  // to pick based on name
                 "ID_ACTIVITY_INST",
                 -1);
 
             // validate and post the user's input
-            analyzer.CompleteWebFormAction(
-                actioNum,
-                actInstNum,
+            workflowsManager.CompleteWebFormAction(
+                requestNumber,
+                actionNumber,
                 new ContextParameters(CreateContextFromParameters(HasProperty(payload.args, "input.parameters") ? payload.args.input.parameters : null)),
-                _operationUserIdentity);
+                operationUserIdentity);
 
             // onBehalfOf is echoed as sent; the identity used to submit came from
             // GetCurrentOperationUserIdentity.
@@ -58,11 +58,11 @@ namespace Selnotec.Workflow
             return new
             {
                 mutationId,
-                actionGlobalId = RelativeIdToGlobalId(WorkflowSchemaTypes.Action, actioNum, actInstNum),
-                actionNumber = actInstNum,
-                processNumber = actioNum,
+                actionGlobalId = RelativeIdToGlobalId(WorkflowSchemaTypes.Action, requestNumber, actionNumber),
+                actionNumber = actionNumber,
+                processNumber = requestNumber,
                 onBehalfOf,
-                viewerUsername = _operationUserIdentity.IsDelegationMode ? ((UserIdentity)_operationUserIdentity).Username : null,
+                viewerUsername = operationUserIdentity.IsDelegationMode ? ((UserIdentity)operationUserIdentity).Username : null,
             };
         }
     }
