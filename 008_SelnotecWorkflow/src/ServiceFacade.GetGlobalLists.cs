@@ -27,10 +27,10 @@ namespace Selnotec.Workflow
             // administrator status passed through to the row shaper.
             int currentPage;
             int pageSize;
-            int pageNumber;
+            int startIndex;
             int totalRecordCount;
 
-            GetPageInfo(payload, out currentPage, out pageSize, out pageNumber);
+            GetPageInfo(payload, out currentPage, out pageSize, out startIndex);
 
             bool filterOnNameContains = HasProperty(payload.args, "filter.nameContains");
 
@@ -86,7 +86,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            return GetListPage(totalRecordCount, recordsProcessed, pageNumber, data);
+            return GetListPage(totalRecordCount, recordsProcessed, startIndex, data);
 
         }
     }

@@ -16,11 +16,11 @@ namespace Selnotec.Workflow
         /// </summary>
         private object GetParticipantGroupAssociations(WorkflowUserIdentity viewer, dynamic payload)
         {
-            int startIndex;
+            int pageNumber;
             int pageSize;
-            int totalRecords;
+            int startIndex;
 
-            GetPageInfo(payload, out startIndex, out pageSize, out totalRecords);
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             // Requests sort on "NAME", which maps to the GROUPNAME column; this is the only sort
             // key allowed.
@@ -45,9 +45,9 @@ namespace Selnotec.Workflow
 
             // As with users, no query runs when the count is zero or the paging values are zero or
             // negative.
-            if (numberOfRecords > 0 && pageSize > 0 && startIndex > 0)
+            if (numberOfRecords > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView row in manager.GetGroups(GetGroupParticipantTableColumns(), keyedListsort, filters, startIndex, pageSize).Tables[0].DefaultView)
+                foreach (DataRowView row in manager.GetGroups(GetGroupParticipantTableColumns(), keyedListsort, filters, pageNumber, pageSize).Tables[0].DefaultView)
                 {
                     list.Add(GetGroupResponse(row, viewer));
 
@@ -55,7 +55,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            return GetListPage(numberOfRecords, count, totalRecords, list);
+            return GetListPage(numberOfRecords, count, startIndex, list);
         }
     }
 }

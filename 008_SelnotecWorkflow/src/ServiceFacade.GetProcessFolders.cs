@@ -47,8 +47,8 @@ namespace Selnotec.Workflow
                     throw new ArgumentException("The descriptionContains filter cannot be null or empty.");
             }
 
-            int pageSize, ordinalFirstRecord, pageIndex;
-            GetPageInfo(payload, out pageSize, out ordinalFirstRecord, out pageIndex);
+            int pageNumber, pageSize, startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             // Only these columns are accepted for sorting. When no sort is given, the list is
             // ordered by NAME ascending.
@@ -81,11 +81,11 @@ namespace Selnotec.Workflow
             // The page query runs only when something matched and the paging is usable. Otherwise
             // the page comes back empty, with the total still reported and fetchedRecords left at
             // 0.
-            if (totalRecords > 0 && ordinalFirstRecord > 0 && pageSize > 0)
+            if (totalRecords > 0 && pageSize > 0 && pageNumber > 0)
             {
                 DataSet ds = foldersManager.GetProcessFolders(
+                    pageNumber,
                     pageSize,
-                    ordinalFirstRecord,
                     new string[] { "ID_FOLDER", "NAME", "DESCRIPTION", "ID_MANAGER", "NB_PROCESSES" },
                     sortCriteria,
                     filters,
@@ -99,7 +99,7 @@ namespace Selnotec.Workflow
                     fetchedRecords++;
                 }
             }
-            return GetListPage(totalRecords, fetchedRecords, pageIndex, items);
+            return GetListPage(totalRecords, fetchedRecords, startIndex, items);
         }
 
         /// <summary>
