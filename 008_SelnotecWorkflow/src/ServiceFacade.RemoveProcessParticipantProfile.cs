@@ -25,17 +25,17 @@ namespace Selnotec.Workflow {
     /// was sent. Fails with ArgumentException when input.id is absent.
     /// </summary>
     private object RemoveProcessParticipantProfile(WorkflowUserIdentity viewer, dynamic payload) {
-      int profileId;
       int processId;
+      int participantId;
 
       if (HasProperty(payload.args, "input.id")) {
         int id = 19; // ParticipantProfile GID
-        // The global ID is split into relative parts; index 0 is the profile number and index 1
-        // the process number, so both must be present.
+        // The global ID is split into relative parts; index 0 is the process number and index 1
+        // the participant number, so both must be present.
         string[] relativeIDs = FromGlobalIdToRelativeId((WorkflowSchemaTypes)id, (string)payload.args.input.id);
         // Parsing uses the invariant culture so the numbers read the same on every server locale.
-        profileId = int.Parse(relativeIDs[0], CultureInfo.InvariantCulture);
-        processId = int.Parse(relativeIDs[1], CultureInfo.InvariantCulture);
+        processId = int.Parse(relativeIDs[0], CultureInfo.InvariantCulture);
+        participantId = int.Parse(relativeIDs[1], CultureInfo.InvariantCulture);
       }
       else {
         throw new ArgumentException("A process participant profile ID is required.");
@@ -44,7 +44,7 @@ namespace Selnotec.Workflow {
       string clientMutationId = (HasProperty(payload.args, "input.clientMutationId")) ? (string)payload.args.input.clientMutationId : null;
 
       ProcessParticipantsManager manager = new ProcessParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
-      manager.RemoveProcessParticipantProfile(viewer, profileId, processId, settings);
+      manager.RemoveProcessParticipantProfile(viewer, processId, participantId, settings);
 
       return new {
         clientMutationId = clientMutationId,
