@@ -16,10 +16,10 @@ namespace Selnotec.Workflow
             WorkflowUserIdentity operationUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isOnBehalfOf);
             if (!HasProperty(payload.args, "input.requestNumber"))
                 throw new ArgumentException("A request number is required.");
-            var rn = (int)payload.args.input.requestNumber;
+            var requestNumber = (int)payload.args.input.requestNumber;
             // Access is checked against the viewer, not the on-behalf-of identity, and before any
             // other input is read.
-            if (!viewer.HasRequestAccess(rn))
+            if (!viewer.HasRequestAccess(requestNumber))
                 throw new UnauthorizedAccessException("Action cancellation not authorized.");
 
             if (!HasProperty(payload.args, "input.activityName") || string.IsNullOrEmpty((string)payload.args.input.activityName))
@@ -40,10 +40,10 @@ namespace Selnotec.Workflow
             if (!string.IsNullOrEmpty(exceptionMessage))
                 workflowException = new Engine.WorkflowException(default(Engine.WorkflowException.ExceptionCode), exceptionSource, exceptionMessage);
 
-            List<int> actionCancelled = mgr.CancelActions(rn, activityName, operationUserIdentity, type, workflowException);
+            List<int> actionCancelled = mgr.CancelActions(requestNumber, activityName, operationUserIdentity, type, workflowException);
             var idCancelled = new List<string>();
             foreach (var id in actionCancelled)
-                idCancelled.Add(RelativeIdToGlobalId(WorkflowSchemaTypes.Action, rn, id));
+                idCancelled.Add(RelativeIdToGlobalId(WorkflowSchemaTypes.Action, requestNumber, id));
 
             string onBehalfOf = HasProperty(payload.args, "input.onBehalfOf") ? (string)payload.args.input.onBehalfOf : null;
             return new

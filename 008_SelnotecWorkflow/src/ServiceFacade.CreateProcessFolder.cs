@@ -45,9 +45,9 @@ namespace Selnotec.Workflow
             }
 
             // Creation writes, so it uses the main database connection, not the read-only one.
-            ProcessFoldersManager cm = new ProcessFoldersManager(mainDataBaseProviderName, mainDataBaseConnectionString);
+            ProcessFoldersManager processFoldersManager = new ProcessFoldersManager(mainDataBaseProviderName, mainDataBaseConnectionString);
 
-            int processFolderId = cm.CreateProcessFolder(fields, viewer, settings.AdministrationRestrictNamesToAnsi);
+            int processFolderId = processFoldersManager.CreateProcessFolder(fields, viewer, settings.AdministrationRestrictNamesToAnsi);
 
             return new { clientMutationId, folder = ToGlobalId(WorkflowSchemaTypes.ProcessFolder, processFolderId) };
         }

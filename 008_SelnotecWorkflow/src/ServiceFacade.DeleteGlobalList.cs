@@ -21,8 +21,8 @@ namespace Selnotec.Workflow
             // clientMutationId is optional; when absent the result carries null.
             string clientMutationId = HasProperty(payload.args, "input.clientMutationId") ? (string)payload.args.input.clientMutationId : null;
 
-            var listReader = new ListsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
-            listReader.DeleteGlobalList(id, viewer);
+            var listsManager = new ListsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
+            listsManager.DeleteGlobalList(id, viewer);
 
             // Only the caller's mutation tag is echoed back.
             return new { clientMutationId };

@@ -22,8 +22,8 @@ namespace Selnotec.Workflow
                 (string)payload.args.input.clientMutationId :
                 null;
 
-            var m = new ParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
-            m.DeleteGlobalParticipant(intId, viewer);
+            var manager = new ParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
+            manager.DeleteGlobalParticipant(intId, viewer);
 
             var c = new { clientMutationId };
 

@@ -29,11 +29,11 @@ namespace Selnotec.Workflow
 
         private object GetProcessFolder(WorkflowUserIdentity viewer, dynamic payload)
         {
-            ProcessFoldersManager procFolder = new ProcessFoldersManager(readOnlyDataBaseProviderName,
+            ProcessFoldersManager processFoldersManager = new ProcessFoldersManager(readOnlyDataBaseProviderName,
                             readOnlyDataBaseConnectionString);
             // Folder lookups use the read-only connection and fetch only these five columns for
             // the response.
-            DataSet processFolders = procFolder.GetProcessFolder(GetProcessFolderNumber(payload.args), new string[] { "ID_FOLDER",
+            DataSet processFolders = processFoldersManager.GetProcessFolder(GetProcessFolderNumber(payload.args), new string[] { "ID_FOLDER",
                                                                                                                   "NAME",
                                                                                                                   "DESCRIPTION",
                                                                                                                   "ID_MANAGER",

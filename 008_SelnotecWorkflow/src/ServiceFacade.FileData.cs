@@ -16,8 +16,8 @@ namespace Selnotec.Workflow
     {
         private async Task<dynamic> SendFileDataAsync(WorkflowUserIdentity viewer, dynamic payload)
         {
-            var dataSet = payload.args;
-            var id = dataSet.id;
+            var args = payload.args;
+            var id = args.id;
 
             if (id == null)
             {
@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
             }
 
             // The cast throws if the ID is present but not a string.
-            GetFileDataRelativeIds((string)dataSet.id, out int datasetId, out int numValue);
+            GetFileDataRelativeIds((string)args.id, out int datasetId, out int numValue);
 
             var dao = new DataAccess(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
             var manager = new WorkflowDataManager(settings, dao);

@@ -26,7 +26,7 @@ namespace Selnotec.Workflow
             // key allowed.
             Hashtable columns = new Hashtable() { { "NAME", "GROUPNAME" } };
 
-            KeyedList keyedListsort = GetSortColumns(payload, "NAME", "ASC", columns);
+            KeyedList sortColumns = GetSortColumns(payload, "NAME", "ASC", columns);
 
             string participantID = (string)payload.args.participantId;
             int id = FromParticipantGlobalIdToNumericId(participantID);
@@ -47,7 +47,7 @@ namespace Selnotec.Workflow
             // negative.
             if (numberOfRecords > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView row in manager.GetGroups(GetGroupParticipantTableColumns(), keyedListsort, filters, pageNumber, pageSize).Tables[0].DefaultView)
+                foreach (DataRowView row in manager.GetGroups(GetGroupParticipantTableColumns(), sortColumns, filters, pageNumber, pageSize).Tables[0].DefaultView)
                 {
                     list.Add(GetGroupResponse(row, viewer));
 

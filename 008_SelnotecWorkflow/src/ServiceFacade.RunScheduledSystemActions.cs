@@ -10,7 +10,7 @@ namespace Selnotec.Workflow
         private object RunScheduledSystemActions(WorkflowUserIdentity viewer, dynamic payload)
         {
             // Holds the echoed id string itself, or null when the client sent none.
-            var isClientMutationIdProvided = HasProperty(payload.args, "input.clientMutationId") 
+            var clientMutationId = HasProperty(payload.args, "input.clientMutationId") 
                 ? (string) payload.args.input.clientMutationId
                 : null;
 
@@ -27,7 +27,7 @@ namespace Selnotec.Workflow
 
             return new
             {
-                clientMutationId = isClientMutationIdProvided,
+                clientMutationId = clientMutationId,
                 onBehalfOf = onBehalfOf,
                 viewer = finalViewer.IsDelegationMode ? ((UserIdentity)finalViewer).Username : null
             };

@@ -59,12 +59,12 @@ namespace Selnotec.Workflow
                 }
             }
 
-            ListsManager sc = new ListsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
-            FilterCriteriaCollection whe = new FilterCriteriaCollection();
-            whe.Add(new FilterCriteria("ID_LIST", entityId, ComparisonOperators.Equals));
+            ListsManager listsManager = new ListsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
+            FilterCriteriaCollection filters = new FilterCriteriaCollection();
+            filters.Add(new FilterCriteria("ID_LIST", entityId, ComparisonOperators.Equals));
             // The query only confirms the list exists and reads its name, so it asks for the
             // single NAME column filtered by ID.
-            DataSet list = sc.GetGlobalLists(0, 0, new String[] { "WFLIST.NAME" }, (KeyedList)null, whe, viewer);
+            DataSet list = listsManager.GetGlobalLists(0, 0, new String[] { "WFLIST.NAME" }, (KeyedList)null, filters, viewer);
             string listName;
             if (list.Tables["WFLIST"].Rows.Count > 0)
             {
@@ -75,9 +75,9 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("The global list does not exist.");
             }
 
-            WfgList detailedList = sc.FetchListWithItemsOnly(entityId, System.Globalization.CultureInfo.InvariantCulture);
+            WfgList detailedList = listsManager.FetchListWithItemsOnly(entityId, System.Globalization.CultureInfo.InvariantCulture);
             string version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            string xml = sc.ExportListToXml(detailedList, version.Substring(0, version.LastIndexOf('.')));
+            string xml = listsManager.ExportListToXml(detailedList, version.Substring(0, version.LastIndexOf('.')));
 
             byte[] byteArray = Encoding.UTF8.GetBytes(xml);
 

@@ -17,8 +17,8 @@ namespace Selnotec.Workflow
                 id = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalList, (string)payload.args.input.id);
             else
                 throw new ArgumentException("A global list ID is required.");
-            List<string> s = new List<string> { "name", "connectionName", "connectionString", "providerName", "selectCommand" };
-            Hashtable fieldsToMerge = GetFieldsFromInput(s, payload.args.input);
+            List<string> fields = new List<string> { "name", "connectionName", "connectionString", "providerName", "selectCommand" };
+            Hashtable fieldsToMerge = GetFieldsFromInput(fields, payload.args.input);
             // A present but null managerId is kept as an explicit null entry, which differs from
             // omitting the key; only a non-null value is converted from a global User id.
             if (HasProperty(payload.args, "input.managerId"))

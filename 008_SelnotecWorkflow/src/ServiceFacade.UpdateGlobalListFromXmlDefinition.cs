@@ -17,14 +17,14 @@ namespace Selnotec.Workflow
         /// </summary>
         private object UpdateGlobalListFromXmlDefinition(WorkflowUserIdentity viewer, dynamic payload)
         {
-            int globalId;
+            int listId;
             string clientMutationId;
             // HasProperty returns a dynamic result, so the cast to bool is needed before testing
             // it.
             if ((bool)HasProperty(payload.args, "input.id"))
             {
                 var schemaType = WorkflowSchemaTypes.GlobalList;
-                globalId = FromGlobalIdToNumericId(schemaType, ((string)payload.args.input.id));
+                listId = FromGlobalIdToNumericId(schemaType, ((string)payload.args.input.id));
             }
             else
                 throw new ArgumentException("A global list ID is required.");
@@ -42,7 +42,7 @@ namespace Selnotec.Workflow
                 clientMutationId = null;
 
             // The returned numeric id is converted back to the public global form.
-            int returnValue = new ListsManager(mainDataBaseProviderName, mainDataBaseConnectionString, settings.ConnectionStrings).UpdateGlobalListFromXmlDefinition(fieldsToUpdate, viewer, globalId);
+            int returnValue = new ListsManager(mainDataBaseProviderName, mainDataBaseConnectionString, settings.ConnectionStrings).UpdateGlobalListFromXmlDefinition(fieldsToUpdate, viewer, listId);
             return new
             {
                 clientMutationId,

@@ -42,10 +42,10 @@ namespace Selnotec.Workflow
 				"query"
 			};
 			// clientMutationId is optional and echoed back unchanged, or null when absent.
-			string by = HasProperty(payload.args, "input.clientMutationId") ? ((string)payload.args.input.clientMutationId) : null;
+			string clientMutationId = HasProperty(payload.args, "input.clientMutationId") ? ((string)payload.args.input.clientMutationId) : null;
 			ProcessParticipantsManager processParticipantsManager = new ProcessParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
 			processParticipantsManager.AddOrUpdateProcessParticipantProfile(GetFieldsFromInput(fields, payload.args.input), viewer, processId, participantId, settings, true);
-			return new { clientMutationId = by, participantProfile = RelativeIdToGlobalId(WorkflowSchemaTypes.ProcessParticipantProfile, processId, participantId) };
+			return new { clientMutationId = clientMutationId, participantProfile = RelativeIdToGlobalId(WorkflowSchemaTypes.ProcessParticipantProfile, processId, participantId) };
 		}
 	}
 }
