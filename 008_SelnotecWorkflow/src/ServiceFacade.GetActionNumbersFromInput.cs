@@ -34,9 +34,7 @@ namespace Selnotec.Workflow
             {
                 try
                 {
-                    int schema = 0;
-
-                    var result = FromGlobalIdToRelativeId((WorkflowSchemaTypes)schema, (string)payload.args.input.id);
+                    var result = FromGlobalIdToRelativeId(WorkflowSchemaTypes.Action, (string)payload.args.input.id);
                     requestNumber = int.Parse(result[0], CultureInfo.InvariantCulture);
                     actionNumber = int.Parse(result[1], CultureInfo.InvariantCulture);
                 }

@@ -29,10 +29,9 @@ namespace Selnotec.Workflow {
       int participantId;
 
       if (HasProperty(payload.args, "input.id")) {
-        int id = 19; // ParticipantProfile GID
         // The global ID is split into relative parts; index 0 is the process number and index 1
         // the participant number, so both must be present.
-        string[] relativeIDs = FromGlobalIdToRelativeId((WorkflowSchemaTypes)id, (string)payload.args.input.id);
+        string[] relativeIDs = FromGlobalIdToRelativeId(WorkflowSchemaTypes.ProcessParticipantProfile, (string)payload.args.input.id);
         // Parsing uses the invariant culture so the numbers read the same on every server locale.
         processId = int.Parse(relativeIDs[0], CultureInfo.InvariantCulture);
         participantId = int.Parse(relativeIDs[1], CultureInfo.InvariantCulture);
