@@ -41,7 +41,7 @@ namespace Selnotec.Workflow
             ApplicationsManager manager = new ApplicationsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
             int parameterId = (int)manager.AddParameter(applicationId, GetFieldsFromInput(requiredFields, ((dynamic)payload).args.input), settings.AdministrationRestrictNamesToAnsi);
             // The parameter's global ID is relative to its application, so both IDs go into it.
-            return new { clientMutationId = clientMutationId, parameter = RelativeIdToGlobalId(WorkflowSchemaTypes.ApplicationParameter, (object)applicationId, (object)parameterId) };
+            return new { clientMutationId = clientMutationId, parameter = RelativeIdToGlobalId(WorkflowSchemaTypes.ApplicationParameter, applicationId, parameterId) };
         }
         #endregion
     }

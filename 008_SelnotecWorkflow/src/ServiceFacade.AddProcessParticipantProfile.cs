@@ -21,11 +21,11 @@ namespace Selnotec.Workflow
     // The process and participant are required and are checked in this order, so a missing process
     // ID is reported first.
     int processId = HasProperty(payload.args, "input.processId")
-    ? (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.Process, (string)payload.args.input.processId)
+    ? FromGlobalIdToNumericId(WorkflowSchemaTypes.Process, (string)payload.args.input.processId)
     : throw new ArgumentException("A process ID is required.");
                 
     int participantId = HasProperty(payload.args, "input.participantId")
-    ? (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.input.participantId)
+    ? FromGlobalIdToNumericId(WorkflowSchemaTypes.LocalProcessParticipant, (string)payload.args.input.participantId)
     : throw new ArgumentException("A participant ID is required.");
                 
     // Only these input keys reach the manager, and any other field in the input is dropped.

@@ -14,7 +14,7 @@ namespace Selnotec.Workflow
             // The list is addressed only by its global identifier; without input.id the request is
             // rejected before any fields are read.
             if (HasProperty(payload.args, "input.id"))
-                id = (int)FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalList, (string)payload.args.input.id);
+                id = FromGlobalIdToNumericId(WorkflowSchemaTypes.GlobalList, (string)payload.args.input.id);
             else
                 throw new ArgumentException("A global list ID is required.");
             List<string> fields = new List<string> { "name", "connectionName", "connectionString", "providerName", "selectCommand" };

@@ -51,7 +51,7 @@ namespace Selnotec.Workflow
       // The manager's return value replaces the request's ID, so the response carries whatever ID
       // the update reports rather than the one that was sent.
       localProcessParticipantId = manager.UpdateLocalProcessParticipant(GetFieldsFromInput(fields, payload.args.input), viewer, localProcessParticipantId, hasUsers, userIds, hasGroups, groupIds, hasDirectories, directoryIds, hasCoordinators, coordinatorIds, settings);
-      return new { clientMutationId = clientMutationId, localProcessParticipant = ToGlobalId(WorkflowSchemaTypes.LocalProcessParticipant, (object)localProcessParticipantId) };
+      return new { clientMutationId = clientMutationId, localProcessParticipant = ToGlobalId(WorkflowSchemaTypes.LocalProcessParticipant, localProcessParticipantId) };
     }
   }
 }
