@@ -25,9 +25,7 @@ namespace Selnotec.Workflow
             var manager = new ParticipantsManager(mainDataBaseProviderName, mainDataBaseConnectionString);
             manager.DeleteGlobalParticipant(intId, viewer);
 
-            var c = new { clientMutationId };
-
-            return c;
+            return new { clientMutationId };
         }
     }
 }
