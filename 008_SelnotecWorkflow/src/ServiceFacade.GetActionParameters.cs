@@ -32,26 +32,26 @@ namespace Selnotec.Workflow
 			{
 				throw new ArgumentException("An action ID is required.");
 			}
-			string[] array = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.Action, (string)payload.args.actionId);
-			int num = int.Parse(array[0], CultureInfo.InvariantCulture);
-			int num2 = int.Parse(array[1], CultureInfo.InvariantCulture);
+			string[] idParts = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.Action, (string)payload.args.actionId);
+			int requestNumber = int.Parse(idParts[0], CultureInfo.InvariantCulture);
+			int actionNumber = int.Parse(idParts[1], CultureInfo.InvariantCulture);
 			bool isDelegated;
 			WorkflowUserIdentity workflowUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
 			// The request number is the first part of the global action ID.
-			if (!viewer.HasViewerRequestAccess(num, workflowUserIdentity))
+			if (!viewer.HasViewerRequestAccess(requestNumber, workflowUserIdentity))
 			{
 				throw new UnauthorizedAccessException("Unauthorized access to the request.");
 			}
 			WorkflowsManager workflowsManager = new WorkflowsManager(this.settings, null);
-			DataRow action = workflowsManager.GetAction(num, num2);
-			int num3 = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_PROCESS", -1);
-			int num4 = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_ACTIVITY", -1);
-			bool flag = HasProperty(payload.args, "filter.isQuickApproval");
-			bool isQuickApproval = flag && (bool)payload.args.filter.isQuickApproval;
+			DataRow action = workflowsManager.GetAction(requestNumber, actionNumber);
+			int processId = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_PROCESS", -1);
+			int activityId = Selnotec.My.Data.DataAccess.GetInt32FieldValue(action, "ID_ACTIVITY", -1);
+			bool hasQuickApprovalFilter = HasProperty(payload.args, "filter.isQuickApproval");
+			bool isQuickApproval = hasQuickApprovalFilter && (bool)payload.args.filter.isQuickApproval;
 			DataSet dataSet = null;
-			EnumerableRowCollection<DataRow> enumerableRowCollection = null;
-			int num5;
-			if (flag && isQuickApproval)
+			EnumerableRowCollection<DataRow> parameterRows = null;
+			int parameterCount;
+			if (hasQuickApprovalFilter && isQuickApproval)
 			{
 				// A closed action has no quick-approval parameters, so null is returned.
 				if (Selnotec.My.Data.DataAccess.GetStringFieldValue(action, "ID_STATE", string.Empty) == "closed")
@@ -59,12 +59,12 @@ namespace Selnotec.Workflow
 					return null;
 				}
 				ProcessesManager processesManager = new ProcessesManager(this.settings, null);
-				dataSet = processesManager.GetActivityQuickApprovalParameters(num3, num4, workflowUserIdentity);
+				dataSet = processesManager.GetActivityQuickApprovalParameters(processId, activityId, workflowUserIdentity);
 				if (dataSet == null)
 				{
 					return null;
 				}
-				num5 = dataSet.Tables["WFACTIVITY_PARAM"].Rows.Count;
+				parameterCount = dataSet.Tables["WFACTIVITY_PARAM"].Rows.Count;
 			}
 			else
 			{
@@ -75,21 +75,21 @@ namespace Selnotec.Workflow
 					// The interactive action is started before its context is read.
 					workflowsManager.StartInteractiveAction(action, workflowUserIdentity);
 					dataSet = workflowsManager.GetActionContext(action, workflowUserIdentity);
-					enumerableRowCollection = dataSet.Tables[0].AsEnumerable();
-					if (flag)
+					parameterRows = dataSet.Tables[0].AsEnumerable();
+					if (hasQuickApprovalFilter)
 					{
 						// When a filter was supplied but quick approval was not requested,
 						// parameters used for quick-approval keywords, results, return field names
 						// and comments are left out of the interactive list.
 						Regex regex = new Regex("^Q\\d_KEYWORDS_\\d$|^Q\\d_RESULT_\\d$|^Q\\d_RETURN_FIELDNAME$|^COMMENT_FIELDNAME$");
-						enumerableRowCollection = from p in enumerableRowCollection
+						parameterRows = from p in parameterRows
 							where !regex.IsMatch(p.Field<string>("NAME"))
 							select p;
 					}
-					num5 = enumerableRowCollection.Count<DataRow>();
+					parameterCount = parameterRows.Count<DataRow>();
 					// From here dataSet holds the file data tables, while the parameter rows come
 					// from the context read above.
-					dataSet = workflowsManager.GetActionFileDataParameters(num, num2, num3, num4);
+					dataSet = workflowsManager.GetActionFileDataParameters(requestNumber, actionNumber, processId, activityId);
 				}
 				catch
 				{
@@ -97,42 +97,42 @@ namespace Selnotec.Workflow
 				}
 			}
 			// No parameters yields an empty list page instead of null.
-			if (num5 == 0)
+			if (parameterCount == 0)
 			{
 				return GetEmptyListPage();
 			}
 			List<object> list = new List<object>();
-			int num6 = 0;
-			int num7 = 0;
-			if (flag && isQuickApproval)
+			int count = 0;
+			int startIndex = 0;
+			if (hasQuickApprovalFilter && isQuickApproval)
 			{
 				foreach (DataRow dataRow in dataSet.Tables[0].Rows)
 				{
-					dynamic actionParametersQuickApprovalResponse = GetActionParametersQuickApprovalResponse(dataRow, num, num2);
+					dynamic actionParametersQuickApprovalResponse = GetActionParametersQuickApprovalResponse(dataRow, requestNumber, actionNumber);
 					list.Add(actionParametersQuickApprovalResponse);
-					num6++;
+					count++;
 				}
 			}
 			else
 			{
-				DataRow[] array2 = null;
-				foreach (DataRow row in enumerableRowCollection)
+				DataRow[] fileDataRows = null;
+				foreach (DataRow row in parameterRows)
 				{
 					if (row["fileName"] != DBNull.Value)
 					{
 						// Quotes in the parameter name are doubled so the name stays a valid
 						// string literal in the DataTable.Select filter.
-						array2 = dataSet.Tables["WFACTIVITY_INST_RELDATA"].Select("PARAM='" + row["NAME"]?.ToString().Replace("'", "''") + "'");
+						fileDataRows = dataSet.Tables["WFACTIVITY_INST_RELDATA"].Select("PARAM='" + row["NAME"]?.ToString().Replace("'", "''") + "'");
 					}
-					dynamic actionParametersResponse = this.GetActionParametersResponse(row, num, num2, workflowUserIdentity, (array2 == null || array2.Length == 0) ? null : array2[0], payload);
+					dynamic actionParametersResponse = this.GetActionParametersResponse(row, requestNumber, actionNumber, workflowUserIdentity, (fileDataRows == null || fileDataRows.Length == 0) ? null : fileDataRows[0], payload);
 					list.Add(actionParametersResponse);
 					// Reset so a row without a file name never reuses the file data matched for
 					// the previous row.
-					array2 = null;
-					num6++;
+					fileDataRows = null;
+					count++;
 				}
 			}
-			return GetListPage(num5, num6, num7, list);
+			return GetListPage(parameterCount, count, startIndex, list);
 		}
 	}
 }
