@@ -31,35 +31,35 @@ namespace Selnotec.Workflow
 
         private static object GetGroupResponse(DataRowView row, WorkflowUserIdentity viewer)
         {
-            string primaryKeyStringFieldValue = ToGlobalId(WorkflowSchemaTypes.Group, row["ID_GROUP"]);
-            string stringFieldValue = DataAccess.GetStringFieldValue(row["GROUPNAME"]);
-            string stringFieldValue2 = DataAccess.GetStringFieldValue(row["DESCRIPTION"]);
+            string id = ToGlobalId(WorkflowSchemaTypes.Group, row["ID_GROUP"]);
+            string name = DataAccess.GetStringFieldValue(row["GROUPNAME"]);
+            string description = DataAccess.GetStringFieldValue(row["DESCRIPTION"]);
             // Email, data-source query and the directory-sync fields below go only to
             // administrators; other viewers get null for each, so the property stays in the
             // response with no value.
-            string stringFieldValue3 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["EMAIL"]) : null);
-            string stringFieldValue4 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["DATASOURCE_QUERY"]) : null);
-            string stringFieldValue5 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["GROUPNUMBER"]) : null);
-            string stringFieldValue6 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_PATH"]) : null);
-            string stringFieldValue7 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_CN"]) : null);
-            string stringFieldValue8 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_DN"]) : null);
-            string stringFieldValue9 = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["OBJECTSID"]) : null);
+            string email = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["EMAIL"]) : null);
+            string dataSourceQuery = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["DATASOURCE_QUERY"]) : null);
+            string groupNumber = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["GROUPNUMBER"]) : null);
+            string adsPath = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_PATH"]) : null);
+            string adsCn = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_CN"]) : null);
+            string adsDn = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["ADS_DN"]) : null);
+            string objectSid = (viewer.IsAdministrator ? DataAccess.GetStringFieldValue(row["OBJECTSID"]) : null);
             bool? hasAdSynchronization = (viewer.IsAdministrator ? new bool?(ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["SYNCHRO"]))) : null);
             // Folder managers are not administrators but still need the parent directory, so this
             // check is wider than the admin-only fields above.
             string parentId = ((viewer.IsAdministrator || viewer.IsProcessFolderManager) ? ToGlobalId(WorkflowSchemaTypes.Directory, row["ID_DIRECTORY"]) : null);
             return new
             {
-                id = primaryKeyStringFieldValue,
-                name = stringFieldValue,
-                description = stringFieldValue2,
-                email = stringFieldValue3,
-                dataSourceQuery = stringFieldValue4,
-                groupNumber = stringFieldValue5,
-                adsPath = stringFieldValue6,
-                adsCn = stringFieldValue7,
-                adsDn = stringFieldValue8,
-                objectSid = stringFieldValue9,
+                id = id,
+                name = name,
+                description = description,
+                email = email,
+                dataSourceQuery = dataSourceQuery,
+                groupNumber = groupNumber,
+                adsPath = adsPath,
+                adsCn = adsCn,
+                adsDn = adsDn,
+                objectSid = objectSid,
                 hasAdSynchronization = hasAdSynchronization,
                 directoryId = parentId
             };
