@@ -33,11 +33,11 @@ namespace Selnotec.Workflow
             bool hasIsTest = HasProperty(input, "isTest");
             // Absent isTest reads as false.
             bool isTest = hasIsTest && (bool)input.isTest;
-            bool flag = processId > -1;
-            bool flag2 = !string.IsNullOrEmpty(processName) && processVersion > -1;
+            bool hasProcessId = processId > -1;
+            bool hasNameAndVersion = !string.IsNullOrEmpty(processName) && processVersion > -1;
             // The test flag only helps choose a version by name, so it is refused when the process
             // is already fixed by identifier or by name plus version.
-            if (hasIsTest && (flag || flag2))
+            if (hasIsTest && (hasProcessId || hasNameAndVersion))
                 throw new ArgumentException("The 'isTest' argument cannot be specified when referring to a process by ID, or name and version.");
 
             // The request may be created for a delegator, so the creating user can differ from the
@@ -48,12 +48,12 @@ namespace Selnotec.Workflow
             DataSet parameters = CreateContextFromParameters(HasProperty(input, "parameters") ? input.parameters : null);
             // Dispatch on processId alone: an identifier, when given, wins and any name, version
             // or test flag is ignored; -1 means none was given.
-            int num = (int)((processId != -1) ? wfsManager.CreateRequest((int)processId, currentUser, viewer, parameters) : wfsManager.CreateRequest(processName, processVersion, isTest, currentUser, viewer, parameters));
+            int requestNumber = (int)((processId != -1) ? wfsManager.CreateRequest((int)processId, currentUser, viewer, parameters) : wfsManager.CreateRequest(processName, processVersion, isTest, currentUser, viewer, parameters));
             dynamic val = new
             {
                 clientMutationId = clientMutationId,
-                id = ToGlobalId(WorkflowSchemaTypes.Request, num),
-                number = num,
+                id = ToGlobalId(WorkflowSchemaTypes.Request, requestNumber),
+                number = requestNumber,
                 onBehalfOf = HasProperty(input, "onBehalfOf") ? (string)input.onBehalfOf : null,
                 Isswitching = currentUser.IsDelegationMode ? ((UserIdentity)currentUser).Username : null
             };

@@ -84,10 +84,10 @@ namespace Selnotec.Workflow
 			if (ServiceFacade.HasProperty(payload.args, "id"))
 			{
 				// The global id splits into request, action and action-data numbers in that order.
-				string[] array = ServiceFacade.FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.ActionData, (string)payload.args.id);
-				requestNumber = int.Parse(array[0], CultureInfo.InvariantCulture);
-				actionNumber = int.Parse(array[1], CultureInfo.InvariantCulture);
-				relDataNumber = int.Parse(array[2], CultureInfo.InvariantCulture);
+				string[] idParts = ServiceFacade.FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.ActionData, (string)payload.args.id);
+				requestNumber = int.Parse(idParts[0], CultureInfo.InvariantCulture);
+				actionNumber = int.Parse(idParts[1], CultureInfo.InvariantCulture);
+				relDataNumber = int.Parse(idParts[2], CultureInfo.InvariantCulture);
 				return;
 			}
 			throw new ArgumentException("An action data ID is required.");
