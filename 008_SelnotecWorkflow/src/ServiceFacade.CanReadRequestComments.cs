@@ -30,9 +30,9 @@ namespace Selnotec.Workflow
         throw new ArgumentException("A request ID or number is required.");
 
       // The canRead output is not used; only the returned identity makes the decision.
-      WorkflowUserIdentity wui = GetCurrentOperationUserIdentity(viewer, payload, out canRead);
+      WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out canRead);
 
-      return wui.CanReadRequestComments(requestNumber);
+      return operationUser.CanReadRequestComments(requestNumber);
     }
 
     #endregion

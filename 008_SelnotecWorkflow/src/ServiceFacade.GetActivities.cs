@@ -27,7 +27,7 @@ namespace Selnotec.Workflow
         private dynamic GetActivities(WorkflowUserIdentity viewer, dynamic payload)
         {
             bool isDelegated;
-            WorkflowUserIdentity p = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
 
             int page;
             int itemsPerPage;
@@ -67,7 +67,7 @@ namespace Selnotec.Workflow
             {
                 // Access is granted if either the operating identity or the viewer has it, so a
                 // delegated call still succeeds when only the viewer holds access.
-                if (!p.HasProcessAccess(processId) && !viewer.HasProcessAccess(processId))
+                if (!operationUser.HasProcessAccess(processId) && !viewer.HasProcessAccess(processId))
                 {
                     return null;
                 }

@@ -24,7 +24,7 @@ namespace Selnotec.Workflow
             Hashtable columns = new Hashtable() { { "USERNAME", "USERNAME" }, { "LASTNAME", "LASTNAME" } };
             // Only USERNAME and LASTNAME are allowed as sort keys; without a valid sort request
             // the page is ordered by USERNAME ascending.
-            KeyedList keyedListsort = GetSortColumns(payload, "USERNAME", "ASC", columns);
+            KeyedList sortColumns = GetSortColumns(payload, "USERNAME", "ASC", columns);
 
             string participantID = (string)payload.args.participantId;
             int id = FromParticipantGlobalIdToNumericId(participantID);
@@ -48,7 +48,7 @@ namespace Selnotec.Workflow
             // empty list but keeps the real total.
             if (numberOfRecords > 0 && pageSize > 0 && startIndex > 0)
             {
-                foreach (DataRowView row in manager.GetUsers(GetUserParticipantTableColumns(), keyedListsort, filters, startIndex, pageSize).Tables[0].DefaultView)
+                foreach (DataRowView row in manager.GetUsers(GetUserParticipantTableColumns(), sortColumns, filters, startIndex, pageSize).Tables[0].DefaultView)
                 {
                     list.Add(GetUserResponse(row, viewer));
 

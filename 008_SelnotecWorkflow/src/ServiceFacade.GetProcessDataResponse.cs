@@ -106,7 +106,7 @@ namespace Selnotec.Workflow
             {
                 return GetEmptyProcessDataValue();
             }
-            var Me = new WorkflowDataManager(settings);
+            var workflowDataManager = new WorkflowDataManager(settings);
 
             string[] fields = new[]
             {
@@ -125,12 +125,12 @@ namespace Selnotec.Workflow
 
             // Checking existence first keeps GetWorkflowDataValue from being asked for a row that
             // is not there; a missing row reads as an empty value rather than an error.
-            if (!Me.WorkflowDataValueExists(processDataSetInternalId))
+            if (!workflowDataManager.WorkflowDataValueExists(processDataSetInternalId))
             {
                 return GetEmptyProcessDataValue();
             }
 
-            DataRow data = Me.GetWorkflowDataValue(processDataSetInternalId, fields);
+            DataRow data = workflowDataManager.GetWorkflowDataValue(processDataSetInternalId, fields);
 
             string text = DataAccess.GetStringFieldValue(data, "VALUE_TEXT");
             double? number = DataAccess.GetNullableDoubleFieldValue(data, "VALUE_NUMERIC");

@@ -15,7 +15,7 @@ namespace Selnotec.Workflow
         /// </summary>
         private object UpdateRequestDataset(WorkflowUserIdentity viewer, dynamic payload)
         {
-            int p = GetRequestNumberFromField(payload.args.input);
+            int requestNumber = GetRequestNumberFromField(payload.args.input);
             bool hasMutation = HasProperty(payload.args, "input.clientMutationId");
             // Null when the caller sent no mutation id.
             string clientMutationId = !hasMutation ? null : (string)payload.args.input.clientMutationId;
@@ -27,8 +27,8 @@ namespace Selnotec.Workflow
             }
 
             WorkflowsManager manager = new WorkflowsManager(this.settings, (DataAccess)null);
-            manager.UpdateRequestDataset(p, CreateContextFromParameters(payload.args.input.parameters), viewer);
-            return new { clientMutationId, request = ToGlobalId(WorkflowSchemaTypes.Request, p), parameters = payload.args.input.parameters };
+            manager.UpdateRequestDataset(requestNumber, CreateContextFromParameters(payload.args.input.parameters), viewer);
+            return new { clientMutationId, request = ToGlobalId(WorkflowSchemaTypes.Request, requestNumber), parameters = payload.args.input.parameters };
         }
     }
 }
