@@ -148,10 +148,10 @@ namespace Selnotec.Workflow
         throw new UnauthorizedAccessException("Unauthorized access to the application parameter.");
 
       // Both numbers come from payload.args, and the parameter is looked up under its application.
-      GetParameterNumbers(payload.args, out int parameterId, out int applicationId);
+      GetParameterNumbers(payload.args, out int applicationId, out int parameterId);
       ApplicationsManager am = new ApplicationsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
       // Uses only the first row of the first table. If no row matches, the [0] index throws.
-      return GetApplicationParametersResponse(am.GetParameter(parameterId, applicationId).Tables[0].DefaultView[0]);
+      return GetApplicationParametersResponse(am.GetParameter(applicationId, parameterId).Tables[0].DefaultView[0]);
     }
   }
 }

@@ -22,16 +22,16 @@ namespace Selnotec.Workflow
             if (!settings.PortalEnableComments)
                 throw new System.InvalidOperationException(message: "Comments service is disabled.");
 
-            GetCommentNumbers(payload.args.input, out int commentID, out int processInstanceID);
+            GetCommentNumbers(payload.args.input, out int processInstanceId, out int commentNumber);
 
             string clientMutationID = HasProperty(payload.args, "input.clientMutationId") ? (string)payload.args.input.clientMutationId : null;
             // Permission is checked for this comment and process instance before anything is
             // deleted.
-            if (viewer.CanRemoveRequestComment(commentID, processInstanceID) == false)
+            if (viewer.CanRemoveRequestComment(processInstanceId, commentNumber) == false)
                 throw new UnauthorizedAccessException(message: "Comment deletion not authorized.");
 
             new CommentsManager(mainDataBaseProviderName, mainDataBaseConnectionString)
-                .DeleteComment(commentID, processInstanceID);
+                .DeleteComment(processInstanceId, commentNumber);
             return new { clientMutationId = clientMutationID };
         }
     }
