@@ -53,9 +53,9 @@ namespace Selnotec.Workflow
             DataSet ds = applicationmanager.GetParameters(applicationNumber, null, sortCriteria, null);
 
             int pageSize;
-            int pageStart;
-            int versionNumber;
-            GetPageInfo(payload, out pageStart, out pageSize, out versionNumber);
+            int pageNumber;
+            int startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             int numberOfResults = ds.Tables[0].Rows.Count;
 
@@ -74,7 +74,7 @@ namespace Selnotec.Workflow
             {
                 // GetPageInfo returns the page number, the page size and the index of the
                 // page's first row, in that order; rows before that index are skipped.
-                if (rowIndex++ < versionNumber)
+                if (rowIndex++ < startIndex)
                 {
                     continue;
                 }
@@ -89,7 +89,7 @@ namespace Selnotec.Workflow
             }
 
             // Only the rows of the requested page are added, at most pageSize of them.
-            return GetListPage(numberOfResults, resultsAdded, versionNumber, resultset);
+            return GetListPage(numberOfResults, resultsAdded, startIndex, resultset);
         }
 
         private static object GetApplicationParametersResponse(DataRowView row)

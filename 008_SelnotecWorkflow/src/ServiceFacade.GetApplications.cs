@@ -72,8 +72,8 @@ namespace Selnotec.Workflow
 
             int pageNo;
             int pageSize;
-            int sortParam;
-            this.GetPageInfo(payload, out pageNo, out pageSize, out sortParam);
+            int startIndex;
+            this.GetPageInfo(payload, out pageNo, out pageSize, out startIndex);
 
             //
             // Sort needs to operate on the user-facing equivalent of the column names.
@@ -166,7 +166,7 @@ namespace Selnotec.Workflow
             // UI's are often caught unprepared for this scenario.
             //
 
-            object payloadApps = GetListPage(cntApps, cntAppsAdded, sortParam, objApps);
+            object payloadApps = GetListPage(cntApps, cntAppsAdded, startIndex, objApps);
 
             return payloadApps;
         }

@@ -48,7 +48,7 @@ namespace Selnotec.Workflow
             }
 
             // Paging
-            GetPageInfo(payload, out int startRecordIndex, out int requestedRecordsCount, out int replyTo);
+            GetPageInfo(payload, out int startRecordIndex, out int requestedRecordsCount, out int startIndex);
 
             List<dynamic> commentsPage = new List<dynamic>();
             // Maps client sort names to database columns; AUTHOR_NAME sorts by last name, then
@@ -94,7 +94,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            return GetListPage(totalRows, recordsReturned, replyTo, commentsPage);
+            return GetListPage(totalRows, recordsReturned, startIndex, commentsPage);
         }
     }
 }

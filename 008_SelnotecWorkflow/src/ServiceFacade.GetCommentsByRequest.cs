@@ -44,8 +44,8 @@ namespace Selnotec.Workflow
                 return GetEmptyListPage(); 
 
             //Get pageInfo
-            int start, limit, id;
-            GetPageInfo(payload, out start, out limit, out id);
+            int start, limit, startIndex;
+            GetPageInfo(payload, out start, out limit, out startIndex);
         
             //default SortBy for Comments
             Hashtable defaultColumnMapping = new Hashtable
@@ -95,7 +95,7 @@ namespace Selnotec.Workflow
 
             // The page carries both the total count and the number returned, so clients can page
             // through the rest.
-            var responseData = GetListPage(commentsCount, commentsReturned, id, items);
+            var responseData = GetListPage(commentsCount, commentsReturned, startIndex, items);
             return responseData;
         }
     }

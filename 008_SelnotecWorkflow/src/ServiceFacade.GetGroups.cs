@@ -33,7 +33,7 @@ namespace Selnotec.Workflow
             // member filtering needs an administrator.
             if (!userAsMember && !viewer.IsAdministrator && !viewer.IsProcessFolderManager) return null;
 
-            GetPageInfo((dynamic)payload, out int pageSize, out int pageIndex, out int packetSize);
+            GetPageInfo((dynamic)payload, out int pageNumber, out int pageSize, out int startIndex);
 
             var filterCriteria = new FilterCriteriaCollection();
 
@@ -107,9 +107,9 @@ namespace Selnotec.Workflow
 
             // The page is only fetched when there are rows and the page index and size are
             // positive; otherwise an empty page still carries the total count.
-            if (totalRowCount > 0 && pageIndex > 0 && pageSize > 0)
+            if (totalRowCount > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView row in directoryManager.GetGroups(pageSize, pageIndex,
+                foreach (DataRowView row in directoryManager.GetGroups(pageNumber, pageSize,
                     GetGroupTableColumns(), sortColumns, filterCriteria).Tables[0].DefaultView)
                 {
                     entries.Add(GetGroupResponse(row, viewer));
@@ -118,7 +118,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            return GetListPage(totalRowCount, rowCount, packetSize, entries);
+            return GetListPage(totalRowCount, rowCount, startIndex, entries);
         }
     }
 }

@@ -16,11 +16,11 @@ namespace Selnotec.Workflow
         /// </summary>
         private object GetParticipantUserAssociations(WorkflowUserIdentity viewer, dynamic payload, bool isCoordinator)
         {
-            int startIndex;
+            int pageNumber;
             int pageSize;
-            int totalRecords;
+            int startIndex;
 
-            GetPageInfo(payload, out startIndex, out pageSize, out totalRecords);
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
             Hashtable columns = new Hashtable() { { "USERNAME", "USERNAME" }, { "LASTNAME", "LASTNAME" } };
             // Only USERNAME and LASTNAME are allowed as sort keys; without a valid sort request
             // the page is ordered by USERNAME ascending.
@@ -44,11 +44,11 @@ namespace Selnotec.Workflow
             int count = 0;
 
             // The rows are only fetched when there is something to return and the paging values
-            // are usable; a startIndex of zero or less, or a pageSize of zero or less, gives an
+            // are usable; a page number of zero or less, or a pageSize of zero or less, gives an
             // empty list but keeps the real total.
-            if (numberOfRecords > 0 && pageSize > 0 && startIndex > 0)
+            if (numberOfRecords > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView row in manager.GetUsers(GetUserParticipantTableColumns(), sortColumns, filters, startIndex, pageSize).Tables[0].DefaultView)
+                foreach (DataRowView row in manager.GetUsers(GetUserParticipantTableColumns(), sortColumns, filters, pageNumber, pageSize).Tables[0].DefaultView)
                 {
                     list.Add(GetUserResponse(row, viewer));
 
@@ -58,7 +58,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            return GetListPage(numberOfRecords, count, totalRecords, list);
+            return GetListPage(numberOfRecords, count, startIndex, list);
         }
 
         private object GetParticipantCoordinatorAssociations(WorkflowUserIdentity viewer, dynamic payload)

@@ -34,8 +34,8 @@ namespace Selnotec.Workflow
       WorkflowUserIdentity policies = this.GetCurrentOperationUserIdentity(viewer, payload, out isGlobalParticipantsOnly);
 
       // retrieve the filter data and create the filter criteria objects
-      int start, limit, page;
-      this.GetPageInfo(payload, out start, out limit, out page, isBatch);
+      int start, limit, startIndex;
+      this.GetPageInfo(payload, out start, out limit, out startIndex, isBatch);
 
       Hashtable sortMapping = new Hashtable { 
           { "NAME", "NAME" }, 
@@ -89,7 +89,7 @@ namespace Selnotec.Workflow
       }
 
       List<dynamic> data = new List<dynamic>();
-      int size = 0;
+      int count = 0;
 
       // A zero limit or a start below 1 leaves the page empty while still reporting the total.
       if (total > 0 && limit > 0 && start > 0)
@@ -99,12 +99,12 @@ namespace Selnotec.Workflow
         {
           data.Add(GetParticipantResponse(item, viewer));
 
-          size++;
+          count++;
         }
 
       }
 
-      return GetListPage(total, size, page, data);
+      return GetListPage(total, count, startIndex, data);
     }
   }
 }

@@ -41,7 +41,7 @@ namespace Selnotec.Workflow
 			}
 
 			// Sorting fields are optional but not pagination fields.
-			GetPageInfo(payload, out int requestedPage, out int pageSize, out int sortIndex);
+			GetPageInfo(payload, out int requestedPage, out int pageSize, out int startIndex);
 
 			Hashtable processDataTableColumns = new()
 			{
@@ -108,16 +108,16 @@ namespace Selnotec.Workflow
 			var rowCount = 0;
 			// A zero or negative page size or page number returns the total count with no rows.
 			if (pageSize <= 0 || requestedPage <= 0)
-				return GetListPage(totalCount, rowCount, sortIndex, rowsPage);
-			// sortIndex is used as the number of rows skipped, so paging relies on the order the
+				return GetListPage(totalCount, rowCount, startIndex, rowsPage);
+			// startIndex is used as the number of rows skipped, so paging relies on the order the
 			// query already applied.
-			foreach (DataRow drow in resultDS.Tables[0].AsEnumerable().Skip(sortIndex).Take(pageSize))
+			foreach (DataRow drow in resultDS.Tables[0].AsEnumerable().Skip(startIndex).Take(pageSize))
 			{
 				rowsPage.Add(GetProcessDataResponse(drow, wfuser, payload));
 				rowCount++;
 			}
 
-			return GetListPage(totalCount, rowCount, sortIndex, rowsPage);
+			return GetListPage(totalCount, rowCount, startIndex, rowsPage);
 		}
 
 		private static string[] GetProcessDatasetTableColumns()

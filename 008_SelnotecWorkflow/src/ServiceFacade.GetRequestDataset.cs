@@ -65,10 +65,10 @@ namespace Selnotec.Workflow
 			manager.UpdateRequestDataFilters(viewer, requestCurrentUser, filters);
 
 			// loading options from payload
-			int fetch;
+			int pageNumber;
 			int size;
 			int skip;
-			GetPageInfo(payload, out fetch, out size, out skip);
+			GetPageInfo(payload, out pageNumber, out size, out skip);
 
 			// preparing options
 			Hashtable reference = new Hashtable
@@ -85,9 +85,9 @@ namespace Selnotec.Workflow
 
 			// process only the current requested page
 			int total = data.Tables[0].Rows.Count;
-			// An empty result or a zero page size or fetch count still reports the full total,
+			// An empty result or a zero page size or page number still reports the full total,
 			// with no items.
-			if ((total <= 0) || (size <= 0) || (fetch <= 0))
+			if ((total <= 0) || (size <= 0) || (pageNumber <= 0))
 			{
 				return GetListPage(total, 0, skip, new List<dynamic>());
 			}
@@ -97,7 +97,7 @@ namespace Selnotec.Workflow
 				// page.
 				IEnumerable<DataRow> rows = data.Tables[0].AsEnumerable().Skip(skip).Take(size);
 				List<dynamic> items = new List<dynamic>();
-				int end = 0;
+				int itemCount = 0;
 
 				foreach (DataRow row in rows)
 				{
@@ -105,10 +105,10 @@ namespace Selnotec.Workflow
 					items.Add(GetRequestDataResponse(row, requestCurrentUser, payload));
 					// The page can be shorter than size on the last page, so the real item count
 					// is passed on.
-					end++;
+					itemCount++;
 				}
 
-				return GetListPage(total, end, skip, items);
+				return GetListPage(total, itemCount, skip, items);
 			}
 		}
 	}
