@@ -14,7 +14,7 @@ namespace Selnotec.Workflow
     /// </summary>
     private object CanReadRequestComments(WorkflowUserIdentity viewer, dynamic payload)
     {
-      bool canRead;
+      bool isSameAsViewer;
       int requestNumber;
 
       // RequestId > RequestNumber
@@ -29,8 +29,8 @@ namespace Selnotec.Workflow
       else
         throw new ArgumentException("A request ID or number is required.");
 
-      // The canRead output is not used; only the returned identity makes the decision.
-      WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out canRead);
+      // The isSameAsViewer output is not used; only the returned identity makes the decision.
+      WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
       return operationUser.CanReadRequestComments(requestNumber);
     }

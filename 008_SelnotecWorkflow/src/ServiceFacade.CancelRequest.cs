@@ -25,7 +25,7 @@ namespace Selnotec.Workflow
 
             WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer,
                                                         payload,
-                                                        out bool assimilateData);
+                                                        out bool isSameAsViewer);
 
             if (!viewer.HasViewerRequestAccess(requestId, userId))
             {

@@ -42,7 +42,7 @@ namespace Selnotec.Workflow
 
             // The request may be created for a delegator, so the creating user can differ from the
             // viewer; both are passed on.
-            WorkflowUserIdentity currentUser = GetCurrentOperationUserIdentity(viewer, payload, out bool switching);
+            WorkflowUserIdentity currentUser = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
 
             WorkflowsManager wfsManager = new WorkflowsManager(this.settings);
             DataSet parameters = CreateContextFromParameters(HasProperty(input, "parameters") ? input.parameters : null);

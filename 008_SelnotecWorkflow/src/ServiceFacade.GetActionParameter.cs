@@ -24,8 +24,8 @@ namespace Selnotec.Workflow
 			int actionNumber;
 			string parameterName;
 			GetActionParameterNumbersFromPayload(payload, out requestNumber, out actionNumber, out parameterName);
-			bool isDelegated;
-			WorkflowUserIdentity currentOperationUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+			bool isSameAsViewer;
+			WorkflowUserIdentity currentOperationUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 			// Access is checked against the operation identity, which may be a delegator, before
 			// any action is touched.
 			if (!viewer.HasViewerRequestAccess(requestNumber, currentOperationUserIdentity))

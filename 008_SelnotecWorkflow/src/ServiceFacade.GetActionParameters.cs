@@ -35,8 +35,8 @@ namespace Selnotec.Workflow
 			string[] idParts = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.Action, (string)payload.args.actionId);
 			int requestNumber = int.Parse(idParts[0], CultureInfo.InvariantCulture);
 			int actionNumber = int.Parse(idParts[1], CultureInfo.InvariantCulture);
-			bool isDelegated;
-			WorkflowUserIdentity workflowUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+			bool isSameAsViewer;
+			WorkflowUserIdentity workflowUserIdentity = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 			// The request number is the first part of the global action ID.
 			if (!viewer.HasViewerRequestAccess(requestNumber, workflowUserIdentity))
 			{

@@ -26,8 +26,8 @@ namespace Selnotec.Workflow
         /// </summary>
         private dynamic GetActivities(WorkflowUserIdentity viewer, dynamic payload)
         {
-            bool isDelegated;
-            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+            bool isSameAsViewer;
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             int page;
             int itemsPerPage;

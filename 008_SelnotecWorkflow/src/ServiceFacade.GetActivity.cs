@@ -68,18 +68,18 @@ namespace Selnotec.Workflow
         {
             int processNumber;
             int activityNumber;
-            bool isDelegation;
+            bool isSameAsViewer;
 
             GetActivityNumberFromPayload(payload, out processNumber, out activityNumber);
 
-            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isDelegation);
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // The effective operation user must always have access to the process.
             if (!operationUser.HasProcessAccess(processNumber))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }
-            else if (!isDelegation && !viewer.HasProcessAccess(processNumber))
+            else if (!isSameAsViewer && !viewer.HasProcessAccess(processNumber))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }

@@ -78,16 +78,16 @@ namespace Selnotec.Workflow
             int activityId;
             GetActivityNumberFromPayload(payload, out processId, out activityId);
 
-            bool isDelegate;
-            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isDelegate);
+            bool isSameAsViewer;
+            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             if (!operationUser.HasProcessAccess(processId))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }
 
-            // When acting as a delegate, only the represented user's access is checked; otherwise
+            // When the operation runs as the viewer, the check above covers the caller; otherwise
             // the caller must hold access too, so both identities are verified.
-            if (!isDelegate && !viewer.HasProcessAccess(processId))
+            if (!isSameAsViewer && !viewer.HasProcessAccess(processId))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }
@@ -108,14 +108,14 @@ namespace Selnotec.Workflow
             int activityId;
             GetActivityNumberFromPayload(payload, out processId, out activityId);
 
-            bool isDelegate;
-            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isDelegate);
+            bool isSameAsViewer;
+            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             if (!operationUser.HasProcessAccess(processId))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }
 
-            if (!isDelegate && !viewer.HasProcessAccess(processId))
+            if (!isSameAsViewer && !viewer.HasProcessAccess(processId))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }

@@ -33,7 +33,7 @@ namespace Selnotec.Workflow
                 throw new InvalidOperationException("Comments service is disabled.");
             }
 
-            WorkflowUserIdentity requester = GetCurrentOperationUserIdentity(viewer, payload, out bool isDelegated);
+            WorkflowUserIdentity requester = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             bool hasRequestId = HasProperty(payload.args, "requestId");
             // A missing requestId maps to -1, but the empty-page return below means -1 never
             // reaches the permission check or the database.

@@ -20,10 +20,10 @@ namespace Selnotec.Workflow
         {
             dynamic args = ((dynamic)payload).args;
 
-            WorkflowUserIdentity userIdentity = GetCurrentOperationUserIdentity(viewer, (dynamic)payload, out bool isCustomServiceLine);
+            WorkflowUserIdentity userIdentity = GetCurrentOperationUserIdentity(viewer, (dynamic)payload, out bool isSameAsViewer);
 
-            // Without a custom service line, only administrators may call this at all.
-            if (!isCustomServiceLine && !viewer.IsAdministrator) return null;
+            // When the operation runs for another user, only administrators may call this at all.
+            if (!isSameAsViewer && !viewer.IsAdministrator) return null;
             
             bool userAsMember = HasProperty(args, "userAsMember") && (bool)args.userAsMember;
 
@@ -37,9 +37,9 @@ namespace Selnotec.Workflow
 
             var filterCriteria = new FilterCriteriaCollection();
 
-            // The member filter also applies to every non-custom call, so those calls only return
+            // The member filter also applies to every call for another user, so those calls only return
             // groups of the current operation user.
-            if (userAsMember || !isCustomServiceLine)
+            if (userAsMember || !isSameAsViewer)
             {
                 filterCriteria.Add(new FilterCriteria("ID_USER",
                     userIdentity.UserId, My.Data.ComparisonOperators.EqualsTo));

@@ -34,10 +34,10 @@ namespace Selnotec.Workflow
             filter.Add(new FilterCriteria("PROCESS_NAME", processName, "WFPROCESS.NAME", ComparisonOperators.Equal));
             filter.Add(new FilterCriteria("PROCESS_VERSION", processVersion, "WFPROCESS.VERSION", ComparisonOperators.Equal));
 
-            bool isDelegated;
+            bool isSameAsViewer;
             // The identity used for the checks below comes from this call rather than from viewer
             // directly, because the operation may run on behalf of another user.
-            WorkflowUserIdentity authenticatedUser = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+            WorkflowUserIdentity authenticatedUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // Get the local process participant
             DataSet processParticipantDataSet = new ProcessParticipantsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString)

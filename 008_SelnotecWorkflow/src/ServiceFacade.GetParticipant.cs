@@ -29,7 +29,7 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A participant ID is required.");
 
             int pid = FromParticipantGlobalIdToNumericId((string)payload.args.id);
-            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool response);
+            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
 
             DataSet dtUser;
@@ -83,7 +83,7 @@ namespace Selnotec.Workflow
             criteria.Add(new FilterCriteria("GLOBAL_SCOPE", "Y", ComparisonOperators.Equal));
             criteria.Add(!idProvided ? new FilterCriteria("NAME", name, ComparisonOperators.Equal) : new FilterCriteria("ID_PARTICIPANT", pid, ComparisonOperators.Equal));
 
-            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool response);
+            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
             // A name may match several rows. Only the first row of the default view is used.
             DataSet dtUser = mgr.GetParticipants(0, 0, GetParticipantTableColumns(), (KeyedList)null, criteria);

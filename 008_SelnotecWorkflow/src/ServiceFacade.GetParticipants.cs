@@ -23,7 +23,7 @@ namespace Selnotec.Workflow
     {
       bool isBatch = HasProperty(payload.args, "isBatch") && (bool)payload.args.isBatch;
 
-      bool isGlobalParticipantsOnly;
+      bool isSameAsViewer;
 
       bool userAsMember = HasProperty(payload.args, "userAsMember") && (bool)payload.args.userAsMember;
 
@@ -31,7 +31,7 @@ namespace Selnotec.Workflow
       // to the list of numeric IDs which reference the target records in the db
       int[] ids = (HasProperty(payload.args, "ids") ? ((object[])payload.args.ids).Select(p => FromParticipantGlobalIdToNumericId((p ?? string.Empty).ToString())).ToArray() : null);
 
-      WorkflowUserIdentity policies = this.GetCurrentOperationUserIdentity(viewer, payload, out isGlobalParticipantsOnly);
+      WorkflowUserIdentity policies = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
       // retrieve the filter data and create the filter criteria objects
       int start, limit, startIndex;
@@ -46,9 +46,9 @@ namespace Selnotec.Workflow
 
       DataAccess dataAccess = new DataAccess(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
 
-      // Non-administrators get a result only when the operation is limited to global participants;
+      // Non-administrators get a result only when the operation runs as the viewer;
       // administrators always pass this check.
-      if (isGlobalParticipantsOnly == false && ((UserIdentity)viewer).IsAdministrator == false)
+      if (isSameAsViewer == false && ((UserIdentity)viewer).IsAdministrator == false)
         return null;
 
       // step 1: check if the user has the right to assign tasks to participants

@@ -23,7 +23,7 @@ namespace Selnotec.Workflow
 		/// <exception cref="DataException">Might be thrown if an database error occures.</exception>
 		private object GetProcessDataset(WorkflowUserIdentity viewer, dynamic payload)
 		{
-			WorkflowUserIdentity wfuser = GetCurrentOperationUserIdentity(viewer, payload, out bool sudo);
+			WorkflowUserIdentity wfuser = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
 			if (!HasProperty(payload.args, "processId"))
 				throw new ArgumentException("A process ID is required.");
 			int processId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Process, payload.args.processId);
@@ -33,9 +33,9 @@ namespace Selnotec.Workflow
 				return null;
 			}
 
-			// Unless sudo is set, the viewer must also belong to the process, so acting for
+			// Unless the operation runs as the viewer, the viewer must also belong to the process, so acting for
 			// another user does not widen access.
-			if (!sudo && !((viewer.IsProcessSuperUser(processId))) && !((viewer.IsMemberOfProcess(processId))))
+			if (!isSameAsViewer && !((viewer.IsProcessSuperUser(processId))) && !((viewer.IsMemberOfProcess(processId))))
 			{
 				return null;
 			}
@@ -53,8 +53,8 @@ namespace Selnotec.Workflow
 			var parameters = new FilterCriteriaCollection();
 			parameters.Add(new FilterCriteria("ID_PROCESS", processId, ComparisonOperators.EqualTo));
 			// The VISIBLE filter is skipped only when the acting user is process super user and
-			// the viewer is too, or sudo is set; otherwise hidden fields are excluded.
-			if (!(isProcessSuperAdmin && ((sudo || viewer.IsProcessSuperUser(processId)))))
+			// the viewer is too, or the operation runs as the viewer; otherwise hidden fields are excluded.
+			if (!(isProcessSuperAdmin && ((isSameAsViewer || viewer.IsProcessSuperUser(processId)))))
 				parameters.Add(new FilterCriteria("VISIBLE", "Y", ComparisonOperators.EqualTo));
 
 			var dataManager = new Selnotec.Workflow.Processes.Design.ProcessDataManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
@@ -82,7 +82,7 @@ namespace Selnotec.Workflow
 			}
 
 			// Eliminate data that should not be accessed by the viewer.
-			if (!(sudo || viewer.IsProcessSuperUser(processId)))
+			if (!(isSameAsViewer || viewer.IsProcessSuperUser(processId)))
 			{
 				// Second pass: a row kept for the acting user is still dropped here unless the
 				// viewer may access it too, so the result is the intersection of both users'
