@@ -23,11 +23,11 @@ namespace Selnotec.Workflow
             bool isSuperUserMode = HasProperty(input, "isSuperUserMode")
                                     && (bool)input.isSuperUserMode;
 
-            WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer,
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer,
                                                         payload,
                                                         out bool isSameAsViewer);
 
-            if (!viewer.HasViewerRequestAccess(requestId, userId))
+            if (!viewer.HasViewerRequestAccess(requestId, operationUser))
             {
                 throw new UnauthorizedAccessException(
                     "Unauthorized access to the request."
@@ -37,7 +37,7 @@ namespace Selnotec.Workflow
             var wfMgr = new WorkflowsManager(settings);
             wfMgr.CancelRequest(
                 requestId,
-                userId,
+                operationUser,
                 isSuperUserMode,
                 notifyParticipant,
                 false,
@@ -53,8 +53,8 @@ namespace Selnotec.Workflow
                 onBehalfOf = HasProperty(input, "onBehalfOf")
                                 ? (string)input.onBehalfOf
                                 : null,
-                delegator = userId.IsDelegationMode
-                                ? userId.Username
+                delegator = operationUser.IsDelegationMode
+                                ? operationUser.Username
                                 : null,
             };
         }

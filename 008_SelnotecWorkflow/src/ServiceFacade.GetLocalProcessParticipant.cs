@@ -37,7 +37,7 @@ namespace Selnotec.Workflow
             bool isSameAsViewer;
             // The identity used for the checks below comes from this call rather than from viewer
             // directly, because the operation may run on behalf of another user.
-            WorkflowUserIdentity authenticatedUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // Get the local process participant
             DataSet processParticipantDataSet = new ProcessParticipantsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString)
@@ -47,16 +47,16 @@ namespace Selnotec.Workflow
             if (processParticipantDataSet.Tables[0].Rows.Count <= 0) throw new InvalidOperationException("The local process participant does not exist.");
 
             // Return the local process participant information
-            if (((UserIdentity)authenticatedUser).IsAdministrator) return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], authenticatedUser);
+            if (((UserIdentity)operationUser).IsAdministrator) return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], operationUser);
 
             // Only the first row is used. -1 is the fallback when ID_PARTICIPANT is empty.
             int idParticipant = DataAccess.GetInt32FieldValue(processParticipantDataSet.Tables[0].DefaultView[0], "ID_PARTICIPANT", -1);
-            int[] authorizedParticipants = authenticatedUser.GetAuthorizedParticipants(new int[] { idParticipant }, false);
+            int[] authorizedParticipants = operationUser.GetAuthorizedParticipants(new int[] { idParticipant }, false);
             // A null or empty result from the authorization check both count as denial.
             if (null == authorizedParticipants || 0 == authorizedParticipants.Length)
                 throw new UnauthorizedAccessException("Unauthorized access to the local process participant.");
 
-            return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], authenticatedUser);
+            return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], operationUser);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A participant ID is required.");
 
             int pid = FromParticipantGlobalIdToNumericId((string)payload.args.id);
-            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
+            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
 
             DataSet dtUser;
@@ -42,16 +42,16 @@ namespace Selnotec.Workflow
 
             // Unlike the global lookup, only administrators skip the authorization check here, not
             // process folder managers.
-            if (security.IsAdministrator)
-                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+            if (operationUser.IsAdministrator)
+                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
 
             // The caller is authorized only if the one requested id comes back. A null or empty
             // result means access is denied.
-            authorizedParticipants = security.GetAuthorizedParticipants(new int[] { pid }, false);
+            authorizedParticipants = operationUser.GetAuthorizedParticipants(new int[] { pid }, false);
             if (authorizedParticipants == null || authorizedParticipants.Length == 0)
                 throw new UnauthorizedAccessException("Unauthorized access to the participant.");
 
-            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
         }
 
         /// <summary>
@@ -83,24 +83,24 @@ namespace Selnotec.Workflow
             criteria.Add(new FilterCriteria("GLOBAL_SCOPE", "Y", ComparisonOperators.Equal));
             criteria.Add(!idProvided ? new FilterCriteria("NAME", name, ComparisonOperators.Equal) : new FilterCriteria("ID_PARTICIPANT", pid, ComparisonOperators.Equal));
 
-            WorkflowUserIdentity security = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
+            WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
             // A name may match several rows. Only the first row of the default view is used.
             DataSet dtUser = mgr.GetParticipants(0, 0, GetParticipantTableColumns(), (KeyedList)null, criteria);
             if (dtUser.Tables[0].Rows.Count <= 0)
                 throw new InvalidOperationException("The global participant does not exist.");
 
-            if (security.IsAdministrator || security.IsProcessFolderManager)
-                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+            if (operationUser.IsAdministrator || operationUser.IsProcessFolderManager)
+                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
 
             // When the lookup was by name, pid is still -1 at this point. It is read from the
             // found row so the authorization check uses the real id.
             pid = dtUser.Tables[0].DefaultView[0].GetInt32FieldValue("ID_PARTICIPANT", -1);
-            int[] authorizedParticipants = security.GetAuthorizedParticipants(new int[] { pid }, false);
+            int[] authorizedParticipants = operationUser.GetAuthorizedParticipants(new int[] { pid }, false);
             if (authorizedParticipants == null || authorizedParticipants.Length == 0)
                 throw new UnauthorizedAccessException("Unauthorized access to the global participant.");
 
-            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], security);
+            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
         }
 
         #endregion

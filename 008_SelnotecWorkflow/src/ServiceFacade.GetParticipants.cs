@@ -31,7 +31,7 @@ namespace Selnotec.Workflow
       // to the list of numeric IDs which reference the target records in the db
       int[] ids = (HasProperty(payload.args, "ids") ? ((object[])payload.args.ids).Select(p => FromParticipantGlobalIdToNumericId((p ?? string.Empty).ToString())).ToArray() : null);
 
-      WorkflowUserIdentity policies = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
+      WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
       // retrieve the filter data and create the filter criteria objects
       int start, limit, startIndex;
@@ -52,7 +52,7 @@ namespace Selnotec.Workflow
         return null;
 
       // step 1: check if the user has the right to assign tasks to participants
-      ids = policies.GetAuthorizedParticipants(ids, userAsMember);
+      ids = operationUser.GetAuthorizedParticipants(ids, userAsMember);
       // An empty authorized list means no filter on ID_PARTICIPANT, which for an administrator
       // returns every participant, so only administrators may reach the query with no ids.
       if (
