@@ -32,18 +32,18 @@ namespace Selnotec.Workflow
             WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
 
-            DataSet dtUser;
+            DataSet participantData;
             int[] authorizedParticipants;
 
             // non global scope so we just need to make that the user has permissions to access this participant and the participant exists
-            dtUser = mgr.GetParticipant(pid);
-            if (dtUser.Tables[0].Rows.Count <= 0)
+            participantData = mgr.GetParticipant(pid);
+            if (participantData.Tables[0].Rows.Count <= 0)
                 throw new InvalidOperationException("The participant does not exist.");
 
             // Unlike the global lookup, only administrators skip the authorization check here, not
             // process folder managers.
             if (operationUser.IsAdministrator)
-                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
+                return GetParticipantResponse(participantData.Tables[0].DefaultView[0], operationUser);
 
             // The caller is authorized only if the one requested id comes back. A null or empty
             // result means access is denied.
@@ -51,7 +51,7 @@ namespace Selnotec.Workflow
             if (authorizedParticipants == null || authorizedParticipants.Length == 0)
                 throw new UnauthorizedAccessException("Unauthorized access to the participant.");
 
-            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
+            return GetParticipantResponse(participantData.Tables[0].DefaultView[0], operationUser);
         }
 
         /// <summary>
@@ -86,21 +86,21 @@ namespace Selnotec.Workflow
             WorkflowUserIdentity operationUser = this.GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             ParticipantsManager mgr = new ParticipantsManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString);
             // A name may match several rows. Only the first row of the default view is used.
-            DataSet dtUser = mgr.GetParticipants(0, 0, GetParticipantTableColumns(), (KeyedList)null, criteria);
-            if (dtUser.Tables[0].Rows.Count <= 0)
+            DataSet participantData = mgr.GetParticipants(0, 0, GetParticipantTableColumns(), (KeyedList)null, criteria);
+            if (participantData.Tables[0].Rows.Count <= 0)
                 throw new InvalidOperationException("The global participant does not exist.");
 
             if (operationUser.IsAdministrator || operationUser.IsProcessFolderManager)
-                return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
+                return GetParticipantResponse(participantData.Tables[0].DefaultView[0], operationUser);
 
             // When the lookup was by name, pid is still -1 at this point. It is read from the
             // found row so the authorization check uses the real id.
-            pid = dtUser.Tables[0].DefaultView[0].GetInt32FieldValue("ID_PARTICIPANT", -1);
+            pid = participantData.Tables[0].DefaultView[0].GetInt32FieldValue("ID_PARTICIPANT", -1);
             int[] authorizedParticipants = operationUser.GetAuthorizedParticipants(new int[] { pid }, false);
             if (authorizedParticipants == null || authorizedParticipants.Length == 0)
                 throw new UnauthorizedAccessException("Unauthorized access to the global participant.");
 
-            return GetParticipantResponse(dtUser.Tables[0].DefaultView[0], operationUser);
+            return GetParticipantResponse(participantData.Tables[0].DefaultView[0], operationUser);
         }
 
         #endregion
