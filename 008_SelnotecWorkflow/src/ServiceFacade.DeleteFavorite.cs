@@ -72,16 +72,16 @@ namespace Selnotec.Workflow
 
             // userAsMember counts only when present and true; a missing flag means the basic
             // request.
-            bool viewerIsSubscribed = hasUserAsMember && (bool)payload.args.userAsMember;
+            bool userAsMember = hasUserAsMember && (bool)payload.args.userAsMember;
             // Requests with userAsMember set are limited to administrators, while basic requests
             // also admit process folder managers.
-            if (viewerIsSubscribed && ! viewer.IsAdministrator)
+            if (userAsMember && ! viewer.IsAdministrator)
             { 
                 // Prevent unauthorized access of full information.
                 throw new UnauthorizedAccessException("Unauthorized access to the directory.");
             }
 
-            if (!viewerIsSubscribed && !viewer.IsAdministrator && !viewer.IsProcessFolderManager)
+            if (!userAsMember && !viewer.IsAdministrator && !viewer.IsProcessFolderManager)
             {
                 // Prevent access of basic information.
                 throw new UnauthorizedAccessException("Unauthorized access to the directory.");

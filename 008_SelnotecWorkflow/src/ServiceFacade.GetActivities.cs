@@ -51,12 +51,12 @@ namespace Selnotec.Workflow
             }
 
             // Validacion si solo son actividades visibles
-            bool hasProperty = HasProperty(payload.args, "filter.isVisibleInHistory");
+            bool hasVisibilityFilter = HasProperty(payload.args, "filter.isVisibleInHistory");
 
             // The visibility filter is added only when the property is present; an absent property
             // means both visible and hidden activities are returned.
-            bool visibleActivity = hasProperty ? (bool)payload.args.filter.isVisibleInHistory : false;
-            if (hasProperty)
+            bool visibleActivity = hasVisibilityFilter ? (bool)payload.args.filter.isVisibleInHistory : false;
+            if (hasVisibilityFilter)
             {
                 filters.Add(new FilterCriteria("VISIBLE", visibleActivity ? "Y" : "N", Selnotec.My.Data.ComparisonOperators.Equal));
             }

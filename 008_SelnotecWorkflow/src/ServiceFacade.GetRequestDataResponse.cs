@@ -42,12 +42,12 @@ namespace Selnotec.Workflow
                 string lastmodified = (row["VALUE_FILE_DATELASTMODIFIED"] != (object)DBNull.Value) ? ToIsoDate(row["VALUE_FILE_DATELASTMODIFIED"]) : null;
                 int datasetid = DataAccess.GetInt32FieldValue(row["ID_DATASET"], -1);
                 int valueNumber = DataAccess.GetInt32FieldValue(row["NUM_VALUE"], -1);
-                string strAttachmentId = null;
-                // The attachment id passed to the blob URL is the caller's onBehalfOf argument,
-                // when given; otherwise it stays null.
+                string blobOnBehalfOf = null;
+                // The blob URL is given the caller's onBehalfOf argument, when present; otherwise
+                // it stays null.
                 if (HasProperty(payload.args, "onBehalfOf"))
                 {
-                    strAttachmentId = (string)payload.args.onBehalfOf;
+                    blobOnBehalfOf = (string)payload.args.onBehalfOf;
                 }
                 fileValue = new
                 {
@@ -57,7 +57,7 @@ namespace Selnotec.Workflow
                     size = (double)fileSize,
                     dataurl = dataurl,
                     lastmodified = lastmodified,
-                    blobUrl = GetFileDataBlobUrl(datasetid, valueNumber, strAttachmentId)
+                    blobUrl = GetFileDataBlobUrl(datasetid, valueNumber, blobOnBehalfOf)
                 };
             }
             // hasvalue is true when any of the four value columns is not DBNull, even if that
