@@ -48,7 +48,7 @@ namespace Selnotec.Workflow
             DataSet parameters = CreateContextFromParameters(HasProperty(input, "parameters") ? input.parameters : null);
             // Dispatch on processId alone: an identifier, when given, wins and any name, version
             // or test flag is ignored; -1 means none was given.
-            int requestNumber = (int)((processId != -1) ? wfsManager.CreateRequest((int)processId, currentUser, viewer, parameters) : wfsManager.CreateRequest(processName, processVersion, isTest, currentUser, viewer, parameters));
+            int requestNumber = (processId != -1) ? wfsManager.CreateRequest(processId, currentUser, viewer, parameters) : wfsManager.CreateRequest(processName, processVersion, isTest, currentUser, viewer, parameters);
             dynamic val = new
             {
                 clientMutationId = clientMutationId,

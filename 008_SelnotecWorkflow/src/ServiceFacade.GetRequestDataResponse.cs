@@ -54,7 +54,7 @@ namespace Selnotec.Workflow
                     name = fileName,
                     ext = ext,
                     contenttype = contenttype,
-                    size = (double)fileSize,
+                    size = fileSize,
                     dataurl = dataurl,
                     lastmodified = lastmodified,
                     blobUrl = GetFileDataBlobUrl(datasetid, valueNumber, blobOnBehalfOf)
