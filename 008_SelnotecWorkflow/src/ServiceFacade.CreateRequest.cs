@@ -55,7 +55,7 @@ namespace Selnotec.Workflow
                 id = ToGlobalId(WorkflowSchemaTypes.Request, requestNumber),
                 number = requestNumber,
                 onBehalfOf = HasProperty(input, "onBehalfOf") ? (string)input.onBehalfOf : null,
-                Isswitching = currentUser.IsDelegationMode ? ((UserIdentity)currentUser).Username : null
+                Isswitching = currentUser.IsDelegationMode ? currentUser.Username : null
             };
             return val;
         }

@@ -42,7 +42,7 @@ namespace Selnotec.Workflow
             // other caller gets null even when one is stored.
             var applicationId = (!user.IsAdministrator && !user.IsProcessFolderManager)
                 ? null
-                : (row["ID_APPLICATION"] == (object)DBNull.Value) ? null : ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]);
+                : (row["ID_APPLICATION"] == DBNull.Value) ? null : ToGlobalId(WorkflowSchemaTypes.Application, row["ID_APPLICATION"]);
             var details = new { HelpText = DataAccess.GetStringFieldValue(row["HELP"]), HelpMailLink = DataAccess.GetStringFieldValue(row["HELP_MAIL"]), HelpLink = DataAccess.GetStringFieldValue(row["HELP_LINK"]) };
             var visible = ConvertLiteralToBoolean(DataAccess.GetStringFieldValue(row["VISIBLE"]));
             // The caller's userId and onBehalfOf are echoed back only when present in the args;

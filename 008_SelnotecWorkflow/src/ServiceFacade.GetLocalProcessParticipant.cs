@@ -47,7 +47,7 @@ namespace Selnotec.Workflow
             if (processParticipantDataSet.Tables[0].Rows.Count <= 0) throw new InvalidOperationException("The local process participant does not exist.");
 
             // Return the local process participant information
-            if (((UserIdentity)operationUser).IsAdministrator) return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], operationUser);
+            if (operationUser.IsAdministrator) return GetParticipantResponse(processParticipantDataSet.Tables[0].DefaultView[0], operationUser);
 
             // Only the first row is used. -1 is the fallback when ID_PARTICIPANT is empty.
             int idParticipant = DataAccess.GetInt32FieldValue(processParticipantDataSet.Tables[0].DefaultView[0], "ID_PARTICIPANT", -1);

@@ -48,7 +48,7 @@ namespace Selnotec.Workflow
 
       // Non-administrators get a result only when the operation runs as the viewer;
       // administrators always pass this check.
-      if (isSameAsViewer == false && ((UserIdentity)viewer).IsAdministrator == false)
+      if (isSameAsViewer == false && viewer.IsAdministrator == false)
         return null;
 
       // step 1: check if the user has the right to assign tasks to participants
@@ -57,7 +57,7 @@ namespace Selnotec.Workflow
       // returns every participant, so only administrators may reach the query with no ids.
       if (
         (ids == null || ids.Length == 0) &&
-        ((UserIdentity)viewer).IsAdministrator == false)
+        viewer.IsAdministrator == false)
         return null;
 
       FilterCriteriaCollection filters = new FilterCriteriaCollection();

@@ -37,9 +37,9 @@ namespace Selnotec.Workflow
                 double fileSize = DataAccess.GetDoubleFieldValue(row["VALUE_FILE_SIZE"], 0.0);
                 // The download link rebuilds the dataset key from the row; a missing key column
                 // becomes -1 in the query. In delegation mode the delegator's user id is appended.
-                string dataurl = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + DataAccess.GetInt32FieldValue(row["ID_PROCESS"], -1).ToString() + "&ID_RELDATA=" + DataAccess.GetInt32FieldValue(row["ID_RELDATA"], -1).ToString() + "&ID_DATASET=" + DataAccess.GetInt32FieldValue(row["ID_DATASET"], -1).ToString() + "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(row["NUM_VALUE"], -1).ToString() + "&NO_CHARSET=Y&NO_REDIRECTION=Y" + (user.IsDelegationMode ? ("&ID_USER_DELEGATOR=" + ((UserIdentity)user).UserId) : "");
+                string dataurl = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + DataAccess.GetInt32FieldValue(row["ID_PROCESS"], -1).ToString() + "&ID_RELDATA=" + DataAccess.GetInt32FieldValue(row["ID_RELDATA"], -1).ToString() + "&ID_DATASET=" + DataAccess.GetInt32FieldValue(row["ID_DATASET"], -1).ToString() + "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(row["NUM_VALUE"], -1).ToString() + "&NO_CHARSET=Y&NO_REDIRECTION=Y" + (user.IsDelegationMode ? ("&ID_USER_DELEGATOR=" + user.UserId) : "");
                 // A null last-modified date stays null rather than being formatted.
-                string lastmodified = (row["VALUE_FILE_DATELASTMODIFIED"] != (object)DBNull.Value) ? ToIsoDate(row["VALUE_FILE_DATELASTMODIFIED"]) : null;
+                string lastmodified = (row["VALUE_FILE_DATELASTMODIFIED"] != DBNull.Value) ? ToIsoDate(row["VALUE_FILE_DATELASTMODIFIED"]) : null;
                 int datasetid = DataAccess.GetInt32FieldValue(row["ID_DATASET"], -1);
                 int valueNumber = DataAccess.GetInt32FieldValue(row["NUM_VALUE"], -1);
                 string blobOnBehalfOf = null;
@@ -62,7 +62,7 @@ namespace Selnotec.Workflow
             }
             // hasvalue is true when any of the four value columns is not DBNull, even if that
             // value is an empty string or zero.
-            bool hasvalue = row["VALUE_TEXT"] != (object)DBNull.Value || row["VALUE_NUMERIC"] != (object)DBNull.Value || row["VALUE_DATETIME"] != (object)DBNull.Value || row["VALUE_FILE_NAME"] != (object)DBNull.Value;
+            bool hasvalue = row["VALUE_TEXT"] != DBNull.Value || row["VALUE_NUMERIC"] != DBNull.Value || row["VALUE_DATETIME"] != DBNull.Value || row["VALUE_FILE_NAME"] != DBNull.Value;
             string instance = ToGlobalId(WorkflowSchemaTypes.Request, row["ID_PROCESS_INST"]);
             string actor = null;
             if (HasProperty(payload.args, "userId"))

@@ -38,7 +38,7 @@ namespace Selnotec.Workflow {
 
             FavoritesManager favoritesManager = new FavoritesManager(mainDataBaseProviderName, mainDataBaseConnectionString);
             // make sure that the favorite that is being updated belongs to the user
-            DataSet favorites = favoritesManager.GetFavorite(((UserIdentity)viewer).UserId, favoriteID);
+            DataSet favorites = favoritesManager.GetFavorite(viewer.UserId, favoriteID);
             // The lookup is filtered by both user and favorite, so an empty table means the
             // favorite is missing or belongs to someone else. Both cases give the same error.
             if (favorites.Tables["FAVORITE"].Rows.Count > 0) {
