@@ -49,7 +49,7 @@ namespace Selnotec.Workflow
             // Dispatch on processId alone: an identifier, when given, wins and any name, version
             // or test flag is ignored; -1 means none was given.
             int requestNumber = (processId != -1) ? wfsManager.CreateRequest(processId, currentUser, viewer, parameters) : wfsManager.CreateRequest(processName, processVersion, isTest, currentUser, viewer, parameters);
-            dynamic val = new
+            return new
             {
                 clientMutationId = clientMutationId,
                 id = ToGlobalId(WorkflowSchemaTypes.Request, requestNumber),
@@ -57,7 +57,6 @@ namespace Selnotec.Workflow
                 onBehalfOf = HasProperty(input, "onBehalfOf") ? (string)input.onBehalfOf : null,
                 Isswitching = currentUser.IsDelegationMode ? currentUser.Username : null
             };
-            return val;
         }
         #endregion
 	}

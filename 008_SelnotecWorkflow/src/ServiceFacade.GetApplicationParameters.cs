@@ -117,8 +117,7 @@ namespace Selnotec.Workflow
 
             if (ServiceFacade.HasProperty(payload, "id"))
             {
-                int id = (int)WorkflowSchemaTypes.ApplicationParameter;
-                string[] parts = FromGlobalIdToRelativeId((WorkflowSchemaTypes)id, (string)payload.id);
+                string[] parts = FromGlobalIdToRelativeId(WorkflowSchemaTypes.ApplicationParameter, (string)payload.id);
                 // InvariantCulture parses the ID parts the same way on every server locale. A part
                 // that isn't numeric throws FormatException.
                 applicationNumber = int.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
