@@ -49,11 +49,11 @@ namespace Selnotec.Workflow
 
             // The keys "groupId" and "userIds" are the names DirectoriesManager reads, so they
             // must not be renamed here alone.
-            var ht = new Hashtable { { "groupId", groupId }, { "userIds", userIds } };
+            var properties = new Hashtable { { "groupId", groupId }, { "userIds", userIds } };
 
             var dm = new DirectoriesManager(mainDataBaseProviderName, mainDataBaseConnectionString);
            
-            dm.AddUsersToGroup(ht, null, false);
+            dm.AddUsersToGroup(properties, null, false);
 
             return new {
                 clientMutationId,
@@ -84,11 +84,11 @@ namespace Selnotec.Workflow
             if (userIds == null || userIds.Length == 0)
                 throw new ArgumentException("User ids are required.");
 
-            var ht = new Hashtable { { "groupId", groupId }, { "userIds", userIds } };
+            var properties = new Hashtable { { "groupId", groupId }, { "userIds", userIds } };
 
             var dm = new DirectoriesManager(mainDataBaseProviderName, mainDataBaseConnectionString);
 
-            dm.RemoveUsersFromGroup(ht, null, false);
+            dm.RemoveUsersFromGroup(properties, null, false);
 
             return new {
                 clientMutationId,

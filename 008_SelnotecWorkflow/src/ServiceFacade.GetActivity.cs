@@ -93,7 +93,7 @@ namespace Selnotec.Workflow
 
             // Asks for page 1 with a page size of 1, which is enough because process and activity
             // number together select at most one activity.
-            IEnumerator e = pwm.GetProcessWorkflow(
+            IEnumerator rows = pwm.GetProcessWorkflow(
                 1,
                 1,
                 GetActivityTableColumns(),
@@ -103,12 +103,12 @@ namespace Selnotec.Workflow
             ).Tables[0].DefaultView.GetEnumerator();
 
             // An empty result means no activity matches the given process and activity numbers.
-            if (!e.MoveNext())
+            if (!rows.MoveNext())
             {
                 throw new InvalidOperationException("The activity does not exist.");
             }
 
-            return GetActivityResponse((DataRowView)e.Current, payload, viewer);
+            return GetActivityResponse((DataRowView)rows.Current, payload, viewer);
         }
 
         #endregion
