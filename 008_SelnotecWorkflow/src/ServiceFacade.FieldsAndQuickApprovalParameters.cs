@@ -81,17 +81,17 @@ namespace Selnotec.Workflow
             }
             List<Object> nodes = new List<Object>();
 
-            // All rows go into one page, so hasMore stays 0 and index ends equal to count. With 3
-            // rows, this gives count 3, index 3 and hasMore 0.
-            var index = 0;
-            var hasMore = 0;
+            // All rows go into one page, so startIndex stays 0 and rowCount ends equal to count. With 3
+            // rows, this gives count 3, rowCount 3 and startIndex 0.
+            var rowCount = 0;
+            var startIndex = 0;
             foreach (DataRow row in results.Tables[0].Rows)
             {
                 nodes.Add(GetActivityQuickApprovalParametersResponse(row, processNumber, activityNumber));
-                index++;
+                rowCount++;
             }
 
-            return GetListPage(count, index, hasMore, nodes);
+            return GetListPage(count, rowCount, startIndex, nodes);
         }
 
         /// <summary>

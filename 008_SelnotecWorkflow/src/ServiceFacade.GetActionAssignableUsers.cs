@@ -29,13 +29,13 @@ namespace Selnotec.Workflow
 
 			int pageNumber;
 			int pageSize;
-			int pageIndex;
+			int startIndex;
 
 			GetPageInfo(
 				payload,
 				out pageNumber,
 				out pageSize,
-				out pageIndex);
+				out startIndex);
 
 			// Get the super user mode
 			//
@@ -111,11 +111,11 @@ namespace Selnotec.Workflow
 
 			// A zero page number or size, or a start index past the last row, yields a page with
 			// the total count but no ids.
-			if (pageNumber == 0 || pageSize == 0 || pageIndex > totalCount - 1)
+			if (pageNumber == 0 || pageSize == 0 || startIndex > totalCount - 1)
 			{
 				// Return the list page for data range not included
 				//
-				return GetListPage(totalCount, paginationCount, pageIndex, userIds);
+				return GetListPage(totalCount, paginationCount, startIndex, userIds);
 			}
 
 			// Fill the returned list
@@ -125,13 +125,13 @@ namespace Selnotec.Workflow
 
 			int i = 0;
 
-			// Rows up to and including pageIndex are skipped, then at most pageSize are taken;
-			// with pageIndex 10 and pageSize 5, rows 11 to 15 are returned.
+			// Rows up to and including startIndex are skipped, then at most pageSize are taken;
+			// with startIndex 10 and pageSize 5, rows 11 to 15 are returned.
 			while (enumerator.MoveNext() && paginationCount < pageSize)
 			{
 				i++;
 
-				if (i > pageIndex)
+				if (i > startIndex)
 				{
 					paginationCount++;
 
@@ -146,7 +146,7 @@ namespace Selnotec.Workflow
 				}
 			}
 
-			return GetListPage(totalCount, paginationCount, pageIndex, userIds);
+			return GetListPage(totalCount, paginationCount, startIndex, userIds);
 		}
 	}
 }

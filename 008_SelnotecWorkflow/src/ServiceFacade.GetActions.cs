@@ -325,17 +325,17 @@ namespace Selnotec.Workflow
 
 
 			// Get page info
+			int pageNumber;
 			int pageSize;
-			int currentPageNo;
-			int start;
-			GetPageInfo(payload, out pageSize, out currentPageNo, out start);
+			int startIndex;
+			GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
 			// Nothing is loaded when the count is zero or the paging values are non-positive. The
 			// total is still reported with zero items.
-			if (totalActionsCount <= 0 || pageSize <= 0 || currentPageNo <= 0)
-				return GetListPage(totalActionsCount, 0, start, new System.Collections.Generic.List<object>());
+			if (totalActionsCount <= 0 || pageNumber <= 0 || pageSize <= 0)
+				return GetListPage(totalActionsCount, 0, startIndex, new System.Collections.Generic.List<object>());
 
-			var result = serviceFacade.GetActions(viewer, actor, filters, sortColumns, pageSize, currentPageNo);
+			var result = serviceFacade.GetActions(viewer, actor, filters, sortColumns, pageNumber, pageSize);
 
 			List<object> actions = new List<object>();
 			int end = 0;
@@ -369,7 +369,7 @@ namespace Selnotec.Workflow
 				// pageSize on the last page.
 				end = end + 1;
 			}
-			return GetListPage(totalActionsCount, end, start, actions);
+			return GetListPage(totalActionsCount, end, startIndex, actions);
 
 		}
 		#endregion

@@ -37,10 +37,10 @@ namespace Selnotec.Workflow
             int[] categoryIds = HasProperty(payload.args, "ids") ? Array.ConvertAll((object[])payload.args.ids, p => FromGlobalIdToNumericId(ServiceFacade.WorkflowSchemaTypes.Category, (p ?? string.Empty).ToString())) : null;
 
             // Package the arguments.
-            int range, pageNumber, pageSize;
+            int pageNumber, startIndex, pageSize;
             // sendAll is passed so that the page values can be worked out differently for a batch
             // request.
-            GetPageInfo(payload, out range, out pageSize, out pageNumber, sendAll);
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex, sendAll);
 
             // Create the filter object. 
             var filter = new FilterCriteriaCollection();
@@ -152,10 +152,10 @@ namespace Selnotec.Workflow
             int fetchedCount = 0;
 
             // Skip the request if the list size is zero.
-            if ((totalCount > 0) && (pageSize > 0) && range > 0)
+            if ((totalCount > 0) && (pageSize > 0) && pageNumber > 0)
             {
                 var fieldSet = new string[] {"WFCATEGORY.ID_CATEGORY", "WFCATEGORY.NAME", "WFCATEGORY.DESCRIPTION"};
-                var categoriesEnumerator = categoriesManager.GetCategories(range, pageSize, fieldSet, sorting, filter, processIdDefined, requestedProcessId).Tables[0].DefaultView.GetEnumerator();
+                var categoriesEnumerator = categoriesManager.GetCategories(pageNumber, pageSize, fieldSet, sorting, filter, processIdDefined, requestedProcessId).Tables[0].DefaultView.GetEnumerator();
                 while (categoriesEnumerator.MoveNext())
                 {
                     categoriesList.Add(GetCategoryResponse((DataRowView)categoriesEnumerator.Current, payload));
@@ -165,9 +165,9 @@ namespace Selnotec.Workflow
                 }
             }
 
-            // The total is reported even when no rows were fetched, for example when range or
+            // The total is reported even when no rows were fetched, for example when pageNumber or
             // pageSize is zero.
-            return GetListPage(totalCount, fetchedCount, pageNumber, categoriesList);
+            return GetListPage(totalCount, fetchedCount, startIndex, categoriesList);
         }
     }
 }

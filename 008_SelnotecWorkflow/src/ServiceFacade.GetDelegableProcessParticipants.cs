@@ -71,8 +71,8 @@ namespace Selnotec.Workflow
             // read paging information
             int pageNumber;
             int pageSize;
-            int totalItemCount;
-            GetPageInfo(payload, out pageNumber, out pageSize, out totalItemCount);
+            int startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             // initialize the hashtable containing the column aliases
             Hashtable columnAliases = new Hashtable
@@ -113,9 +113,9 @@ namespace Selnotec.Workflow
                 }
             }
             // itemCount counts only the rows added to this page, while totalCount is the full
-            // match count; both go into the page result along with totalItemCount from the paging
+            // match count; both go into the page result along with startIndex from the paging
             // info.
-            return GetListPage(totalCount, itemCount, totalItemCount, records);
+            return GetListPage(totalCount, itemCount, startIndex, records);
         }
         #endregion
     }

@@ -43,10 +43,10 @@ namespace Selnotec.Workflow
             bool hasConcreteFilter = HasProperty(payload.args, "filter.type");
             string filterType = hasConcreteFilter ? (string)payload.args.filter.type : "";
 
-            int fetchSize;
-            int fetchIdx;
-            int pageIdx;
-            GetPageInfo(payload, out fetchSize, out fetchIdx, out pageIdx);
+            int pageNumber;
+            int pageSize;
+            int startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             // sorting
             Hashtable defaults = new Hashtable();
@@ -81,9 +81,9 @@ namespace Selnotec.Workflow
             var itemCount = 0;
             // No query runs when the list is empty or the fetch size or index is zero or negative;
             // an empty page is returned instead.
-            if (listSize > 0 && fetchIdx > 0 && fetchSize > 0)
+            if (listSize > 0 && pageSize > 0 && pageNumber > 0)
             {
-                var ds = favManager.GetFavorites(user.UserId, filterCriterias, (string)((List<object>)sortInfo.Keys)[0], (string)((List<object>)sortInfo.Values)[0], fetchSize, fetchIdx);
+                var ds = favManager.GetFavorites(user.UserId, filterCriterias, (string)((List<object>)sortInfo.Keys)[0], (string)((List<object>)sortInfo.Values)[0], pageNumber, pageSize);
                 foreach (DataRowView entry in ds.Tables[0].DefaultView)
                 {
                     pageEntries.Add(GetFavoriteResponse(entry, payload));
@@ -93,7 +93,7 @@ namespace Selnotec.Workflow
 
             // The total count and the number of rows actually returned are reported separately, so
             // a short last page is allowed.
-            return GetListPage(listSize, itemCount, pageIdx, pageEntries);
+            return GetListPage(listSize, itemCount, startIndex, pageEntries);
         }
     }
 }

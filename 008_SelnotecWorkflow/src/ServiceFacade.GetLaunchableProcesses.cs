@@ -44,8 +44,8 @@ namespace Selnotec.Workflow
 			bool hasProcessesAsRequester = default(bool);
 
 			identity = GetCurrentOperationUserIdentity(viewer, payload, out hasProcessesAsRequester);
-			int pageSize = default(int), pageIndex = default(int), recordsToSkip = default(int);
-			GetPageInfo(payload, out pageSize, out pageIndex, out recordsToSkip);
+			int pageNumber = default(int), pageSize = default(int), startIndex = default(int);
+			GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 			Hashtable fieldMapping = new Hashtable();
 			fieldMapping.Add("NAME", "NAME");
 			fieldMapping.Add("UPDATED_AT", "DATE_UPDATE");
@@ -105,14 +105,14 @@ namespace Selnotec.Workflow
 			int readPos = 0;
 			// The rows are fetched only when something exists and the paging values are positive.
 			// Otherwise the page carries the count with no items.
-			if (totalRowCount > 0 && pageIndex > 0 && pageSize > 0) {
-				var rows = manager.GetProcesses(allProcesses, candidateOwnerIds, qualifyCategoryId, categoryId.ToString(CultureInfo.InvariantCulture), sorting, pageSize, pageIndex).Tables[0].DefaultView.GetEnumerator();
+			if (totalRowCount > 0 && pageSize > 0 && pageNumber > 0) {
+				var rows = manager.GetProcesses(allProcesses, candidateOwnerIds, qualifyCategoryId, categoryId.ToString(CultureInfo.InvariantCulture), sorting, pageNumber, pageSize).Tables[0].DefaultView.GetEnumerator();
 				while (rows.MoveNext()) {
 					copyOfListOfProcesses.Add(GetProcessResponse((DataRowView)rows.Current, identity, payload));
 					readPos += 1;
 				}
 			}
-			return GetListPage(totalRowCount, readPos, recordsToSkip, copyOfListOfProcesses);
+			return GetListPage(totalRowCount, readPos, startIndex, copyOfListOfProcesses);
 		}
 	}
 }

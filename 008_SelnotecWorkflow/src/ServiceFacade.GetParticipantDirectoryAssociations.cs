@@ -18,8 +18,8 @@ namespace Selnotec.Workflow
         /// </summary>
         private object GetParticipantDirectoryAssociations(WorkflowUserIdentity viewer, dynamic payload)
         {
-            int pageNumber, pageSize, totalCount;
-            GetPageInfo(payload, out pageNumber, out pageSize, out totalCount);
+            int pageNumber, pageSize, startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
             // Maps the sortable names a caller may send to the real column names; DISP_ORDER
             // ascending is the sort used when the payload gives none.
             var columns = new Hashtable
@@ -62,7 +62,7 @@ namespace Selnotec.Workflow
             }
 
             // Create the page of items
-            return GetListPage(totalItems, itemCount, totalCount, itemInfoList);
+            return GetListPage(totalItems, itemCount, startIndex, itemInfoList);
         }
 
         /// <summary>

@@ -46,10 +46,10 @@ namespace Selnotec.Workflow {
             }
 
             // parse page number
-            int pageNumber = 0, pageSize = 0, totalRecords;
+            int pageNumber = 0, pageSize = 0, startIndex;
             // pageNumber and pageSize stay zero if the payload gives none. That leads to the early
             // return further down with an empty list.
-            GetPageInfo(payload, out pageNumber, out pageSize, out totalRecords);
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 
             // set property map used for sorting
             //
@@ -173,7 +173,7 @@ namespace Selnotec.Workflow {
             // This check comes after counting, so the total is still reported even when no page is
             // requested.
             if (count <= 0 || pageSize <= 0 || pageNumber <= 0) {
-                return GetListPage(count, offsetFrom, totalRecords, list);
+                return GetListPage(count, offsetFrom, startIndex, list);
             }
 
             IEnumerator rows = dal
@@ -194,7 +194,7 @@ namespace Selnotec.Workflow {
             }
 
             // return participant list page
-            return GetListPage(count, offsetFrom, totalRecords, list);
+            return GetListPage(count, offsetFrom, startIndex, list);
         }
 
         #endregion

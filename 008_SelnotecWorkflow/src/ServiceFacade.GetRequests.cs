@@ -109,13 +109,13 @@ namespace Selnotec.Workflow
             // same criteria.
             mgr.UpdateRequestFilters(viewer, identity, settings, filters);
             int count = mgr.CountRequests(viewer, identity, filters);
-            int pageIndex;
             int pageSize;
-            int pageCount;
-            GetPageInfo(payload, out pageSize, out pageIndex, out pageCount);
-            // Rows are fetched only for a positive count, page index and page size. Otherwise an
+            int pageNumber;
+            int startIndex;
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
+            // Rows are fetched only for a positive count, page number and page size. Otherwise an
             // empty page still reports the total count.
-            if (count > 0 && pageIndex > 0 && pageSize > 0)
+            if (count > 0 && pageSize > 0 && pageNumber > 0)
             {
                 Hashtable aliases = new Hashtable
                 {
@@ -128,7 +128,7 @@ namespace Selnotec.Workflow
                 // The default sort is NUMBER ascending. The aliases map the sort names the API
                 // exposes to data column names.
                 KeyedList criteria = GetSortColumns(payload, "NUMBER", "ASC", aliases);
-                System.Data.DataSet dsRequests = mgr.GetRequests(viewer, identity, filters, criteria, pageSize, pageIndex);
+                System.Data.DataSet dsRequests = mgr.GetRequests(viewer, identity, filters, criteria, pageNumber, pageSize);
                 List<object> haml = new List<object>();
                 int i = 0;
                 foreach (System.Data.DataRow row in dsRequests.Tables[0].Rows)
@@ -138,10 +138,10 @@ namespace Selnotec.Workflow
                 }
                 // i is the number of rows actually returned, which can be below pageSize on the
                 // last page.
-                return GetListPage(count, i, pageCount, haml);
+                return GetListPage(count, i, startIndex, haml);
             }
             // default
-            return GetListPage(count,0, pageCount, new List<object>());
+            return GetListPage(count,0, startIndex, new List<object>());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Selnotec.Workflow
             dynamic args = payload.args;
 
             // A batch request asks for every match at once, so it fails below when the match count
-            // exceeds the read count instead of returning a partial page.
+            // exceeds the page size instead of returning a partial page.
             bool batch = HasProperty(args, "isBatch") && (bool)args.isBatch;
             // Null entries become empty strings, so a null login name is matched as an empty name
             // and never dropped.
@@ -58,11 +58,11 @@ namespace Selnotec.Workflow
             bool isArchivedFilter = HasProperty(args, "filter.isArchived");
             bool isArchived = isArchivedFilter ? (bool)args.filter.isArchived : false;
 
-            int start, size, readCount;
+            int pageNumber, startIndex, pageSize;
 
-            // Outputs are passed in the order start, readCount, size, not the order they are
-            // declared in.
-            GetPageInfo(payload, out start, out readCount, out size, batch);
+            // Outputs are passed in the order pageNumber, pageSize, startIndex, not the order they
+            // are declared in.
+            GetPageInfo(payload, out pageNumber, out pageSize, out startIndex, batch);
 
             FilterCriteriaCollection filterCriteria = new FilterCriteriaCollection();
 
@@ -121,19 +121,19 @@ namespace Selnotec.Workflow
             // data.
             int totalUserCount = directoriesManager.CountUsers(filterCriteria);
 
-            if (batch && totalUserCount > readCount)
+            if (batch && totalUserCount > pageSize)
                 throw new System.InvalidOperationException("The maximum batch size limit has been exceeded.");
 
             List<object> users = new List<object>();
 
             int readUserCount = 0;
 
-            // Rows are fetched only when a match exists, the read count is positive and start is
-            // at least 1, which suggests start is 1-based; otherwise an empty page is returned
+            // Rows are fetched only when a match exists, the page size is positive and the page
+            // number is at least 1 (page numbers are 1-based); otherwise an empty page is returned
             // with the real total.
-            if (totalUserCount > 0 && readCount > 0 && start > 0)
+            if (totalUserCount > 0 && pageSize > 0 && pageNumber > 0)
             {
-                IEnumerator enumerator = directoriesManager.GetUsers(start, readCount, GetUserTableColumns(), sortByKeys, filterCriteria).Tables[0].DefaultView.GetEnumerator();
+                IEnumerator enumerator = directoriesManager.GetUsers(pageNumber, pageSize, GetUserTableColumns(), sortByKeys, filterCriteria).Tables[0].DefaultView.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     users.Add(GetUserResponse((DataRowView)enumerator.Current, viewer));
@@ -142,7 +142,7 @@ namespace Selnotec.Workflow
             }
 
 
-            return GetListPage(totalUserCount, readUserCount, size, users);
+            return GetListPage(totalUserCount, readUserCount, startIndex, users);
         }
         
         #endregion

@@ -187,10 +187,10 @@ namespace Selnotec.Workflow
             WorkflowUserIdentity currentOperationUserIdentity = this.GetCurrentOperationUserIdentity(viewer, payload, out isOwnerUser);
             if (!isOwnerUser && !viewer.IsAdministrator)
                 return (object) null;
-            int indexStart;
-            int pageSize;
             int pageNumber;
-            this.GetPageInfo(payload, out indexStart, out pageSize, out pageNumber);
+            int pageSize;
+            int startIndex;
+            this.GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
             Selnotec.My.Data.FilterCriteriaCollection filterCriteriaCollection = new Selnotec.My.Data.FilterCriteriaCollection();
             // A missing isActive yields a null bool?, which the manager receives as "no active
             // filter".
@@ -228,11 +228,11 @@ namespace Selnotec.Workflow
             List<object> delegationResponse = new List<object>();
             int rowCount = 0;
             // Rows are fetched only when there is something to count and the page is valid;
-            // indexStart must be at least 1, so a zero start returns an empty page that still
+            // pageNumber must be at least 1, so a zero page number returns an empty page that still
             // carries the total.
-            if (count > 0 && pageSize > 0 && indexStart > 0)
+            if (count > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView defaultView in delegationsManager.GetDelegations(indexStart, pageSize, this.GetDelegationTableColumns(), sortExpression, filterCriteriaCollection, isActive).Tables[0].DefaultView)
+                foreach (DataRowView defaultView in delegationsManager.GetDelegations(pageNumber, pageSize, this.GetDelegationTableColumns(), sortExpression, filterCriteriaCollection, isActive).Tables[0].DefaultView)
                 {
                     // The table's row count is checked rather than the view row itself; rowCount
                     // counts only the rows placed on this page.
@@ -246,7 +246,7 @@ namespace Selnotec.Workflow
             // count is the total across all pages and rowCount the number on this page, letting
             // the client work out the page count, e.g. 45 total with a page size of 20 gives 3
             // pages.
-            return GetListPage(count, rowCount, pageNumber, delegationResponse);
+            return GetListPage(count, rowCount, startIndex, delegationResponse);
         }
     }
 }

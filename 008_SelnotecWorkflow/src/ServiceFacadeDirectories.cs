@@ -61,7 +61,7 @@ namespace Selnotec.Workflow
                 }
             }
 
-            GetPageInfo(payload, out int skip, out int take, out int size);
+            GetPageInfo(payload, out int pageNumber, out int pageSize, out int startIndex);
             // Only these sort keys map to columns, and the default order is display order,
             // ascending.
             Hashtable columns = new Hashtable()
@@ -74,18 +74,18 @@ namespace Selnotec.Workflow
             int recordsCount = manager.CountDirectories(filters);
             List<object> data = new List<object>();
             int recordsToReturn = 0;
-            // A page with skip or take of zero or less, or an empty count, skips the row query.
+            // A page with pageNumber or pageSize of zero or less, or an empty count, skips the row query.
             // The total is still reported, so a caller can ask for the count alone.
-            if (recordsCount > 0 && skip > 0 && take > 0)
+            if (recordsCount > 0 && pageNumber > 0 && pageSize > 0)
             {
-                foreach (DataRowView row in manager.GetDirectories(skip, take, GetDirectoryTableColumns(), sortColumns, filters).Tables[0].DefaultView)
+                foreach (DataRowView row in manager.GetDirectories(pageNumber, pageSize, GetDirectoryTableColumns(), sortColumns, filters).Tables[0].DefaultView)
                 {
                     data.Add(GetDirectoryResponse(row, viewer));
                     recordsToReturn++;
                 }
             }
 
-            return GetListPage(recordsCount, recordsToReturn, size, data);
+            return GetListPage(recordsCount, recordsToReturn, startIndex, data);
         }
 
         private static string[] GetDirectoryTableColumns()
