@@ -10,7 +10,7 @@ namespace Selnotec.Workflow
         {
             GetActionNumbersFromPayload(payload, out int casNumber, out int activityNumber);
             bool isSuperUserMode = !HasProperty(payload.args, "input.isSuperUserMode") || (bool)payload.args.input.isSuperUserMode;
-            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out bool isDelegated);
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
 
             return operationUser.CanAssignAction(casNumber, activityNumber, isSuperUserMode);
         }

@@ -28,8 +28,8 @@ namespace Selnotec.Workflow
                 HasProperty(payload.args, "input.isSuperUserMode") &&
                 (bool)payload.args.input.isSuperUserMode;
 
-            bool isGuest;
-            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isGuest);
+            bool isSameAsViewer;
+            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             return performer
                 .CanAssignUserToAction(
                     processNumericId,
@@ -43,8 +43,8 @@ namespace Selnotec.Workflow
         {
             int processNumericId, activityNumericId;
             GetActionNumbersFromPayload(payload, out processNumericId, out activityNumericId);
-            bool isGuest;
-            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isGuest);
+            bool isSameAsViewer;
+            WorkflowUserIdentity performer = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             return viewer.HasViewerRequestAccess(processNumericId, performer)
                 && performer.CanCancelAction(processNumericId, activityNumericId);
         }

@@ -36,7 +36,7 @@ namespace Selnotec.Workflow
                 (bool)payload.args.input.isSuperUserMode;
 
             // Establish viewer context
-            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isUsingAdminScope );
+            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
 
             // Call service and return
             return ec.CanCancelActionAssignment( processSerialNumber, actionSerialNumber, checkForAssignment );
@@ -55,7 +55,7 @@ namespace Selnotec.Workflow
             GetActionNumbersFromPayload( payload, out processSerialNumber, out actionSerialNumber );
 
             // Establish viewer context
-            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isUsingAdminScope );
+            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
 
             // Call service and return
             return ec.CanCompleteAction( processSerialNumber, actionSerialNumber, settings.EngineDataProtectionLockTimeout );

@@ -9,9 +9,9 @@ namespace Selnotec.Workflow
             int requestID = GetRequestNumberFromField(payload.args);
             bool isSuperUserMode = !HasProperty(payload.args, "isSuperUserMode")
                 || (bool)payload.args.isSuperUserMode;
-            bool isOtherUser;
+            bool isSameAsViewer;
             Selnotec.Workflow.Security.WorkflowUserIdentity operationUser =
-                GetCurrentOperationUserIdentity(viewer, payload, out isOtherUser);
+                GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             var result = operationUser.CanCancelRequest(requestID, isSuperUserMode);
             return result;
         }
@@ -20,9 +20,9 @@ namespace Selnotec.Workflow
             Selnotec.Workflow.Security.WorkflowUserIdentity viewer, dynamic payload)
         {
             int requestID = GetRequestNumberFromField(payload.args);
-            bool isOtherUser;
+            bool isSameAsViewer;
             Selnotec.Workflow.Security.WorkflowUserIdentity operationUser =
-                GetCurrentOperationUserIdentity(viewer, payload, out isOtherUser);
+                GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             var result = operationUser
                 .CanDeleteRequest(
                     requestID, 

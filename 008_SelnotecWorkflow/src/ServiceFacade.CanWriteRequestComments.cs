@@ -27,7 +27,7 @@ namespace Selnotec.Workflow
 #pragma warning restore
             // The identity may be someone the viewer acts on behalf of, so the permission check
             // runs as that user, not the viewer.
-            WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out bool requiresRestoring);
+            WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
             return identity.CanAddRequestComments(requestNumber);
         }
 

@@ -70,12 +70,12 @@ namespace Selnotec.Workflow
 			#region business rules
 
 			// get the delegator's information based on the delegatorId
-			bool hasDelegatePower;
-			WorkflowUserIdentity delegator = GetCurrentOperationUserIdentity(viewer, delegatorId, out hasDelegatePower);
+			bool isViewerTheDelegator;
+			WorkflowUserIdentity delegator = GetCurrentOperationUserIdentity(viewer, delegatorId, out isViewerTheDelegator);
 
-			// Delegating for another user needs either delegate power over that user or
-			// administrator rights.
-			if (!hasDelegatePower && !viewer.IsAdministrator) throw new UnauthorizedAccessException("The viewer must be the delegator or have Administrator rights.");
+			// Delegating for another user needs administrator rights; otherwise the viewer must
+			// be the delegator.
+			if (!isViewerTheDelegator && !viewer.IsAdministrator) throw new UnauthorizedAccessException("The viewer must be the delegator or have Administrator rights.");
 
 			// make sure that the delegator is not archived
 			if (hasDelegatorId && delegator.Archived) throw new System.InvalidOperationException("The specified delegator cannot be an archived user.");

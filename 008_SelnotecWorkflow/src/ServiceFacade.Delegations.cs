@@ -133,7 +133,7 @@ namespace Selnotec.Workflow
             }
 
             // Get the current user identity inside the process, user or service context, where process exceptions are handled.
-            WorkflowUserIdentity user = GetCurrentOperationUserIdentity(viewer, delegator, out bool hadUserImpersonation);
+            WorkflowUserIdentity user = GetCurrentOperationUserIdentity(viewer, delegator, out bool isViewerTheDelegator);
             if (user.Archived)
             {
                 throw new InvalidOperationException("The specified delegator cannot be an archived user.");
@@ -160,7 +160,7 @@ namespace Selnotec.Workflow
             }
 
             // The caller identity must be the delegator or an administrator.
-            if (!hadUserImpersonation && !viewer.IsAdministrator)
+            if (!isViewerTheDelegator && !viewer.IsAdministrator)
             {
                 throw new UnauthorizedAccessException("The viewer must be the delegator or have Administrator rights.");
             }
@@ -169,8 +169,8 @@ namespace Selnotec.Workflow
             if (overrideDelegator && existingDelegator != delegator && !viewer.IsAdministrator)
             {
                 // Only the impersonation flag is used here; the returned identity is ignored.
-                GetCurrentOperationUserIdentity(viewer, existingDelegator, out bool hadOwnerImpersonation);
-                if (!hadOwnerImpersonation)
+                GetCurrentOperationUserIdentity(viewer, existingDelegator, out bool isViewerTheExistingDelegator);
+                if (!isViewerTheExistingDelegator)
                 {
                     throw new UnauthorizedAccessException("The viewer must be the delegator or have Administrator rights.");
                 }

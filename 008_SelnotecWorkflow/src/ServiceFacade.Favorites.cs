@@ -10,13 +10,13 @@ public partial class ServiceFacade
 {
     private object GetFavorite(WorkflowUserIdentity viewer, dynamic payload)
     {
-        bool impersonateAdministrator;
-        WorkflowUserIdentity targetUser = GetCurrentOperationUserIdentity(viewer, payload, out impersonateAdministrator);
+        bool isSameAsViewer;
+        WorkflowUserIdentity targetUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
-        // Callers pass only when GetCurrentOperationUserIdentity reports administrator
-        // impersonation or the viewer is an administrator; every other caller is rejected before
-        // the payload is read further.
-        if (!impersonateAdministrator && !viewer.IsAdministrator) throw new UnauthorizedAccessException("Unauthorized access to the favorite.");
+        // Callers pass only when GetCurrentOperationUserIdentity reports that the viewer acts for
+        // itself or the viewer is an administrator; every other caller is rejected before the
+        // payload is read further.
+        if (!isSameAsViewer && !viewer.IsAdministrator) throw new UnauthorizedAccessException("Unauthorized access to the favorite.");
 
         if (!HasProperty(payload.args, "id")) throw new ArgumentException("A favorite ID is required.");
         int favoriteId = FromGlobalIdToNumericId(WorkflowSchemaTypes.Favorite, (string) payload.args.id);

@@ -48,17 +48,17 @@ namespace Selnotec.Workflow
         {
             GetActivityNumberFromPayload(payload, out int processNumber, out int activityNumber);
             
-            WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out bool isExternal);
+            WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
 
             if (!identity.HasProcessAccess(processNumber))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }
 
-            // When the operation is not external, the viewer must also have access to the process.
+            // When the viewer acts for another user, the viewer must also have access to the process.
             // Checking only the acting identity would let a viewer reach a process through another
             // user's identity.
-            if (!isExternal && !viewer.HasProcessAccess(processNumber))
+            if (!isSameAsViewer && !viewer.HasProcessAccess(processNumber))
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the activity.");
             }

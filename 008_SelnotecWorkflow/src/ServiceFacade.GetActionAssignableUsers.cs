@@ -64,10 +64,10 @@ namespace Selnotec.Workflow
 
 			// Get the user context
 			//
-			bool isOperationSuperUser;
+			bool isSameAsViewer;
 
 			WorkflowUserIdentity userContext
-				= GetCurrentOperationUserIdentity(viewer, payload, out isOperationSuperUser);
+				= GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 			// Get the user context
 			//
 

@@ -38,8 +38,8 @@ namespace Selnotec.Workflow
 			int actionNumber = int.Parse(uidParts[1], CultureInfo.InvariantCulture);
 
 			// get the viewer
-			bool isWildcardView;
-			WorkflowUserIdentity actionViewer = GetCurrentOperationUserIdentity(viewer, payload, out isWildcardView);
+			bool isSameAsViewer;
+			WorkflowUserIdentity actionViewer = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
 			// Access is checked for the effective viewer, who may be a delegator or an
 			// on-behalf-of user, before any action data is loaded.

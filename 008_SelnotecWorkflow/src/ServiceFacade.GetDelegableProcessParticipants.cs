@@ -59,12 +59,12 @@ namespace Selnotec.Workflow
 
             // The query below uses this resolved user's ID, not the viewer's, so an administrator
             // can list participants on behalf of another user.
-            WorkflowUserIdentity user = GetCurrentOperationUserIdentity(viewer, payload, out bool delegateIds);
-            // check whether the Current user has any deligates
-            if (!delegateIds && viewer.IsAdministrator == false)
+            WorkflowUserIdentity user = GetCurrentOperationUserIdentity(viewer, payload, out bool isSameAsViewer);
+            // check whether the viewer acts for another user
+            if (!isSameAsViewer && viewer.IsAdministrator == false)
             {
-                // A null result means the user has no delegates and the viewer is not an
-                // administrator; administrators continue even without delegates.
+                // A null result means the viewer acts for another user and is not an
+                // administrator; administrators always continue.
                 return null;
             }
 

@@ -24,12 +24,13 @@ namespace Selnotec.Workflow
 				throw new InvalidOperationException("Delegation service is disabled.");
 			}
 
-			bool isSystem = false;
-			WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out isSystem);
+			bool isSameAsViewer = false;
+			WorkflowUserIdentity identity = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
-            // Only system callers or administrators get past this check, so the ownership filter
-            // below applies only to system callers who are not administrators.
-            if (!isSystem && !viewer.IsAdministrator)
+            // Only viewers acting for themselves or administrators get past this check, so the
+            // ownership filter below applies only to viewers acting for themselves who are not
+            // administrators.
+            if (!isSameAsViewer && !viewer.IsAdministrator)
             {
                 throw new UnauthorizedAccessException("Unauthorized access to the delegation.");
             }

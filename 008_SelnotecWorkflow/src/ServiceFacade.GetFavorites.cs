@@ -20,8 +20,8 @@ namespace Selnotec.Workflow
     public partial class ServiceFacade
     {
         /// <summary>
-        /// Returns one page of the user's favorites, or null when the viewer is neither delegated
-        /// nor an administrator.
+        /// Returns one page of the user's favorites, or null when the viewer acts for another user
+        /// without being an administrator.
         /// </summary>
         private dynamic GetFavorites(WorkflowUserIdentity viewer, dynamic payload)
         {
@@ -30,12 +30,12 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A user ID is required.");
 
             WorkflowUserIdentity user;
-            bool isDelegated;
+            bool isSameAsViewer;
 
-            user = GetCurrentOperationUserIdentity(viewer, payload, out isDelegated);
+            user = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // just go back if the request to a have a look to another user identity / list is not allowed
-            if (!isDelegated && !viewer.IsAdministrator)
+            if (!isSameAsViewer && !viewer.IsAdministrator)
                 return null;
 
             // An absent filter leaves the type empty, which the code below treats the same as no

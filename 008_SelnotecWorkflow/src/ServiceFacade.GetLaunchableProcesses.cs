@@ -35,15 +35,15 @@ namespace Selnotec.Workflow
 		/// <summary>
 		/// Returns a page of processes the resolved identity may start requests in. It returns an
 		/// empty page when the category name is unknown or no process applies, and null when a
-		/// non-administrator acts without requester processes of their own.
+		/// non-administrator acts for another user.
 		/// </summary>
 		private object GetLaunchableProcesses(WorkflowUserIdentity viewer, dynamic payload)
 		{
 			dynamic args = payload.args;
 			WorkflowUserIdentity identity = default(WorkflowUserIdentity);
-			bool hasProcessesAsRequester = default(bool);
+			bool isSameAsViewer = default(bool);
 
-			identity = GetCurrentOperationUserIdentity(viewer, payload, out hasProcessesAsRequester);
+			identity = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 			int pageNumber = default(int), pageSize = default(int), startIndex = default(int);
 			GetPageInfo(payload, out pageNumber, out pageSize, out startIndex);
 			Hashtable fieldMapping = new Hashtable();
@@ -73,10 +73,10 @@ namespace Selnotec.Workflow
 			bool qualifyCategoryId = categoryId > 0;
 			string candidateOwnerIds = null;
 			if (identity.ProcessesAsRequester.Count > 0) {
-				// When the identity supplies its own requester processes, their ids are used as
-				// they are. Otherwise only an administrator viewer may act for it, and only for
-				// the processes the viewer is authorized on.
-				if (hasProcessesAsRequester) {
+				// When the viewer acts for itself, the identity's requester process ids are used
+				// as they are. Otherwise only an administrator viewer may act for the identity,
+				// and only for the processes the viewer is authorized on.
+				if (isSameAsViewer) {
 					candidateOwnerIds = StringsHelper.Join(",", identity.ProcessesAsRequester.Keys);
 				} else {
 					if (viewer.IsAdministrator) {
@@ -95,7 +95,7 @@ namespace Selnotec.Workflow
 			// Unrestricted listing needs an administrator or process-folder-manager identity. When
 			// acting for another user, the viewer must also be an administrator.
 			bool allProcesses;
-			if (hasProcessesAsRequester) {
+			if (isSameAsViewer) {
 				allProcesses = identity.IsAdministrator || identity.IsProcessFolderManager;
 			} else {
 				allProcesses = viewer.IsAdministrator && (identity.IsAdministrator || identity.IsProcessFolderManager);

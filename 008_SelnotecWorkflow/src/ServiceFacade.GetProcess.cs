@@ -41,10 +41,10 @@ public partial class ServiceFacade
         }
 
         // Retrieve the current authenticated user
-        bool initiator = false;
-        // The initiator flag returned here decides whether the caller's own process access is
-        // checked further down.
-        var user = (Selnotec.Workflow.Security.WorkflowUserIdentity)GetCurrentOperationUserIdentity(viewer, payload, out initiator);
+        bool isSameAsViewer = false;
+        // The isSameAsViewer flag returned here decides whether the caller's own process access
+        // is checked further down.
+        var user = (Selnotec.Workflow.Security.WorkflowUserIdentity)GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
         // Get the data sources to use for reading operations
         var dataAccess = new DataAccess(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
@@ -68,8 +68,8 @@ public partial class ServiceFacade
             throw new UnauthorizedAccessException("Unauthorized access to the process.");
         }
 
-        // if the caller is not the system (the system must have the right to any process), then check the caller
-        if (initiator == false && viewer.HasProcessAccess(id) == false)
+        // if the viewer acts for another user, then check the viewer's own access too
+        if (isSameAsViewer == false && viewer.HasProcessAccess(id) == false)
         {
             throw new UnauthorizedAccessException("Unauthorized access to the process.");
         }

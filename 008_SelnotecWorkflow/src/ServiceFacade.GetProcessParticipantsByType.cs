@@ -64,8 +64,8 @@ namespace Selnotec.Workflow {
             KeyedList sortColumns = GetSortColumns(payload, "NAME", "ASC", propertyMap);
 
             // parse the viewer's user identity
-            bool isDelegationMode;
-            WorkflowUserIdentity ui = GetCurrentOperationUserIdentity(viewer, payload, out isDelegationMode);
+            bool isSameAsViewer;
+            WorkflowUserIdentity ui = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // parse process scope
             bool hasProcessId = HasProperty(payload.args, "processId");
@@ -81,18 +81,19 @@ namespace Selnotec.Workflow {
                     return null;
                 }
 
-                // if we are not in delegation mode and the viewer is neither an administrator nor a manager of the process, deny access
-                if ((!isDelegationMode) && (!viewer.IsAdministrator) && (!viewer.IsMemberOfProcessManager(processId))) {
-                    // The viewer is checked here as well as the operation identity, so a
-                    // non-delegated viewer must hold the rights personally.
+                // if the viewer acts for another user and is neither an administrator nor a manager of the process, deny access
+                if ((!isSameAsViewer) && (!viewer.IsAdministrator) && (!viewer.IsMemberOfProcessManager(processId))) {
+                    // The viewer is checked here as well as the operation identity, so a viewer
+                    // acting for another user must hold the rights personally.
                     return null;
                 }
             }
 
-            // if we are not in delegation mode and the viewer is not an administrator then return an empty set of records
-            if ((!isDelegationMode) && (!viewer.IsAdministrator)) {
-                // This applies to both query types, so outside delegation mode only administrators
-                // ever get rows, and the process-manager checks above cannot widen it.
+            // if the viewer acts for another user and is not an administrator then return an empty set of records
+            if ((!isSameAsViewer) && (!viewer.IsAdministrator)) {
+                // This applies to both query types, so when acting for another user only
+                // administrators ever get rows, and the process-manager checks above cannot widen
+                // it.
                 return null;
             }
 

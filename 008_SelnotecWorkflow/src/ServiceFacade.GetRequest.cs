@@ -17,10 +17,10 @@ namespace Selnotec.Workflow
         /// <returns>the data corresponding the queried request for the current user</returns>
         private object GetRequest(WorkflowUserIdentity viewer, dynamic payload)
         {
-            bool operationFlag;
-            // The identity used for the query may differ from the viewer; operationFlag is filled
+            bool isSameAsViewer;
+            // The identity used for the query may differ from the viewer; isSameAsViewer is filled
             // by the call but not read afterwards.
-            WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer, payload, out operationFlag); //authenticate
+            WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer); //authenticate
             
             RequestFilters filters = new RequestFilters
             {

@@ -12,10 +12,10 @@ namespace Selnotec.Workflow
         /// <param name="payload">The object that transports all of the data of the user request.</param>
         private object GetRequestData(WorkflowUserIdentity viewer, dynamic payload)
         {
-            bool identityFromPayload;
-            // The data owner can differ from the viewer; identityFromPayload records whether it
-            // came from the payload, but only the identity itself is used here.
-            WorkflowUserIdentity dataOwner = GetCurrentOperationUserIdentity(viewer, payload, out identityFromPayload);
+            bool isSameAsViewer;
+            // The data owner can differ from the viewer; isSameAsViewer records whether it is
+            // the viewer, but only the identity itself is used here.
+            WorkflowUserIdentity dataOwner = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
             int requestNumber, relDataNumber;
             GetRequestDataNumbersFromPayload(payload, out requestNumber, out relDataNumber);
             var filters = new RequestDataFilters() { RequestNumber = requestNumber, RelDataNumber = relDataNumber };

@@ -37,12 +37,12 @@ namespace Selnotec.Workflow
                 throw new ArgumentException("A process ID is required.");
             }
 
-            bool containsGraphicalViewAccessInformation;
+            bool isSameAsViewer;
 
             // The viewer passed in may be replaced by the identity this call resolves, so the
             // access check runs against the resolved identity.
             WorkflowUserIdentity userIdentity = GetCurrentOperationUserIdentity(viewer, payload,
-                out containsGraphicalViewAccessInformation);
+                out isSameAsViewer);
 
             return userIdentity.HasProcessGraphicalViewAccess(id);
         }

@@ -140,8 +140,8 @@ public partial class ServiceFacade
    /// <returns>The action description.</returns>
    dynamic GetAction(Selnotec.Workflow.Security.WorkflowUserIdentity viewer, dynamic payload)
    {
-      bool userFlag;
-      Selnotec.Workflow.Security.WorkflowUserIdentity user =  GetCurrentOperationUserIdentity(viewer, payload, out userFlag);
+      bool isSameAsViewer;
+      Selnotec.Workflow.Security.WorkflowUserIdentity user =  GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
       int id1, id2;
       GetActionNumbersFromPayload(payload, out id1, out id2);
       Selnotec.Workflow.Processes.Runtime.ActionFilters actionFilters = new Selnotec.Workflow.Processes.Runtime.ActionFilters();

@@ -19,8 +19,8 @@ namespace Selnotec.Workflow
 
 			#region Security
 
-			bool isDelegationMode;
-			WorkflowUserIdentity initiator = GetCurrentOperationUserIdentity(viewer, payload, out isDelegationMode);
+			bool isSameAsViewer;
+			WorkflowUserIdentity initiator = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 			// Super-user status is taken from the initiator, which may be the delegating user
 			// rather than the viewer.
 			bool isOperatingUserASuper = initiator.IsProcessSuperUser(processId);
@@ -29,9 +29,9 @@ namespace Selnotec.Workflow
 				if (!initiator.IsMemberOfProcess(processId) || !initiator.HasProcessDataAccess(processId, relationDataId))
 					throw new UnauthorizedAccessException("Unauthorized access to the process data.");
 
-			// Outside delegation the viewer must also belong to the process, so passing the
-			// initiator checks alone is not enough.
-			if (!isDelegationMode && !viewer.IsProcessSuperUser(processId) && !viewer.IsMemberOfProcess(processId))
+			// When acting for another user the viewer must also belong to the process, so passing
+			// the initiator checks alone is not enough.
+			if (!isSameAsViewer && !viewer.IsProcessSuperUser(processId) && !viewer.IsMemberOfProcess(processId))
 				throw new UnauthorizedAccessException("Unauthorized access to the process data.");
 
 			#endregion
@@ -40,9 +40,9 @@ namespace Selnotec.Workflow
 			criteria.Add(new FilterCriteria("ID_PROCESS", processId));
 			criteria.Add(new FilterCriteria("ID_RELDATA", relationDataId, "WFPROCESS_RELDATA.ID_RELDATA"));
 
-			// Hidden items are filtered out unless the initiator is a super user and, outside
-			// delegation, the viewer is one too.
-			if (!isOperatingUserASuper || (!isDelegationMode && !viewer.IsProcessSuperUser(processId)))
+			// Hidden items are filtered out unless the initiator is a super user and, when acting
+			// for another user, the viewer is one too.
+			if (!isOperatingUserASuper || (!isSameAsViewer && !viewer.IsProcessSuperUser(processId)))
 				criteria.Add(new FilterCriteria("VISIBLE", "Y"));
 
 			DataSet data = new ProcessDataManager(this.readOnlyDataBaseProviderName, this.readOnlyDataBaseConnectionString).GetProcessData(0, 0, GetProcessDatasetTableColumns(), (KeyedList)null, criteria, "EN");

@@ -22,8 +22,8 @@ namespace Selnotec.Workflow
 
 			#region Security
 
-			bool isDelegationMode;
-			WorkflowUserIdentity initiator = GetCurrentOperationUserIdentity(viewer, payload, out isDelegationMode);
+			bool isSameAsViewer;
+			WorkflowUserIdentity initiator = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
 			// Delegated operations are always refused here, even for administrators; otherwise
 			// only administrators or members of the process manager may read a profile.
