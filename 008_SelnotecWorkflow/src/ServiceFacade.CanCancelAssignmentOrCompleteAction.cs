@@ -36,10 +36,10 @@ namespace Selnotec.Workflow
                 (bool)payload.args.input.isSuperUserMode;
 
             // Establish viewer context
-            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
 
             // Call service and return
-            return ec.CanCancelActionAssignment( processSerialNumber, actionSerialNumber, checkForAssignment );
+            return operationUser.CanCancelActionAssignment( processSerialNumber, actionSerialNumber, checkForAssignment );
         }
 
         /// <summary>
@@ -55,10 +55,10 @@ namespace Selnotec.Workflow
             GetActionNumbersFromPayload( payload, out processSerialNumber, out actionSerialNumber );
 
             // Establish viewer context
-            WorkflowUserIdentity ec = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity( viewer, payload, out bool isSameAsViewer );
 
             // Call service and return
-            return ec.CanCompleteAction( processSerialNumber, actionSerialNumber, settings.EngineDataProtectionLockTimeout );
+            return operationUser.CanCompleteAction( processSerialNumber, actionSerialNumber, settings.EngineDataProtectionLockTimeout );
         }
         #endregion
     }

@@ -266,14 +266,14 @@ namespace Selnotec.Workflow
 					return null;
 			}
 
-			ActionsManager serviceFacade = new ActionsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
+			ActionsManager actionsManager = new ActionsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
             // Each list kind's query builder takes its criteria in a different form: a collection
             // for these four kinds, a hashtable for the rest.
             if (actionType == ActionType.ASSIGNEE || actionType == ActionType.SUPERVISOR 
 					|| actionType == ActionType.BYREQUEST || actionType == ActionType.MIXEDINDIVIDUAL)
-                serviceFacade.UpdateActionFiltersWithFilterCriteriaCollection(actionType, viewer, actor, settings, filters);
+                actionsManager.UpdateActionFiltersWithFilterCriteriaCollection(actionType, viewer, actor, settings, filters);
             else
-                serviceFacade.UpdateActionFiltersWithFilterCriteriaHashtable(actionType, viewer, actor, settings, filters);
+                actionsManager.UpdateActionFiltersWithFilterCriteriaHashtable(actionType, viewer, actor, settings, filters);
 
             // Sort keys map to column names that differ per source. The plain action list uses the
             // "AI." alias, the assignor and supervisor views use bare names, and the self-service
@@ -320,7 +320,7 @@ namespace Selnotec.Workflow
 
 			// The count uses the same filters and sort as the page query so the total matches the
 			// pages.
-			var totalActionsCount = serviceFacade.CountActions(viewer, actor, filters, sortColumns);
+			var totalActionsCount = actionsManager.CountActions(viewer, actor, filters, sortColumns);
 
 
 
@@ -335,7 +335,7 @@ namespace Selnotec.Workflow
 			if (totalActionsCount <= 0 || pageNumber <= 0 || pageSize <= 0)
 				return GetListPage(totalActionsCount, 0, startIndex, new System.Collections.Generic.List<object>());
 
-			var result = serviceFacade.GetActions(viewer, actor, filters, sortColumns, pageNumber, pageSize);
+			var result = actionsManager.GetActions(viewer, actor, filters, sortColumns, pageNumber, pageSize);
 
 			List<object> actions = new List<object>();
 			int end = 0;

@@ -29,11 +29,11 @@ namespace Selnotec.Workflow
             idUser = numView = -1;
             if (HasProperty(payload.args, "input.itemId"))
             {
-                string[] sa = FromGlobalIdToRelativeId(WorkflowSchemaTypes.View, (string)payload.args.input.itemId);
+                string[] viewIdParts = FromGlobalIdToRelativeId(WorkflowSchemaTypes.View, (string)payload.args.input.itemId);
                 // The view ID splits into owner ID then view number; invariant culture keeps
                 // parsing independent of server locale.
-                idUser = int.Parse(sa[0], CultureInfo.InvariantCulture);
-                numView = int.Parse(sa[1], CultureInfo.InvariantCulture);
+                idUser = int.Parse(viewIdParts[0], CultureInfo.InvariantCulture);
+                numView = int.Parse(viewIdParts[1], CultureInfo.InvariantCulture);
             }
             else
                 throw new ArgumentException("A favorite ID is required.");

@@ -51,12 +51,12 @@ namespace Selnotec.Workflow
             {
                 var directories = participantsManager.GetDirectories(GetDirectoryParticipantTableColumns(), sortColumns,
                     whereCriteria, pageNumber, pageSize);
-                var e1 = directories.Tables[0].DefaultView.GetEnumerator();
-                while (e1.MoveNext())
+                var rowEnumerator = directories.Tables[0].DefaultView.GetEnumerator();
+                while (rowEnumerator.MoveNext())
                 {
                     // Each row is shaped for the viewer, and itemCount counts the rows actually
                     // returned on this page.
-                    itemInfoList.Add(GetDirectoryResponse((DataRowView)e1.Current, viewer));
+                    itemInfoList.Add(GetDirectoryResponse((DataRowView)rowEnumerator.Current, viewer));
                     itemCount++;
                 }
             }

@@ -65,7 +65,7 @@ namespace Selnotec.Workflow {
 
             // parse the viewer's user identity
             bool isSameAsViewer;
-            WorkflowUserIdentity ui = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
+            WorkflowUserIdentity operationUser = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
 
             // parse process scope
             bool hasProcessId = HasProperty(payload.args, "processId");
@@ -75,7 +75,7 @@ namespace Selnotec.Workflow {
             // if it is a participant profile query then apply the appropriate checking rules
             if (isParticipantProfileType) {
                 // if the operation identity is in delegation mode, or is neither an administrator nor a manager of the process, then return an empty set of records
-                if (ui.IsDelegationMode || ((!ui.IsAdministrator) && (!ui.IsMemberOfProcessManager(processId)))) {
+                if (operationUser.IsDelegationMode || ((!operationUser.IsAdministrator) && (!operationUser.IsMemberOfProcessManager(processId)))) {
                     // With no processId, processId is -1, so only an administrator operation
                     // identity gets past this check.
                     return null;
@@ -99,7 +99,7 @@ namespace Selnotec.Workflow {
 
             // get participant id collection authorized for the current user viewer
             //
-            int[] participantIds = ui.GetAuthorizedParticipants(ids, userAsMember);
+            int[] participantIds = operationUser.GetAuthorizedParticipants(ids, userAsMember);
 
             // if no participants were authorized and viewer is not administrator then return empty for efficiency
             //

@@ -20,7 +20,7 @@ namespace Selnotec.Workflow
             bool isSameAsViewer;
             // The identity used for the query may differ from the viewer; isSameAsViewer is filled
             // by the call but not read afterwards.
-            WorkflowUserIdentity userId = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer); //authenticate
+            WorkflowUserIdentity user = GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer); //authenticate
             
             RequestFilters filters = new RequestFilters
             {
@@ -31,7 +31,7 @@ namespace Selnotec.Workflow
             RequestsManager rMan = new RequestsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
             // The lookup receives both the viewer and the resolved user, so role visibility can
             // depend on either.
-            return GetRequestResponse(rMan.GetRequest(viewer, userId, filters), userId, payload);
+            return GetRequestResponse(rMan.GetRequest(viewer, user, filters), user, payload);
         }
 
     }

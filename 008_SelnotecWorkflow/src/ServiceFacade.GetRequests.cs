@@ -129,16 +129,16 @@ namespace Selnotec.Workflow
                 // exposes to data column names.
                 KeyedList criteria = GetSortColumns(payload, "NUMBER", "ASC", aliases);
                 System.Data.DataSet dsRequests = mgr.GetRequests(viewer, identity, filters, criteria, pageNumber, pageSize);
-                List<object> haml = new List<object>();
-                int i = 0;
+                List<object> requests = new List<object>();
+                int rowCount = 0;
                 foreach (System.Data.DataRow row in dsRequests.Tables[0].Rows)
                 {
-                    haml.Add(GetRequestResponse(row, identity, payload));
-                    i += 1;
+                    requests.Add(GetRequestResponse(row, identity, payload));
+                    rowCount += 1;
                 }
-                // i is the number of rows actually returned, which can be below pageSize on the
+                // rowCount is the number of rows actually returned, which can be below pageSize on the
                 // last page.
-                return GetListPage(count, i, startIndex, haml);
+                return GetListPage(count, rowCount, startIndex, requests);
             }
             // default
             return GetListPage(count,0, startIndex, new List<object>());

@@ -232,13 +232,13 @@ namespace Selnotec.Workflow
             // carries the total.
             if (count > 0 && pageSize > 0 && pageNumber > 0)
             {
-                foreach (DataRowView defaultView in delegationsManager.GetDelegations(pageNumber, pageSize, this.GetDelegationTableColumns(), sortExpression, filterCriteriaCollection, isActive).Tables[0].DefaultView)
+                foreach (DataRowView row in delegationsManager.GetDelegations(pageNumber, pageSize, this.GetDelegationTableColumns(), sortExpression, filterCriteriaCollection, isActive).Tables[0].DefaultView)
                 {
                     // The table's row count is checked rather than the view row itself; rowCount
                     // counts only the rows placed on this page.
-                    if(defaultView.Row.Table.Rows.Count > 0)
+                    if(row.Row.Table.Rows.Count > 0)
                     {
-                        delegationResponse.Add(this.GetDelegationResponse(defaultView));
+                        delegationResponse.Add(this.GetDelegationResponse(row));
                         ++rowCount;
                     }
                 }

@@ -63,9 +63,9 @@ namespace Selnotec.Workflow
             await setHeader(new KeyValuePair<string, long>("Content-Length", (long)fileInfo.size));
 
             long bytesWritten;
-            using (Stream myStream = reader.GetStream(0))
+            using (Stream contentStream = reader.GetStream(0))
             {
-                bytesWritten = await SendFileFromStreamAsync(myStream, writeResponse);
+                bytesWritten = await SendFileFromStreamAsync(contentStream, writeResponse);
             }
 
             // The reader is closed before its connection, and the command is disposed last.

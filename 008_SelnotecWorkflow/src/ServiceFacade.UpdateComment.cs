@@ -24,8 +24,8 @@ namespace Selnotec.Workflow
         /// </summary>
         private object UpdateComment(WorkflowUserIdentity viewer, dynamic payload)
         {
-            int pId;
-            int cId;
+            int requestNumber;
+            int commentNumber;
 
             // Checked before any input is read, so a disabled service fails the same way whatever
             // the payload holds.
@@ -33,7 +33,7 @@ namespace Selnotec.Workflow
             {
                 throw new InvalidOperationException("Comments service is disabled.");
             }
-            GetCommentNumbers(payload.args.input, out pId, out cId);
+            GetCommentNumbers(payload.args.input, out requestNumber, out commentNumber);
 
             if (!HasProperty(payload.args, "input.message"))
             {
@@ -48,7 +48,7 @@ namespace Selnotec.Workflow
 
             // Authorization runs before the comment is loaded, so a refused viewer causes no
             // database read or write.
-            if (!viewer.CanUpdateRequestComment(pId, cId))
+            if (!viewer.CanUpdateRequestComment(requestNumber, commentNumber))
             {
                 throw new UnauthorizedAccessException("Comment update not authorized.");
             }
@@ -59,7 +59,7 @@ namespace Selnotec.Workflow
                 , this.mainDataBaseConnectionString
                 );
 
-            DataSet comment = commentsDb.Comment(pId, cId);
+            DataSet comment = commentsDb.Comment(requestNumber, commentNumber);
             DataRow comRow = comment.Tables["WFPROCESS_INST_COMMENT"].Rows[0];
             // The viewer becomes the author and the post date is reset, so the record shows the
             // last editor and edit time instead of the first poster.
@@ -72,7 +72,7 @@ namespace Selnotec.Workflow
 
             // -- build and return
 
-            return new { ClientMutationId = clientMutationId, Comment = RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.Comment, pId, cId) };
+            return new { ClientMutationId = clientMutationId, Comment = RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.Comment, requestNumber, commentNumber) };
         }
         #endregion
         #endregion

@@ -23,15 +23,15 @@ namespace Selnotec.Workflow
             FilterCriteriaCollection filters = new FilterCriteriaCollection();
             if (HasProperty(payload.args, "filter.nameContains"))
             {
-                string f = (string)payload.args.filter.nameContains;
-                if (string.IsNullOrEmpty(f))
+                string nameContains = (string)payload.args.filter.nameContains;
+                if (string.IsNullOrEmpty(nameContains))
                 {
                     throw new ArgumentException("The nameContains filter cannot be null or empty.");
                 }
 
                 // Names are matched as an upper-cased prefix, so "sal" and "SAL" select the same
                 // directories.
-                filters.Add(new FilterCriteria("DIRNAME", f.ToUpperInvariant(), ComparisonOperators.BeginsWith));
+                filters.Add(new FilterCriteria("DIRNAME", nameContains.ToUpperInvariant(), ComparisonOperators.BeginsWith));
             }
 
             if (HasProperty(payload.args, "filter.synchronizationConnector"))
