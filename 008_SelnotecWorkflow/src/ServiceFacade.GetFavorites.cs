@@ -55,9 +55,7 @@ namespace Selnotec.Workflow
             // to the query.
             KeyedList sortInfo = GetSortColumns(payload, "TYPE", "ASC", defaults);
 
-            string reportingDSN = readOnlyDataBaseProviderName;
-
-            FavoritesManager favManager = new FavoritesManager(reportingDSN, readOnlyDataBaseConnectionString);
+            FavoritesManager favManager = new FavoritesManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
             FilterCriteriaCollection filterCriterias = new FilterCriteriaCollection();
 
             int listSize;

@@ -25,8 +25,7 @@ namespace Selnotec.Workflow
             var dirMger = new DirectoriesManager(this.mainDataBaseProviderName, this.mainDataBaseConnectionString);
             // remove push notification token of device
             dirMger.UnregisterPushNotificationToken((string)payload.args.input.pushNotificationToken);
-            var obj = new { clientMutationId = mutationId };
-            return obj;
+            return new { clientMutationId = mutationId };
         }
     }
 }

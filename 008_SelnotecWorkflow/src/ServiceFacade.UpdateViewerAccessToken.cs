@@ -48,7 +48,6 @@ namespace Selnotec.Workflow
             }
 
             DirectoriesManager directoriesManager = new DirectoriesManager(this.mainDataBaseProviderName, this.mainDataBaseConnectionString);
-            var directoriesManagerForByPassCedentials = directoriesManager;
 
             string userName = (viewer as UserIdentity).Username;
 
@@ -58,7 +57,7 @@ namespace Selnotec.Workflow
             System.Collections.Hashtable parameters = new System.Collections.Hashtable() { { "AccessToken", payload.args.input.accessToken == null ? "" : Selnotec.My.Security.CryptographyHelper.EncryptAes((string)payload.args.input.accessToken, this.settings.ApplicationSecurityPasswordSymmetricEncryptionKey) } };
             // The update is keyed by user name, while the read below uses the numeric user id;
             // both come from the same viewer identity.
-            directoriesManagerForByPassCedentials.UpdateUserWithBusinessLogic(userName, parameters, this.settings.ApplicationSecurityMinimumPasswordLength, this.settings.ApplicationSecurityPasswordManagementMode);
+            directoriesManager.UpdateUserWithBusinessLogic(userName, parameters, this.settings.ApplicationSecurityMinimumPasswordLength, this.settings.ApplicationSecurityPasswordManagementMode);
 
             // The token is read back from the stored record after the update, so the reply holds
             // the value as saved (encrypted, or empty) rather than the request's plain text.
