@@ -23,7 +23,7 @@ namespace Selnotec.Workflow
         {
             TraceMethod traceMethod = this.GetTrace(nameof (LoadSettings), new List<KeyValuePair<string, object>>()
             {
-                new KeyValuePair<string, object>(nameof (configFilePath), (object) configFilePath)
+                new KeyValuePair<string, object>(nameof (configFilePath), configFilePath)
             });
             traceMethod.TraceEnter();
             this.settings = new Settings(configFilePath);
@@ -69,7 +69,7 @@ namespace Selnotec.Workflow
                     WorkflowUserIdentity identity = this.GetCurrentOperationUserIdentity(payload, out bool _);
                     if (identity == null)
                     {
-                        result = (object) null;
+                        result = null;
                     }
                     else
                     {
@@ -155,7 +155,7 @@ namespace Selnotec.Workflow
                             // An unknown or missing command returns the current user's data
                             // instead of failing.
                             default:
-                                result = (object) this.GetCurrentUserData(identity, payload);
+                                result = this.GetCurrentUserData(identity, payload);
                                 break;
                         }
                     }
@@ -186,7 +186,7 @@ namespace Selnotec.Workflow
             bool isOwnerUser = false;
             WorkflowUserIdentity currentOperationUserIdentity = this.GetCurrentOperationUserIdentity(viewer, payload, out isOwnerUser);
             if (!isOwnerUser && !viewer.IsAdministrator)
-                return (object) null;
+                return null;
             int pageNumber;
             int pageSize;
             int startIndex;
@@ -198,20 +198,20 @@ namespace Selnotec.Workflow
             // Maps the client sort names to database column names; PROCESS_NAME ascending is the
             // default sort.
             Hashtable propertyMappings = new Hashtable() { {
-                  (object) "PROCESS_NAME",
-                  (object) "PROCESS_NAME"
+                  "PROCESS_NAME",
+                  "PROCESS_NAME"
                 },
                 {
-                  (object) "START_DATE",
-                  (object) "DATE_BEGIN"
+                  "START_DATE",
+                  "DATE_BEGIN"
                 },
                 {
-                  (object) "END_DATE",
-                  (object) "DATE_END"
+                  "END_DATE",
+                  "DATE_END"
                 },
                 {
-                  (object) "DELEGATEE_NAME",
-                  (object) "DULNAME"
+                  "DELEGATEE_NAME",
+                  "DULNAME"
                 } };
             KeyedList sortExpression = GetSortColumns(payload, "PROCESS_NAME", "ASC", propertyMappings);
             // This value is dynamic because payload is dynamic, so the test below binds at run
