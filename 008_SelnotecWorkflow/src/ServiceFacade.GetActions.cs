@@ -96,8 +96,8 @@ namespace Selnotec.Workflow
                 if (filters.Status.Equals("OPEN"))
                 {
                     // The method-group predicate tests whether each sub-status is a substring of
-                    // "ABORTED" or "COMPLETED". Line 96 already limits values to the four known
-                    // names, so in practice this matches only those two exact values.
+                    // "ABORTED" or "COMPLETED". The sub-status check above already limits values to
+                    // the four known names, so in practice this matches only those two exact values.
                     if (filters.SubStatuses.Any("ABORTED".Contains) || filters.SubStatuses.Any("COMPLETED".Contains))
                     {
                         throw new ArgumentException("The status:OPEN filter cannot be used together with the subStatuses:[ABORTED or COMPLETED] filter.");
