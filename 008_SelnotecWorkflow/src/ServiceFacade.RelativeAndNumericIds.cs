@@ -142,17 +142,17 @@ public partial class ServiceFacade
    {
       bool isSameAsViewer;
       Selnotec.Workflow.Security.WorkflowUserIdentity user =  GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
-      int id1, id2;
-      GetActionNumbersFromPayload(payload, out id1, out id2);
+      int requestNumber, actionNumber;
+      GetActionNumbersFromPayload(payload, out requestNumber, out actionNumber);
       Selnotec.Workflow.Processes.Runtime.ActionFilters actionFilters = new Selnotec.Workflow.Processes.Runtime.ActionFilters();
-      actionFilters.RequestNumber = id1;
-      actionFilters.ActionNumber = id2;
+      actionFilters.RequestNumber = requestNumber;
+      actionFilters.ActionNumber = actionNumber;
       Hashtable translations = new Hashtable();
       translations.Add("NAME", "ACTIVITY_NAME");
       translations.Add("ID_USER_REQUESTER", "AI_ID_USER_REQUESTER");
       // The action is read through the read-only database connection.
-      Selnotec.Workflow.Processes.Runtime.ActionsManager am = new Selnotec.Workflow.Processes.Runtime.ActionsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
-      return this.GetActionResponse(am.GetAction(viewer, user, actionFilters), translations, false, user, payload);
+      Selnotec.Workflow.Processes.Runtime.ActionsManager actionsManager = new Selnotec.Workflow.Processes.Runtime.ActionsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString);
+      return this.GetActionResponse(actionsManager.GetAction(viewer, user, actionFilters), translations, false, user, payload);
    }
 }
 }
