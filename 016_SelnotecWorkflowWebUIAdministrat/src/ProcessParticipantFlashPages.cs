@@ -14,15 +14,15 @@ namespace Selnotec.Workflow.Web.UI.Administration
 	{
 		public static void Save(PageController pageController)
 		{
-			string text = null;
+			string sortBy = null;
 			string ascOrDesc = null;
-			string nameWithoutPattern = null;
-			string encodedName = null;
+			string participantType = null;
+			string description = null;
 			string participantName = null;
-			string toBeSelected = null;
-			string p_participantType = null;
-			string p_participantRole = null;
-			string p_dataSourceQuery = null;
+			string view = null;
+			string processParticipantName = null;
+			string participantRole = null;
+			string dataSourceQuery = null;
 			string commentPermissions = null;
 			string delRequest = null;
 			string multiDelRequest = null;
@@ -30,23 +30,23 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			int processIdentifier = 0;
 			int participantVersion = 1;
 			int participantIdentifier = 0;
-			int num = 0;
+			int participantId = 0;
 			int absolutePage = 0;
 			bool viewGraphics = false;
 			bool globalParticipant = false;
-			bool rollbackTokenAction = false;
-			bool p_cancelRequest = false;
-			bool p_viewStatistics = false;
+			bool reassignAction = false;
+			bool cancelRequest = false;
+			bool viewStatistics = false;
 			bool updateRequest = false;
-			bool p_submitChanges = false;
-			bool p_deleteParticipant = false;
+			bool isDeletionMulti = false;
+			bool isDeletion = false;
 			bool close = false;
 			bool isOpenedFromCanvasFlash = false;
-			bool isCurrentUserSupervisor = false;
+			bool restrictManagerToModifyGlobalPart = false;
 			ProcessParticipantsManager processesParticipantMgr = null;
 			DataSet dataSet = null;
-			DataRow dataRow = null;
-			DataRow dataRow2 = null;
+			DataRow participantRow = null;
+			DataRow processParticipantRow = null;
 			IEnumerator enumerator = null;
 			ProcessWorkflowsManager processesWorkflowMgr = null;
 			WorkflowsManager workflowsMgr = null;
@@ -64,24 +64,24 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				participantVersion = pageController.GetInt32HttpParameter("VERSION", 1);
 				participantIdentifier = pageController.GetInt32HttpParameter("ID_PARTICIPANT", -1);
 				participantName = pageController.GetHttpParameter("NAME", string.Empty);
-				p_participantType = pageController.GetHttpParameter("PARTICIPANT_NAME", string.Empty);
-				toBeSelected = pageController.GetHttpParameter("VIEW", string.Empty);
-				encodedName = pageController.GetHttpParameter("DESCRIPTION", string.Empty);
-				nameWithoutPattern = pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty);
-				p_participantRole = pageController.GetHttpParameter("ID_PARTICIPANT_ROLE", string.Empty);
+				processParticipantName = pageController.GetHttpParameter("PARTICIPANT_NAME", string.Empty);
+				view = pageController.GetHttpParameter("VIEW", string.Empty);
+				description = pageController.GetHttpParameter("DESCRIPTION", string.Empty);
+				participantType = pageController.GetHttpParameter("ID_PARTICIPANT_TYPE", string.Empty);
+				participantRole = pageController.GetHttpParameter("ID_PARTICIPANT_ROLE", string.Empty);
 				viewGraphics = (pageController.GetHttpParameter("VIEW_GRAPHICS", "N") == "Y");
 				globalParticipant = (pageController.GetHttpParameter("GLOBAL_SCOPE") == "Y");
 				// The supervisor-only rights are forced off for any other role, whatever the
 				// request sends. Comment permissions default to "RW" only for supervisors.
-				rollbackTokenAction = (pageController.GetHttpParameter("REASSIGN_ACTION") == "Y" && p_participantRole == "SUPERVISOR");
-				p_cancelRequest = (pageController.GetHttpParameter("CANCEL_REQUEST") == "Y" && p_participantRole == "SUPERVISOR");
-				p_viewStatistics = (pageController.GetHttpParameter("VIEW_STATISTICS") == "Y" && p_participantRole == "SUPERVISOR");
-				commentPermissions = pageController.GetHttpParameter("COMMENTS_PERMISSIONS", (p_participantRole == "SUPERVISOR") ? "RW" : string.Empty);
-				p_dataSourceQuery = pageController.GetHttpParameter("DATASOURCE_QUERY", string.Empty, true);
+				reassignAction = (pageController.GetHttpParameter("REASSIGN_ACTION") == "Y" && participantRole == "SUPERVISOR");
+				cancelRequest = (pageController.GetHttpParameter("CANCEL_REQUEST") == "Y" && participantRole == "SUPERVISOR");
+				viewStatistics = (pageController.GetHttpParameter("VIEW_STATISTICS") == "Y" && participantRole == "SUPERVISOR");
+				commentPermissions = pageController.GetHttpParameter("COMMENTS_PERMISSIONS", (participantRole == "SUPERVISOR") ? "RW" : string.Empty);
+				dataSourceQuery = pageController.GetHttpParameter("DATASOURCE_QUERY", string.Empty, true);
 				multiDelRequest = pageController.GetHttpParameter("MULTI_DEL_REQUEST", "N");
 				delRequest = pageController.GetHttpParameter("DEL_REQUEST", string.Empty);
 				absolutePage = pageController.GetInt32HttpParameter("ABSOLUTE_PAGE", 1);
-				text = pageController.GetHttpParameter("SORTBY", "NAME");
+				sortBy = pageController.GetHttpParameter("SORTBY", "NAME");
 				ascOrDesc = pageController.GetHttpParameter("ORDER", "ASC");
 				close = (pageController.GetHttpParameter("CLOSE", "N") == "Y");
 				isOpenedFromCanvasFlash = (pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH");
@@ -99,26 +99,26 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					processesParticipantMgr.IsProcessReadOnly(processIdentifier);
 					// The canvas identifies a participant by name rather than by id, so the id is
 					// looked up within this process and overrides ID_PARTICIPANT.
-					if (isOpenedFromCanvasFlash && !string.IsNullOrEmpty(p_participantType))
+					if (isOpenedFromCanvasFlash && !string.IsNullOrEmpty(processParticipantName))
 					{
-						participantIdentifier = processesParticipantMgr.GetProcessParticipantIdentifier(processIdentifier, p_participantType);
+						participantIdentifier = processesParticipantMgr.GetProcessParticipantIdentifier(processIdentifier, processParticipantName);
 					}
 					// A multi-delete takes precedence over a single delete or an update, because
 					// the branches below are tested in this order. A request can carry both an
 					// ID_PARTICIPANT and MULTI_DEL_REQUEST.
-					p_submitChanges = (multiDelRequest == "Y");
-					p_deleteParticipant = (delRequest == "Y");
+					isDeletionMulti = (multiDelRequest == "Y");
+					isDeletion = (delRequest == "Y");
 					// An identifier of -1 means no participant was resolved, so nothing is
 					// updated. The update flag is also read later to decide which opener callback
 					// runs in canvas mode.
-					updateRequest = (participantIdentifier != -1 && !p_deleteParticipant);
+					updateRequest = (participantIdentifier != -1 && !isDeletion);
 					// This is true only when the app setting is "Y", the participant has global
 					// scope and the user is not an administrator. In that case the shared name,
 					// description and type are left untouched below, and only the per-process
 					// settings change.
-					isCurrentUserSupervisor = (ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" & globalParticipant && !pageController.CurrentUserIdentity.IsAdministrator);
+					restrictManagerToModifyGlobalPart = (ConfigurationManager.AppSettings["AdministrationRestrictManagerToModifyGlobalParticipant"] == "Y" & globalParticipant && !pageController.CurrentUserIdentity.IsAdministrator);
 					pageController.BuildHtmlHeader(pageController.GetLabel("ProcessParticipantPageTitle"), false, false, true, "HTML 5", false, true, true, "");
-					if (p_submitChanges)
+					if (isDeletionMulti)
 					{
 						// Entries that are not integers, including an empty selection, are skipped
 						// silently. If nothing valid is selected, only the reorder and refresh
@@ -132,13 +132,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								{
 									continue;
 								}
-								num = Convert.ToInt32(enumerator.Current);
+								participantId = Convert.ToInt32(enumerator.Current);
 								// A global participant is shared between processes, so it is only
 								// detached from this process. A local participant is deleted
 								// outright.
-								if (processesParticipantMgr.IsGlobalParticipant(num))
+								if (processesParticipantMgr.IsGlobalParticipant(participantId))
 								{
-									if (!processesParticipantMgr.ProcessParticipantExists(num, processIdentifier))
+									if (!processesParticipantMgr.ProcessParticipantExists(participantId, processIdentifier))
 									{
 										// The first failing entry stops the loop. Entries deleted
 										// before it stay deleted, and the reorder and XPDL refresh
@@ -146,26 +146,26 @@ namespace Selnotec.Workflow.Web.UI.Administration
 										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletion"), pageController.GetLabel("ErrorDescriptionDeleted"));
 										return;
 									}
-									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(num, processIdentifier))
+									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(participantId, processIdentifier))
 									{
 										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionDeletionNotAllowed"));
 										return;
 									}
-									processesParticipantMgr.DeleteParticipantFromProcess(num, processIdentifier, pageController.CurrentUserIdentity);
+									processesParticipantMgr.DeleteParticipantFromProcess(participantId, processIdentifier, pageController.CurrentUserIdentity);
 								}
 								else
 								{
-									if (!processesParticipantMgr.ProcessParticipantExists(num))
+									if (!processesParticipantMgr.ProcessParticipantExists(participantId))
 									{
 										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletion"), pageController.GetLabel("ErrorDescriptionDeleted"));
 										return;
 									}
-									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(num, processIdentifier))
+									if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(participantId, processIdentifier))
 									{
 										pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleDeletionNotAllowed"), pageController.GetLabel("ErrorDescriptionDeletionNotAllowed"));
 										return;
 									}
-									processesParticipantMgr.DeleteParticipant(num, processIdentifier, pageController.CurrentUserIdentity);
+									processesParticipantMgr.DeleteParticipant(participantId, processIdentifier, pageController.CurrentUserIdentity);
 								}
 							}
 							// Reordering runs once after all deletions, so the remaining
@@ -173,13 +173,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							processesParticipantMgr.ReOrderProcessParticipants(processIdentifier);
 							processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
 						}
-						catch (Exception exception3)
+						catch (Exception exception)
 						{
-							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleErrorDuringDeletion"), pageController.GetLabel("ErrorDescriptionErrorDuringDeletion"), exception3);
+							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleErrorDuringDeletion"), pageController.GetLabel("ErrorDescriptionErrorDuringDeletion"), exception);
 							return;
 						}
 					}
-					else if (p_deleteParticipant)
+					else if (isDeletion)
 					{
 						if (!processesParticipantMgr.IsProcessParticipantDeletionAllowed(participantIdentifier, processIdentifier))
 						{
@@ -203,7 +203,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								{
 									processesWorkflowMgr.RefreshXpdlParticipants(processIdentifier, pageController.CurrentUserIdentity.LanguageCode, pageController.EngineXpdlSchemaUrl);
 								}
-								else if (!string.IsNullOrEmpty(p_participantType))
+								else if (!string.IsNullOrEmpty(processParticipantName))
 								{
 									// When the delete comes from the canvas with a participant
 									// name, the method returns after the header with no body or
@@ -239,7 +239,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueInRange"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorTitleNotUniqueParticipantName")));
 								return;
 							}
-							if (!string.IsNullOrEmpty(p_dataSourceQuery) && !workflowsMgr.IsProcessSupervisorScopeQueryValid(p_dataSourceQuery))
+							if (!string.IsNullOrEmpty(dataSourceQuery) && !workflowsMgr.IsProcessSupervisorScopeQueryValid(dataSourceQuery))
 							{
 								pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("SupervisorScopeQueryTestJavaScriptAlertInvalidDataSourceQuery"));
 								return;
@@ -285,28 +285,28 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								}
 								// Index 0 assumes the participant rows were returned. If they were
 								// not, the exception is caught below and reported as an SQL error.
-								dataRow = dataSet.Tables["WFPARTICIPANT"].Rows[0];
-								dataRow2 = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
+								participantRow = dataSet.Tables["WFPARTICIPANT"].Rows[0];
+								processParticipantRow = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
 								// A restricted manager editing a global participant leaves the
 								// shared fields unchanged.
-								if (!isCurrentUserSupervisor)
+								if (!restrictManagerToModifyGlobalPart)
 								{
-									dataRow["NAME"] = participantName;
-									dataRow["DESCRIPTION"] = encodedName;
-									dataRow["ID_PARTICIPANT_TYPE"] = nameWithoutPattern;
+									participantRow["NAME"] = participantName;
+									participantRow["DESCRIPTION"] = description;
+									participantRow["ID_PARTICIPANT_TYPE"] = participantType;
 								}
-								dataRow2["ID_PARTICIPANT_ROLE"] = p_participantRole;
-								dataRow2["VIEW_GRAPHICS"] = (viewGraphics ? "Y" : "N");
-								dataRow2["REASSIGN_ACTION"] = (rollbackTokenAction ? "Y" : "N");
-								dataRow2["CANCEL_REQUEST"] = (p_cancelRequest ? "Y" : "N");
-								dataRow2["VIEW_STATISTICS"] = (p_viewStatistics ? "Y" : "N");
+								processParticipantRow["ID_PARTICIPANT_ROLE"] = participantRole;
+								processParticipantRow["VIEW_GRAPHICS"] = (viewGraphics ? "Y" : "N");
+								processParticipantRow["REASSIGN_ACTION"] = (reassignAction ? "Y" : "N");
+								processParticipantRow["CANCEL_REQUEST"] = (cancelRequest ? "Y" : "N");
+								processParticipantRow["VIEW_STATISTICS"] = (viewStatistics ? "Y" : "N");
 								// Bit flags for the supervisor rights: reassign = 1, cancel = 2,
 								// statistics = 4. For example, reassign plus statistics is stored
 								// as 5. This value must stay consistent with the three Y/N columns
 								// set just above.
-								dataRow2["SUPERVISOR_ACCESSRIGHTS"] = ((rollbackTokenAction ? 1 : 0) + (p_cancelRequest ? 2 : 0) + (p_viewStatistics ? 4 : 0));
-								dataRow2["DATASOURCE_QUERY"] = p_dataSourceQuery;
-								dataRow2["COMMENTS_PERMISSIONS"] = commentPermissions;
+								processParticipantRow["SUPERVISOR_ACCESSRIGHTS"] = ((reassignAction ? 1 : 0) + (cancelRequest ? 2 : 0) + (viewStatistics ? 4 : 0));
+								processParticipantRow["DATASOURCE_QUERY"] = dataSourceQuery;
+								processParticipantRow["COMMENTS_PERMISSIONS"] = commentPermissions;
 								// Existing mappings are marked for deletion when a role already
 								// has coordinators, or a human participant already has groups or
 								// directories.
@@ -320,22 +320,22 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								// When the assignment type may no longer be kept, every activity
 								// of this participant is reset to automatic human assignment and
 								// its process or data assignment is cleared.
-								if (processesParticipantMgr.IsUpdateAssignTypeAllowed(participantIdentifier, processIdentifier, nameWithoutPattern) && dataSet.Tables["WFACTIVITY"].Rows.Count > 0)
+								if (processesParticipantMgr.IsUpdateAssignTypeAllowed(participantIdentifier, processIdentifier, participantType) && dataSet.Tables["WFACTIVITY"].Rows.Count > 0)
 								{
-									foreach (DataRow row2 in dataSet.Tables["WFACTIVITY"].Rows)
+									foreach (DataRow activityRow in dataSet.Tables["WFACTIVITY"].Rows)
 									{
-										row2["ID_ASSIGN_TYPE"] = "PUSH_AUTO_HUMAN";
-										row2["ID_PROCESS_ASSIGN"] = null;
-										row2["ID_RELDATA_ASSIGN"] = null;
+										activityRow["ID_ASSIGN_TYPE"] = "PUSH_AUTO_HUMAN";
+										activityRow["ID_PROCESS_ASSIGN"] = null;
+										activityRow["ID_RELDATA_ASSIGN"] = null;
 									}
 								}
 								// Data restrictions are removed when the participant becomes a
 								// supervisor.
-								if (p_participantRole == "SUPERVISOR" && dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows.Count > 0)
+								if (participantRole == "SUPERVISOR" && dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows.Count > 0)
 								{
-									foreach (DataRow row3 in dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows)
+									foreach (DataRow restrictionRow in dataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows)
 									{
-										row3.Delete();
+										restrictionRow.Delete();
 									}
 								}
 								processesParticipantMgr.UpdateParticipant(participantIdentifier, dataSet, pageController.CurrentUserIdentity, false);
@@ -352,10 +352,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 									"WFPROCESS_PARTICIPANT",
 									"WFPROCESS"
 								}, null);
-								dataRow2 = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
-								if (dataRow2["COMMENTS_PERMISSIONS"].ToString() != commentPermissions)
+								processParticipantRow = dataSet.Tables["WFPROCESS_PARTICIPANT"].Rows[0];
+								if (processParticipantRow["COMMENTS_PERMISSIONS"].ToString() != commentPermissions)
 								{
-									dataRow2["COMMENTS_PERMISSIONS"] = commentPermissions;
+									processParticipantRow["COMMENTS_PERMISSIONS"] = commentPermissions;
 									processesParticipantMgr.UpdateParticipant(participantIdentifier, dataSet, pageController.CurrentUserIdentity, false);
 									if (!isOpenedFromCanvasFlash)
 									{
@@ -365,9 +365,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								dataSet.Dispose();
 							}
 						}
-						catch (Exception exception2)
+						catch (Exception exception)
 						{
-							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("ErrorDescriptionSQLError"), exception2);
+							pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSQLError"), pageController.GetLabel("ErrorDescriptionSQLError"), exception);
 							// The dataset may still be null if the failure happened before it was
 							// loaded.
 							if (dataSet != null)
@@ -381,15 +381,15 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					pageController.Write("<form style=\"margin:0px\" method=\"post\" id=\"FORM_REDIR\" action=\"" + pageController.ScriptPath + "\">", false);
 					// After a multi-delete the form posts back to the list. Otherwise it posts
 					// back to the participant form.
-					pageController.RegisterHiddenField("QUERY", p_submitChanges ? "PROCESS_PARTICIPANT_LIST" : "PROCESS_PARTICIPANT_FORM");
+					pageController.RegisterHiddenField("QUERY", isDeletionMulti ? "PROCESS_PARTICIPANT_LIST" : "PROCESS_PARTICIPANT_FORM");
 					pageController.RegisterHiddenField("ID_PARTICIPANT", participantIdentifier);
 					pageController.RegisterHiddenField("ID_FOLDER", folderId);
 					pageController.RegisterHiddenField("ID_PROCESS", processIdentifier);
 					pageController.RegisterHiddenField("VERSION", participantVersion);
-					pageController.RegisterHiddenField("SORTBY", text);
+					pageController.RegisterHiddenField("SORTBY", sortBy);
 					pageController.RegisterHiddenField("ORDER", ascOrDesc);
 					pageController.RegisterHiddenField("ABSOLUTE_PAGE", absolutePage);
-					pageController.RegisterHiddenField("VIEW", toBeSelected);
+					pageController.RegisterHiddenField("VIEW", view);
 					pageController.RegisterHiddenField("WINDOW_OPENER", isOpenedFromCanvasFlash ? "CANVAS_FLASH" : string.Empty);
 					pageController.RegisterHiddenField("FILTER_STATUS", pageController.GetHttpParameter("FILTER_STATUS"));
 					pageController.RegisterHiddenField("FILTER_FIELD", pageController.GetHttpParameter("FILTER_FIELD"));
@@ -410,11 +410,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							pageController.Write("  if(typeof(window.opener.updateParticipant)!='undefined'){");
 							// The values are hex-encoded so that quotes or markup in names cannot
 							// break the generated JavaScript string literals.
-							pageController.Write("    window.opener.updateParticipant('" + StringsHelper.FormatUnicodeStringToHexa(participantName) + "', '" + StringsHelper.FormatUnicodeStringToHexa(encodedName) + "', '" + StringsHelper.FormatUnicodeStringToHexa(p_participantRole) + "', '" + StringsHelper.FormatUnicodeStringToHexa(nameWithoutPattern) + "', " + (close ? "'true'" : "'false'") + ");");
+							pageController.Write("    window.opener.updateParticipant('" + StringsHelper.FormatUnicodeStringToHexa(participantName) + "', '" + StringsHelper.FormatUnicodeStringToHexa(description) + "', '" + StringsHelper.FormatUnicodeStringToHexa(participantRole) + "', '" + StringsHelper.FormatUnicodeStringToHexa(participantType) + "', " + (close ? "'true'" : "'false'") + ");");
 							pageController.Write("  }");
 							pageController.Write("}");
 						}
-						else if (p_deleteParticipant)
+						else if (isDeletion)
 						{
 							pageController.Write("if(typeof(window.opener)!='undefined'){");
 							pageController.Write("  if(typeof(window.opener.removeParticipantFromDalviVio)!='undefined'){");
@@ -423,7 +423,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 							pageController.Write("}");
 						}
 					}
-					else if (!p_submitChanges)
+					else if (!isDeletionMulti)
 					{
 						// Outside canvas mode the opener is refreshed after a single delete or an
 						// update. After a multi-delete the list reloads through the form instead.
@@ -431,7 +431,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					}
 					// A delete or an explicit close shuts the window. Otherwise the hidden form is
 					// posted to reload the page.
-					if (p_deleteParticipant | close)
+					if (isDeletion | close)
 					{
 						pageController.Write("self.close();");
 					}
