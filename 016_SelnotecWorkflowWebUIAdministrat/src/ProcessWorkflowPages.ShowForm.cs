@@ -117,9 +117,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 objCriteria.Add(new FilterCriteria("ID_PROCESS", intIdProcess, ComparisonOperators.Equal));
                 intNbInst = objWorkflow.CountInstanceNumber(objCriteria);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 return;
             }
 
@@ -402,9 +402,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 dtsParticipant = objWorkflow.GetActivityAssignTypes();
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 dtsParticipant?.Dispose();
                 return;
             }
@@ -476,9 +476,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 dtsParticipant = objWorkflow.GetProcessWorkflow(0, 0, new[] { "ID_ACTIVITY", "NAME", "ID_PARTICIPANT" }, olSorting, objCriteria, false);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 return;
             }
             foreach (DataRow dtrParticipant in dtsParticipant.Tables["WFACTIVITY"].Rows)
@@ -853,9 +853,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     objCriteria.Add(new FilterCriteria("ID_APP_TYPE", strIdAppType, ComparisonOperators.Equal));
                     dtsApplication = objWorkflow.GetApplications(new[] { "NAME", "ID_APPLICATION", "DEFAULTAPP" }, objCriteria);
                 }
-                catch (Exception x)
+                catch (Exception ex)
                 {
-                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                     dtsApplication?.Dispose();
                     return;
                 }
@@ -902,9 +902,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     {
                         dtsParticipant = objWorkflow.GetProcessParticipants(intIdProcess);
                     }
-                    catch (Exception x)
+                    catch (Exception ex)
                     {
-                        pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                        pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                         dtsParticipant?.Dispose();
                         return;
                     }
@@ -970,9 +970,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 dtsParticipant = objWorkflow.GetActivityAssignTypes();
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 return;
             }
             foreach (DataRow dtrParticipant in dtsParticipant.Tables["WFACTIVITY_ASSIGN_TYPE"].Rows)
@@ -1000,9 +1000,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 dtsProcessData = objWorkflow.GetProcessData(intIdProcess, new[] { "TEXT" });
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 dtsProcessData?.Dispose();
                 return;
             }
@@ -1065,9 +1065,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 dtsProcessData = objWorkflow.GetProcessData(intIdProcess, new[] { "NUMERIC", "DATETIME" });
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), x);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                 return;
             }
             foreach (DataRow dtrProcessData in dtsProcessData.Tables["WFRELDATA"].Rows)

@@ -53,7 +53,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			DataSet dsActivityParams;
 			DataSet dsParams = null;
 
-			DataRow param_ojbet;
+			DataRow paramRow;
 
 			idProcess = pageController.GetInt32HttpParameter("ID_PROCESS", -1);
 			pageController.GetHttpParameter("ID_ACTIVITY_TYPE", null);
@@ -215,22 +215,22 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				// row already exists, it is simply remapped to process data (MAPTO "RELDATA").
 				if (dsParams.Tables["WFACTIVITY_PARAM"].Rows.Count > 0)
 				{
-					param_ojbet = dsParams.Tables["WFACTIVITY_PARAM"].Rows[0];
+					paramRow = dsParams.Tables["WFACTIVITY_PARAM"].Rows[0];
 				}
 				else
 				{
-					param_ojbet = dsParams.Tables["WFACTIVITY_PARAM"].NewRow();
-					param_ojbet["ID_PROCESS"] = idProcess;
-					param_ojbet["ID_ACTIVITY"] = idActivity;
-					param_ojbet["PARAM"] = paramDelete;
+					paramRow = dsParams.Tables["WFACTIVITY_PARAM"].NewRow();
+					paramRow["ID_PROCESS"] = idProcess;
+					paramRow["ID_ACTIVITY"] = idActivity;
+					paramRow["PARAM"] = paramDelete;
 				}
 
-				param_ojbet["DIRECTION"] = direction;
-				param_ojbet["MAPTO"] = "RELDATA";
-				param_ojbet["ID_RELDATA"] = idReldata;
+				paramRow["DIRECTION"] = direction;
+				paramRow["MAPTO"] = "RELDATA";
+				paramRow["ID_RELDATA"] = idReldata;
 
 				if (dsParams.Tables["WFACTIVITY_PARAM"].Rows.Count == 0)
-					dsParams.Tables["WFACTIVITY_PARAM"].Rows.Add(param_ojbet);
+					dsParams.Tables["WFACTIVITY_PARAM"].Rows.Add(paramRow);
 
 				pwManager.UpdateActivityParameter(dsParams, pageController.CurrentUserIdentity);
 			}

@@ -85,9 +85,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // Instanciation of managers.
             ProcessWorkflowsManager procwfMgr = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
 
-            bool bIsSubProcess1 = procwfMgr.IsSubflow(iProcessId);
+            bool bIsSubflowProcess = procwfMgr.IsSubflow(iProcessId);
 
-           string sParamNameToUse1 = bChangeDataType ? (sParamNameToUseOri)
+           string sPostedParamName = bChangeDataType ? (sParamNameToUseOri)
                                                      : string.IsNullOrEmpty(sParamNameToUseParam) ? string.Empty
                                                                                                   : Helper.EncodeName(sParamNameToUseParam, false, special_characters, pageController.AdministrationRestrictNamesToAnsi);
 
@@ -204,13 +204,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // above was found by the name the form was opened with (PARAM_NAME). Renaming
                     // "A" to "B" therefore deletes "A" and fails only if some other "B" already
                     // exists.
-                    if (!procwfMgr.ParamAlreadyExists(sParamNameToUse1, iActivityId, iProcessId))
+                    if (!procwfMgr.ParamAlreadyExists(sPostedParamName, iActivityId, iProcessId))
                     {
                         if (iIdApplication != -1)
                         {
                             filters = new Selnotec.My.Data.FilterCriteriaCollection();
                             filters.Add(new Selnotec.My.Data.FilterCriteria("ID_APPLICATION", iIdApplication, 0));
-                            filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", sParamNameToUse1, 0));
+                            filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", sPostedParamName, 0));
                             dsAppParam = procwfMgr.GetApplicationParam(new string[] { "NAME", "DIRECTION", "ID_DATATYPE" }, filters);
                             if (dsAppParam.Tables["WFAPPLICATION_PARAM"].Rows.Count > 0)
                             {
@@ -228,7 +228,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         DataRow drActivityParamRow = dsActivityParam.Tables["WFACTIVITY_PARAM"].NewRow();
                         drActivityParamRow["ID_PROCESS"] = iProcessId;
                         drActivityParamRow["ID_ACTIVITY"] = iActivityId;
-                        drActivityParamRow["PARAM"] = sParamNameToUse1;
+                        drActivityParamRow["PARAM"] = sPostedParamName;
                         // The direction is not taken from the DIRECTION field. It is derived from
                         // which reldata fields were sent: an output data (ID_RELDATA) gives OUT or
                         // INOUT, and no output data gives IN. The client-side switchMapto applies
@@ -424,12 +424,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         // Only subprocess data with a direction count as parameters. Data with no
                         // direction are internal to the subprocess.
                         filters.Add(new Selnotec.My.Data.FilterCriteria("DIRECTION", Selnotec.My.Data.ComparisonOperators.IsNotNull));
-                        filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", sParamNameToUse1, 0));
+                        filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", sPostedParamName, 0));
                         dsActivityParam = procwfMgr.GetSubProcessRelevantData(new string[] { "NAME", "ID_DATATYPE", "DIRECTION" }, filters);
                     }
                     else
                     {
-                        dsActivityParam = procwfMgr.GetProcessActivityApplicationParam(iProcessId, iActivityId, sParamNameToUse1);
+                        dsActivityParam = procwfMgr.GetProcessActivityApplicationParam(iProcessId, iActivityId, sPostedParamName);
                     }
                     // If no definition row is found, the name, direction and type stay null and
                     // the form renders with an unknown direction ("n/a").
@@ -474,7 +474,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         filters.Add(new Selnotec.My.Data.FilterCriteria("ID_APPLICATION", iIdApplication, 0));
                         // An empty name is replaced by a single space, presumably to keep the
                         // filter from matching on an empty value; the lookup then finds no row.
-                        filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", (string.IsNullOrEmpty(sParamNameToUse1) ? " " : sParamNameToUse1), 0));
+                        filters.Add(new Selnotec.My.Data.FilterCriteria("NAME", (string.IsNullOrEmpty(sPostedParamName) ? " " : sPostedParamName), 0));
                         dsAppParam = procwfMgr.GetApplicationParam(new string[] { "NAME", "DIRECTION", "ID_DATATYPE" }, filters);
                         if (dsAppParam.Tables["WFAPPLICATION_PARAM"].Rows.Count > 0)
                         {
@@ -496,7 +496,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
             try
             {
-                dsActivityParam = procwfMgr.GetProcessActivityParam(iProcessId, iActivityId, sParamNameToUse1);
+                dsActivityParam = procwfMgr.GetProcessActivityParam(iProcessId, iActivityId, sPostedParamName);
                 // bSave is reused to mean "the parameter already exists". It selects the edit
                 // title and the Delete and Add buttons.
                 bSave = dsActivityParam.Tables["WFACTIVITY_PARAM"].Rows.Count > 0;
@@ -1204,7 +1204,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 Helper.CreateMacroSet(listOfMacros["REQUESTER"], string.Empty, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroRequester"), pageController);
                 Helper.CreateMacroSet(listOfMacros["INITIATOR"], string.Empty, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroActionInitiator"), pageController);
                 // Parent-process macros are offered only inside a subflow process.
-                if (bIsSubProcess1)
+                if (bIsSubflowProcess)
                 {
                     Helper.CreateMacroSet(listOfMacros["PARENT"], string.Empty, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroParent"), pageController);
                 }
@@ -1221,7 +1221,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 Helper.CreateMacroSet(listOfMacros["ASSIGNEE"], sCurrentParamDataType, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroAssignedUser"), pageController);
                 Helper.CreateMacroSet(listOfMacros["REQUESTER"], sCurrentParamDataType, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroRequester"), pageController);
                 Helper.CreateMacroSet(listOfMacros["INITIATOR"], sCurrentParamDataType, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroActionInitiator"), pageController);
-                if (bIsSubProcess1)
+                if (bIsSubflowProcess)
                 {
                     Helper.CreateMacroSet(listOfMacros["PARENT"], sCurrentParamDataType, bIsMacro ? sValueText : string.Empty, pageController.GetLabel("MacroParent"), pageController);
                 }

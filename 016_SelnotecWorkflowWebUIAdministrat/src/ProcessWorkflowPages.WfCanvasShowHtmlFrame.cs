@@ -25,10 +25,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
             string formDesigner = (pageController.GetHttpParameter("FORM_DESIGNER", "N"));
             Random rnd = new Random();
             // A value from 1000 to 9999 is sent as D so each canvas URL differs, e.g. "&D=4821".
-            long x = rnd.Next(1000, 10000);
+            long randomNumber = rnd.Next(1000, 10000);
             pageController.Write("<FRAMESET ROWS=\"100%,0%,0%\" FRAMEBORDER=\"NO\" BORDER=\"0\" FRAMESPACING=\"0\">");
             // Only FORM_DESIGNER is URL-encoded; idProcess is an int and needs no encoding.
-            pageController.Write("    <FRAME NORESIZE SRC=\"" + pageController.ScriptPath + "?QUERY=PROCESS_WORKFLOW_GRAPHICAL&ID_PROCESS=" + idProcess.ToString() + "&FORM_DESIGNER=" + HttpUtility.UrlEncode(formDesigner) + "&D=" + x.ToString() + "\" SCROLLING=\"NO\" MARGINHEIGHT=\"0\" MARGINWIDTH=\"0\" NAME=\"WFCANVASFLASH\">");
+            pageController.Write("    <FRAME NORESIZE SRC=\"" + pageController.ScriptPath + "?QUERY=PROCESS_WORKFLOW_GRAPHICAL&ID_PROCESS=" + idProcess.ToString() + "&FORM_DESIGNER=" + HttpUtility.UrlEncode(formDesigner) + "&D=" + randomNumber.ToString() + "\" SCROLLING=\"NO\" MARGINHEIGHT=\"0\" MARGINWIDTH=\"0\" NAME=\"WFCANVASFLASH\">");
             pageController.Write("\t  <FRAME NAME=\"MAIN\" >");
             pageController.Write("\t  <FRAME NORESIZE SRC=\"" + pageController.ScriptPath + "?QUERY=XPDL_SET_INTO_DB&ID_PROCESS=" + idProcess.ToString() + "\" SCROLLING=\"NO\"  NAME=\"SAVE_LAYOUT\">");
             
