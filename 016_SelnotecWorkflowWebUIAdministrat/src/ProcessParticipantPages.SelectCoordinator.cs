@@ -80,9 +80,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
                 intUserCount = processParticipantsManager.CountUsers();
             }
-            catch (Exception exception1)
+            catch (Exception ex)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleExecution"), pageController.GetLabel("ErrorDescriptionExecution"), exception1);
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleExecution"), pageController.GetLabel("ErrorDescriptionExecution"), ex);
                 return;
             }
             // All active users are listed up front only while the total stays below
@@ -111,9 +111,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     {
                         bCheckParticipantExists = processParticipantsManager.ProcessParticipantExists(strParticipantName);
                     }
-                    catch (Exception exception2)
+                    catch (Exception ex)
                     {
-                        pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleValueStillUsed"), pageController.GetLabel("ErrorDescriptionValueStillUsed"), exception2);
+                        pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleValueStillUsed"), pageController.GetLabel("ErrorDescriptionValueStillUsed"), ex);
                         return;
                     }
                     // A name that already exists blocks a new participant only when it has global
@@ -139,9 +139,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         {
                             bCheckParticipantExists = processParticipantsManager.ProcessParticipantExists(strParticipantName, iParticipantId);
                         }
-                        catch (Exception exception3)
+                        catch (Exception ex)
                         {
-                            pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueRecord"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorTitleNotUniqueParticipantName")), exception3);
+                            pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleNotUniqueRecord"), pageController.GetLabel("ErrorDescriptionNotUniqueRecord", pageController.GetLabel("ErrorTitleNotUniqueParticipantName")), ex);
                             return;
                         }
                         if (!bCheckParticipantExists)
@@ -184,9 +184,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 {
                     bCheckUniqueRecord = processParticipantsManager.IsProcessParticipantUnique(iParticipantId, strParticipantName, iProcessId);
                 }
-                catch (Exception exception4)
+                catch (Exception ex)
                 {
-                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleValueStillUsed"), pageController.GetLabel("ErrorDescriptionValueStillUsed"), exception4);
+                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleValueStillUsed"), pageController.GetLabel("ErrorDescriptionValueStillUsed"), ex);
                     return;
                 }
                 // A name that is not unique in the process is rejected only for process-local
@@ -388,9 +388,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // The data set is disposed on both the success path and the failure path.
                     dsParticipant.Dispose();
                 }
-                catch (Exception exception5)
+                catch (Exception ex)
                 {
-                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), exception5);
+                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                     dsParticipant.Dispose();
                 }
             }
@@ -452,9 +452,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 "ID_PARTICIPANT" }, orderBy, filter);
                     }
                 }
-                catch (Exception exception6)
+                catch (Exception ex)
                 {
-                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), exception6);
+                    pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
                     // Either data set may still be null here, depending on where the exception was
                     // thrown.
                     dsDisplayedUsers?.Dispose();

@@ -548,10 +548,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
                     if(!massiveGroup)
                     {
-                        FilterCriteriaCollection pobjFilterCriterias2 = new FilterCriteriaCollection();
+                        FilterCriteriaCollection pobjDirectoryFilterCriterias = new FilterCriteriaCollection();
                         // The directory criterion is added even when the value is -1.
-                        pobjFilterCriterias2.Add(new FilterCriteria("ID_DIRECTORY", HTTP_FILTER_DIRECTORY));
-                        dstGroups = objDirMgr.GetGroupsSearch(pobjFilterCriterias2, pobjSortOrders);
+                        pobjDirectoryFilterCriterias.Add(new FilterCriteria("ID_DIRECTORY", HTTP_FILTER_DIRECTORY));
+                        dstGroups = objDirMgr.GetGroupsSearch(pobjDirectoryFilterCriterias, pobjSortOrders);
                     }
 
                     FilterCriteriaCollection pobjFilterCriterias = new FilterCriteriaCollection();

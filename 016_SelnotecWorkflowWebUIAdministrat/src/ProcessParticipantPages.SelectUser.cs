@@ -778,10 +778,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
                 if (directoryDataSet != null)
                 {
-                    IEnumerator enumerator2 = directoryDataSet.Tables["USERS"].DefaultView.GetEnumerator();
-                    while (enumerator2.MoveNext())
+                    IEnumerator directoryUserEnumerator = directoryDataSet.Tables["USERS"].DefaultView.GetEnumerator();
+                    while (directoryUserEnumerator.MoveNext())
                     {
-                        DataRowView rowView = (DataRowView)enumerator2.Current;
+                        DataRowView rowView = (DataRowView)directoryUserEnumerator.Current;
                         {
                             userId = DataAccess.GetInt32FieldValue(rowView, "ID_USER", 0);
                             firstName = DataAccess.GetStringFieldValue(rowView, "FIRSTNAME");

@@ -287,10 +287,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
         }
       }
 
-      DataSet participantDataSet1;
+      DataSet participantListDataSet;
       try
       {
-        participantDataSet1 = participantsManager.GetParticipantsFromProcess(0, -1, new[] { DB.WFPARTICIPANT.ID_PARTICIPANT, DB.WFPROCESS_PARTICIPANT.ID_PARTICIPANT_ROLE, DB.WFPARTICIPANT.NAME, DB.WFPARTICIPANT.DESCRIPTION, DB.WFPROCESS_PARTICIPANT.DISP_ORDER }, orderByElements, filterCriteria);
+        participantListDataSet = participantsManager.GetParticipantsFromProcess(0, -1, new[] { DB.WFPARTICIPANT.ID_PARTICIPANT, DB.WFPROCESS_PARTICIPANT.ID_PARTICIPANT_ROLE, DB.WFPARTICIPANT.NAME, DB.WFPARTICIPANT.DESCRIPTION, DB.WFPROCESS_PARTICIPANT.DISP_ORDER }, orderByElements, filterCriteria);
       }
       catch (Exception e)
       {
@@ -393,7 +393,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       Int32 nbDeletableRow = 0;
       // Rows are read through the DefaultView of the participant table returned by the query
       // above.
-      foreach (DataRowView participantDataRow in participantDataSet1.Tables[DB.WFPARTICIPANT.TABLE_NAME].DefaultView)
+      foreach (DataRowView participantDataRow in participantListDataSet.Tables[DB.WFPARTICIPANT.TABLE_NAME].DefaultView)
       {
         int idParticipant = DataAccess.GetInt32FieldValue(participantDataRow, DB.WFPROCESS_PARTICIPANT.ID_PARTICIPANT);
         string nameParticipant = DataAccess.GetStringFieldValue(participantDataRow, DB.WFPARTICIPANT.NAME);
@@ -470,7 +470,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("</tr>");
         curRowIndex++;
       }
-      participantDataSet1.Dispose();
+      participantListDataSet.Dispose();
       pageController.Write("</table>");
       pageController.Write("</div></section>");
       pageController.Write("</form>");
