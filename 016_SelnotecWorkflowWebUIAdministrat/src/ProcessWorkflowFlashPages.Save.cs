@@ -40,7 +40,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			= null;
 			string executionType			// Activity execution type
 			= null;
-			string protpc					// Subprocess
+			string subprocess					// Subprocess
 			= null;
 			string durationUnit				// Duration unit
 			= null;
@@ -184,7 +184,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				assignType = pageController.GetHttpParameter("ID_ASSIGN_TYPE", string.Empty);
 				idReldataAssign = pageController.GetInt32HttpParameter("ID_RELDATA_ASSIGN", -1);
 				idParticipant = pageController.GetInt32HttpParameter("ID_PARTICIPANT", -1); 
-				protpc = pageController.GetHttpParameter("SUBPROCESS", string.Empty);
+				subprocess = pageController.GetHttpParameter("SUBPROCESS", string.Empty);
 				subprocessVersion = pageController.GetInt32HttpParameter("SUBPROCESS_VERSION", -1);
 				durationUnit = pageController.GetHttpParameter("ID_DURATION_UNIT");
 				overDueDurationValue = pageController.GetInt32HttpParameter("OVERDUE_DURATION", -1);
@@ -374,7 +374,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					if (!activityReadyOnly && activityType == "SUBFLOW")
 					{
 						FilterCriteriaCollection processesfilters = new FilterCriteriaCollection();
-						processesfilters.Add(new FilterCriteria("NAME", protpc, ComparisonOperators.Equal));
+						processesfilters.Add(new FilterCriteria("NAME", subprocess, ComparisonOperators.Equal));
 						// A version of -1 matches the subprocess name in any version.
 						if (subprocessVersion != -1)
 						{
@@ -587,7 +587,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
 						// An empty subprocess clears the execution type and version as well, so
 						// none of the three is stored without the others.
-						if (protpc == string.Empty)
+						if (subprocess == string.Empty)
 						{
 							processWorkflowDataRow["SUBPROCESS"] = DBNull.Value;
 							processWorkflowDataRow["ID_EXEC_TYPE"] = DBNull.Value;
@@ -595,7 +595,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 						}
 						else
 						{
-							processWorkflowDataRow["SUBPROCESS"] = protpc;
+							processWorkflowDataRow["SUBPROCESS"] = subprocess;
 							processWorkflowDataRow["ID_EXEC_TYPE"] = executionType;
 							if (subprocessVersion == -1)
 							{
@@ -671,7 +671,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			pageController.RegisterHiddenField("ID_PARTICIPANT", idParticipant);
 			pageController.RegisterHiddenField("ID_ASSIGN_TYPE", assignType);
 			pageController.RegisterHiddenField("ID_EXEC_TYPE", executionType);
-			pageController.RegisterHiddenField("SUBPROCESS", protpc);
+			pageController.RegisterHiddenField("SUBPROCESS", subprocess);
 			pageController.RegisterHiddenField("SUBPROCESS_VERSION", subprocessVersion);
 			pageController.RegisterHiddenField("DESCRIPTION", activityDescription);
 			pageController.RegisterHiddenField("ID_FOLDER", idFolder);
@@ -733,14 +733,14 @@ namespace Selnotec.Workflow.Web.UI.Administration
 						pageController.Write("		if (" + (activityReadyOnly ? "false" : "true") + ") {");
 						// Values are JavaScript-encoded without quotes, because each one is placed
 						// inside single quotes written here.
-						pageController.Write("			window.opener.addNewActivity('true','" + Encoder.JavaScriptEncode(activityName, false) + "','" + Encoder.JavaScriptEncode(participantName != null && participantName.Length > 0 ? participantName : "SYSTEM", false) + "','" + Encoder.JavaScriptEncode(oldActivityName, false) + "','" + Encoder.JavaScriptEncode(activityDescription, false) + "','" + Encoder.JavaScriptEncode(assignType, false) + "','" + Encoder.JavaScriptEncode(executionType, false) + "','" + Encoder.JavaScriptEncode(protpc, false) + "','" + subprocessVersion.ToString() + "','" + Encoder.JavaScriptEncode(activityIconSize, false) + "','" + (allActivityIcon ? "true" : "false") + "','" + Encoder.JavaScriptEncode(processWorkflowsManager.GetActivityName(idProcess, assignAcivityId), false) + "');");
+						pageController.Write("			window.opener.addNewActivity('true','" + Encoder.JavaScriptEncode(activityName, false) + "','" + Encoder.JavaScriptEncode(participantName != null && participantName.Length > 0 ? participantName : "SYSTEM", false) + "','" + Encoder.JavaScriptEncode(oldActivityName, false) + "','" + Encoder.JavaScriptEncode(activityDescription, false) + "','" + Encoder.JavaScriptEncode(assignType, false) + "','" + Encoder.JavaScriptEncode(executionType, false) + "','" + Encoder.JavaScriptEncode(subprocess, false) + "','" + subprocessVersion.ToString() + "','" + Encoder.JavaScriptEncode(activityIconSize, false) + "','" + (allActivityIcon ? "true" : "false") + "','" + Encoder.JavaScriptEncode(processWorkflowsManager.GetActivityName(idProcess, assignAcivityId), false) + "');");
 						pageController.Write("		}");
 					}
 					else
 					{
 						pageController.Write("	if (typeof(window.opener.duplicateActivity) != 'undefined') {");
 						pageController.Write("		if (" + (activityReadyOnly ? "false" : "true") + ") {");
-						pageController.Write("			window.opener.duplicateActivity('true','" + Encoder.JavaScriptEncode(activityName, false) + "','" + Encoder.JavaScriptEncode(participantName != null && participantName.Length > 0 ? participantName : "SYSTEM", false) + "','" + Encoder.JavaScriptEncode(oldActivityName, false) + "','" + Encoder.JavaScriptEncode(activityDescription, false) + "','" + Encoder.JavaScriptEncode(assignType, false) + "','" + Encoder.JavaScriptEncode(executionType, false) + "','" + Encoder.JavaScriptEncode(protpc, false) + "','" + subprocessVersion.ToString() + "','" + Encoder.JavaScriptEncode(processWorkflowsManager.GetActivityName(idProcess, assignAcivityId), false) + "');");
+						pageController.Write("			window.opener.duplicateActivity('true','" + Encoder.JavaScriptEncode(activityName, false) + "','" + Encoder.JavaScriptEncode(participantName != null && participantName.Length > 0 ? participantName : "SYSTEM", false) + "','" + Encoder.JavaScriptEncode(oldActivityName, false) + "','" + Encoder.JavaScriptEncode(activityDescription, false) + "','" + Encoder.JavaScriptEncode(assignType, false) + "','" + Encoder.JavaScriptEncode(executionType, false) + "','" + Encoder.JavaScriptEncode(subprocess, false) + "','" + subprocessVersion.ToString() + "','" + Encoder.JavaScriptEncode(processWorkflowsManager.GetActivityName(idProcess, assignAcivityId), false) + "');");
 						pageController.Write("      }");
 					}
 					// The opener stays blocked here. The page the form redirects to is expected to

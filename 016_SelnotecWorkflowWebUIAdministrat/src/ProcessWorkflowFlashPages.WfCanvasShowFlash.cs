@@ -27,7 +27,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             string strFileUrl = null;
             int intIdFolder = 0;
             int intidProcess = 0;
-            long intTemp = 0;
+            long randomNumber = 0;
             bool blnReadOnly = false;
             bool blnDisplayHelp = false;
             bool blnDisplayFormDesigner = false;
@@ -62,7 +62,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             }
 
             // variable of flash file url must have unique name to avoid IE caching
-            intTemp = new System.Random().Next(1000, 10000);
+            randomNumber = new System.Random().Next(1000, 10000);
             // The header is written only after the read-only lookup succeeds, which keeps the
             // error path free of a partial page.
             pageController.BuildHtmlHeader(pageController.GetLabel("ProcessWorkflowPageTitle"), false, false, true, "HTML 4.01 Transitional", false, true, true, "");
@@ -336,12 +336,12 @@ namespace Selnotec.Workflow.Web.UI.Administration
             //Tell the canvas design that xpdl load must be done
             pageController.Write("setVariable('wfCanvas_strReloadSchemaXML','true');");
 
-            // These URLs are relative to "admin" plus the file name part of ScriptPath. intTemp is
+            // These URLs are relative to "admin" plus the file name part of ScriptPath. randomNumber is
             // added as D so that each page load asks for a different URL; for example, 4821 gives
             // "&D=4821".
-            pageController.Write("setVariable('wfCanvas_strxpdl_wf','admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=XPDL_GET_FROM_DB&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&D=" + intTemp.ToString() + "');");
+            pageController.Write("setVariable('wfCanvas_strxpdl_wf','admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=XPDL_GET_FROM_DB&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&D=" + randomNumber.ToString() + "');");
             pageController.Write("setVariable('wfCanvas_strxpdlPath','admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=XPDL_LOAD&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "');");
-            pageController.Write("setVariable('wfCanvas_strurlSavePosition','admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=XPDL_SET_INTO_DB&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&D=" + intTemp.ToString() + "');");
+            pageController.Write("setVariable('wfCanvas_strurlSavePosition','admin" + pageController.ScriptPath.Substring(pageController.ScriptPath.LastIndexOf('/')) + "?QUERY=XPDL_SET_INTO_DB&NO_REDIRECTION=Y&ID_PROCESS=" + intidProcess.ToString() + "&D=" + randomNumber.ToString() + "');");
             pageController.Write("setVariable('wfCanvas_strurlSavePositionWindow','SAVE_LAYOUT');");
 
             // Only the fallback value -1 marks a new process. Any other ID, even one that does not
