@@ -299,12 +299,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					// relevant-data restriction rows are removed in the same update.
 					if (!blnAddMode && strProcessParticipantRole == "SUPERVISOR" && objParticipantDataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows.Count > 0)
 					{
-						// Task #15068 start region 
 						foreach (System.Data.DataRow item in objParticipantDataSet.Tables["WFPROCESS_RELDATA_RESTRICT"].Rows)
 						{
 							item.Delete();
 						}
-						// Task #15068 end region 
 					}
 					//Execute Add or Update
 					objProcessParticipantManager.UpdateParticipant(intIdParticipant, objParticipantDataSet, pageController.CurrentUserIdentity, true);

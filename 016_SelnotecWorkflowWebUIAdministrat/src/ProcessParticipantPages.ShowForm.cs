@@ -240,7 +240,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 			//Called when participant select a user, group, directory or coordinator.
 			pageController.Write("function user_selectPartipant(popupPage)");
 			pageController.Write("{");
-			//WWBG-688 Position JS calls before window.parent.$WFD_PARTICIPANT_LVL2.dialog call. This solves Focus problem when we have open multiple parent windows 
+			//Position JS calls before window.parent.$WFD_PARTICIPANT_LVL2.dialog call. This solves Focus problem when we have open multiple parent windows 
 			//             with Participant dialogs
 			pageController.Write("getInfo();");
 			// Each case opens the second-level dialog at its own size, posts PARTICIPANT_FORM into
@@ -467,7 +467,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 			if (!blnLocked) {
 				pageController.Write("document.getElementById('FORM_SAVE').NAME.focus();");
 			}
-			//WF-2240 Prevents users to use the Designer while this form is open.
+			//Prevents users to use the Designer while this form is open.
 			pageController.Write("\tif (win_wfd != null){");
 			pageController.Write("\t  if (typeof(win_wfd.wfCanvasFlashCursorInVisible) != 'undefined') {");
 			pageController.Write("      win_wfd.userCanDoOperation('false');");
@@ -723,7 +723,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 			if (blnModif) {
 				// Locked or restricted: the type is shown but cannot be changed.
 				if (blnLocked || isWindowRestrictedToParticipant) {
-					// si un process est lock l'utilisateur ne peux pas modifier les participants - WWBG-1280 when blocked for desiger, no modification is possible
+					// si un process est lock l'utilisateur ne peux pas modifier les participants - when blocked for desiger, no modification is possible
 					ccPartWithActivityInRequesterRole = true;
 				} else {
 					switch (participantType) {
