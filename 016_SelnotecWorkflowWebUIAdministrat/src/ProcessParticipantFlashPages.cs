@@ -304,7 +304,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								// statistics = 4. For example, reassign plus statistics is stored
 								// as 5. This value must stay consistent with the three Y/N columns
 								// set just above.
-								processParticipantRow["SUPERVISOR_ACCESSRIGHTS"] = ((reassignAction ? 1 : 0) + (cancelRequest ? 2 : 0) + (viewStatistics ? 4 : 0));
+								processParticipantRow["SUPERVISOR_ACCESSRIGHTS"] = ((reassignAction ? (int)SupervisorRights.ReassignAction : 0) + (cancelRequest ? (int)SupervisorRights.CancelRequest : 0) + (viewStatistics ? (int)SupervisorRights.ViewStatistic : 0));
 								processParticipantRow["DATASOURCE_QUERY"] = dataSourceQuery;
 								processParticipantRow["COMMENTS_PERMISSIONS"] = commentPermissions;
 								// Existing mappings are marked for deletion when a role already

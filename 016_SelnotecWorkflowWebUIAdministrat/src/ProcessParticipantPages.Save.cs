@@ -269,7 +269,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             processParticipantAssignementRow["REASSIGN_ACTION"]     = reassignAction ? "Y" : "N";
             processParticipantAssignementRow["CANCEL_REQUEST"]      = cancelRequest ? "Y" : "N";
             processParticipantAssignementRow["VIEW_STATISTICS"]     = viewStatistics ? "Y" : "N";
-            processParticipantAssignementRow["SUPERVISOR_ACCESSRIGHTS"] = (reassignAction ? 1 : 0) + (cancelRequest ? 2 : 0) + (viewStatistics ? 4 : 0);
+            processParticipantAssignementRow["SUPERVISOR_ACCESSRIGHTS"] = (reassignAction ? (int)SupervisorRights.ReassignAction : 0) + (cancelRequest ? (int)SupervisorRights.CancelRequest : 0) + (viewStatistics ? (int)SupervisorRights.ViewStatistic : 0);
             // updating the supervisor scope datasource query
             processParticipantAssignementRow["DATASOURCE_QUERY"]    = supervisorScopeDataSourceQuery; 
             // updating comments permissions 
@@ -318,7 +318,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             processParticipantAssignementRow["REASSIGN_ACTION"]     = reassignAction ? "Y" : "N";
             processParticipantAssignementRow["CANCEL_REQUEST"]      = cancelRequest ? "Y" : "N";
             processParticipantAssignementRow["VIEW_STATISTICS"]     = viewStatistics ? "Y" : "N";
-            processParticipantAssignementRow["SUPERVISOR_ACCESSRIGHTS"] = (reassignAction ? 1 : 0) + (cancelRequest ? 2 : 0) + (viewStatistics ? 4 : 0);
+            processParticipantAssignementRow["SUPERVISOR_ACCESSRIGHTS"] = (reassignAction ? (int)SupervisorRights.ReassignAction : 0) + (cancelRequest ? (int)SupervisorRights.CancelRequest : 0) + (viewStatistics ? (int)SupervisorRights.ViewStatistic : 0);
             // updating the supervisor scope datasource query 
             processParticipantAssignementRow["DATASOURCE_QUERY"] = supervisorScopeDataSourceQuery; 
             // updating the comments permissions 

@@ -231,7 +231,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // Bit flags: reassign = 1, cancel = 2, statistics = 4. Reassign plus
                     // statistics stores 5, all three store 7. The rights are also kept in the Y/N
                     // columns above.
-                    rowProcessParticipant["SUPERVISOR_ACCESSRIGHTS"] = (bReassignAction ? 1 : 0) + (bCancelAction ? 2 : 0) + (bViewStatitics ? 4 : 0);
+                    rowProcessParticipant["SUPERVISOR_ACCESSRIGHTS"] = (bReassignAction ? (int)SupervisorRights.ReassignAction : 0) + (bCancelAction ? (int)SupervisorRights.CancelRequest : 0) + (bViewStatitics ? (int)SupervisorRights.ViewStatistic : 0);
                     rowProcessParticipant["COMMENTS_PERMISSIONS"] = strCommentsPermissions;
                     rowProcessParticipant["DATASOURCE_QUERY"] = strDatasourceQuery;
                     // New rows get the next display order and are added to their tables only after

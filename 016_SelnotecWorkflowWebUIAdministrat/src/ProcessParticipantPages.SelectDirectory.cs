@@ -249,7 +249,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					// Bit flags: reassign = 1, cancel = 2, statistics = 4. For example, reassign
 					// plus statistics stores 5. These bits must stay in step with the three Y/N
 					// columns above.
-					objParticipantWorkflowRow["SUPERVISOR_ACCESSRIGHTS"] = (supervisorReassign ? 1 : 0) + (supervisorCancel ? 2 : 0) + (supervisorStatistics ? 4 : 0);
+					objParticipantWorkflowRow["SUPERVISOR_ACCESSRIGHTS"] = (supervisorReassign ? (int)SupervisorRights.ReassignAction : 0) + (supervisorCancel ? (int)SupervisorRights.CancelRequest : 0) + (supervisorStatistics ? (int)SupervisorRights.ViewStatistic : 0);
 					objParticipantWorkflowRow["COMMENTS_PERMISSIONS"]= commentPermissions;
 					objParticipantWorkflowRow["DATASOURCE_QUERY"]= strListQuery;
 					// Display order is assigned only on creation, so editing keeps the

@@ -360,9 +360,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // Bit flags: reassign = 1, cancel = 2, statistics = 4. For example, reassign
                     // plus statistics gives 1 + 4 = 5. This is stored alongside the separate Y/N
                     // columns.
-                    rwProcessParticipant["SUPERVISOR_ACCESSRIGHTS"] = ((HTTP_REASSIGN_ACTION ? 1 : 0)
-                                                                        + (HTTP_CANCEL_REQUEST  ? 2 : 0)
-                                                                        + (HTTP_VIEW_STATISTICS ? 4 : 0));
+                    rwProcessParticipant["SUPERVISOR_ACCESSRIGHTS"] = ((HTTP_REASSIGN_ACTION ? (int)SupervisorRights.ReassignAction : 0)
+                                                                        + (HTTP_CANCEL_REQUEST  ? (int)SupervisorRights.CancelRequest : 0)
+                                                                        + (HTTP_VIEW_STATISTICS ? (int)SupervisorRights.ViewStatistic : 0));
                     rwProcessParticipant["COMMENTS_PERMISSIONS"] = HTTP_COMMENTS_PERMISSIONS;
                     rwProcessParticipant["DATASOURCE_QUERY"] = HTTP_DATASOURCE_QUERY;
 

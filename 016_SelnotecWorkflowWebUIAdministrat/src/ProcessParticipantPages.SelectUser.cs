@@ -309,7 +309,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // Bit mask of the three supervisor rights: reassign = 1, cancel = 2,
                     // statistics = 4. For example, reassign plus statistics gives 1 + 4 = 5, and a
                     // role other than SUPERVISOR always stores 0.
-                    processParticipantRow["SUPERVISOR_ACCESSRIGHTS"] = ((isParticipantSupervisorReassignAction ? 1 : 0) + (isParticipantSupervisorCancelRequest ? 2 : 0) + (isParticipantSupervisorViewStatistics ? 4 : 0));
+                    processParticipantRow["SUPERVISOR_ACCESSRIGHTS"] = ((isParticipantSupervisorReassignAction ? (int)SupervisorRights.ReassignAction : 0) + (isParticipantSupervisorCancelRequest ? (int)SupervisorRights.CancelRequest : 0) + (isParticipantSupervisorViewStatistics ? (int)SupervisorRights.ViewStatistic : 0));
                     processParticipantRow["COMMENTS_PERMISSIONS"] = commentsPermissions;
                     processParticipantRow["DATASOURCE_QUERY"] = supervisorDataSourceQuery;
 
