@@ -69,27 +69,27 @@ namespace Selnotec.Workflow.Web.UI.Administration
         DataRowView dataRowView = (DataRowView)enumerator.Current;
         // Yields -1 when the ID column has no value. That -1 is then passed on unchanged to the
         // detail and association lookups.
-        int intFieldValue = DataAccess.GetInt32FieldValue(dataRowView, "ID_PARTICIPANT", -1);
-        string stringFieldValue = DataAccess.GetStringFieldValue(dataRowView, "NAME");
-        string stringFieldValue2 = DataAccess.GetStringFieldValue(dataRowView, "DESCRIPTION");
-        string stringFieldValue3 = DataAccess.GetStringFieldValue(dataRowView, "GLOBAL_SCOPE");
-        string stringFieldValue4 = DataAccess.GetStringFieldValue(dataRowView, "ROLE_DESCRIPTION");
-        string stringFieldValue5 = DataAccess.GetStringFieldValue(dataRowView, "ID_PARTICIPANT_TYPE");
+        int participantId = DataAccess.GetInt32FieldValue(dataRowView, "ID_PARTICIPANT", -1);
+        string participantName = DataAccess.GetStringFieldValue(dataRowView, "NAME");
+        string description = DataAccess.GetStringFieldValue(dataRowView, "DESCRIPTION");
+        string globalScope = DataAccess.GetStringFieldValue(dataRowView, "GLOBAL_SCOPE");
+        string roleDescription = DataAccess.GetStringFieldValue(dataRowView, "ROLE_DESCRIPTION");
+        string participantType = DataAccess.GetStringFieldValue(dataRowView, "ID_PARTICIPANT_TYPE");
         // Per-participant settings are read from a second lookup, separate from the report row
         // above.
-        DataSet participantFromProcess = processParticipantsManager.GetParticipantFromProcess(intFieldValue, processId, null);
+        DataSet participantFromProcess = processParticipantsManager.GetParticipantFromProcess(participantId, processId, null);
         // Every field below reads Rows[0]. The lookup must return at least one row for each listed
         // participant, or indexing throws part-way through the HTML.
-        string stringFieldValue6 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "VIEW_GRAPHICS");
+        string viewGraphics = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "VIEW_GRAPHICS");
         // A missing value defaults to "N", so an absent flag reports as No rather than failing the
         // comparison.
-        bool flag = (DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "ACCESS_ALL_REQUESTS", "N") == "Y");
-        string stringFieldValue7 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "REASSIGN_ACTION");
-        string stringFieldValue8 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "CANCEL_REQUEST");
-        string stringFieldValue9 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "VIEW_STATISTICS");
-        string stringFieldValue10 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "DATASOURCE_QUERY");
-        string stringFieldValue11 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "ID_PARTICIPANT_ROLE");
-        string stringFieldValue12 = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "COMMENTS_PERMISSIONS");
+        bool accessAllRequests = (DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "ACCESS_ALL_REQUESTS", "N") == "Y");
+        string reassignAction = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "REASSIGN_ACTION");
+        string cancelRequest = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "CANCEL_REQUEST");
+        string viewStatistics = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "VIEW_STATISTICS");
+        string dataSourceQuery = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "DATASOURCE_QUERY");
+        string participantRole = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "ID_PARTICIPANT_ROLE");
+        string commentsPermissions = DataAccess.GetStringFieldValue(participantFromProcess.Tables[0].Rows[0], "COMMENTS_PERMISSIONS");
         // The IDs are formed before any markup of this participant is written, because both the
         // link and the table below embed them.
         linkId = "LINK_" + linkCounter.ToString();
@@ -99,7 +99,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<td class=\"Cell\"><span class=\"Label\">", false);
         // The onClick handler receives the link's own ID, and the table carries the paired ID. The
         // participant name is HTML-encoded because it comes from data.
-        pageController.Write("<a class=\"Link\" id=\"" + linkId + "\" href=\"# " + linkId + "\"" + " onClick=\"javascript:expandOrCollapse('" + linkId + "');\">- " + pageController.Server.HtmlEncode(stringFieldValue) + "</a>");
+        pageController.Write("<a class=\"Link\" id=\"" + linkId + "\" href=\"# " + linkId + "\"" + " onClick=\"javascript:expandOrCollapse('" + linkId + "');\">- " + pageController.Server.HtmlEncode(participantName) + "</a>");
         pageController.Write("</span></td>");
         pageController.Write("</tr>");
         pageController.Write("</table>");
@@ -107,7 +107,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<tr class=\"Row\" onmouseover=\"this.className='RowHighLight'\" onmouseout=\"this.className='Row'\">");
         pageController.Write("<td class=\"TableCellCaption\">", false);
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderDescription") + "</span></td>");
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(stringFieldValue2) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(description) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         pageController.Write("<tr class=\"AltRow\" onmouseover=\"this.className='AltRowHighLight'\" onmouseout=\"this.className='AltRow'\">");
@@ -115,13 +115,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderGlobal") + "</span></td>");
         // Only the exact value "Y" shows global scope. Any other value, including null, shows
         // process scope.
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!(stringFieldValue3 == "Y")) ? pageController.GetLabel("ProcessParticipantFormBodyScopeProcess") : pageController.GetLabel("ProcessParticipantFormBodyScopeGlobal")) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!(globalScope == "Y")) ? pageController.GetLabel("ProcessParticipantFormBodyScopeProcess") : pageController.GetLabel("ProcessParticipantFormBodyScopeGlobal")) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         pageController.Write("<tr class=\"Row\" onmouseover=\"this.className='RowHighLight'\" onmouseout=\"this.className='Row'\">");
         pageController.Write("<td class=\"TableCellCaption\">", false);
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderRole") + "</span></td>");
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(stringFieldValue4) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(roleDescription) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         pageController.Write("<tr class=\"AltRow\" onmouseover=\"this.className='AltRowHighLight'\" onmouseout=\"this.className='AltRow'\">");
@@ -129,7 +129,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderType") + "</span></td>");
         // The type value is appended to the label key. For example, a type of "3" looks up the
         // label "DB_WFPARTICIPANT_TYPE_ID_PARTICIPANT_TYPE_3".
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.GetLabel("DB_WFPARTICIPANT_TYPE_ID_PARTICIPANT_TYPE_" + stringFieldValue5) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.GetLabel("DB_WFPARTICIPANT_TYPE_ID_PARTICIPANT_TYPE_" + participantType) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         DataSet processParticipantsAssociations;
@@ -138,7 +138,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         // then this participant's link and the first rows of its table have already been written.
         try
         {
-          processParticipantsAssociations = myProcessReportsManager.GetProcessParticipantsAssociations(intFieldValue, processId);
+          processParticipantsAssociations = myProcessReportsManager.GetProcessParticipantsAssociations(participantId, processId);
         }
         catch(Exception ex)
         {
@@ -153,13 +153,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         while (enumerator.MoveNext())
         {
-          DataRowView dataRowView2 = (DataRowView)enumerator.Current;
-          string stringFieldValue13 = DataAccess.GetStringFieldValue(dataRowView2, "FIRSTNAME");
-          string stringFieldValue14 = DataAccess.GetStringFieldValue(dataRowView2, "LASTNAME");
+          DataRowView userRow = (DataRowView)enumerator.Current;
+          string userFirstName = DataAccess.GetStringFieldValue(userRow, "FIRSTNAME");
+          string userLastName = DataAccess.GetStringFieldValue(userRow, "LASTNAME");
 
           // Rows without a last name are skipped entirely. A null first name is still passed to
           // the name pattern.
-          if (stringFieldValue14 != null)
+          if (userLastName != null)
           {
             // The separator goes only between entries. Two users give "First Last; First Last",
             // with no leading or trailing "; ".
@@ -167,11 +167,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             {
               // Each full name is encoded on its own as it is added. The builder therefore already
               // holds encoded text and is written without further encoding.
-              stringBuilder.Append("; " + pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { stringFieldValue13, stringFieldValue14 })));
+              stringBuilder.Append("; " + pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { userFirstName, userLastName })));
             }
             else
             {
-              stringBuilder.Append(pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { stringFieldValue13, stringFieldValue14 })));
+              stringBuilder.Append(pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { userFirstName, userLastName })));
             }
           }
         }
@@ -200,17 +200,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           // Group names are joined raw here and the whole joined string is encoded once when
           // written.
-          string stringFieldValue15 = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "GROUPNAME");
+          string groupName = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "GROUPNAME");
 
-          if (stringFieldValue15 != null)
+          if (groupName != null)
           {
             if (stringBuilder.Length != 0)
             {
-              stringBuilder.Append("; " + stringFieldValue15);
+              stringBuilder.Append("; " + groupName);
             }
             else
             {
-              stringBuilder.Append(stringFieldValue15);
+              stringBuilder.Append(groupName);
             }
           }
         }
@@ -237,17 +237,17 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           // Directory names are joined raw and encoded as one string when written, the same as
           // groups.
-          string stringFieldValue16 = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "DIRNAME");
+          string directoryName = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "DIRNAME");
 
-          if (stringFieldValue16 != null)
+          if (directoryName != null)
           {
             if (stringBuilder.Length != 0)
             {
-              stringBuilder.Append("; " + stringFieldValue16);
+              stringBuilder.Append("; " + directoryName);
             }
             else
             {
-              stringBuilder.Append(stringFieldValue16);
+              stringBuilder.Append(directoryName);
             }
           }
         }
@@ -272,21 +272,21 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         while (enumerator.MoveNext())
         {
-          DataRowView dataRowView3 = (DataRowView)enumerator.Current;
-          string stringFieldValue17 = DataAccess.GetStringFieldValue(dataRowView3, "FIRSTNAME");
-          string stringFieldValue18 = DataAccess.GetStringFieldValue(dataRowView3, "LASTNAME");
+          DataRowView coordinatorRow = (DataRowView)enumerator.Current;
+          string coordinatorFirstName = DataAccess.GetStringFieldValue(coordinatorRow, "FIRSTNAME");
+          string coordinatorLastName = DataAccess.GetStringFieldValue(coordinatorRow, "LASTNAME");
 
           // Coordinators follow the same rules as users: no last name means the row is skipped,
           // and each name is encoded as it is appended.
-          if (stringFieldValue18 != null)
+          if (coordinatorLastName != null)
           {
             if (stringBuilder.Length != 0)
             {
-              stringBuilder.Append("; " + pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { stringFieldValue17, stringFieldValue18 })));
+              stringBuilder.Append("; " + pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { coordinatorFirstName, coordinatorLastName })));
             }
             else
             {
-              stringBuilder.Append(pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { stringFieldValue17, stringFieldValue18 })));
+              stringBuilder.Append(pageController.Server.HtmlEncode(pageController.GetLabel("FullNamePattern", (object)new string[] { coordinatorFirstName, coordinatorLastName })));
             }
           }
         }
@@ -310,7 +310,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<td class=\"TableCellCaption\">", false);
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderViewGraphics") + "</span></td>");
         // Only the exact value "Y" shows Yes. Null or any other value shows No.
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!(stringFieldValue6 != "Y")) ? pageController.GetLabel("ProcessReportPageInformationYes") : pageController.GetLabel("ProcessReportPageInformationNo")) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!(viewGraphics != "Y")) ? pageController.GetLabel("ProcessReportPageInformationYes") : pageController.GetLabel("ProcessReportPageInformationNo")) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         pageController.Write("<tr class=\"Row\" onmouseover=\"this.className='RowHighLight'\" onmouseout=\"this.className='Row'\">");
@@ -318,7 +318,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderAccessAllRequest") + "</span></td>");
         // The flag was already reduced to a bool with "N" as its default, so an absent value shows
         // No.
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!flag) ? pageController.GetLabel("ProcessReportPageInformationNo") : pageController.GetLabel("ProcessReportPageInformationYes")) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!accessAllRequests) ? pageController.GetLabel("ProcessReportPageInformationNo") : pageController.GetLabel("ProcessReportPageInformationYes")) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         pageController.Write("<tr class=\"AltRow\" onmouseover=\"this.className='AltRowHighLight'\" onmouseout=\"this.className='AltRow'\">");
@@ -329,7 +329,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         // equal to "Y" are included. With none set, the cell's span is empty.
         stringBuilder = new StringBuilder();
 
-        if (stringFieldValue7 == "Y")
+        if (reassignAction == "Y")
         {
           // The length check keeps "; " out of the first position whichever permission happens to
           // come first.
@@ -343,7 +343,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
           }
         }
 
-        if (stringFieldValue8 == "Y")
+        if (cancelRequest == "Y")
         {
           if (stringBuilder.Length != 0)
           {
@@ -355,7 +355,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
           }
         }
 
-        if (stringFieldValue9 == "Y")
+        if (viewStatistics == "Y")
         {
           if (stringBuilder.Length != 0)
           {
@@ -378,7 +378,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         // A participant whose role value is "SUPERVISOR" always shows read/write, whatever
         // COMMENTS_PERMISSIONS holds.
-        if (stringFieldValue11 == "SUPERVISOR")
+        if (participantRole == "SUPERVISOR")
         {
           pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionReadWrite") + "</span></td>");
         }
@@ -386,7 +386,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         {
           // For other roles, null or empty shows the "none" label and "R" shows read. Any other
           // non-empty value shows read/write.
-          pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!string.IsNullOrEmpty(stringFieldValue12)) ? ((!(stringFieldValue12 == "R")) ? pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionReadWrite") : pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionRead")) : pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionNull")) + "</span></td>");
+          pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + ((!string.IsNullOrEmpty(commentsPermissions)) ? ((!(commentsPermissions == "R")) ? pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionReadWrite") : pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionRead")) : pageController.GetLabel("ProcessParticipantFormBodyCommentsPermissionNull")) + "</span></td>");
         }
 
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
@@ -395,7 +395,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         pageController.Write("<td class=\"TableCellCaption\">", false);
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderSupervisorScopeQuery") + "</span></td>");
         // The stored query text is encoded so that its characters appear literally in the cell.
-        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(stringFieldValue10) + "</span></td>");
+        pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(dataSourceQuery) + "</span></td>");
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
         pageController.Write("</tr>");
         enumerator = processParticipantsAssociations.Tables["WFACTIVITY"].DefaultView.GetEnumerator();
@@ -404,31 +404,31 @@ namespace Selnotec.Workflow.Web.UI.Administration
         while (enumerator.MoveNext())
         {
           // Activity names are joined with "; " and encoded once as a whole when written.
-          string stringFieldValue19 = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "NAME");
+          string activityName = DataAccess.GetStringFieldValue((DataRowView)enumerator.Current, "NAME");
 
-          if (stringFieldValue19 != null)
+          if (activityName != null)
           {
             if (stringBuilder.Length != 0)
             {
-              stringBuilder.Append("; " + stringFieldValue19);
+              stringBuilder.Append("; " + activityName);
             }
             else
             {
-              stringBuilder.Append(stringFieldValue19);
+              stringBuilder.Append(activityName);
             }
           }
         }
 
         // ToString returns an empty string for an empty builder, so the actions cell is written
         // for every participant, possibly with an empty span.
-        string text = stringBuilder.ToString();
+        string activityNames = stringBuilder.ToString();
         pageController.Write("<tr class=\"AltRow\" onmouseover=\"this.className='AltRowHighLight'\" onmouseout=\"this.className='AltRow'\">");
         pageController.Write("<td class=\"TableCellCaption\">", false);
         pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageParticipantCellHeaderActions") + "</span></td>");
 
-        if (text != null)
+        if (activityNames != null)
         {
-          pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(text) + "</span></td>");
+          pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(activityNames) + "</span></td>");
         }
 
         pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
