@@ -214,38 +214,38 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			// already deleted.
 			if (bArraySelection)
 			{
-				foreach (var i in pageController.GetHttpParameter("SELECTION").Split(Convert.ToChar(",")))
+				foreach (var selectionEntry in pageController.GetHttpParameter("SELECTION").Split(Convert.ToChar(",")))
 				{
-					if ((ConvertHelper.IsInt32(i)))
+					if ((ConvertHelper.IsInt32(selectionEntry)))
 					{
-						int k = Convert.ToInt32(i);
+						int applicationId = Convert.ToInt32(selectionEntry);
 						try
 						{
-							dataset = applicationsManager.GetApplication(k, new string[] { "NAME", "ID_APP_TYPE", "WSDL_URL" }, userIdentity.LanguageCode.ToUpper(), true);
+							dataset = applicationsManager.GetApplication(applicationId, new string[] { "NAME", "ID_APP_TYPE", "WSDL_URL" }, userIdentity.LanguageCode.ToUpper(), true);
 							strID_APP_TYPE = DataAccess.GetStringFieldValue(dataset.Tables[0].Rows[0], "ID_APP_TYPE");
 							bUPDATE = DataAccess.GetStringFieldValue(dataset.Tables[0].Rows[0], "WSDL_URL", string.Empty) != string.Empty;
 							strNAME = DataAccess.GetStringFieldValue(dataset.Tables[0].Rows[0], "NAME");
-							if (applicationsManager.ApplicationExists(k))
+							if (applicationsManager.ApplicationExists(applicationId))
 							{
-								if (applicationsManager.CanDeleteApplication(k))
+								if (applicationsManager.CanDeleteApplication(applicationId))
 								{
-									applicationsManager.DeleteApplicationCore(k);
+									applicationsManager.DeleteApplicationCore(applicationId);
 									// The proxy file removal here uses names without the version
 									// part; only the .dll deletion is guarded, and its failure is
 									// shown as an alert while the loop carries on.
 									if (strID_APP_TYPE.Equals("WEBSERVICE") & bUPDATE)
 									{
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".wsdl";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + applicationId.ToString() + ".wsdl";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											File.Delete(strTemporaryProxyFilePath);
 										}
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".cs";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + applicationId.ToString() + ".cs";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											File.Delete(strTemporaryProxyFilePath);
 										}
-										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + k.ToString() + ".dll";
+										strTemporaryProxyFilePath = pageController.ApplicationWebServicesProxiesPath + "/WebService_" + applicationId.ToString() + ".dll";
 										if (File.Exists(strTemporaryProxyFilePath))
 										{
 											try
@@ -514,13 +514,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
 								// Context verification
 								if (!string.IsNullOrEmpty(strWEBMETHOD))
 								{
-									ParameterInfo[] p = DynamicAssembly.GetParametersInfo(strASSEMBLY, strCLASS, strWEBMETHOD);
-									if (p.Length == 1)
+									ParameterInfo[] webMethodParameters = DynamicAssembly.GetParametersInfo(strASSEMBLY, strCLASS, strWEBMETHOD);
+									if (webMethodParameters.Length == 1)
 									{
 										// A method taking one parameter named workflowcontext or
 										// wfgen_context (any case) gets its data through that
 										// context, so no parameter rows are generated for it.
-										bWebServiceContext = p[0].Name != null && (p[0].Name.ToLower() == "workflowcontext" || p[0].Name.ToLower() == "wfgen_context");
+										bWebServiceContext = webMethodParameters[0].Name != null && (webMethodParameters[0].Name.ToLower() == "workflowcontext" || webMethodParameters[0].Name.ToLower() == "wfgen_context");
 									}
 									if (!bWebServiceContext)
 									{

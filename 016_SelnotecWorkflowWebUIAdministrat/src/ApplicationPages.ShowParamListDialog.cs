@@ -18,7 +18,7 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 		/// list is read, so the rendered rows already show it.
 		/// </summary>
 		public static void ShowParamListDialog(PageController pageController) {
-			bool switch1 = false;
+			bool altRow = false;
 			System.Data.DataSet parameters = null;
 			// ID_APPLICATION falls back to 1 when it is not posted. NUM_PARAM falls back to -1,
 			// which the client script treats as "add a new parameter".
@@ -287,8 +287,8 @@ namespace Selnotec.Workflow.Web.UI.Administration {
 				requiredValue = DataAccess.GetStringFieldValue(row, "REQUIRED");
 				defaultValue = DataAccess.GetStringFieldValue(row, "DEFAULT");
 				// Toggles every row, so the first row gets "AltRow", the second "Row", and so on.
-				switch1 = (switch1 == false);
-				pageController.Write("<tr class=\"" + ((switch1 == false) ? "Row" : "AltRow") + "\" id=\"line" + numParam.ToString() + "\" onmouseover=\"setTableRowStyle(this);\" onmouseout=\"setTableRowStyle(this);\">");
+				altRow = (altRow == false);
+				pageController.Write("<tr class=\"" + ((altRow == false) ? "Row" : "AltRow") + "\" id=\"line" + numParam.ToString() + "\" onmouseover=\"setTableRowStyle(this);\" onmouseout=\"setTableRowStyle(this);\">");
 				pageController.Write("<td class=\"CellText\">", false);
 				pageController.Write("<a class=\"Link\" Title=\"" + pageController.GetLabel("TooltipEdit") + pageController.Server.HtmlEncode(parameterName) + "\" href=\"javascript:paramFormDisplay(" + numParam.ToString() + ");\">" + pageController.Server.HtmlEncode(parameterName) + "</a>", false);
 				pageController.Write("</td>");

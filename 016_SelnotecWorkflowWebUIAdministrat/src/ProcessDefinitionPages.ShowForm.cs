@@ -38,7 +38,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			string labelName = null;
 			string descriptionField;
 			DataSet datasetAdmin = null;
-			DataSet adminDataset1 = null;
+			DataSet adminDataset = null;
 			DataSet datasetDefinition = null;
 			XmlNamespaceManager xmlns = null;
 
@@ -621,8 +621,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 catch (Exception ex)
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
-                    if (adminDataset1 != null)
-                        adminDataset1.Dispose();
+                    if (adminDataset != null)
+                        adminDataset.Dispose();
                     return;
                 }
                 pageController.Write("</select></td>");

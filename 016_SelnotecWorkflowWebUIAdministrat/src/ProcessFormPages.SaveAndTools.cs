@@ -396,10 +396,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
                             // is 0 and the handlers go first.
                             Regex regex = new Regex(@"</script>([\s]*)(-->)");
                             int index = regex.Match(serverSideMatch).Index;
-                            string s1 = serverSideMatch.Substring(0, index);
-                            string s2 = serverSideMatch.Substring(index);
-                            string s3 = s1 + eventCodeGenerated + s2;
-                            htmlCurrentDocument.DocumentNode.InnerHtml = htmlCurrentDocument.DocumentNode.InnerHtml.Replace(serverSideMatch, s3);
+                            string codeBeforeClose = serverSideMatch.Substring(0, index);
+                            string codeFromClose = serverSideMatch.Substring(index);
+                            string updatedServerCode = codeBeforeClose + eventCodeGenerated + codeFromClose;
+                            htmlCurrentDocument.DocumentNode.InnerHtml = htmlCurrentDocument.DocumentNode.InnerHtml.Replace(serverSideMatch, updatedServerCode);
                         } 
                     }
                 }
@@ -434,7 +434,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     string jsCodeContentType = htmlJavaScriptContent.Contains("//@designtime") ? "text/javascript" : "text/plain";
                     htmlJavaScriptContent = ((!htmlJavaScriptContent.EndsWith(Environment.NewLine)) &&
                         (!htmlJavaScriptContent.EndsWith("\n"))) ? htmlJavaScriptContent + Environment.NewLine : htmlJavaScriptContent;
-                    HtmlNode htmlNode2;
+                    HtmlNode firstStyleNode;
                     // Only one earlier user-defined editor script is removed before the new one is
                     // inserted.
                     htmlNode = htmlNodeHead.SelectSingleNode("script[@wfgclass='user-defined'][@jseditor]");
@@ -443,9 +443,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     }
                     htmlNode = htmlCurrentDocument.CreateTextNode("<script type=\"" + jsCodeContentType + "\" charset=\"utf-8\" " +
                         "wfgclass=\"user-defined\" jseditor=\"true\">" + htmlJavaScriptContent + "</script>");
-                    htmlNode2 = htmlNodeHead.SelectSingleNode("style[not(@wfgclass)]");
-                    if (htmlNode2 != null) {
-                        htmlNodeHead.InsertBefore(htmlNode, htmlNode2);
+                    firstStyleNode = htmlNodeHead.SelectSingleNode("style[not(@wfgclass)]");
+                    if (firstStyleNode != null) {
+                        htmlNodeHead.InsertBefore(htmlNode, firstStyleNode);
                     } else {
                         htmlNodeHead.AppendChild(htmlNode);
                     }

@@ -25,13 +25,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
     /// <param name="pageController">The page controller.</param>
     private static void ShowHeader(PageController pageController)
     {
-      string myLocator2 = string.Empty;
+      string folderLocator = string.Empty;
 
-      string myLocator3 = string.Empty;
+      string processLocator = string.Empty;
 
       DataSet dataSet = null;
 
-      DataSet dataSet1 = null;
+      DataSet processDataSet = null;
 
       // Both page numbers default to 1. They are carried through the hidden forms so that lists
       // reopen on the same page.
@@ -126,9 +126,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
           // When the folder is not found, the locator is left empty instead of raising an error,
           // and the breadcrumb entry is still added.
           if (dataSet.Tables["WFFOLDER"].Rows.Count > 0)
-            myLocator2 = DataAccess.GetStringFieldValue(dataSet.Tables["WFFOLDER"].Rows[0], "NAME", string.Empty);
+            folderLocator = DataAccess.GetStringFieldValue(dataSet.Tables["WFFOLDER"].Rows[0], "NAME", string.Empty);
           else
-            myLocator2 = string.Empty;
+            folderLocator = string.Empty;
 
           // The DataSet is disposed on both the success path and the failure path. Any exception
           // is rethrown with a localized generic message, and the original is kept as the inner
@@ -146,55 +146,55 @@ namespace Selnotec.Workflow.Web.UI.Administration
         }
       }
       else
-        myLocator2 = string.Empty;
+        folderLocator = string.Empty;
 
       // The folder entry is added even when the name is empty, so that the process title stays at
       // index 2.
-      levelLinks.Add(new[] { myLocator2, "javascript:{document.getElementById('FORM_FILTER').QUERY.value='PROCESS_LIST';document.getElementById('FORM_FILTER').SORTBY.value='NAME, VERSION';document.getElementById('FORM_FILTER').submit();}" });
+      levelLinks.Add(new[] { folderLocator, "javascript:{document.getElementById('FORM_FILTER').QUERY.value='PROCESS_LIST';document.getElementById('FORM_FILTER').SORTBY.value='NAME, VERSION';document.getElementById('FORM_FILTER').submit();}" });
 
       if (processId != -1)
       {
         try
         {
-          dataSet1 = processDataManager.GetProcess(processId, new string[] { "NAME", "ID_PROCESS_STATUS" }, false);
+          processDataSet = processDataManager.GetProcess(processId, new string[] { "NAME", "ID_PROCESS_STATUS" }, false);
 
           // A missing process leaves both the name and the status empty, which keeps the Test
           // command disabled.
-          if (dataSet1.Tables["WFPROCESS"].Rows.Count > 0)
+          if (processDataSet.Tables["WFPROCESS"].Rows.Count > 0)
           {
-            myLocator3 = DataAccess.GetStringFieldValue(dataSet1.Tables["WFPROCESS"].Rows[0], "NAME", string.Empty);
+            processLocator = DataAccess.GetStringFieldValue(processDataSet.Tables["WFPROCESS"].Rows[0], "NAME", string.Empty);
             // processStatusId is not a local variable. It keeps whatever value it had before when
             // ID_PROCESS is -1, and the Test command further down compares it with "TEST".
-            processStatusId = DataAccess.GetStringFieldValue(dataSet1.Tables["WFPROCESS"].Rows[0], "ID_PROCESS_STATUS");
+            processStatusId = DataAccess.GetStringFieldValue(processDataSet.Tables["WFPROCESS"].Rows[0], "ID_PROCESS_STATUS");
           }
           else
           {
-            myLocator3 = string.Empty;
+            processLocator = string.Empty;
             processStatusId = string.Empty;
           }
 
-          dataSet1.Dispose();
+          processDataSet.Dispose();
         }
         catch (Exception objException)
         {
-          if (dataSet1 != null)
-            dataSet1.Dispose();
+          if (processDataSet != null)
+            processDataSet.Dispose();
 
           throw new Exception(pageController.GetLabel("ErrorDescriptionUnexpectedError"), objException);
         }
       }
       else
-        myLocator3 = string.Empty;
+        processLocator = string.Empty;
 
       if (version > -1)
       {
         // A suffix is added whenever version is not negative, so it appears even when no process
         // is selected and the name is empty (for example " v1" with the default version). Only an
         // explicit VERSION of -1 or lower leaves it out.
-        myLocator3 = myLocator3 + " v" + version.ToString();
+        processLocator = processLocator + " v" + version.ToString();
       }
 
-      levelLinks.Add(myLocator3);
+      levelLinks.Add(processLocator);
 
       #endregion
 
@@ -247,7 +247,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         // and keeps the paging and filter values.
         pageController.Write("<tr class=\"Row\"" + (fullScreen ? " style=\"display: none;\"" : string.Empty) + ">");
         pageController.Write("<td class=\"Locator\">", false);
-        pageController.Write("<a class=\"Link\" href=\"javascript:document.getElementById('FORM_PROCESS').submit();\">" + HttpUtility.HtmlEncode(myLocator2) + "</a>");
+        pageController.Write("<a class=\"Link\" href=\"javascript:document.getElementById('FORM_PROCESS').submit();\">" + HttpUtility.HtmlEncode(folderLocator) + "</a>");
         pageController.Write("</td>");
         pageController.Write("</tr>");
       }

@@ -114,30 +114,30 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			HtmlNodeCollection hncAllRenamedObjects = hdMarkup.DocumentNode.SelectNodes("//*[@oid]");
 			if (hncAllRenamedObjects != null)
 			{
-				foreach (HtmlNode hnTemp2 in hncAllRenamedObjects)
+				foreach (HtmlNode hnRenamedObject in hncAllRenamedObjects)
 				{
-					if (!string.IsNullOrEmpty(hnTemp2.Attributes["id"].Value) && !string.IsNullOrEmpty(hnTemp2.Attributes["oid"].Value))
+					if (!string.IsNullOrEmpty(hnRenamedObject.Attributes["id"].Value) && !string.IsNullOrEmpty(hnRenamedObject.Attributes["oid"].Value))
 					{
-						sControlId = hnTemp2.Attributes["id"].Value.Trim();
-						string sOldControlId = hnTemp2.Attributes["oid"].Value.Trim();
+						sControlId = hnRenamedObject.Attributes["id"].Value.Trim();
+						string sOldControlId = hnRenamedObject.Attributes["oid"].Value.Trim();
 						// A control counts as renamed only when both ids are present and differ
 						// after trimming.
 						if (sControlId != string.Empty && sOldControlId != string.Empty && sControlId != sOldControlId)
 						{
 							//Hack for Grid Detail fields
-							if (hnTemp2.Attributes["class"] != null && hnTemp2.Attributes["class"].Value == "FieldValueInputGridviewBodyInput")
+							if (hnRenamedObject.Attributes["class"] != null && hnRenamedObject.Attributes["class"].Value == "FieldValueInputGridviewBodyInput")
 							{
 								// Grid detail inputs are keyed as "gridId.columnId", using the
 								// element four levels up as the grid. Both the new and the old id
 								// get the same prefix so they still match stored parameters, e.g.
 								// "GRID1.COL1".
-								sControlId = hnTemp2.ParentNode.ParentNode.ParentNode.ParentNode.Id + "." + sControlId;
-								sOldControlId = hnTemp2.ParentNode.ParentNode.ParentNode.ParentNode.Attributes["oid"].Value + "." + sOldControlId;
+								sControlId = hnRenamedObject.ParentNode.ParentNode.ParentNode.ParentNode.Id + "." + sControlId;
+								sOldControlId = hnRenamedObject.ParentNode.ParentNode.ParentNode.ParentNode.Attributes["oid"].Value + "." + sOldControlId;
 							}
 
 							// A control is a section when its class is exactly "Section" or starts
 							// with "Section ", so "Sections" does not match.
-							if (hnTemp2.Attributes["class"] != null && (hnTemp2.Attributes["class"].Value == "Section" || hnTemp2.Attributes["class"].Value.StartsWith("Section ")))
+							if (hnRenamedObject.Attributes["class"] != null && (hnRenamedObject.Attributes["class"].Value == "Section" || hnRenamedObject.Attributes["class"].Value.StartsWith("Section ")))
 							{
 								if (!klSectionsControlsToRename.Contains(sOldControlId)) { klSectionsControlsToRename.Add(sOldControlId, sControlId); }
 								if (!klSectionsControlsToRename.Contains("^" + sOldControlId)) { klSectionsControlsToRename.Add("^" + sOldControlId, "^" + sControlId); }

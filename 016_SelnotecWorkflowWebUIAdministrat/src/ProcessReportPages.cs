@@ -124,15 +124,15 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 String skipFirstDelay = DataAccess.GetStringFieldValue(drvActivity, "SKIP_FIRST_DELAY");
                 String directLoopHistory = DataAccess.GetStringFieldValue(drvActivity, "DIRECT_LOOP_HISTORY");
                 String splitBranch = DataAccess.GetStringFieldValue(drvActivity, "SPLIT");
-                Nullable<Int32> idActivityBlock2 = DataAccess.GetNullableInt32FieldValue(drvActivity, "ID_ACTIVITY_BLOCK");
+                Nullable<Int32> idActivityBlock = DataAccess.GetNullableInt32FieldValue(drvActivity, "ID_ACTIVITY_BLOCK");
                 String visible = DataAccess.GetStringFieldValue(drvActivity, "VISIBLE");
-                Int32 overdueDelay1 = DataAccess.GetInt32FieldValue(drvActivity, "OVERDUE_DURATION", -1);
+                Int32 overdueDuration = DataAccess.GetInt32FieldValue(drvActivity, "OVERDUE_DURATION", -1);
                 String notifyCancelAssign = DataAccess.GetStringFieldValue(drvActivity, "NOTIFY_CANCEL_ASSIGN");
                 String notifyAssignTodo = DataAccess.GetStringFieldValue(drvActivity, "NOTIFY_ASSIGN_TODO");
                 String notifyTodo = DataAccess.GetStringFieldValue(drvActivity, "NOTIFY_TODO");
                 String notifyDelay = DataAccess.GetStringFieldValue(drvActivity, "NOTIFY_DELAY");                                
                 String durationWorkhour = DataAccess.GetStringFieldValue(drvActivity, "DURATION_WORKHOUR");
-                String description1 = DataAccess.GetStringFieldValue(drvActivity, "DESCRIPTION");                                                     
+                String activityDescription = DataAccess.GetStringFieldValue(drvActivity, "DESCRIPTION");                                                     
 
 
                 //----- INICIO DEL BLOCK DE ACTIVIDADES
@@ -197,7 +197,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 pageController.Write("<tr class=\"AltRow\" onmouseover=\"this.className='AltRowHighLight'\" onmouseout=\"this.className='AltRow'\">");
                 pageController.Write("<td class=\"TableCellCaption\">", false);
                 pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageWorkflowCellHeaderDescription") + "</span></td>");
-                pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(description1) + "</span></td>");
+                pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + pageController.Server.HtmlEncode(activityDescription) + "</span></td>");
                 pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
                 pageController.Write("</tr>");
 
@@ -253,7 +253,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     pageController.Write("<tr class=\"Row\" onmouseover=\"this.className='RowHighLight'\" onmouseout=\"this.className='Row'\">");
                     pageController.Write("<td class=\"TableCellCaption\">", false);                    
                     pageController.Write("<span class=\"Label\">" + pageController.GetLabel("ProcessReportPageInformationBeginBlockActivity") + "</span></td>");
-                    pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + (idActivityBlock2 != null ? pageController.Server.HtmlEncode(myProcessReportsManager.GetActivityName(processId, (Int32)idActivityBlock2)) : String.Empty) + "</span></td>");
+                    pageController.Write("<td class=\"TableCellValue\"><span class=\"Label\">" + (idActivityBlock != null ? pageController.Server.HtmlEncode(myProcessReportsManager.GetActivityName(processId, (Int32)idActivityBlock)) : String.Empty) + "</span></td>");
                     pageController.Write("<td class=\"CellSpacing\">&nbsp;</td>");
                     pageController.Write("</tr>");
                 }
@@ -371,32 +371,32 @@ namespace Selnotec.Workflow.Web.UI.Administration
                         // left empty. Otherwise the same singular/plural rule as the lead time
                         // applies. For example, 2 with unit "n" gives "2 " followed by the plural
                         // minutes label.
-                        if (overdueDelay1 != -1)
+                        if (overdueDuration != -1)
                         {
                             switch (idOverdueDurationUnit)
                             {
                                 case "d":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeDay") : pageController.GetLabel("ProcessReportPageInformationLeadTimeDays");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeDay") : pageController.GetLabel("ProcessReportPageInformationLeadTimeDays");
                                     break;
                                 case "h":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeHour") : pageController.GetLabel("ProcessReportPageInformationLeadTimeHours");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeHour") : pageController.GetLabel("ProcessReportPageInformationLeadTimeHours");
                                     break;
                                 case "m":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeMonth") : pageController.GetLabel("ProcessReportPageInformationLeadTimeMonths");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeMonth") : pageController.GetLabel("ProcessReportPageInformationLeadTimeMonths");
                                     break;
                                 case "n":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeMin") : pageController.GetLabel("ProcessReportPageInformationLeadTimeMins");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeMin") : pageController.GetLabel("ProcessReportPageInformationLeadTimeMins");
                                     break;
                                 case "s":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeSec") : pageController.GetLabel("ProcessReportPageInformationLeadTimeSecs");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeSec") : pageController.GetLabel("ProcessReportPageInformationLeadTimeSecs");
                                     break;
                                 case "yyyy":
-                                    overdueDelay = overdueDelay1 <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeYear") : pageController.GetLabel("ProcessReportPageInformationLeadTimeYears");
+                                    overdueDelay = overdueDuration <= 1 ? pageController.GetLabel("ProcessReportPageInformationLeadTimeYear") : pageController.GetLabel("ProcessReportPageInformationLeadTimeYears");
                                     break;
                                 default:
                                     break;
                             }
-                            overdueDelay = overdueDelay1.ToString() + " " + overdueDelay;
+                            overdueDelay = overdueDuration.ToString() + " " + overdueDelay;
                         }
                         else
                             overdueDelay = null;

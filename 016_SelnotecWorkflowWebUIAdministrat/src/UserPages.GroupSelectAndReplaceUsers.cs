@@ -425,8 +425,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleRecordNotExist"), pageController.GetLabel("ErrorDescriptionRecordNotExist"));
 				return;
 			}
-			int idDirectoryUser1 = DataAccess.GetInt32FieldValue(userDataSetGroup.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
-			int idDirectoryUser2 = DataAccess.GetInt32FieldValue(replaceUserDataSetDirectory.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
+			int idDirectoryUser = DataAccess.GetInt32FieldValue(userDataSetGroup.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
+			int idDirectoryReplaceUser = DataAccess.GetInt32FieldValue(replaceUserDataSetDirectory.Tables["DIRECTORY"].Rows[0]["ID_DIRECTORY"], -1);
 			string directoryName = DataAccess.GetStringFieldValue(userDataSetGroup.Tables["DIRECTORY"].Rows[0]["DIRNAME"]);
 
 
@@ -437,10 +437,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
 			// Substitution requires both users to be in the same directory and no blocking group
 			// to be found.
-			bool diffCriteria = (idDirectoryUser1 != idDirectoryUser2);
-			bool error3 = (NROW_GROUPDATA != 0);
+			bool diffCriteria = (idDirectoryUser != idDirectoryReplaceUser);
+			bool blockingGroups = (NROW_GROUPDATA != 0);
 
-			if ((!diffCriteria) && (!error3))
+			if ((!diffCriteria) && (!blockingGroups))
 			{
 				// Do user substitution
 				WorkflowDirectoryUserManager wm = new WorkflowDirectoryUserManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
@@ -461,7 +461,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 					errors += "<br><span style=\"font-weight:normal\">- " + directoryName + "</span>";
 				}
 
-				if (error3)
+				if (blockingGroups)
 				{
 
 					// The blank-line separator is added only when the directory error precedes it.

@@ -32,7 +32,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
         return;
       }
       int i;
-      int n = 0;
+      int rowNumber = 0;
       bool alt = false;
       string csrfToken = pageController.GetDalviVioCsrfToken(true);
       int id_directory = pageController.GetInt32HttpParameter("ID_DIRECTORY", -1);
@@ -294,10 +294,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
         // SORTBY may list several comma-separated columns. Each one is sorted in the same single
         // ORDER direction. For example, "USERS.FIRSTNAME,USERS.LASTNAME" with DESC sorts both
         // columns descending.
-        IEnumerator s = sortBy.Split(Convert.ToChar(",")).GetEnumerator();
-        while (s.MoveNext())
+        IEnumerator sortColumns = sortBy.Split(Convert.ToChar(",")).GetEnumerator();
+        while (sortColumns.MoveNext())
         {
-          sort.Add(s.Current, order);
+          sort.Add(sortColumns.Current, order);
         }
 
         int pages;
@@ -476,14 +476,14 @@ namespace Selnotec.Workflow.Web.UI.Administration
           string dirname = DataAccess.GetStringFieldValue(record, "DIRNAME");
           string archived = DataAccess.GetStringFieldValue(record, "ARCHIVE");
 
-          // Rows alternate, with the first one drawn as AltRow. The counter n gives each row the
+          // Rows alternate, with the first one drawn as AltRow. The counter rowNumber gives each row the
           // id "lineN" and is also the index passed to enableDeleteButton, so the two must advance
           // together.
           alt = !alt;
-          pageController.Write("<tr class=\"" + (!alt ? "Row" : "AltRow") + "\" id=\"line" + n.ToString() + "\" onmouseover=\"setTableRowStyle(this);\" onmouseout=\"setTableRowStyle(this);\">");
+          pageController.Write("<tr class=\"" + (!alt ? "Row" : "AltRow") + "\" id=\"line" + rowNumber.ToString() + "\" onmouseover=\"setTableRowStyle(this);\" onmouseout=\"setTableRowStyle(this);\">");
           pageController.Write("<td class=\"CellCheckBox\">", false);
           // Each checkbox posts the user id under SELECTION. Clicking one clears SELECTION_ALL.
-          pageController.Write("<input type=\"checkbox\" id=\"SELECTION\" name=\"SELECTION\" onclick=\"enableDeleteButton(this,document.getElementById('FORM_SELECTION')," + n.ToString() + ");document.getElementById('FORM_SELECTION').SELECTION_ALL.checked=false;\" value=\"" + id_user.ToString() + "\"/>", false);
+          pageController.Write("<input type=\"checkbox\" id=\"SELECTION\" name=\"SELECTION\" onclick=\"enableDeleteButton(this,document.getElementById('FORM_SELECTION')," + rowNumber.ToString() + ");document.getElementById('FORM_SELECTION').SELECTION_ALL.checked=false;\" value=\"" + id_user.ToString() + "\"/>", false);
           pageController.Write("</td>");
           pageController.Write("<td class=\"CellText UserName" + (noFilterDirectory ? "" : "ByDir") + " TextEllipsis\">", false);
           pageController.Write("<a class=\"Link\" title=\"" + HttpContext.Current.Server.HtmlEncode(pageController.GetLabel("TooltipEdit")) + HttpContext.Current.Server.HtmlEncode(fullname) + "\" href=\"javascript:{edit('USER_FORM'," + id_user.ToString() + ",document.getElementById('FORM_FILTER'),document.getElementById('FORM_FILTER').ID_USER)}\">" + HttpContext.Current.Server.HtmlEncode(fullname) + "</a>", false);
@@ -552,7 +552,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
           pageController.Write("</td>");
           pageController.Write("<td>&nbsp;</td>");
           pageController.Write("</tr>");
-          n++;
+          rowNumber++;
         }
         pageController.Write("</tbody>");
 
