@@ -149,7 +149,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 pageController.Write("<section>");
                 pageController.Write("<div id=\"categoryList\" class=\"DynamicListWrapper\">");
 
-                //WFGA-11058 Load DynamicList function
+                //Load DynamicList function
                 pageController.Write("<script type = 'text/javascript'> dynamicList()");
                 pageController.Write("</script>");
 
@@ -221,7 +221,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 pageController.RegisterHiddenField("SORTBY", sortBy);
                 pageController.RegisterHiddenField("ORDER", order);
 
-                //WFGA-11058 Load DynamicList function
+                //Load DynamicList function
                 pageController.Write("<script type = 'text/javascript'> dynamicList()");
                 pageController.Write("</script>");
 
@@ -604,7 +604,6 @@ namespace Selnotec.Workflow.Web.UI.Administration
             //Create the managers
             Workflow.Processes.Design.CategoriesManager categoriesManager = new Workflow.Processes.Design.CategoriesManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
 
-            //WFGA-11058
             if (pageController.Request["QUERY"] == "CATEGORY_LIST")
             {
                 pageController.Write("<body id=\"BodyDynamicListPages\" class=\"AdminPage\"" + (pageMode == "LIST" ? " onload=\"javascript:{formRefresh(document.getElementById('FORM_SELECTION'));}\"" : " onload=\"javascript:{document.getElementById('FORM_SAVE').NAME.focus();}\"") + ">");
@@ -868,7 +867,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.RegisterHiddenField("SORTBY", sortBy);
             pageController.RegisterHiddenField("ORDER", order);
 
-            //WFGA-11058 FormBodyWrapper
+            //FormBodyWrapper
             pageController.Write("<div id=\"FormBodyWrapper\">");
 
             // Body of the Form
@@ -892,11 +891,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             pageController.Write("</tr>");
             pageController.Write("</table>");
 
-            //WFGA-11058 Load dynamicForm function
+            //Load dynamicForm function
             pageController.Write("<script type = 'text/javascript'> dynamicForm(" + minFormBodyWrapper.ToString() + ")");
             pageController.Write("</script>");
 
-            //WFGA-11058 FormBodyWrapper
+            //FormBodyWrapper
             pageController.Write("</div>");
 
             // Footer of the form

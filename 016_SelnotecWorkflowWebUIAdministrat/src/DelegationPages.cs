@@ -24,7 +24,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool alt = false ;
             System.Data.DataSet dsItems = null ;
 
-            // (CR-GEN-739) Prevent CSRF Attacks
+            // Prevent CSRF Attacks
             string wfgCsrfToken = pageController.GetDalviVioCsrfToken(true);
 
             #region Secure access to page
@@ -776,7 +776,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             int iUserId                  = -1 ;
             int iUserDelegateId          = -1 ;
 
-            // (CR-GEN-739) Prevent CSRF Attacks
+            // Prevent CSRF Attacks
             string wfgCsrfToken = pageController.GetDalviVioCsrfToken(true);
 
             #region Secure access to page
