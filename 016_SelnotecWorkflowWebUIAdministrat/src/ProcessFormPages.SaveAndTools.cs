@@ -254,7 +254,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                     // Check for any modification that would have be done by the form editor itself(forbiddenRunatServerAccess == true)
                     // In this cas, we check the runtime version (asp.net project generated). If the JavaScript HTML element or the
                     // Runat = "server" element has been modified, keep these codes
-                    DataSet ds = (DataSet)pdm.GetProcess(new string[] { "NAME", "VERSION" }, idProcess, String.Empty);
+                    DataSet ds = pdm.GetProcess(new string[] { "NAME", "VERSION" }, idProcess, String.Empty);
                     if (ds.Tables[0].Rows.Count > 0) {
                         string processName = DataAccess.GetStringFieldValue(ds.Tables[0].Rows[0], "NAME", String.Empty);
                         int processVersion = DataAccess.GetInt32FieldValue(ds.Tables[0].Rows[0], "VERSION", -1);
