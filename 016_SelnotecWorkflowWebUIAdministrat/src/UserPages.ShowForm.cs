@@ -981,13 +981,13 @@ namespace Selnotec.Workflow.Web.UI.Administration
             orderBys.Add("GROUPNAME", "ASC");
             lstFC.Add(new FilterCriteria("ID_USER", idUser, ComparisonOperators.Equals));
             
-            DataSet queryResult2 = directoryManager.GetGroups(0, 0, new string[] { "ID_GROUP", "GROUPNAME", "ID_USER" }, orderBys, lstFC);
+            DataSet userGroups = directoryManager.GetGroups(0, 0, new string[] { "ID_GROUP", "GROUPNAME", "ID_USER" }, orderBys, lstFC);
             // Every option comes from the user's own groups; idUser is passed as the selected
             // value.
-            pageController.BuildSelectOptions(queryResult2.Tables["GROUPS"], "ID_GROUP", "GROUPNAME", idUser);
+            pageController.BuildSelectOptions(userGroups.Tables["GROUPS"], "ID_GROUP", "GROUPNAME", idUser);
             pageController.Write("</select>", false);
             
-            queryResult2.Dispose();
+            userGroups.Dispose();
           }
           
           pageController.Write("</td>");
