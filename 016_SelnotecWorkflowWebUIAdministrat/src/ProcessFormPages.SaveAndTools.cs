@@ -248,7 +248,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
                 if (forbiddenRunatServerAccess || authorizedRunatServerAccess) {
                     bool foundJavaScriptModificationAtRuntime = false;
                     bool foundServerSideModificationAtRuntime = false;
-                    string runatMevelopmentCode = null;
+                    string javaScriptDevelopmentCode = null;
                     string serverSideDevelopmentCode = null;
 
                     // Check for any modification that would have be done by the form editor itself(forbiddenRunatServerAccess == true)
@@ -274,19 +274,19 @@ namespace Selnotec.Workflow.Web.UI.Administration
                                     HtmlNode jsDesigntimeNode = htmlNode.SelectSingleNode("script[@jseditor]");
                                     if (jsDesigntimeNode != null) {
                                         foundJavaScriptModificationAtRuntime = true;
-                                        runatMevelopmentCode = jsDesigntimeNode.InnerHtml;
+                                        javaScriptDevelopmentCode = jsDesigntimeNode.InnerHtml;
                                         // Script text that carries the "//@designtime" marker is
                                         // emitted as executable JavaScript. Any other text is kept
                                         // inert as text/plain.
-                                        string jsCodeContentType = runatMevelopmentCode.Contains("//@designtime") ? "text/javascript" : "text/plain";
+                                        string jsCodeContentType = javaScriptDevelopmentCode.Contains("//@designtime") ? "text/javascript" : "text/plain";
                                         // Ensures a trailing newline, so "</script>" always starts
                                         // on its own line.
-                                        runatMevelopmentCode = ((!runatMevelopmentCode.EndsWith(Environment.NewLine)) && (!runatMevelopmentCode.EndsWith("\n")))
-                                            ? runatMevelopmentCode + Environment.NewLine : runatMevelopmentCode;
-                                        runatMevelopmentCode = ("<script type=\"" + jsCodeContentType + "\" charset=\"utf-8\" " +
-                                            "wfgclass=\"user-defined\" jseditor=\"true\">" + runatMevelopmentCode + "</script>");
+                                        javaScriptDevelopmentCode = ((!javaScriptDevelopmentCode.EndsWith(Environment.NewLine)) && (!javaScriptDevelopmentCode.EndsWith("\n")))
+                                            ? javaScriptDevelopmentCode + Environment.NewLine : javaScriptDevelopmentCode;
+                                        javaScriptDevelopmentCode = ("<script type=\"" + jsCodeContentType + "\" charset=\"utf-8\" " +
+                                            "wfgclass=\"user-defined\" jseditor=\"true\">" + javaScriptDevelopmentCode + "</script>");
                                     } else {
-                                        runatMevelopmentCode = "<script type=\"text/plain\" charset=\"utf-8\" wfgclass=\"user-defined\" jseditor=\"true\">" +
+                                        javaScriptDevelopmentCode = "<script type=\"text/plain\" charset=\"utf-8\" wfgclass=\"user-defined\" jseditor=\"true\">" +
                                             Environment.NewLine + ProcessFormManager.GetDefaultJavaScriptComments() + "</script>" + Environment.NewLine;
                                         }
                                     }
@@ -331,9 +331,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
                             // User scripts are placed before the first style that has no wfgclass,
                             // which matches the placement used by the JS save path below.
                             if (htmlElem != null) {
-                                htmlNode.InsertBefore(htmlCurrentDocument.CreateTextNode(runatMevelopmentCode), htmlElem);
+                                htmlNode.InsertBefore(htmlCurrentDocument.CreateTextNode(javaScriptDevelopmentCode), htmlElem);
                             } else {
-                                htmlNode.AppendChild(htmlCurrentDocument.CreateTextNode(runatMevelopmentCode));
+                                htmlNode.AppendChild(htmlCurrentDocument.CreateTextNode(javaScriptDevelopmentCode));
                             }
                         }
                     }
