@@ -28,7 +28,7 @@ namespace Selnotec.Workflow.Directories
             int groupId = -1;
             int directoryId = -1;
             DataSet ds = null;
-            DataSet ds2 = null;
+            DataSet groupDataSet = null;
 
             XmlDocument xmlGroupDefinition = new XmlDocument();
             XmlDocument filterFieldsXml = null;
@@ -126,9 +126,9 @@ namespace Selnotec.Workflow.Directories
                 bool includeUsers = filterFieldsXml == null || filterFieldsGroupNode.SelectSingleNode("Users") != null;
                 // Member rows are loaded only when they will be written, which saves the user
                 // query otherwise.
-                ds2 = GetGroup(groupId, new string[] { "GROUPS.*", "DIRNAME" }, false, includeUsers);
+                groupDataSet = GetGroup(groupId, new string[] { "GROUPS.*", "DIRNAME" }, false, includeUsers);
 
-                if (ds2.Tables["GROUPS"].Rows.Count == 0)
+                if (groupDataSet.Tables["GROUPS"].Rows.Count == 0)
                     throw new System.Exception("Invalid group.");
 
                 XmlDeclaration xmlDeclaration = xmlGroupDefinition.CreateXmlDeclaration("1.0", "UTF-8", null);
@@ -150,7 +150,7 @@ namespace Selnotec.Workflow.Directories
 
                 XmlNode groupDefinitionNode = xmlGroupDefinition.AppendChild(groupNode);
 
-                DataRow groupDefinitionDataRow = ds2.Tables["GROUPS"].Rows[0];
+                DataRow groupDefinitionDataRow = groupDataSet.Tables["GROUPS"].Rows[0];
 
                 // Each block below follows the same rule. The element is written when there is no
                 // filter, or when the filter's Group element has a child of the same name.
@@ -300,7 +300,7 @@ namespace Selnotec.Workflow.Directories
                 if (!includeUsers)
                     return xmlGroupDefinition;
 
-                DataTable userTable = ds2.Tables["USERS"];
+                DataTable userTable = groupDataSet.Tables["USERS"];
 
                 XmlNode usersNode = xmlGroupDefinition.CreateElement("Users");
                 groupDefinitionNode.AppendChild(usersNode);
@@ -323,8 +323,8 @@ namespace Selnotec.Workflow.Directories
             finally
             {
                 // Both datasets are disposed on success and on every thrown exception.
-                if (ds2 != null)
-                    ds2.Dispose();
+                if (groupDataSet != null)
+                    groupDataSet.Dispose();
 
                 if (ds != null)
                     ds.Dispose();

@@ -468,14 +468,14 @@ namespace Selnotec.Workflow.Directories
 		/// <param name="pushNotificationToken">Push notification token to check.</param>
 		/// <returns>True if user is registered, False otherwise.</returns>
 		private bool IsPushNotificationTokenAssignedToUser(int userId, string pushNotificationToken) {
-			Hashtable hashtable = new Hashtable {
+			Hashtable parameters = new Hashtable {
 				{ "@PUSH_TOKEN", pushNotificationToken },
 				{ "@ID_USER", userId }
 			};
 
 			string sqlString = "SELECT COUNT(PUSH_TOKEN) FROM USERS_PUSH_TOKENS WHERE PUSH_TOKEN=@PUSH_TOKEN AND ID_USER=@ID_USER";
 			// A count of 0 or a null result means the token is not assigned to this user.
-			return DataAccess.GetInt32FieldValue(InnerDataAccess.ExecuteScalar(sqlString, hashtable), 0) != 0;
+			return DataAccess.GetInt32FieldValue(InnerDataAccess.ExecuteScalar(sqlString, parameters), 0) != 0;
 		}
 
 		/// <summary>
@@ -487,13 +487,13 @@ namespace Selnotec.Workflow.Directories
 				throw new Exception("The push notification token value is invalid.");
 			}
 
-			Hashtable hashtable = new Hashtable {
+			Hashtable parameters = new Hashtable {
 				{ "@PUSH_TOKEN", pushNotificationToken }
 			};
 
 			// This deletes every row with the token, whichever user it belongs to.
 			string sqlString = "DELETE FROM USERS_PUSH_TOKENS WHERE PUSH_TOKEN=@PUSH_TOKEN";
-			InnerDataAccess.ExecuteNonQuery(sqlString, hashtable);
+			InnerDataAccess.ExecuteNonQuery(sqlString, parameters);
 		}
 
 		/// <summary>
@@ -502,12 +502,12 @@ namespace Selnotec.Workflow.Directories
 		/// <param name="userId">Id of the user to register new push notification token for.</param>
 		/// <param name="pushNotificationToken">Push notification token to add.</param>
 		private void RegisterPushNotification(int userId, string pushNotificationToken) {
-			Hashtable hashtable = new Hashtable {
+			Hashtable parameters = new Hashtable {
 				{"@ID_USER", userId },
 				{"@PUSH_TOKEN", pushNotificationToken }
 			};
 
-			InnerDataAccess.ExecuteNonQuery("INSERT INTO USERS_PUSH_TOKENS (ID_USER, PUSH_TOKEN) VALUES (@ID_USER, @PUSH_TOKEN)", hashtable);
+			InnerDataAccess.ExecuteNonQuery("INSERT INTO USERS_PUSH_TOKENS (ID_USER, PUSH_TOKEN) VALUES (@ID_USER, @PUSH_TOKEN)", parameters);
 		}
 
         /// <summary>

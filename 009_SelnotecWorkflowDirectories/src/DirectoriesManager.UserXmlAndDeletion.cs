@@ -549,7 +549,7 @@ namespace Selnotec.Workflow.Directories
 		/// <returns>A <see cref="DataSet"/> containing information about profiles.</returns>
 		public DataSet GetProfiles(string[] columns, KeyedList sortColumns, FilterCriteriaCollection filterCriteriaCollection)
 		{
-			DataSet res = new DataSet();
+			DataSet profiles = new DataSet();
 			Hashtable parameters = new Hashtable();
 
 			// Columns, filter and sort are added in that order because WHERE must come before
@@ -565,9 +565,9 @@ namespace Selnotec.Workflow.Directories
 				preparedQuery += InnerDataAccess.BuildOrderByStatement(sortColumns);
 			}
 
-			InnerDataAccess.FillTableFromQuery(preparedQuery, parameters, res, "PROFILES");
+			InnerDataAccess.FillTableFromQuery(preparedQuery, parameters, profiles, "PROFILES");
 
-			return res;
+			return profiles;
 		}
 
 

@@ -265,17 +265,17 @@ namespace Selnotec.Workflow.Directories
 
 			// Collect all processes associated to the given group
 			IEnumerable processAssociatedToGroup = GetProcessAssociatedToGroup(groupId).Tables[0].Rows;
-			foreach (DataRow dr1 in processAssociatedToGroup)
+			foreach (DataRow processRow in processAssociatedToGroup)
 			{
 				// Get the process id
-				int processId = Convert.ToInt32(dr1[0]);
+				int processId = Convert.ToInt32(processRow[0]);
 
 				// Collect all participants associated to the given process
 				IEnumerable participants = GetProcessParticipants(processId).Tables[0].Rows;
-				foreach (DataRow dr2 in participants)
+				foreach (DataRow participantRow in participants)
 				{
 					// Get the participant id
-					int participantId = Convert.ToInt32(dr2[0]);
+					int participantId = Convert.ToInt32(participantRow[0]);
 
 					// Check to see if the participant is not associated to a user or a person accront an user directory 
 					// and is involed in the designated group and that the group contains no other users.
@@ -304,17 +304,17 @@ namespace Selnotec.Workflow.Directories
 
 			// Collect all processes associated to the given directory
 			IEnumerable processAssociatedToDirectory = GetProcessAssociatedToDirectory(directoryId).Tables[0].Rows;
-			foreach (DataRow dr1 in processAssociatedToDirectory)
+			foreach (DataRow processRow in processAssociatedToDirectory)
 			{
 				// Get process id
-				int processId = Convert.ToInt32(dr1[0]);
+				int processId = Convert.ToInt32(processRow[0]);
 
 				// Collect all participants associated to the given process
 				IEnumerable participants = GetProcessParticipants(processId).Tables[0].Rows;
-				foreach (DataRow dr2 in participants)
+				foreach (DataRow participantRow in participants)
 				{
 					// Get participant id
-					int participantId = Convert.ToInt32(dr2[0]);
+					int participantId = Convert.ToInt32(participantRow[0]);
 
 					// Check to see if the participant is involed in the designated directory and that the directory
 					// contains no other users, neither person nor group.
