@@ -501,8 +501,8 @@ internal class ActionApplicationExecutor
 		}
 		try
 		{
-			var str = new StreamReader(response.GetResponseStream());
-			strContext = str.ReadToEnd();
+			var reader = new StreamReader(response.GetResponseStream());
+			strContext = reader.ReadToEnd();
 			try
 			{
 				if (contextSchema == "JSON")
@@ -549,7 +549,7 @@ internal class ActionApplicationExecutor
 				trace.TraceThrow(exception);
 				throw exception;
 			}
-			str.Close();
+			reader.Close();
 		}
 		catch (Exception error)
 		{
@@ -670,7 +670,7 @@ internal class ActionApplicationExecutor
 				{
 					// The proxy file name is WebService_{applicationId}_{version}.dll; for
 					// application 12 at version 3 this gives WebService_12_3.dll.
-					var num = GetLatestProxyVersion();
+					var proxyVersion = GetLatestProxyVersion();
 					assemblyFilePath = string.Concat(
 						settings.ApplicationWebServiceProxiesPath, 
 						"\\",
@@ -678,7 +678,7 @@ internal class ActionApplicationExecutor
 						"_", 
 						applicationId, 
 						"_", 
-						num, 
+						proxyVersion, 
 						".dll");
 						
 					methodParameters = DynamicProxy.GetParametersInfo(assemblyFilePath, webMethod);
@@ -844,8 +844,8 @@ internal class ActionApplicationExecutor
 					   select Convert.ToInt32(splitAssemblyName[2]);
 		// Adding -1 keeps Max from failing when no proxy file exists; that case gives version 1.
 		// The version is the third part of the name split on "_" and ".".
-		int num1 = versions.Concat(new[] { -1 }).Max();
-		int result = num1 != -1 ? num1 : 1;
+		int latestVersion = versions.Concat(new[] { -1 }).Max();
+		int result = latestVersion != -1 ? latestVersion : 1;
 		trace.TraceReturnValue(result);
 		return result;
 	}
@@ -916,11 +916,11 @@ internal class ActionApplicationExecutor
 			}
 		}
 		var methodArguments = new object[i];
-		var hashtable = new Hashtable();
+		var parameterTypes = new Hashtable();
 
 		foreach (ParameterInfo parameter in methodParameters)
 		{
-			hashtable.Add(parameter.Name, parameter.ParameterType);
+			parameterTypes.Add(parameter.Name, parameter.ParameterType);
 		}
 		int j = 0;
 		foreach (DataRow parameter in context.Tables["parameter"].Rows)
@@ -928,7 +928,7 @@ internal class ActionApplicationExecutor
 			if (parameter["direction"].ToString() != "IN" || parameter["name"].ToString().StartsWith("WFG_WS_"))
 				continue;
 			// The type is looked up by the exact name the method declares.
-			methodArguments[j] = GetContextParameterValue(parameter, (Type)hashtable[parameter["name"]]);
+			methodArguments[j] = GetContextParameterValue(parameter, (Type)parameterTypes[parameter["name"]]);
 			j++;
 		}
 		trace.TraceReturnValue(methodArguments);

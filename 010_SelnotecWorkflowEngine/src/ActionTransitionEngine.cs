@@ -682,20 +682,20 @@ namespace Selnotec.Workflow.Engine
             trace.TraceEnter();
 
 
-            var sql2 = "SELECT PT.ID_TRANSITION,PT.ID_ACTIVITY_FROM, PT.ID_ACTIVITY_TO, PT.ID_CONDITION_TYPE,PT.CONDITION, PT.CONDITION_LANG" +
+            var sql = "SELECT PT.ID_TRANSITION,PT.ID_ACTIVITY_FROM, PT.ID_ACTIVITY_TO, PT.ID_CONDITION_TYPE,PT.CONDITION, PT.CONDITION_LANG" +
                 " FROM WFPROCESS_TRANSITION PT,WFPROCESS_INST PI WHERE PT.ID_PROCESS=PI.ID_PROCESS AND PI.ID_PROCESS_INST=@processInstanceId AND PT.ID_TRANSITION=@transitionId";
-            var ht2 = new Hashtable { { "@processInstanceId", processInstanceId }, { "@transitionId", transitionId } };
+            var ht = new Hashtable { { "@processInstanceId", processInstanceId }, { "@transitionId", transitionId } };
 
-            var ds2 = this.myDataAccess.ExecuteQuery(sql2, ht2, "WFPROCESS_TRANSITION");
+            var ds = this.myDataAccess.ExecuteQuery(sql, ht, "WFPROCESS_TRANSITION");
 
-            if (ds2.Tables[0].Rows.Count == 0)
+            if (ds.Tables[0].Rows.Count == 0)
             {
                 var ex = new InvalidOperationException("The transition does not exist.");
                 trace.TraceThrow(ex);
                 throw ex;
             }
 
-            var conditionRow = ds2.Tables[0].Rows[0];
+            var conditionRow = ds.Tables[0].Rows[0];
 
             trace.TraceReturnValue(conditionRow);
 

@@ -495,9 +495,9 @@ namespace Selnotec.Workflow.Engine
 
 			// Only the first row is used; the delegation id is expected to match at most one
 			// delegation.
-			DataRow res = delegations.Tables[0].Rows[0];
-			tm.TraceReturnValue(res);
-			return res;
+			DataRow delegation = delegations.Tables[0].Rows[0];
+			tm.TraceReturnValue(delegation);
+			return delegation;
 		}
 
 		#endregion internal methods

@@ -123,21 +123,21 @@ namespace Selnotec.Workflow.Engine
                 }
             };
             DataSet dataSet;
-            string str = "SELECT P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.LIMIT, P.ID_DURATION_UNIT, P.DURATION_WORKHOUR, P.ID_PROCESS_STATUS, P.SUBFLOW, P.ACCESSLEVEL, P.NOTIFY_COMPLETE, P.ARCHIVE_ACTIVITY_RESULT ";
+            string selectClause = "SELECT P.ID_PROCESS, P.NAME, P.DESCRIPTION, P.LIMIT, P.ID_DURATION_UNIT, P.DURATION_WORKHOUR, P.ID_PROCESS_STATUS, P.SUBFLOW, P.ACCESSLEVEL, P.NOTIFY_COMPLETE, P.ARCHIVE_ACTIVITY_RESULT ";
             // The scalar query returns SUBPROCESS_VERSION, and -1 stands both for "no activity
             // row" and for a null version. Only a version other than -1 selects the pinned-version
             // query; everything else goes to the fallback path.
             if (DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1) != -1)
             {
                 // Sub-process associated with a particular version
-                query = str + " FROM WFPROCESS P, WFACTIVITY A WHERE A.SUBPROCESS=P.NAME" + " AND A.SUBPROCESS_VERSION=P.VERSION " + "  AND A.ID_PROCESS=@ID_PROCESS " + "AND A.ID_ACTIVITY=@ID_ACTIVITY";
+                query = selectClause + " FROM WFPROCESS P, WFACTIVITY A WHERE A.SUBPROCESS=P.NAME" + " AND A.SUBPROCESS_VERSION=P.VERSION " + "  AND A.ID_PROCESS=@ID_PROCESS " + "AND A.ID_ACTIVITY=@ID_ACTIVITY";
                 dataSet = this.dataAccess.ExecuteQuery(query, parameters, "PROCESS");
             }
             else
             {
                 // Sub-process associated with the latest production version,
                 // otherwise the latest test version
-                query = str + " FROM WFPROCESS P, WFACTIVITY A WHERE A.SUBPROCESS=P.NAME" + " " + "  AND P.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_ACTIVITY=@ID_ACTIVITY";
+                query = selectClause + " FROM WFPROCESS P, WFACTIVITY A WHERE A.SUBPROCESS=P.NAME" + " " + "  AND P.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_ACTIVITY=@ID_ACTIVITY";
                 dataSet = this.dataAccess.ExecuteQuery(query, parameters, "PROCESS");
                 // An early return skips the shared empty check below. It applies only when this
                 // query found a row.
@@ -151,7 +151,7 @@ namespace Selnotec.Workflow.Engine
                 // ARCHIVE and DEV. Within a status the highest ID_PROCESS wins, so row 0 is the
                 // preferred match. A status outside these four gets a NULL rank from the CASE, and
                 // where it sorts depends on the database.
-                query = str + "FROM WFPROCESS P, WFACTIVITY A " + "WHERE A.SUBPROCESS=P.NAME" + " " + "  AND A.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_ACTIVITY=@ID_ACTIVITY " + "ORDER BY" + "   CASE" + "     WHEN P.ID_PROCESS_STATUS='ACTIVE' THEN 1" + "     WHEN P.ID_PROCESS_STATUS='TEST' THEN 2" + "     WHEN P.ID_PROCESS_STATUS='ARCHIVE' THEN 3" + "     WHEN P.ID_PROCESS_STATUS='DEV' THEN 4" + "   END ASC," + "   P.ID_PROCESS DESC";
+                query = selectClause + "FROM WFPROCESS P, WFACTIVITY A " + "WHERE A.SUBPROCESS=P.NAME" + " " + "  AND A.ID_PROCESS=@ID_PROCESS" + " " + "  AND A.ID_ACTIVITY=@ID_ACTIVITY " + "ORDER BY" + "   CASE" + "     WHEN P.ID_PROCESS_STATUS='ACTIVE' THEN 1" + "     WHEN P.ID_PROCESS_STATUS='TEST' THEN 2" + "     WHEN P.ID_PROCESS_STATUS='ARCHIVE' THEN 3" + "     WHEN P.ID_PROCESS_STATUS='DEV' THEN 4" + "   END ASC," + "   P.ID_PROCESS DESC";
                 dataSet = this.dataAccess.ExecuteQuery(query, parameters, "PROCESS");
             }
             // This empty check covers both the pinned-version query and the ordered fallback. A
@@ -163,9 +163,9 @@ namespace Selnotec.Workflow.Engine
                 tracer.TraceThrow(invalidOperationException);
                 throw invalidOperationException;
             }
-            DataRow dataRow1 = dataSet.Tables[0].Rows[0];
-            tracer.TraceReturnValue(dataRow1);
-            return dataRow1;
+            DataRow subProcess = dataSet.Tables[0].Rows[0];
+            tracer.TraceReturnValue(subProcess);
+            return subProcess;
         }
 
         internal bool IsActivityBeginBlock(int processId, int activityId)
@@ -191,9 +191,9 @@ namespace Selnotec.Workflow.Engine
                     (object) activityId
                 }
             };
-            bool flag = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
-            tracer.TraceReturnValue(flag);
-            return flag;
+            bool isBeginBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
+            tracer.TraceReturnValue(isBeginBlock);
+            return isBeginBlock;
         }
 
         internal bool IsActivityRouteEndBlock(int processId, int activityId)
@@ -218,9 +218,9 @@ namespace Selnotec.Workflow.Engine
                     (object) activityId
                 }
             };
-            bool flag = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
-            tracer.TraceReturnValue(flag);
-            return flag;
+            bool isEndBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
+            tracer.TraceReturnValue(isEndBlock);
+            return isEndBlock;
         }
 
         internal int? GetParentBlockId(int processInstanceId, int activityInstanceId)
@@ -387,9 +387,9 @@ namespace Selnotec.Workflow.Engine
             };
             // Returns -1 when no process has this name and version. Callers must check for -1; no
             // exception is thrown.
-            int int32FieldValue = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
-            tracer.TraceReturnValue(int32FieldValue);
-            return int32FieldValue;
+            int processId = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+            tracer.TraceReturnValue(processId);
+            return processId;
         }
 
         public List<int> GetProcessIdList(string name, int? version = null)
@@ -560,9 +560,9 @@ namespace Selnotec.Workflow.Engine
             parameters.Add("@ID_PROCESS", (object) processId);
             // The -1 default for a missing scalar falls on the "not found" side of the > 0 test,
             // so it reads as false.
-            int num = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1) > 0 ? 1 : 0;
-            tracer.TraceReturnValue(num != 0);
-            return num != 0;
+            int exists = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1) > 0 ? 1 : 0;
+            tracer.TraceReturnValue(exists != 0);
+            return exists != 0;
         }
 
         public bool ProcessExists(string name, int version)
@@ -593,9 +593,9 @@ namespace Selnotec.Workflow.Engine
                         (object) version
                     }
                 };
-                int int32FieldValue = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
-                tracer.TraceReturnValue(int32FieldValue > 0);
-                return int32FieldValue > 0;
+                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+                tracer.TraceReturnValue(processCount > 0);
+                return processCount > 0;
             }
         }
 
@@ -622,9 +622,9 @@ namespace Selnotec.Workflow.Engine
                         (object) name
                     }
                 };
-                int int32FieldValue = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
-                tracer.TraceReturnValue(int32FieldValue > 0);
-                return int32FieldValue > 0;
+                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+                tracer.TraceReturnValue(processCount > 0);
+                return processCount > 0;
             }
         }
 

@@ -45,8 +45,8 @@ namespace Selnotec.Workflow.Engine
                             "AND DV.NUM_VALUE=1 AND D.ID_DATATYPE='FILE' AND D.RUNTIME='Y' AND D.STOREINDB='Y'";
             parameters.Add("@ID_PROCESS_INST", processInstanceId);
 
-            DataSet temp = myDataAccess.ExecuteQuery(query, parameters, "WFDATASET");
-            IEnumerator enumerator = temp.Tables["WFDATASET"].Rows.GetEnumerator();
+            DataSet fileDatasets = myDataAccess.ExecuteQuery(query, parameters, "WFDATASET");
+            IEnumerator enumerator = fileDatasets.Tables["WFDATASET"].Rows.GetEnumerator();
 
             while (enumerator.MoveNext()) 
             {
@@ -71,7 +71,7 @@ namespace Selnotec.Workflow.Engine
                 }
             }
 
-            temp.Dispose();
+            fileDatasets.Dispose();
 
             trace.TraceReturn();
         }
