@@ -105,10 +105,10 @@ namespace Selnotec.Workflow.Engine
                     // prmColl is shared across the switch. Only one case adds a key per call, so
                     // Hashtable.Add never sees a duplicate name.
                     prmColl.Add("@ID_PARTICIPANT", participantId);
-                    object scalar2 = myDataAccess.ExecuteScalar("SELECT ID_PARTICIPANT_TYPE FROM WFPARTICIPANT WHERE ID_PARTICIPANT=@ID_PARTICIPANT", prmColl);
+                    object participantType = myDataAccess.ExecuteScalar("SELECT ID_PARTICIPANT_TYPE FROM WFPARTICIPANT WHERE ID_PARTICIPANT=@ID_PARTICIPANT", prmColl);
                     // Only a coordinator participant gets users here. Any other participant type
                     // leaves participantUsers null, so the method returns empty.
-                    if (DataAccess.GetStringFieldValue(scalar2) == "COORDINATOR") {
+                    if (DataAccess.GetStringFieldValue(participantType) == "COORDINATOR") {
                         participantUsers = doesActivityHaveReldataIdAssignWith
                                             ? GetRequestParticipantUsers(participantId, processInstanceId, reldataIdAssignWith, true) ??
                                                 ParticipantMembersManager.GetParticipantUsers(participantId, true, new string[] { "ID_USER" })

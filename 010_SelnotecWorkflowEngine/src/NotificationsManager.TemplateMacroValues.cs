@@ -164,7 +164,7 @@ namespace Selnotec.Workflow.Engine
             // macro block further down relies on the same condition to avoid dereferencing null.
             ActionScriptingEngine actionScripting = (activityInstanceId > 0) ? new ActionScriptingEngine(settings, myDataAccess, connectedUser, processInstanceId, activityInstanceId, false) : null;
 
-            foreach (DataRow data1 in processDataRelationshipsDataSet.Tables["DATA"].Rows)
+            foreach (DataRow associatedData in processDataRelationshipsDataSet.Tables["DATA"].Rows)
             {
                 // Reset for every data item. If an item has no stored value row, its VALUE macro
                 // becomes empty instead of carrying over the previous item's value.
@@ -181,23 +181,23 @@ namespace Selnotec.Workflow.Engine
                 else
                 {
                     // Verify if the user is authorized to access the PI associated data
-                    canViewAssociatedData = (recipient == null || recipient.HasProcessDataAccess(DataAccess.GetInt32FieldValue(data1, "ID_PROCESS", -1), DataAccess.GetInt32FieldValue(data1, "ID_RELDATA", -1)));
+                    canViewAssociatedData = (recipient == null || recipient.HasProcessDataAccess(DataAccess.GetInt32FieldValue(associatedData, "ID_PROCESS", -1), DataAccess.GetInt32FieldValue(associatedData, "ID_RELDATA", -1)));
                     // canViewAssociatedData controls the per-item VALUE macro.
                     // displayAssociatedData additionally needs VISIBLE = "Y" and controls whether
                     // the item appears in the dynamic list. A hidden but permitted item therefore
                     // still fills PROCESS_INST_RELDATA_VALUE.<NAME>.
-                    displayAssociatedData = data1["VISIBLE"].Equals("Y") & canViewAssociatedData;
+                    displayAssociatedData = associatedData["VISIBLE"].Equals("Y") & canViewAssociatedData;
                 }
 
                 // Only rows with NUM_VALUE = 1 are queried, so normally at most one value row
                 // matches. If several matched, the last one would set displayValue for the item's
                 // macros.
-                foreach (DataRowView data2 in sortedDataDataSet.FindRows(DataAccess.GetInt32FieldValue(data1, "ID_DATASET", -1)))
+                foreach (DataRowView dataValue in sortedDataDataSet.FindRows(DataAccess.GetInt32FieldValue(associatedData, "ID_DATASET", -1)))
                 {
-                    var formatString = DataAccess.GetStringFieldValue(data1, "FORMAT_STRING", string.Empty);
-                    var formatCulture = DataAccess.GetStringFieldValue(data1, "FORMAT_CULTURE", recipientCulture.Name);
-                    var formatPrecision = DataAccess.GetInt32FieldValue(data1, "FORMAT_PRECISION", 0);
-                    var formatTimeZone = DataAccess.GetInt32FieldValue(data1, "FORMAT_TIMEZONE", 0);
+                    var formatString = DataAccess.GetStringFieldValue(associatedData, "FORMAT_STRING", string.Empty);
+                    var formatCulture = DataAccess.GetStringFieldValue(associatedData, "FORMAT_CULTURE", recipientCulture.Name);
+                    var formatPrecision = DataAccess.GetInt32FieldValue(associatedData, "FORMAT_PRECISION", 0);
+                    var formatTimeZone = DataAccess.GetInt32FieldValue(associatedData, "FORMAT_TIMEZONE", 0);
 
                     // FORMAT_CULTURE may be present but empty. The field default only covers a
                     // missing value, so the empty case falls back to the recipient culture here.
@@ -206,22 +206,22 @@ namespace Selnotec.Workflow.Engine
                         formatCulture = recipientCulture.Name;
                     }
 
-                    string valueType = DataAccess.GetStringFieldValue(data1, "ID_DATATYPE", string.Empty);
+                    string valueType = DataAccess.GetStringFieldValue(associatedData, "ID_DATATYPE", string.Empty);
                     switch (valueType)
                     {
                         // TEXT
                         case "TEXT":
-                            displayValue = GetProcessDataDisplayValue(DataAccess.GetStringFieldValue(data2, "VALUE_TEXT", string.Empty), settings.EngineNotificationTextDetection);
+                            displayValue = GetProcessDataDisplayValue(DataAccess.GetStringFieldValue(dataValue, "VALUE_TEXT", string.Empty), settings.EngineNotificationTextDetection);
                             break;
                         // NUMERIC
                         case "NUMERIC":
                             // A null numeric gives an empty string, not -1. The -1 default is only
                             // reached after the null check has passed.
-                            displayValue = (DataAccess.GetFieldValue(data2, "VALUE_NUMERIC") == null) ? string.Empty : GetProcessDataDisplayValue(DataAccess.GetDoubleFieldValue(data2, "VALUE_NUMERIC", -1), formatString, formatPrecision, formatCulture);
+                            displayValue = (DataAccess.GetFieldValue(dataValue, "VALUE_NUMERIC") == null) ? string.Empty : GetProcessDataDisplayValue(DataAccess.GetDoubleFieldValue(dataValue, "VALUE_NUMERIC", -1), formatString, formatPrecision, formatCulture);
                             break;
                         // DATETIME
                         case "DATETIME":
-                            if (DataAccess.GetDateTimeFieldValue(data2, "VALUE_DATETIME", DateTime.MinValue) != DateTime.MinValue)
+                            if (DataAccess.GetDateTimeFieldValue(dataValue, "VALUE_DATETIME", DateTime.MinValue) != DateTime.MinValue)
                             {
                                 // In local mode, an item without its own time zone (<= 0) is shown
                                 // in the recipient's time zone. In UTC mode, the value is written
@@ -233,12 +233,12 @@ namespace Selnotec.Workflow.Engine
                                     {
                                         formatTimeZone = recipientTimeZone;
                                     }
-                                    displayValue = GetProcessDataDisplayValue(DataAccess.GetDateTimeFieldValue(data2, "VALUE_DATETIME", DateTime.MinValue), formatString, formatCulture, formatTimeZone);
+                                    displayValue = GetProcessDataDisplayValue(DataAccess.GetDateTimeFieldValue(dataValue, "VALUE_DATETIME", DateTime.MinValue), formatString, formatCulture, formatTimeZone);
                                                                                     
                                 }
                                 else
                                 {
-                                    var dateTime = DataAccess.GetDateTimeFieldValue(data2, "VALUE_DATETIME", DateTime.MinValue);
+                                    var dateTime = DataAccess.GetDateTimeFieldValue(dataValue, "VALUE_DATETIME", DateTime.MinValue);
                                     displayValue = dateTime.ToString("u").Replace(" ", "T");
                                 }
                             }
@@ -250,10 +250,10 @@ namespace Selnotec.Workflow.Engine
                         // FILE
                         case "FILE":
                             // Build download URL
-                            string downloadURL = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + DataAccess.GetInt32FieldValue(data1, "ID_PROCESS", -1) +
-                                                 "&ID_RELDATA=" + DataAccess.GetInt32FieldValue(data1, "ID_RELDATA", -1) +
-                                                 "&ID_DATASET=" + DataAccess.GetInt32FieldValue(data2, "ID_DATASET", -1) +
-                                                 "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(data2, "NUM_VALUE", -1) +
+                            string downloadURL = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + DataAccess.GetInt32FieldValue(associatedData, "ID_PROCESS", -1) +
+                                                 "&ID_RELDATA=" + DataAccess.GetInt32FieldValue(associatedData, "ID_RELDATA", -1) +
+                                                 "&ID_DATASET=" + DataAccess.GetInt32FieldValue(dataValue, "ID_DATASET", -1) +
+                                                 "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(dataValue, "NUM_VALUE", -1) +
                                                  "&NO_CHARSET=Y&NO_REDIRECTION=Y";
 
                             // Add current user in delegation mode to the download file request
@@ -264,7 +264,7 @@ namespace Selnotec.Workflow.Engine
                                 downloadURL += "&ID_USER_DELEGATOR=" + recipient.UserId;
                             }
 
-                            if (DataAccess.GetDoubleFieldValue(data2, "VALUE_FILE_SIZE", 0) > 0)
+                            if (DataAccess.GetDoubleFieldValue(dataValue, "VALUE_FILE_SIZE", 0) > 0)
                             {
                                 // Zero-size or missing files give no link. XML content gets the
                                 // bare URL; other content gets an HTML anchor using the caller's
@@ -286,16 +286,16 @@ namespace Selnotec.Workflow.Engine
                         switch (valueType)
                         {
                             case "TEXT":
-                                if (string.IsNullOrEmpty(DataAccess.GetStringFieldValue(data2, "VALUE_TEXT", string.Empty))) displayAssociatedData = false;
+                                if (string.IsNullOrEmpty(DataAccess.GetStringFieldValue(dataValue, "VALUE_TEXT", string.Empty))) displayAssociatedData = false;
                                 break;
                             case "NUMERIC":
-                                if (DataAccess.GetFieldValue(data2, "VALUE_NUMERIC") == null) displayAssociatedData = false;
+                                if (DataAccess.GetFieldValue(dataValue, "VALUE_NUMERIC") == null) displayAssociatedData = false;
                                 break;
                             case "DATETIME":
-                                if (DataAccess.GetFieldValue(data2, "VALUE_DATETIME") == null) displayAssociatedData = false;
+                                if (DataAccess.GetFieldValue(dataValue, "VALUE_DATETIME") == null) displayAssociatedData = false;
                                 break;
                             case "FILE":
-                                if (DataAccess.GetFieldValue(data2, "VALUE_FILE_SIZE") == null) displayAssociatedData = false;
+                                if (DataAccess.GetFieldValue(dataValue, "VALUE_FILE_SIZE") == null) displayAssociatedData = false;
                                 break;
                         }
                     }
@@ -306,16 +306,16 @@ namespace Selnotec.Workflow.Engine
                         DataRow dataRow = dataDataSet.Tables["RelevantData"].NewRow();
                         // XML output labels rows by code NAME; other output labels them by the
                         // human DESCRIPTION. Both are kept in their own columns as well.
-                        dataRow["DESCRIPTION"] = isXmlContent ? DataAccess.GetStringFieldValue(data1, "NAME", string.Empty) : DataAccess.GetStringFieldValue(data1, "DESCRIPTION", string.Empty);
+                        dataRow["DESCRIPTION"] = isXmlContent ? DataAccess.GetStringFieldValue(associatedData, "NAME", string.Empty) : DataAccess.GetStringFieldValue(associatedData, "DESCRIPTION", string.Empty);
                         dataRow["TEXT_VALUE"] = displayValue;
-                        dataRow["DATA_NAME"] = DataAccess.GetStringFieldValue(data1, "NAME", string.Empty);
-                        dataRow["DATA_DESCRIPTION"] = DataAccess.GetStringFieldValue(data1, "DESCRIPTION", string.Empty);
-                        dataRow["DATA_TYPE"] = DataAccess.GetStringFieldValue(data1, "ID_DATATYPE", string.Empty);
-                        if (DataAccess.GetStringFieldValue(data1, "ID_DATATYPE", string.Empty) == "FILE")
+                        dataRow["DATA_NAME"] = DataAccess.GetStringFieldValue(associatedData, "NAME", string.Empty);
+                        dataRow["DATA_DESCRIPTION"] = DataAccess.GetStringFieldValue(associatedData, "DESCRIPTION", string.Empty);
+                        dataRow["DATA_TYPE"] = DataAccess.GetStringFieldValue(associatedData, "ID_DATATYPE", string.Empty);
+                        if (DataAccess.GetStringFieldValue(associatedData, "ID_DATATYPE", string.Empty) == "FILE")
                         {
-                            dataRow["DATA_FILE_NAME"] = DataAccess.GetStringFieldValue(data2, "VALUE_FILE_NAME", string.Empty);
-                            dataRow["DATA_FILE_CONTENTTYPE"] = DataAccess.GetStringFieldValue(data2, "VALUE_FILE_CONTENTTYPE", string.Empty);
-                            dataRow["DATA_FILE_SIZE"] = DataAccess.GetDoubleFieldValue(data2, "VALUE_FILE_SIZE", 0).ToString(CultureInfo.InvariantCulture);
+                            dataRow["DATA_FILE_NAME"] = DataAccess.GetStringFieldValue(dataValue, "VALUE_FILE_NAME", string.Empty);
+                            dataRow["DATA_FILE_CONTENTTYPE"] = DataAccess.GetStringFieldValue(dataValue, "VALUE_FILE_CONTENTTYPE", string.Empty);
+                            dataRow["DATA_FILE_SIZE"] = DataAccess.GetDoubleFieldValue(dataValue, "VALUE_FILE_SIZE", 0).ToString(CultureInfo.InvariantCulture);
                         }
 
                         dataDataSet.Tables["RelevantData"].Rows.Add(dataRow);
@@ -323,10 +323,10 @@ namespace Selnotec.Workflow.Engine
                 }
 
                 // Template parameter for the process data
-                templateParametersList.Add("PROCESS_INST_RELDATA_DESCRIPTION." + DataAccess.GetStringFieldValue(data1, "NAME", string.Empty), DataAccess.GetStringFieldValue(data1, "DESCRIPTION", string.Empty));
+                templateParametersList.Add("PROCESS_INST_RELDATA_DESCRIPTION." + DataAccess.GetStringFieldValue(associatedData, "NAME", string.Empty), DataAccess.GetStringFieldValue(associatedData, "DESCRIPTION", string.Empty));
                 // Hashtable.Add throws on a duplicate key, so two data items with the same NAME
                 // would make this method fail.
-                templateParametersList.Add("PROCESS_INST_RELDATA_VALUE." + DataAccess.GetStringFieldValue(data1, "NAME", string.Empty), canViewAssociatedData ? displayValue : string.Empty);
+                templateParametersList.Add("PROCESS_INST_RELDATA_VALUE." + DataAccess.GetStringFieldValue(associatedData, "NAME", string.Empty), canViewAssociatedData ? displayValue : string.Empty);
             }
 
             // Dynamic list of associated data

@@ -1195,8 +1195,8 @@ namespace Selnotec.Workflow.Engine
 								string dataTypeChild = Selnotec.My.Data.DataAccess.GetStringFieldValue(row, "ID_DATATYPE_SUBPROC_RELDATA");
 
 								bool found = false;
-								bool test1 = false;
-								bool test2 = false;
+								bool checkLinkedDataType = false;
+								bool checkDefaultDataType = false;
 
 								// Direction mismatches between the caller's mapping and the
 								// child's relevant data are warned about, but the type checks
@@ -1206,7 +1206,7 @@ namespace Selnotec.Workflow.Engine
 									warnings.Add(string.Format(System.Convert.ToString(GetLabel(language, "ProcessReportPageErrorSubProcessParamDirectionMismatch")), direction, param, activityName, directionChild, subprocessName, subProcessVersion));
 								}
 
-								// test1 compares the linked relevant data type. test2 compares the
+								// checkLinkedDataType compares the linked relevant data type. checkDefaultDataType compares the
 								// default relevant data type. found means a literal or macro value
 								// that needs its own type check. OUT sets none of these and is
 								// handled after the switch.
@@ -1215,7 +1215,7 @@ namespace Selnotec.Workflow.Engine
 									case "IN":
 										if (mapTo == "RELDATA")
 										{
-											test1 = true;
+											checkLinkedDataType = true;
 										}
 										else
 										{
@@ -1228,13 +1228,13 @@ namespace Selnotec.Workflow.Engine
 									case "INOUT":
 										if (dataTypeDefault != null)
 										{
-											test2 = true;
+											checkDefaultDataType = true;
 										}
 										else
 										{
 											if (valueText == null)
 											{
-												test1 = true;
+												checkLinkedDataType = true;
 											}
 											else
 											{
@@ -1245,13 +1245,13 @@ namespace Selnotec.Workflow.Engine
 								}
 
 								// test if data types match for 'IN'
-								if (test1 && dataType != dataTypeChild)
+								if (checkLinkedDataType && dataType != dataTypeChild)
 								{
 									warnings.Add(string.Format(System.Convert.ToString(GetLabel(language, "ProcessReportPageErrorSubProcessParamInDataTypeMismatch")), dataType, param, activityName, dataTypeChild, subprocessName, subProcessVersion));
 								}
 
 								// test if data types match for 'INOUT'
-								if (test2 && dataTypeDefault != dataTypeChild)
+								if (checkDefaultDataType && dataTypeDefault != dataTypeChild)
 								{
 									warnings.Add(string.Format(System.Convert.ToString(GetLabel(language, "ProcessReportPageErrorSubProcessParamInDataTypeMismatch")), dataTypeDefault, param, activityName, dataTypeChild, subprocessName, subProcessVersion));
 								}

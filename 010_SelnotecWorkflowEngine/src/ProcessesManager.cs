@@ -251,9 +251,9 @@ namespace Selnotec.Workflow.Engine
                 tracer.TraceReturnValue(null);
                 return new int?();
             }
-            int? nullableInt32FieldValue = DataAccess.GetNullableInt32FieldValue(dataSet.Tables[0].Rows[0], "ID_ACTIVITY_INST_PBLOCK");
-            tracer.TraceReturnValue(nullableInt32FieldValue);
-            return nullableInt32FieldValue;
+            int? parentBlockId = DataAccess.GetNullableInt32FieldValue(dataSet.Tables[0].Rows[0], "ID_ACTIVITY_INST_PBLOCK");
+            tracer.TraceReturnValue(parentBlockId);
+            return parentBlockId;
         }
 
         private readonly static TraceSource MyTraceSource = new TraceSource("Selnotec.Workflow.Engine.ProcessesManager");
@@ -641,43 +641,43 @@ namespace Selnotec.Workflow.Engine
             // declared for the process, and validation stops at the first mismatch.
             foreach (DataRow row in (InternalDataCollectionBase)context.Tables["parameter"].Rows)
             {
-                string stringFieldValue1 = DataAccess.GetStringFieldValue(row, "NAME");
+                string parameterName = DataAccess.GetStringFieldValue(row, "NAME");
                 // The name is used inside a DataTable.Select expression. Single quotes are doubled
                 // so a name such as O'Brien becomes O''Brien and stays a literal. A null name is
                 // searched as an empty string.
-                DataRow[] dataRowArray = processDataset.Tables[0].Select("NAME='" + (stringFieldValue1 ?? string.Empty).Replace("'", "''") + "'");
+                DataRow[] dataRowArray = processDataset.Tables[0].Select("NAME='" + (parameterName ?? string.Empty).Replace("'", "''") + "'");
                 if (dataRowArray.Length == 0)
                 {
-                    InvalidOperationException invalidOperationException = new InvalidOperationException("Workflow context parameter '" + stringFieldValue1 + "' does not exist.");
+                    InvalidOperationException invalidOperationException = new InvalidOperationException("Workflow context parameter '" + parameterName + "' does not exist.");
                     tracer.TraceThrow(invalidOperationException);
                     throw invalidOperationException;
                 }
                 else
                 {
-                    string stringFieldValue2 = DataAccess.GetStringFieldValue(dataRowArray[0], "ID_DATATYPE");
+                    string processDataType = DataAccess.GetStringFieldValue(dataRowArray[0], "ID_DATATYPE");
                     // The context row's declared dataType must equal the process's ID_DATATYPE
                     // exactly. The comparison is case-sensitive, so "text" does not match "TEXT".
-                    if (!(DataAccess.GetStringFieldValue(row, "dataType") == stringFieldValue2))
+                    if (!(DataAccess.GetStringFieldValue(row, "dataType") == processDataType))
                     {
                         InvalidOperationException invalidOperationException;
                         // The message reflects the type the process expects, not the one that was
                         // supplied. An unknown expected type gets a generic message.
-                        switch (stringFieldValue2)
+                        switch (processDataType)
                         {
                             case "DATETIME":
-                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + stringFieldValue1 + "' must have a datetime value.");
+                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + parameterName + "' must have a datetime value.");
                                 break;
                             case "FILE":
-                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + stringFieldValue1 + "' must have a file value.");
+                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + parameterName + "' must have a file value.");
                                 break;
                             case "NUMERIC":
-                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + stringFieldValue1 + "' must have a numeric value.");
+                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + parameterName + "' must have a numeric value.");
                                 break;
                             case "TEXT":
-                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + stringFieldValue1 + "' must have a string value.");
+                                invalidOperationException = new InvalidOperationException("Workflow context parameter '" + parameterName + "' must have a string value.");
                                 break;
                             default:
-                                invalidOperationException = new InvalidOperationException("Invalid workflow data type '" + stringFieldValue2 + "'.");
+                                invalidOperationException = new InvalidOperationException("Invalid workflow data type '" + processDataType + "'.");
                                 break;
                         }
                         tracer.TraceThrow(invalidOperationException);
