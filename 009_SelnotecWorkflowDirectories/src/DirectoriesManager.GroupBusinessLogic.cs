@@ -999,7 +999,7 @@ namespace Selnotec.Workflow.Directories
 
                 // A name that is not found in the directory gives -1. That subquery then matches
                 // no users instead of failing.
-                int groupId = GetGroupId(groupName, (int)directoryId);
+                int groupId = GetGroupId(groupName, directoryId);
 
                 // Hashtable.Add throws if the caller's parameters already contain this key.
                 // Numbering always starts at @PARAM_0.

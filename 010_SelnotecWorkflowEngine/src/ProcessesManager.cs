@@ -22,9 +22,9 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetActivityQuickApprovalParameters", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId),
-                new KeyValuePair<string, object>("user", (object) user)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId),
+                new KeyValuePair<string, object>("user", user)
             });
             tracer.TraceEnter();
             // A user without access gets null rather than an exception. Callers must treat null as
@@ -43,8 +43,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetActivityQuickApprovalParameters", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId)
             });
             tracer.TraceEnter();
             // Quick-approval rows are PARAM names Q1_KEYWORDS_1..9, Q1_RESULT_1..9 and the two
@@ -57,11 +57,11 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS",
-                    (object) processId
+                    processId
                 },
                 {
                     "@ID_ACTIVITY",
-                    (object) activityId
+                    activityId
                 }
             };
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFACTIVITY_PARAM");
@@ -73,9 +73,9 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetActivityParameters", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId),
-                new KeyValuePair<string, object>("directions", (object) directions)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId),
+                new KeyValuePair<string, object>("directions", directions)
             });
             tracer.TraceEnter();
             // This is an inner join, so parameters without a WFRELDATA row are dropped, unlike the
@@ -95,8 +95,8 @@ namespace Selnotec.Workflow.Engine
             // the two id parameters added after it.
             query += this.dataAccess.BuildFilterCriterias(hashtable, filters, "AND");
             Hashtable parameters = hashtable;
-            hashtable.Add("@ID_PROCESS", (object) processId);
-            hashtable.Add("@ID_ACTIVITY", (object) activityId);
+            hashtable.Add("@ID_PROCESS", processId);
+            hashtable.Add("@ID_ACTIVITY", activityId);
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFACTIVITY_PARAM");
             tracer.TraceReturnValue(dataSet);
             return dataSet;
@@ -106,8 +106,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetSubProcessActivityProcess", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId)
             });
             tracer.TraceEnter();
             string query = "SELECT A.SUBPROCESS_VERSION " + "FROM WFACTIVITY A " + "WHERE A.ID_PROCESS=@ID_PROCESS " + "AND A.ID_ACTIVITY=@ID_ACTIVITY";
@@ -115,11 +115,11 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS",
-                    (object) processId
+                    processId
                 },
                 {
                     "@ID_ACTIVITY",
-                    (object) activityId
+                    activityId
                 }
             };
             DataSet dataSet;
@@ -127,7 +127,7 @@ namespace Selnotec.Workflow.Engine
             // The scalar query returns SUBPROCESS_VERSION, and -1 stands both for "no activity
             // row" and for a null version. Only a version other than -1 selects the pinned-version
             // query; everything else goes to the fallback path.
-            if (DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1) != -1)
+            if (DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, -1), -1) != -1)
             {
                 // Sub-process associated with a particular version
                 query = selectClause + " FROM WFPROCESS P, WFACTIVITY A WHERE A.SUBPROCESS=P.NAME" + " AND A.SUBPROCESS_VERSION=P.VERSION " + "  AND A.ID_PROCESS=@ID_PROCESS " + "AND A.ID_ACTIVITY=@ID_ACTIVITY";
@@ -172,8 +172,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("IsActivityBeginBlock", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId)
             });
             tracer.TraceEnter();
             // The activity counts as a block start when at least one ROUTE activity in the same
@@ -184,14 +184,14 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS",
-                    (object) processId
+                    processId
                 },
                 {
                     "@ID_ACTIVITY_BLOCK",
-                    (object) activityId
+                    activityId
                 }
             };
-            bool isBeginBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
+            bool isBeginBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, 0), 0) > 0;
             tracer.TraceReturnValue(isBeginBlock);
             return isBeginBlock;
         }
@@ -200,8 +200,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("IsActivityRouteEndBlock", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("activityId", (object) activityId)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("activityId", activityId)
             });
             tracer.TraceEnter();
             // A ROUTE activity with a non-null ID_ACTIVITY_BLOCK closes a block. Here the id is
@@ -211,14 +211,14 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS",
-                    (object) processId
+                    processId
                 },
                 {
                     "@ID_ACTIVITY",
-                    (object) activityId
+                    activityId
                 }
             };
-            bool isEndBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)0), 0) > 0;
+            bool isEndBlock = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, 0), 0) > 0;
             tracer.TraceReturnValue(isEndBlock);
             return isEndBlock;
         }
@@ -227,8 +227,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetParentBlockId", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processInstanceId", (object) processInstanceId),
-                new KeyValuePair<string, object>("activityInstanceId", (object) activityInstanceId)
+                new KeyValuePair<string, object>("processInstanceId", processInstanceId),
+                new KeyValuePair<string, object>("activityInstanceId", activityInstanceId)
             });
             tracer.TraceEnter();
             string query = "SELECT ID_ACTIVITY_INST_PBLOCK FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST AND ID_ACTIVITY_INST=@ID_ACTIVITY_INST";
@@ -236,11 +236,11 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS_INST",
-                    (object) processInstanceId
+                    processInstanceId
                 },
                 {
                     "@ID_ACTIVITY_INST",
-                    (object) activityInstanceId
+                    activityInstanceId
                 }
             };
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFACTIVITY_INST");
@@ -267,8 +267,8 @@ namespace Selnotec.Workflow.Engine
             this.classInstanceCreatedAt = DateTime.Now;
             TraceMethod tracer = this.GetTrace("ProcessesManager", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("settings", (object) settings),
-                new KeyValuePair<string, object>("dataAccess", (object) dataAccess)
+                new KeyValuePair<string, object>("settings", settings),
+                new KeyValuePair<string, object>("dataAccess", dataAccess)
             });
             tracer.TraceEnter();
             if (settings == null)
@@ -295,7 +295,7 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcess", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId)
+                new KeyValuePair<string, object>("processId", processId)
             });
             tracer.TraceEnter();
             string query = "SELECT ID_PROCESS, NAME, DESCRIPTION, LIMIT, ID_DURATION_UNIT, DURATION_WORKHOUR, ID_PROCESS_STATUS, SUBFLOW, ACCESSLEVEL, NOTIFY_COMPLETE, ARCHIVE_ACTIVITY_RESULT FROM WFPROCESS WHERE ID_PROCESS=@ID_PROCESS";
@@ -303,7 +303,7 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@ID_PROCESS",
-                    (object) processId
+                    processId
                 }
             };
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFPROCESS");
@@ -323,8 +323,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcess", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name),
-                new KeyValuePair<string, object>("version", (object) version)
+                new KeyValuePair<string, object>("name", name),
+                new KeyValuePair<string, object>("version", version)
             });
             tracer.TraceEnter();
             if (name == null)
@@ -340,11 +340,11 @@ namespace Selnotec.Workflow.Engine
                 {
                     {
                         "@NAME",
-                        (object) name
+                        name
                     },
                     {
                         "@VERSION",
-                        (object) version
+                        version
                     }
                 };
                 DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFPROCESS");
@@ -370,7 +370,7 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessId", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name)
+                new KeyValuePair<string, object>("name", name)
             });
             tracer.TraceEnter();
             string query = "SELECT ID_PROCESS FROM WFPROCESS WHERE NAME = @NAME and VERSION = @VERSION";
@@ -378,16 +378,16 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@NAME",
-                    (object) name
+                    name
                 },
                 {
                     "@VERSION",
-                    (object) version
+                    version
                 }
             };
             // Returns -1 when no process has this name and version. Callers must check for -1; no
             // exception is thrown.
-            int processId = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+            int processId = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, -1), -1);
             tracer.TraceReturnValue(processId);
             return processId;
         }
@@ -396,8 +396,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessIdList", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name),
-                new KeyValuePair<string, object>("version", (object) version)
+                new KeyValuePair<string, object>("name", name),
+                new KeyValuePair<string, object>("version", version)
             });
             tracer.TraceEnter();
             List<int> intList = new List<int>();
@@ -421,7 +421,7 @@ namespace Selnotec.Workflow.Engine
                 }
                 else
                 {
-                    foreach (DataRow row in (InternalDataCollectionBase)this.GetProcessVersions(name, new bool?()).Tables["WFPROCESS"].Rows)
+                    foreach (DataRow row in this.GetProcessVersions(name, new bool?()).Tables["WFPROCESS"].Rows)
                         intList.Add(DataAccess.GetInt32FieldValue(row, "ID_PROCESS", -1));
                 }
                 tracer.TraceReturnValue(intList);
@@ -433,14 +433,14 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessIdListByRequesterParticipant", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("participantId", (object) participantId)
+                new KeyValuePair<string, object>("participantId", participantId)
             });
             tracer.TraceEnter();
             List<int> intList = new List<int>();
             string query = "SELECT DISTINCT ID_PROCESS FROM WFPROCESS_PARTICIPANT WHERE ID_PARTICIPANT=@ID_PARTICIPANT AND ID_PARTICIPANT_ROLE='REQUESTER'";
             Hashtable parameters = new Hashtable();
-            parameters.Add("@ID_PARTICIPANT", (object) participantId);
-            foreach (DataRow row in (InternalDataCollectionBase)this.dataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT").Tables["WFPROCESS_PARTICIPANT"].Rows)
+            parameters.Add("@ID_PARTICIPANT", participantId);
+            foreach (DataRow row in this.dataAccess.ExecuteQuery(query, parameters, "WFPROCESS_PARTICIPANT").Tables["WFPROCESS_PARTICIPANT"].Rows)
                 intList.Add(DataAccess.GetInt32FieldValue(row, "ID_PROCESS", -1));
             tracer.TraceReturnValue(intList);
             return intList;
@@ -450,7 +450,7 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessInputParameters", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId)
+                new KeyValuePair<string, object>("processId", processId)
             });
             tracer.TraceEnter();
             // Input parameters are everything not marked OUT, so IN and any other direction values
@@ -460,7 +460,7 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@PROCESS_ID",
-                    (object) processId
+                    processId
                 }
             };
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFRELDATA");
@@ -472,7 +472,7 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessDataset", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId)
+                new KeyValuePair<string, object>("processId", processId)
             });
             tracer.TraceEnter();
             string query = "SELECT R.NAME, R.ID_DATATYPE, PR.DIRECTION FROM WFRELDATA R,WFPROCESS_RELDATA PR WHERE PR.ID_PROCESS=@PROCESS_ID AND PR.ID_RELDATA=R.ID_RELDATA";
@@ -480,7 +480,7 @@ namespace Selnotec.Workflow.Engine
             {
                 {
                     "@PROCESS_ID",
-                    (object) processId
+                    processId
                 }
             };
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFRELDATA");
@@ -492,8 +492,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetProcessVersions", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name),
-                new KeyValuePair<string, object>("isTest", (object) isTest)
+                new KeyValuePair<string, object>("name", name),
+                new KeyValuePair<string, object>("isTest", isTest)
             });
             tracer.TraceEnter();
             if (name == null)
@@ -511,11 +511,11 @@ namespace Selnotec.Workflow.Engine
                 {
                     {
                         "@NAME",
-                        (object) name
+                        name
                     }
                 };
                 if (isTest.HasValue)
-                    parameters.Add("@ID_PROCESS_STATUS", (object)(!isTest.Value ? "ACTIVE" : "TEST"));
+                    parameters.Add("@ID_PROCESS_STATUS", !isTest.Value ? "ACTIVE" : "TEST");
                 string str = query + " ORDER BY VERSION DESC";
                 DataSet processVersions = this.dataAccess.ExecuteQuery(str, parameters, "WFPROCESS");
                 tracer.TraceReturnValue(processVersions);
@@ -527,8 +527,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("GetLatestProcessVersion", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name),
-                new KeyValuePair<string, object>("isTest", (object) isTest)
+                new KeyValuePair<string, object>("name", name),
+                new KeyValuePair<string, object>("isTest", isTest)
             });
             tracer.TraceEnter();
             DataSet processVersions = this.GetProcessVersions(name, isTest);
@@ -552,15 +552,15 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("ProcessExists", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId)
+                new KeyValuePair<string, object>("processId", processId)
             });
             tracer.TraceEnter();
             string query = "SELECT COUNT(ID_PROCESS) FROM WFPROCESS WHERE ID_PROCESS=@ID_PROCESS";
             Hashtable parameters = new Hashtable();
-            parameters.Add("@ID_PROCESS", (object) processId);
+            parameters.Add("@ID_PROCESS", processId);
             // The -1 default for a missing scalar falls on the "not found" side of the > 0 test,
             // so it reads as false.
-            int exists = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1) > 0 ? 1 : 0;
+            int exists = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, -1), -1) > 0 ? 1 : 0;
             tracer.TraceReturnValue(exists != 0);
             return exists != 0;
         }
@@ -569,8 +569,8 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("ProcessExists", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name),
-                new KeyValuePair<string, object>("version", (object) version)
+                new KeyValuePair<string, object>("name", name),
+                new KeyValuePair<string, object>("version", version)
             });
             tracer.TraceEnter();
             if (name == null)
@@ -586,14 +586,14 @@ namespace Selnotec.Workflow.Engine
                 {
                     {
                         "@NAME",
-                        (object) name
+                        name
                     },
                     {
                         "@VERSION",
-                        (object) version
+                        version
                     }
                 };
-                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, -1), -1);
                 tracer.TraceReturnValue(processCount > 0);
                 return processCount > 0;
             }
@@ -603,7 +603,7 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("ProcessExists", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("name", (object) name)
+                new KeyValuePair<string, object>("name", name)
             });
             tracer.TraceEnter();
             if (name == null)
@@ -619,10 +619,10 @@ namespace Selnotec.Workflow.Engine
                 {
                     {
                         "@NAME",
-                        (object) name
+                        name
                     }
                 };
-                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, (object)-1), -1);
+                int processCount = DataAccess.GetInt32FieldValue(this.dataAccess.ExecuteScalar(query, parameters, -1), -1);
                 tracer.TraceReturnValue(processCount > 0);
                 return processCount > 0;
             }
@@ -632,14 +632,14 @@ namespace Selnotec.Workflow.Engine
         {
             TraceMethod tracer = this.GetTrace("ValidateProcessDataToUpdate", new List<KeyValuePair<string, object>>
             {
-                new KeyValuePair<string, object>("processId", (object) processId),
-                new KeyValuePair<string, object>("context", (object) context)
+                new KeyValuePair<string, object>("processId", processId),
+                new KeyValuePair<string, object>("context", context)
             });
             tracer.TraceEnter();
             DataSet processDataset = this.GetProcessDataset(processId);
             // The context must contain a table named "parameter". Each of its rows must name data
             // declared for the process, and validation stops at the first mismatch.
-            foreach (DataRow row in (InternalDataCollectionBase)context.Tables["parameter"].Rows)
+            foreach (DataRow row in context.Tables["parameter"].Rows)
             {
                 string parameterName = DataAccess.GetStringFieldValue(row, "NAME");
                 // The name is used inside a DataTable.Select expression. Single quotes are doubled

@@ -20,15 +20,15 @@ namespace Selnotec.Workflow.Engine
 		{
 			TraceMethod tm = GetTrace("CreateAction", new List<KeyValuePair<string, object>>
 			{
-				new KeyValuePair<string, object>(nameof (processInstanceId), (object) processInstanceId),
-				new KeyValuePair<string, object>(nameof (processId), (object) processId),
-				new KeyValuePair<string, object>(nameof (activityId), (object) activityId),
-				new KeyValuePair<string, object>(nameof (requester), (object) requester),
-				new KeyValuePair<string, object>(nameof (connectedUser), (object) connectedUser),
-				new KeyValuePair<string, object>(nameof (assigneeId), (object) assigneeId),
-				new KeyValuePair<string, object>(nameof (directLoopCount), (object) directLoopCount),
-				new KeyValuePair<string, object>(nameof (blockId), (object) blockId),
-				new KeyValuePair<string, object>(nameof (parentBlockId), (object) parentBlockId)
+				new KeyValuePair<string, object>(nameof (processInstanceId), processInstanceId),
+				new KeyValuePair<string, object>(nameof (processId), processId),
+				new KeyValuePair<string, object>(nameof (activityId), activityId),
+				new KeyValuePair<string, object>(nameof (requester), requester),
+				new KeyValuePair<string, object>(nameof (connectedUser), connectedUser),
+				new KeyValuePair<string, object>(nameof (assigneeId), assigneeId),
+				new KeyValuePair<string, object>(nameof (directLoopCount), directLoopCount),
+				new KeyValuePair<string, object>(nameof (blockId), blockId),
+				new KeyValuePair<string, object>(nameof (parentBlockId), parentBlockId)
 			});
 			tm.TraceEnter();
 			int activityInstanceId = 0;
@@ -40,7 +40,7 @@ namespace Selnotec.Workflow.Engine
 			if (connectedUser == null)
 			{
 				ArgumentNullException argumentNullException = new ArgumentNullException(nameof (connectedUser));
-				tm.TraceThrow((Exception) argumentNullException);
+				tm.TraceThrow(argumentNullException);
 				throw argumentNullException;
 			}
 			bool transaction = this.myDataAccess.BeginTransaction();
@@ -50,8 +50,8 @@ namespace Selnotec.Workflow.Engine
 			// same time.
 			AcquireRequestLock(processInstanceId, transaction);
 			string query = "SELECT DESCRIPTION,ID_ACTIVITY,ID_ACTIVITY_TYPE,ID_APPLICATION,ID_ASSIGN_TYPE,ID_ACTIVITY_ASSIGN_AS,ID_DURATION_UNIT, ID_PARTICIPANT,ID_PROCESS_ASSIGN,ID_RELDATA_ASSIGN,LIMIT,NAME,ID_RELDATA_LIMIT,DURATION_WORKHOUR,ID_EXEC_TYPE,SUBPROCESS,SUBPROCESS_VERSION FROM WFACTIVITY WHERE ID_PROCESS=@ID_PROCESS   AND ID_ACTIVITY=@ID_ACTIVITY";
-			parameters.Add("@ID_PROCESS", (object) processId);
-			parameters.Add("@ID_ACTIVITY", (object) activityId);
+			parameters.Add("@ID_PROCESS", processId);
+			parameters.Add("@ID_ACTIVITY", activityId);
 			DataSet ActjdsOUT = this.myDataAccess.ExecuteQuery(query, parameters, "WFACTIVITY");
 			DataRow dataRow = ActjdsOUT.Tables["WFACTIVITY"].Rows[0];
 			string name = DataAccess.GetStringFieldValue(dataRow, "NAME");
@@ -72,11 +72,11 @@ namespace Selnotec.Workflow.Engine
 			}
 			query = "SELECT COUNT(ID_ACTIVITY) AS NB_ACTIVITY_INST FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST AND ID_ACTIVITY=@ID_ACTIVITY";
 			parameters.Clear();
-			parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
-			parameters.Add("@ID_ACTIVITY", (object) activityId);
+			parameters.Add("@ID_PROCESS_INST", processInstanceId);
+			parameters.Add("@ID_ACTIVITY", activityId);
 			// This caps how many times one activity can be instantiated in a request. Reaching the
 			// setting rolls back the transaction and throws instead of creating another action.
-			if (DataAccess.GetInt32FieldValue((object) this.myDataAccess.ExecuteScalar(query, parameters), 0) >= this.Settings.EngineMaxActivityInstancePerProcessInstance)
+			if (DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, parameters), 0) >= this.Settings.EngineMaxActivityInstancePerProcessInstance)
 			{
 				if (transaction)
 				{
@@ -84,7 +84,7 @@ namespace Selnotec.Workflow.Engine
 					this.myDataAccess.RollbackTransaction();
 				}
 				WorkflowException wfException = new WorkflowException(WorkflowException.ExceptionCode.ErrorActionInstanceOverflow, "MethodName", "The maximum number of actions per activity has been reached for this request. Action: " + name);
-				tm.TraceThrow((Exception) wfException);
+				tm.TraceThrow(wfException);
 				throw wfException;
 			}
 			// This reuses the @ID_PROCESS_INST parameter from the count query. The extra
@@ -92,26 +92,26 @@ namespace Selnotec.Workflow.Engine
 			query = "SELECT PAI.* FROM WFACTIVITY_INST PAI WHERE PAI.ID_PROCESS_INST=@ID_PROCESS_INST";
 			DataSet ActinstjdsOUT = this.myDataAccess.ExecuteQuery(query, parameters, "WFACTIVITY_INST");
 			DataRow firstActivityRow = ActinstjdsOUT.Tables["WFACTIVITY_INST"].NewRow();
-			firstActivityRow["ID_PROCESS_INST"] = (object) processInstanceId;
-			firstActivityRow["ID_PROCESS"] = (object) processId;
-			firstActivityRow["ID_ACTIVITY"] = (object) activityId;
-			firstActivityRow["DESCRIPTION"] = (object) description;
-			firstActivityRow["ID_STATE"] = (object) "open";
-			firstActivityRow["ID_SUBSTATE"] = (object) "not_running.not_started";
-			firstActivityRow["DATE_OPEN"] = (object) DateTime.UtcNow;
-			firstActivityRow["DATE_UPDATE"] = (object) DateTime.UtcNow;
-			firstActivityRow["DATE_STATE_UPDATE"] = (object) DateTime.UtcNow;
-			firstActivityRow["DIRECT_LOOP_COUNT"] = (object) directLoopCount;
-			firstActivityRow["MSG_THREAD_INDEX"] = (object) MailsHelper.GetThreadIndex();
+			firstActivityRow["ID_PROCESS_INST"] = processInstanceId;
+			firstActivityRow["ID_PROCESS"] = processId;
+			firstActivityRow["ID_ACTIVITY"] = activityId;
+			firstActivityRow["DESCRIPTION"] = description;
+			firstActivityRow["ID_STATE"] = "open";
+			firstActivityRow["ID_SUBSTATE"] = "not_running.not_started";
+			firstActivityRow["DATE_OPEN"] = DateTime.UtcNow;
+			firstActivityRow["DATE_UPDATE"] = DateTime.UtcNow;
+			firstActivityRow["DATE_STATE_UPDATE"] = DateTime.UtcNow;
+			firstActivityRow["DIRECT_LOOP_COUNT"] = directLoopCount;
+			firstActivityRow["MSG_THREAD_INDEX"] = MailsHelper.GetThreadIndex();
 			if (requester != null && requester.UserId > 0)
 			{
-				firstActivityRow["ID_USER_REQUESTER"] = (object) requester.UserId;
+				firstActivityRow["ID_USER_REQUESTER"] = requester.UserId;
 			}
 			// A fixed LIMIT takes precedence over a date taken from request data. With neither,
 			// DATE_LIMIT is left unset.
 			if (durationNumeric != -1)
 			{
-				firstActivityRow["DATE_LIMIT"] = isWorkHour ? (object) DateTimesHelper.AddWorkerDay(Settings.EngineWorkHourTimeZone, durationUnitId, durationNumeric, DateTime.UtcNow, Settings.EngineWorkHourStart, Settings.EngineWorkHourEnd, Settings.ApplicationGlobalResourcesPath, Settings.EngineSpecialDaysOff.Split(','), Settings.EngineCountryDaysOff, Settings.EngineWeekDaysOff.Split(',')) : (object) DateTimesHelper.DateAdd(durationUnitId, durationNumeric, DateTime.UtcNow);
+				firstActivityRow["DATE_LIMIT"] = isWorkHour ? DateTimesHelper.AddWorkerDay(Settings.EngineWorkHourTimeZone, durationUnitId, durationNumeric, DateTime.UtcNow, Settings.EngineWorkHourStart, Settings.EngineWorkHourEnd, Settings.ApplicationGlobalResourcesPath, Settings.EngineSpecialDaysOff.Split(','), Settings.EngineCountryDaysOff, Settings.EngineWeekDaysOff.Split(',')) : DateTimesHelper.DateAdd(durationUnitId, durationNumeric, DateTime.UtcNow);
 			}
 			else if (datasetIdEndDate != -1)
 			{
@@ -119,8 +119,8 @@ namespace Selnotec.Workflow.Engine
 				// due date.
 				query = "SELECT WFD.ID_DATATYPE,WFV.VALUE_NUMERIC,WFV.VALUE_DATETIME FROM WFPROCESS_INST_RELDATA WFR, WFDATASET WFD, WFDATASET_VALUE WFV WHERE WFR.ID_PROCESS_INST=@ID_PROCESS_INST AND WFR.ID_RELDATA=@ID_RELDATA AND WFR.ID_DATASET=WFD.ID_DATASET AND WFD.ID_DATASET=WFV.ID_DATASET AND WFV.NUM_VALUE=1";
 				parameters.Clear();
-				parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
-				parameters.Add("@ID_RELDATA", (object) datasetIdEndDate);
+				parameters.Add("@ID_PROCESS_INST", processInstanceId);
+				parameters.Add("@ID_RELDATA", datasetIdEndDate);
 				DataSet EndDate = this.myDataAccess.ExecuteQuery(query, parameters, "LIMIT");
 				if (EndDate.Tables["LIMIT"].Rows.Count > 0)
 				{
@@ -130,7 +130,7 @@ namespace Selnotec.Workflow.Engine
 						case "DATETIME":
 							if (DataAccess.GetNullableDateTimeFieldValue(dataDate, "VALUE_DATETIME").HasValue)
 							{
-								firstActivityRow["DATE_LIMIT"] = (object) DataAccess.GetDateTimeFieldValue(dataDate, "VALUE_DATETIME", DateTime.MinValue);
+								firstActivityRow["DATE_LIMIT"] = DataAccess.GetDateTimeFieldValue(dataDate, "VALUE_DATETIME", DateTime.MinValue);
 								break;
 							}
 							break;
@@ -140,7 +140,7 @@ namespace Selnotec.Workflow.Engine
 							// days, because Convert.ToInt32 rounds.
 							if (DataAccess.GetNullableDoubleFieldValue(dataDate, "VALUE_NUMERIC").HasValue && !string.IsNullOrEmpty(durationUnitId))
 							{
-								firstActivityRow["DATE_LIMIT"] = !isWorkHour ? (object) DateTimesHelper.DateAdd(durationUnitId, Convert.ToInt32(DataAccess.GetDoubleFieldValue(dataDate, "VALUE_NUMERIC", -1d)), DateTime.UtcNow) : (object) DateTimesHelper.AddWorkerDay(Settings.EngineWorkHourTimeZone, durationUnitId, Convert.ToInt32(DataAccess.GetDoubleFieldValue(dataDate, "VALUE_NUMERIC", -1d)), DateTime.UtcNow, Settings.EngineWorkHourStart, Settings.EngineWorkHourEnd, Settings.ApplicationGlobalResourcesPath, Settings.EngineSpecialDaysOff.Split(','), Settings.EngineCountryDaysOff, Settings.EngineWeekDaysOff.Split(','));
+								firstActivityRow["DATE_LIMIT"] = !isWorkHour ? DateTimesHelper.DateAdd(durationUnitId, Convert.ToInt32(DataAccess.GetDoubleFieldValue(dataDate, "VALUE_NUMERIC", -1d)), DateTime.UtcNow) : DateTimesHelper.AddWorkerDay(Settings.EngineWorkHourTimeZone, durationUnitId, Convert.ToInt32(DataAccess.GetDoubleFieldValue(dataDate, "VALUE_NUMERIC", -1d)), DateTime.UtcNow, Settings.EngineWorkHourStart, Settings.EngineWorkHourEnd, Settings.ApplicationGlobalResourcesPath, Settings.EngineSpecialDaysOff.Split(','), Settings.EngineCountryDaysOff, Settings.EngineWeekDaysOff.Split(','));
 								break;
 							}
 							break;
@@ -157,7 +157,7 @@ namespace Selnotec.Workflow.Engine
 						userId = assigneeId == -1 ? GetUserIdFromRequestData(processInstanceId, datasetIdAssign) : assigneeId;
 						if (userId > 0 && (type == "SUBFLOW" || (type != "SUBFLOW" && IsUserAParticipantMember(userId, participantId))))
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -175,7 +175,7 @@ namespace Selnotec.Workflow.Engine
 					{
 						query = "SELECT PM.* FROM WFPARTICIPANT_MAPTO PM WHERE PM.ID_PARTICIPANT=@ID_PARTICIPANT";
 						parameters.Clear();
-						parameters.Add("@ID_PARTICIPANT", (object) participantId);
+						parameters.Add("@ID_PARTICIPANT", participantId);
 					}
 					this.myDataAccess.FillTableFromQuery(query, parameters, ActinstjdsOUT, "WFPARTICIPANT_MAPTO");
 					NBMAPTO1 = ActinstjdsOUT.Tables["WFPARTICIPANT_MAPTO"].Rows.Count;
@@ -185,14 +185,14 @@ namespace Selnotec.Workflow.Engine
 						break;
 					}
 					userId = DataAccess.GetInt32FieldValue(ActinstjdsOUT.Tables["WFPARTICIPANT_MAPTO"].Rows[0], "ID_USER", -1);
-					firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+					firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 					NOTIF_TODO = true;
 					break;
 				case "SAME_AS":
 					userId = GetRequestActivityLastActionAssignee(processInstanceId, activityAssignAsId);
 					if (userId > 0)
 					{
-						firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+						firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 						NOTIF_TODO = true;
 						break;
 					}
@@ -211,7 +211,7 @@ namespace Selnotec.Workflow.Engine
 					}
 					query = "SELECT ID_USER_MANAGER FROM USERS WHERE ID_USER=@ID_USER";
 					parameters.Clear();
-					parameters.Add("@ID_USER", (object) userId);
+					parameters.Add("@ID_USER", userId);
 					DataSet SameManagerJds = this.myDataAccess.ExecuteQuery(query, parameters, "USERS");
 					NBMAPTO1 = SameManagerJds.Tables["USERS"].Rows.Count;
 					if (NBMAPTO1 <= 0)
@@ -224,7 +224,7 @@ namespace Selnotec.Workflow.Engine
 						break;
 					}
 					userId = managerUserId;
-					firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+					firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 					NOTIF_TODO = true;
 					isAssignmentError = false;
 					NOTIF_PULL = false;
@@ -232,7 +232,7 @@ namespace Selnotec.Workflow.Engine
 				case "PUSH_AUTO_REQUESTER":
 					query = "SELECT ID_USER_REQUESTER FROM WFPROCESS_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST";
 					parameters.Clear();
-					parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
+					parameters.Add("@ID_PROCESS_INST", processInstanceId);
 					DataSet RequesterjdsOUT = this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_INST");
 					NBMAPTO1 = RequesterjdsOUT.Tables["WFPROCESS_INST"].Rows.Count;
 					if (NBMAPTO1 > 0)
@@ -241,7 +241,7 @@ namespace Selnotec.Workflow.Engine
 					}
 					if (userId > 0)
 					{
-						firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+						firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 						NOTIF_TODO = true;
 						break;
 					}
@@ -250,7 +250,7 @@ namespace Selnotec.Workflow.Engine
 				case "PUSH_AUTO_REQUESTER_MANAGER":
 					query = "SELECT USERS.ID_USER_MANAGER FROM WFPROCESS_INST PI, USERS WHERE PI.ID_USER_REQUESTER=USERS.ID_USER AND PI.ID_PROCESS_INST=@ID_PROCESS_INST";
 					parameters.Clear();
-					parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
+					parameters.Add("@ID_PROCESS_INST", processInstanceId);
 					DataSet RequestermanagerjdsOUT = this.myDataAccess.ExecuteQuery(query, parameters, "WFPROCESS_INST");
 					NBMAPTO1 = RequestermanagerjdsOUT.Tables["WFPROCESS_INST"].Rows.Count;
 					if (NBMAPTO1 > 0)
@@ -259,7 +259,7 @@ namespace Selnotec.Workflow.Engine
 					}
 					if (userId > 0)
 					{
-						firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+						firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 						NOTIF_TODO = true;
 						break;
 					}
@@ -267,7 +267,7 @@ namespace Selnotec.Workflow.Engine
 					break;
 				// The connected user is assigned without setting the to-do notice.
 				case "PUSH_AUTO_INITIATOR":
-					firstActivityRow["ID_USER_ASSIGNEE"] = (object) connectedUser.UserId;
+					firstActivityRow["ID_USER_ASSIGNEE"] = connectedUser.UserId;
 					break;
 				case "PUSH_AUTO_INITIATOR_MANAGER":
 					if (requester != null)
@@ -275,7 +275,7 @@ namespace Selnotec.Workflow.Engine
 						userId = requester.ManagerUserId;
 						if (userId > 0)
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -309,7 +309,7 @@ namespace Selnotec.Workflow.Engine
 						userId = DataAccess.GetInt32FieldValue(participantUsersJds.Tables["USERS"].Rows[0], "ID_USER", -1);
 						if (userId > 0)
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -339,7 +339,7 @@ namespace Selnotec.Workflow.Engine
 						userId = DataAccess.GetInt32FieldValue(participantUsersJds.Tables["USERS"].Rows[0], "ID_USER", -1);
 						if (userId > 0)
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -371,7 +371,7 @@ namespace Selnotec.Workflow.Engine
 						userId = DataAccess.GetInt32FieldValue(participantUsersJds.Tables["USERS"].Rows[0], "ID_USER", -1);
 						if (userId > 0)
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -414,7 +414,7 @@ namespace Selnotec.Workflow.Engine
 						userId = DataAccess.GetInt32FieldValue(participantUsersJds.Tables["USERS"].Rows[0], "ID_USER", -1);
 						if (userId > 0)
 						{
-							firstActivityRow["ID_USER_ASSIGNEE"] = (object) userId;
+							firstActivityRow["ID_USER_ASSIGNEE"] = userId;
 							NOTIF_TODO = true;
 							break;
 						}
@@ -430,8 +430,8 @@ namespace Selnotec.Workflow.Engine
 					break;
 			}
 			// -1 sentinels are stored as database NULL instead of as ids.
-			firstActivityRow["ID_USER_REQUESTER"] = firstActivityRow["ID_USER_REQUESTER"].Equals(-1) ? (object) DBNull.Value : firstActivityRow["ID_USER_REQUESTER"];
-			firstActivityRow["ID_USER_ASSIGNEE"] = firstActivityRow["ID_USER_ASSIGNEE"].Equals(-1) ? (object) DBNull.Value : firstActivityRow["ID_USER_ASSIGNEE"];
+			firstActivityRow["ID_USER_REQUESTER"] = firstActivityRow["ID_USER_REQUESTER"].Equals(-1) ? DBNull.Value : firstActivityRow["ID_USER_REQUESTER"];
+			firstActivityRow["ID_USER_ASSIGNEE"] = firstActivityRow["ID_USER_ASSIGNEE"].Equals(-1) ? DBNull.Value : firstActivityRow["ID_USER_ASSIGNEE"];
 			if (firstActivityRow["ID_USER_ASSIGNEE_REAL"].Equals(-1))
 			{
 				firstActivityRow["ID_USER_ASSIGNEE_REAL"] = DBNull.Value;
@@ -462,13 +462,13 @@ namespace Selnotec.Workflow.Engine
 			}
 			tm.TraceInformation($"assignType: {assignType} / userIdAssigneeDb: {actualAssigneeId} / isAssignmentError: {isAssignmentError} / isNotifyToDo: {NOTIF_TODO} / isNotifyPullOrToAssign: {NOTIF_PULL} ");
 			parameters.Clear();
-			parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
+			parameters.Add("@ID_PROCESS_INST", processInstanceId);
 			// The new id is MAX(ID_ACTIVITY_INST)+1 within this request, so ids are per request:
 			// an empty request yields 0+1 = 1, and a request whose highest id is 7 gets 8.
-			int maxActivityInstanceId = DataAccess.GetInt32FieldValue((object) this.myDataAccess.ExecuteScalar("SELECT MAX(ID_ACTIVITY_INST) FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST", parameters), 0) + 1;
+			int maxActivityInstanceId = DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT MAX(ID_ACTIVITY_INST) FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST", parameters), 0) + 1;
 			activityInstanceId = maxActivityInstanceId;
-			firstActivityRow["ID_ACTIVITY_INST"] = (object) maxActivityInstanceId;
-			firstActivityRow["NAME"] = (object) (maxActivityInstanceId + "-" + name);
+			firstActivityRow["ID_ACTIVITY_INST"] = maxActivityInstanceId;
+			firstActivityRow["NAME"] = maxActivityInstanceId + "-" + name;
 			// A block-starting action opens its own block, and any enclosing block passed in
 			// becomes its parent block. Other actions inherit the given block and parent.
 			bool isBlockStartingActivity = ProcessesManager.IsActivityBeginBlock(processId, activityId);
@@ -502,7 +502,7 @@ namespace Selnotec.Workflow.Engine
 			}
 			catch (SqlException sqlException)
 			{
-				tm.TraceCatch((Exception) sqlException);
+				tm.TraceCatch(sqlException);
 				// A failed insert is retried up to 10 times, each time re-reading the current
 				// maximum and renumbering the row, block id and name; after the tenth failure the
 				// transaction is rolled back and the last exception is rethrown.
@@ -512,10 +512,10 @@ namespace Selnotec.Workflow.Engine
 					{
 						// On retry, a null maximum falls back to the previous candidate, so the
 						// next id is still one higher than the last one tried.
-						maxActivityInstanceId = DataAccess.GetInt32FieldValue((object) this.myDataAccess.ExecuteScalar("SELECT MAX(ID_ACTIVITY_INST) FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST", parameters), maxActivityInstanceId) + 1;
+						maxActivityInstanceId = DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar("SELECT MAX(ID_ACTIVITY_INST) FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST", parameters), maxActivityInstanceId) + 1;
 						activityInstanceId = maxActivityInstanceId;
-						firstActivityRow["ID_ACTIVITY_INST"] = (object) maxActivityInstanceId;
-						firstActivityRow["NAME"] = (object) (maxActivityInstanceId + "-" + name);
+						firstActivityRow["ID_ACTIVITY_INST"] = maxActivityInstanceId;
+						firstActivityRow["NAME"] = maxActivityInstanceId + "-" + name;
 						if (isBlockStartingActivity)
 						{
 							// A block-starting action is its own block, so its block id has to
@@ -569,9 +569,9 @@ namespace Selnotec.Workflow.Engine
 					{
 						query = "INSERT INTO WFACTIVITY_INST_MAPTO (ID_PROCESS_INST, ID_ACTIVITY_INST, ID_USER) " + "VALUES (@ID_PROCESS_INST, @ID_ACTIVITY_INST, @ID_USER)";
 						parameters.Clear();
-						parameters.Add("@ID_PROCESS_INST", (object) processInstanceId);
-						parameters.Add("@ID_ACTIVITY_INST", (object) maxActivityInstanceId);
-						parameters.Add("@ID_USER", (object) DataAccess.GetInt32FieldValue(participant, "ID_USER", -1));
+						parameters.Add("@ID_PROCESS_INST", processInstanceId);
+						parameters.Add("@ID_ACTIVITY_INST", maxActivityInstanceId);
+						parameters.Add("@ID_USER", DataAccess.GetInt32FieldValue(participant, "ID_USER", -1));
 						this.myDataAccess.ExecuteNonQuery(query, parameters);
 					}
 					catch (Exception exception)
@@ -594,9 +594,9 @@ namespace Selnotec.Workflow.Engine
 			{
 				query = "SELECT COUNT(*) FROM WFPROCESS_TRANSITION PT WHERE PT.ID_PROCESS=@ID_PROCESS AND PT.ID_ACTIVITY_FROM=@ID_ACTIVITY_FROM\tAND (PT.ID_CONDITION_TYPE='DEFAULTEXCEPTION' OR (PT.ID_CONDITION_TYPE='EXCEPTION' AND PT.ID_EXCEPTION_TYPE='ASSIGNMENT_ERROR'))";
 				parameters.Clear();
-				parameters.Add("@ID_PROCESS", (object) processId);
-				parameters.Add("@ID_ACTIVITY_FROM", (object) activityId);
-				if (DataAccess.GetInt32FieldValue((object) this.myDataAccess.ExecuteScalar(query, parameters), 0) > 0)
+				parameters.Add("@ID_PROCESS", processId);
+				parameters.Add("@ID_ACTIVITY_FROM", activityId);
+				if (DataAccess.GetInt32FieldValue(this.myDataAccess.ExecuteScalar(query, parameters), 0) > 0)
 				{
 					CloseAction(GetAction(processInstanceId, activityInstanceId), connectedUser, true, "ASSIGNMENT_ERROR", null);
 					tm.TraceReturnValue(activityInstanceId);
@@ -620,16 +620,16 @@ namespace Selnotec.Workflow.Engine
 		{
 			TraceMethod ts = GetTrace("CreateActionsOnRequestCreated", new List<KeyValuePair<string, object>>
 			{
-				new KeyValuePair<string, object>(nameof (processInstanceId), (object) processInstanceId),
-				new KeyValuePair<string, object>(nameof (connectedUser), (object) connectedUser),
-				new KeyValuePair<string, object>(nameof (requester), (object) requester)
+				new KeyValuePair<string, object>(nameof (processInstanceId), processInstanceId),
+				new KeyValuePair<string, object>(nameof (connectedUser), connectedUser),
+				new KeyValuePair<string, object>(nameof (requester), requester)
 			});
 			ts.TraceEnter();
 			string query = "SELECT PA.ID_PROCESS, PA.ID_ACTIVITY FROM WFACTIVITY PA, WFPROCESS_INST PI WHERE PI.ID_PROCESS_INST=@ID_PROCESS_INST AND PA.ID_PROCESS=PI.ID_PROCESS AND ( \tSELECT COUNT(*)  \tFROM WFPROCESS_TRANSITION PT  \tWHERE PA.ID_PROCESS=PT.ID_PROCESS \tAND PA.ID_ACTIVITY=PT.ID_ACTIVITY_TO \tAND PA.ID_ACTIVITY<>PT.ID_ACTIVITY_FROM ) = 0";
 			var parameters = new Hashtable {
 				{
 					"@ID_PROCESS_INST",
-					(object) processInstanceId
+					processInstanceId
 				}
 			};
 
