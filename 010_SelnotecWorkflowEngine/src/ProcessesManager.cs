@@ -89,14 +89,13 @@ namespace Selnotec.Workflow.Engine
                 // array no filter is added, and every direction is returned.
                 filters.Add(new FilterCriteria("DIRECTION", string.Join(",", Array.ConvertAll(directions, (Converter<ActivityParameterDirection, string>)(direction => "'" + direction.ToString() + "'"))), ComparisonOperators.In));
             }
-            Hashtable hashtable = new Hashtable();
+            Hashtable parameters = new Hashtable();
             // BuildFilterCriterias receives the same hashtable that is later passed to
             // ExecuteQuery. Any parameters it registers therefore travel with the query, alongside
             // the two id parameters added after it.
-            query += this.dataAccess.BuildFilterCriterias(hashtable, filters, "AND");
-            Hashtable parameters = hashtable;
-            hashtable.Add("@ID_PROCESS", processId);
-            hashtable.Add("@ID_ACTIVITY", activityId);
+            query += this.dataAccess.BuildFilterCriterias(parameters, filters, "AND");
+            parameters.Add("@ID_PROCESS", processId);
+            parameters.Add("@ID_ACTIVITY", activityId);
             DataSet dataSet = this.dataAccess.ExecuteQuery(query, parameters, "WFACTIVITY_PARAM");
             tracer.TraceReturnValue(dataSet);
             return dataSet;
@@ -516,8 +515,7 @@ namespace Selnotec.Workflow.Engine
                 };
                 if (isTest.HasValue)
                     parameters.Add("@ID_PROCESS_STATUS", !isTest.Value ? "ACTIVE" : "TEST");
-                string str = query + " ORDER BY VERSION DESC";
-                DataSet processVersions = this.dataAccess.ExecuteQuery(str, parameters, "WFPROCESS");
+                DataSet processVersions = this.dataAccess.ExecuteQuery(query + " ORDER BY VERSION DESC", parameters, "WFPROCESS");
                 tracer.TraceReturnValue(processVersions);
                 return processVersions;
             }
