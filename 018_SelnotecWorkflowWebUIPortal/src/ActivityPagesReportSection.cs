@@ -22,8 +22,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
     /// </summary>
     public static void ShowActivityRealTimeReports(PageController pageController)
     {
-      string processDescription = (string) null;
-      string title = (string) null;
+      string processDescription = null;
+      string title = null;
       int processId = -1;
       // This check must come before any query runs. Each later branch that picks folders and
       // processes assumes one of these three rights is set.
@@ -76,7 +76,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             processDescription = scoreboardManager.GetProcessDescriptionById(processId);
         }
         string query;
-        string conditionOnRelevantData = (string) null;
+        string conditionOnRelevantData = null;
         // Supervisors with limited access rights get a separate SQL restriction (query) built from
         // the process ids that match the name and version. An empty list is passed when no process
         // is selected. htSqlParameters stays an empty Hashtable in this branch.
@@ -104,7 +104,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // the relevant-data condition.
           query = string.Empty;
         }
-        DataTable processes = (DataTable) null;
+        DataTable processes = null;
         Hashtable folders;
         // The set of visible folders and processes depends on the viewer's strongest right:
         // administrator, then folder manager, then supervisor. processes is only assigned in these
@@ -123,7 +123,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // into one. The temporary table is disposed once its rows are copied.
           if (folderFilter == "--" && pageController.CurrentUserIdentity.IsProcessSupervisor)
           {
-            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+            DataTable processesInFolderOrCategory = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, pageController.CurrentUserIdentity.ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
             processes.Merge(processesInFolderOrCategory);
             processesInFolderOrCategory.Dispose();
           }
@@ -133,10 +133,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
           // A pure supervisor has no folders, so the folder filter is ignored ("--") and only
           // supervised processes are listed.
           folders = new Hashtable();
-          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, ((WorkflowUserIdentity) pageController.CurrentUserIdentity).ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
+          processes = scoreboardManager.GetProcessesInFolderOrCategory("--", categoryFilter, true, pageController.CurrentUserIdentity.ProcessesAsSupervisor, false, (Hashtable) null, pageController.PortalDisplayCodeNames);
         }
         else
-          folders = (Hashtable) null;
+          folders = null;
         // The DefaultView row filter narrows the visible processes to the selected one. A specific
         // version filters by id; otherwise it filters by name. Single quotes are doubled to escape
         // them in the DataView expression. For example, O'Neil becomes NAME='O''Neil'.
