@@ -545,7 +545,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             AddViewsSection(pageController, iIDProcess, favoritesManager, user);
 
             // DISPLAY MY REQUESTS CURRENTLY IN PROGRESS SECTION
-            if (0 != (pageController.PortalHomePageDisplayMode & 1))
+            if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.MyCurrentRequests))
             {
                 pageController.Write("<table id=\"RequestsInProgress\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                 pageController.Write("<tr class=\"Row\">");
@@ -855,7 +855,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             }
 
             // DISPLAY MY TO DO LIST SECTION
-            if (0 != (pageController.PortalHomePageDisplayMode & 2))
+            if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.MyActionsToDo))
             {
                 pageController.Write("<table id=\"ActionToDo\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                 pageController.Write("<tr class=\"Row\">");
@@ -1168,7 +1168,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
 
             // DISPLAY MY TEAM ACTION TO DO LIST SECTION
-            if (0 != (pageController.PortalHomePageDisplayMode & 4))
+            if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.TeamToDoList))
             {
                 pageController.Write("<table id=\"TeamActionToDo\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                 pageController.Write("<tr class=\"Row\">");
@@ -1489,7 +1489,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             }
 
             // AFFICHAGE MY ASSIGN TO LIST
-            if (0 != (pageController.PortalHomePageDisplayMode & 8))
+            if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.ActionsToAssignToAPerson))
             {
                 pageController.Write("<table id=\"ActionToAssign\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                 pageController.Write("<tr class=\"Row\">");
@@ -1812,7 +1812,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             }
 
             // AFFICHAGE CLOSED SINCE LAST VISIT
-            if (0 != (pageController.PortalHomePageDisplayMode & 16))
+            if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.MyRequestsClosedSinceMyLastVisit))
             {
                 pageController.Write("<table id=\"RequestsClosed\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                 pageController.Write("<tr class=\"Row\">");
@@ -2131,7 +2131,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 if (bIsUserAdministratorOrManager)
                 {
                     // MANAGER ONLY OR ADMINISTRATOR
-                    if (0 != (pageController.PortalHomePageDisplayMode & 32))
+                    if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.FollowUpOfTheCurrentRequests))
                     {
                         pageController.Write("<table id=\"RequestsFollowUp\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                         pageController.Write("<tr class=\"Row\">");
@@ -2193,7 +2193,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     }
 
                     // AFFICHAGE MY ASSIGN TO FOLLOW-UP
-                    if (0 != (pageController.PortalHomePageDisplayMode & 64))
+                    if (0 != (pageController.PortalHomePageDisplayMode & (int)HomePageDisplayModeList.FollowUpOfTheCurrentActions))
                     {
                         pageController.Write("<table id=\"ActionsFollowUp\" class=\"TableContentHeader\" cellspacing=\"0\" cellpadding=\"0\" onmouseover=\"this.className='TableContentHeaderHighLight'\" onmouseout=\"this.className='TableContentHeader'\" width=\"100%\">");
                         pageController.Write("<tr class=\"Row\">");
