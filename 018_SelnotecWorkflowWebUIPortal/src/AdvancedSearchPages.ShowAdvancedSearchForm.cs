@@ -613,7 +613,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
         if (relevantData != null)
         {
-					// WFENGINE-3417 - when user adopt a delegator
+					// when user adopt a delegator
 					foreach (DataRow relevantDatarow in relevantData.Tables["RelevantData"].Rows)
           {
             // Data items the user, or the delegator in delegation mode, may not access are marked

@@ -101,7 +101,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 }
                 strDATE_FROM_ISO = pageController.GetHttpParameter("DATE_FROM_ISO", string.Empty);
                 strDATE_TO_ISO = pageController.GetHttpParameter("DATE_TO_ISO", string.Empty);
-                if(string.IsNullOrEmpty(strDATE_FROM_ISO) && string.IsNullOrEmpty(strDATE_TO_ISO)) // bug #42294
+                if(string.IsNullOrEmpty(strDATE_FROM_ISO) && string.IsNullOrEmpty(strDATE_TO_ISO))
                 {
                     strDATE_FROM_ISO = pageController.GetHttpParameter("DATE_FROM", string.Empty);
                     strDATE_TO_ISO = pageController.GetHttpParameter("DATE_TO", string.Empty);
@@ -531,7 +531,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.Write(">");
                 if (!blnPopupMode)
                 {
-                    // 20889 loading-indicator
+                    // loading-indicator
                     pageController.Write("<div id=\"loading-indicator-wrapper\">");
                     pageController.Write("  <img src=\"" + pageController.ImagesFolderPath + "ajax_loader.gif\" alt=\"loading\" />");
                 }
@@ -728,7 +728,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     }
                 } else {
                     try {
-                        // bug #42294 probleme d'ignorance des criteria sur les dates
+                        // probleme d'ignorance des criteria sur les dates
                         lngCount = objAdvancedSearchesManager.GetRequestListCount(dstDataPortailViewCondition, objDatabaseFilterCriteria, strRelevantDataQueryCondition, htbSqlParameters, strSORTBY);
 
                         if (lngCount > 0) {
@@ -899,10 +899,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
             pageController.RegisterHiddenField("QUERY", string.Empty);
             pageController.RegisterHiddenField("ID_PROCESS_INST", string.Empty);
             pageController.RegisterHiddenField("ID_ACTIVITY_INST", string.Empty);
-            // #20798
             pageController.RegisterHiddenField("FILTER_PROCESSID", lngFILTER_PROCESSID);
             pageController.RegisterHiddenField("ID_USER_DELEGATOR", lngID_USER_DELEGATOR);
-            //#20798
             if (pageController.PortalActivityOnCompleteRedirectToView && lngCurrentNumView > 0 && !blnPopupMode)
             {
                 pageController.RegisterHiddenField("BACKURL_SUBMIT", string.Empty);
@@ -915,11 +913,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
             pageController.RegisterHiddenField("FILTER_PROCESS", strFILTER_PROCESS);
             pageController.RegisterHiddenField("TYPE", strTYPE);
             pageController.RegisterHiddenField("ID_USER_DELEGATOR", "");
-            // bug #45305 : affiche le bureau de l'utilisateur délégué dans la portion supervision quand on est en délégation. KO avant pour les utilisateurs quand on est connecté en admin.
+            // affiche le bureau de l'utilisateur délégué dans la portion supervision quand on est en délégation. KO avant pour les utilisateurs quand on est connecté en admin.
             if (pageController.IsDelegationMode) {
                 pageController.RegisterHiddenField("USER_NAME_DELEGATOR", ((UserIdentity)pageController.DelegatedUserIdentity).Username);
             }
-            // / bug #45305
             pageController.Write("</form>");
 
             pageController.Write("<form style=\"margin:0px;\" method=\"POST\" id=\"FORM_DOWNLOAD\" action=\"" + pageController.ScriptPath + "\" target=\"WFGEN_SECURED_DOWNLOAD_FRAME\">", false);
@@ -930,12 +927,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
             pageController.RegisterHiddenField("NUM_VALUE", string.Empty);
             pageController.RegisterHiddenField("NO_CHARSET", "Y");
             pageController.RegisterHiddenField("NO_REDIRECTION", "Y");
-            // #20798
             pageController.RegisterHiddenField("FILTER_PROCESSID", lngFILTER_PROCESSID);
             pageController.RegisterHiddenField("ID_USER_DELEGATOR", lngID_USER_DELEGATOR);
-            //#20798
-            pageController.RegisterHiddenField("ATTACHMENT", "N"); // Bug #44562
-            pageController.Write("</form>"); // Bug #44562
+            pageController.RegisterHiddenField("ATTACHMENT", "N");
+            pageController.Write("</form>");
 
             if (dstManageRequestList != null)
             {
@@ -1020,10 +1015,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 pageController.RegisterHiddenField("DATE_FROM_ISO", strDATE_FROM_ISO);
                 pageController.RegisterHiddenField("DATE_TO_ISO", strDATE_TO_ISO);
                 pageController.RegisterHiddenField("TEST", strTEST);
-                // #20798
                 pageController.RegisterHiddenField("FILTER_PROCESSID", lngFILTER_PROCESSID);
                 pageController.RegisterHiddenField("ID_USER_DELEGATOR", lngID_USER_DELEGATOR);
-                //#20798
                 pageController.RegisterHiddenField("NEWPROCESS", "FALSE");
                 pageController.RegisterHiddenField("SORTBYDATATYPE", strSORTBYDATATYPE);
                 pageController.RegisterHiddenField("NBRECORD", string.Empty);
@@ -1202,12 +1195,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     if (blnProcessHasActionLimit) {
                         blnHasDateLimit = dtbList.Select("DATE_LIMIT IS NOT NULL").Length != 0;
                     } else {
-                        blnHasDateLimit = true; // in case of alert : #41276
+                        blnHasDateLimit = true; // in case of alert
                     }
 
                     pageController.Write("<table id=\"" + pageController.Server.HtmlEncode(strObjectCounterView) + "\" class=\"ListBody draggable\" summary=\"" + strViewColState + "\" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" style=\"display:none;\">");
                     pageController.Write("<tr class=\"Row\">");
-                    ////////////////////////////////////////////////////////Bug #21284//////////////////////////////////////////////
                     if (strTYPE == "1") {
                         if (!blnProcessHasActionLimit) {
                             pageController.ShowListColHeader("PI.ID_PROCESS_INST", pageController.GetLabel("PortalPagesListColHeaderRequestNo"), "80px", strORDER, strSORTBY, "Text", "move");
@@ -1272,7 +1264,6 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         }
                     }
 
-                    //Bug #21284
                     if (blnProcessHasActionLimit || blnMustDisplayCommonData) {
                         foreach (string strKey in new List<string>(dictKeys.Keys)) {
                             k = dvwDataArchive.Find(strKey);
@@ -1311,7 +1302,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                 }
                             }
 
-                            string strPortalListQueryCriteriaFildValue = String.Join(",", lstDistinctNames); //#20820 - Exception en environnement MSSQL avec plus de 2023 critères
+                            string strPortalListQueryCriteriaFildValue = String.Join(",", lstDistinctNames); //Exception en environnement MSSQL avec plus de 2023 critères
 
                             // Dont use IN filter when too much request is present : 
                             int maxDataRequestForInFilter;
@@ -1353,7 +1344,6 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         }
                     }
 
-                    //Bug #21284 && #20286
                     if (blnAdvancedMode == false)
                     {
                         foreach (DataRow drManageRequestListList in dstManageRequestList.Tables["List"].Rows)
@@ -1396,7 +1386,6 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                 pageController.Write("<td class=\"CellText" + strAlt + "\" align=\"left\"><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(processName) + "\" >" + StringsHelper.Ellipses(processName, 50) + "</span></td>");
                             }
 
-                            //Bug #21284
                             if (strTYPE != "1")
                             {
                                 pageController.Write("<td class=\"CellText" + strAlt + "\">", false);
@@ -1457,7 +1446,6 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                 pageController.Write("</span></td>");
                             }
 
-                            //Bug #20286
                             if (dstDataList != null && dstDataList.Tables["DATA"].Rows.Count > 0) {
                                 k = dvwData.Find(processInstId);
                                 if (k != -1 && dictKeys != null) {

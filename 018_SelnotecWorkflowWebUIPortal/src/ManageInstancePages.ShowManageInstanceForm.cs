@@ -504,7 +504,7 @@ internal partial class ManageInstancePages
 
       // PortalDisplayCodeNames switches every list on this page between code names and
       // descriptions. The option value is NAME in both cases, so only the displayed text changes.
-      if (pageController.PortalDisplayCodeNames) // APROCMAN-826
+      if (pageController.PortalDisplayCodeNames)
         {
         // The id list is joined into a comma-separated string such as "12,15,40". An empty list
         // sends "-1" so the query gets a valid list that matches nothing, rather than an empty IN

@@ -120,7 +120,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     }
                     pageController.Write("</form>");
                     pageController.Write("<script type=\"text/javascript\">");
-                    // FB-30494 : Specific script for bAutoLaunchActivity 
+                    // Specific script for bAutoLaunchActivity 
                     if (!bAutoStart && bAutoLaunchActivity)
                     {
                         pageController.Write("document.getElementById('FORM_REDIR').target='WFGEN_MAIN';");
