@@ -383,7 +383,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 			bool bGetAssigneeListFromUserData = false;
 			DateTime dActivityDT_LIMIT, dActivityDT_CLOSE, dActivityDT_OPEN, dActivityDT_START, dActivityDT_ASSIGN, dActivityDT_STATE_UPDATE;
 			DataSet oDataSet, oDS;
-			DataSet oDS1 = null;
+			DataSet oSubProcessDS = null;
 			DataSet AssociatedUser = null;
 			DataSet workflowDS = null;
 			Hashtable ht = null;
@@ -776,20 +776,20 @@ namespace Selnotec.Workflow.Web.UI.Portal
 			{
 				try
 				{
-					oDS1 = oActionFollowUpManager.GetSubProcessInformation(iSubProcessInstanceID);
+					oSubProcessDS = oActionFollowUpManager.GetSubProcessInformation(iSubProcessInstanceID);
 
-					if (oDS1.Tables["WFPROCESS_INST"].Rows.Count != 0)
+					if (oSubProcessDS.Tables["WFPROCESS_INST"].Rows.Count != 0)
 					{
-						iSubProcessInstanceID                                  = DataAccess.GetInt32FieldValue(oDS1.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS_INST", -1);
-						int iProcessId1                                        = DataAccess.GetInt32FieldValue(oDS1.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS", -1);
-						sSubProcessName                                        = DataAccess.GetStringFieldValue(oDS1.Tables["WFPROCESS_INST"].Rows[0], "NAME", string.Empty);
-						sNotificationProcessExecType                           = DataAccess.GetStringFieldValue(oDS1.Tables["WFPROCESS_INST"].Rows[0], "ID_EXEC_TYPE", string.Empty);
-						isAppInSubprocessDisplayedInParticipantPartOfCurrentActivity = pageController.IsDelegationMode ? pageController.DelegatedUserIdentity.IsMemberOfProcessParticipant(iProcessId1) : pageController.CurrentUserIdentity.IsMemberOfProcessParticipant(iProcessId1);
+						iSubProcessInstanceID                                  = DataAccess.GetInt32FieldValue(oSubProcessDS.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS_INST", -1);
+						int iSubProcessId                                      = DataAccess.GetInt32FieldValue(oSubProcessDS.Tables["WFPROCESS_INST"].Rows[0], "ID_PROCESS", -1);
+						sSubProcessName                                        = DataAccess.GetStringFieldValue(oSubProcessDS.Tables["WFPROCESS_INST"].Rows[0], "NAME", string.Empty);
+						sNotificationProcessExecType                           = DataAccess.GetStringFieldValue(oSubProcessDS.Tables["WFPROCESS_INST"].Rows[0], "ID_EXEC_TYPE", string.Empty);
+						isAppInSubprocessDisplayedInParticipantPartOfCurrentActivity = pageController.IsDelegationMode ? pageController.DelegatedUserIdentity.IsMemberOfProcessParticipant(iSubProcessId) : pageController.CurrentUserIdentity.IsMemberOfProcessParticipant(iSubProcessId);
 					}
 				}
 				catch(Exception ex)
 				{
-					oDS1?.Dispose();
+					oSubProcessDS?.Dispose();
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleUnexpectedError"), pageController.GetLabel("ErrorDescriptionUnexpectedError"), ex);
 					return;
 				}

@@ -371,7 +371,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
             Helper.BuildChartHiddenForm(pageController);
 
-            string script2 =
+            string refreshFilterScript =
             "<script>\r\n" +
             "function refreshFilter(sFilteredProcess, lngUserDelegator, blnWelcomePage) {" +
             "   document.getElementById('FORM_REDIRECT').FILTER_PROCESSID.value = sFilteredProcess;\r\n" +
@@ -379,7 +379,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             "   document.getElementById('FORM_REDIRECT').submit();\r\n" +
             "}\r\n" +
             "</script>\r\n";
-            pageController.Write(script2);
+            pageController.Write(refreshFilterScript);
 
             // This search form posts back every filter, so saving the view or changing it
             // reproduces the same report.

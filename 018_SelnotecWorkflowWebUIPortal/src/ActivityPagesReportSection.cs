@@ -666,11 +666,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
           pageController.Write("</tr>");
           Helper.ApplyDataTableRowsLimit(forRequestByProcess, "Result", pageController.ReportsTopProcessesNumber);
           Helper.SortDataTable(forRequestByProcess, "Result", processSortBy, processOrder);
-          IEnumerator enumerator1 = forRequestByProcess.Tables["Result"].DefaultView.GetEnumerator();
+          IEnumerator processEnumerator = forRequestByProcess.Tables["Result"].DefaultView.GetEnumerator();
           bool processRow = false;
-          while (enumerator1.MoveNext())
+          while (processEnumerator.MoveNext())
           {
-            DataRowView current = (DataRowView) enumerator1.Current;
+            DataRowView current = (DataRowView) processEnumerator.Current;
             string rowProcessName = DataAccess.GetStringFieldValue((DataRowView) current, "NAME", string.Empty);
             // The process name is escaped for JavaScript first and then HTML-encoded. It ends up
             // inside a JS string that sits inside an HTML onclick attribute, and the browser
@@ -911,11 +911,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
             // The same top-process limit is used as for requests by process.
             Helper.ApplyDataTableRowsLimit(forActionByProcess, "Result", pageController.ReportsTopProcessesNumber);
             Helper.SortDataTable(forActionByProcess, "Result", actionsByProcessSortBy, actionsByProcessOrder);
-            IEnumerator enumerator1 = forActionByProcess.Tables["Result"].DefaultView.GetEnumerator();
+            IEnumerator processEnumerator = forActionByProcess.Tables["Result"].DefaultView.GetEnumerator();
             bool actionProcessRow = false;
-            while (enumerator1.MoveNext())
+            while (processEnumerator.MoveNext())
             {
-              DataRowView current = (DataRowView) enumerator1.Current;
+              DataRowView current = (DataRowView) processEnumerator.Current;
               string rowProcessName = DataAccess.GetStringFieldValue((DataRowView) current, "NAME", "");
               string rowProcessNameScript = pageController.Server.HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(rowProcessName));
               int running = DataAccess.GetInt32FieldValue((DataRowView) current, "RESULT1", 0);

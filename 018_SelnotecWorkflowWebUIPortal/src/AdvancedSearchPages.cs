@@ -49,7 +49,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             int lngCurrentNumView = 0;
             int lngCurrentViewUserId;
 
-            int k;
+            int rowIndex;
 
             bool blnNavigatorModeCommentsEnter = false;
             bool blnMustDisplayCommonData = false;
@@ -1266,13 +1266,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                     if (blnProcessHasActionLimit || blnMustDisplayCommonData) {
                         foreach (string strKey in new List<string>(dictKeys.Keys)) {
-                            k = dvwDataArchive.Find(strKey);
-                            if (k != -1) {
-                                dictKeys[strKey] = k;
-                                string dataName = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[k], "NAME");
-                                string dataDescription = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[k], "DESCRIPTION", string.Empty);
-                                strDataType = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[k], "ID_DATATYPE");
-                                var dataSize = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[k], "DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
+                            rowIndex = dvwDataArchive.Find(strKey);
+                            if (rowIndex != -1) {
+                                dictKeys[strKey] = rowIndex;
+                                string dataName = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[rowIndex], "NAME");
+                                string dataDescription = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[rowIndex], "DESCRIPTION", string.Empty);
+                                strDataType = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[rowIndex], "ID_DATATYPE");
+                                var dataSize = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[rowIndex], "DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
                                 pageController.ShowListColHeaderData(dataName, strDataType, dataDescription, dataSize.ToString(), strORDER, strSORTBY, "move");
                                 if (pageController.PortalQuickViewEnabled && strDataType == "FILE") {
                                     strQV = strQV + "$(\"a[rel='QV_DATA_" + dataName + "']\").colorbox({iframe:true, width:'85%', height:'95%', opacity:0.25, title:function(){ return getColorBoxTitle($(this).attr('rel'), $(this).attr('rev')); }, onLoad:function(){ colorBoxOnLoad($(this).attr('rel'), $(this).attr('rev')); }, onClosed:function(){ colorBoxOnClosed($(this).attr('rel'), $(this).attr('rev')); }, closeTooltip:lblCloseTooltip, printTooltip:lblPrintTooltip, nextTooltip:lblNextTooltip, previousTooltip:lblPreviousTooltip, editModeConfirmMessage:lblEditModeConfirmMessage, current:'" + StringsHelper.FormatUnicodeStringToHexa(dataDescription + pageController.GetLabel("QuickViewDataCurrent")) + "'});\n";
@@ -1447,28 +1447,28 @@ namespace Selnotec.Workflow.Web.UI.Portal
                             }
 
                             if (dstDataList != null && dstDataList.Tables["DATA"].Rows.Count > 0) {
-                                k = dvwData.Find(processInstId);
-                                if (k != -1 && dictKeys != null) {
+                                rowIndex = dvwData.Find(processInstId);
+                                if (rowIndex != -1 && dictKeys != null) {
                                     foreach (string key in dictKeys.Keys) {
-                                        int i2 = dictKeys[key];
+                                        int dataRowIndex = dictKeys[key];
 
-                                        if (i2 != -1) {
-                                            string strDataFormat = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[i2], "FORMAT_STRING");
-                                            string strDataCulture = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[i2], "FORMAT_CULTURE");
-                                            int lngDataPrecision = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[i2], "FORMAT_PRECISION", 0);
-                                            int lngDataTimeZone = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[i2], "FORMAT_TIMEZONE", 0);
-                                            strDataType = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[i2], "ID_DATATYPE", string.Empty);
+                                        if (dataRowIndex != -1) {
+                                            string strDataFormat = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[dataRowIndex], "FORMAT_STRING");
+                                            string strDataCulture = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[dataRowIndex], "FORMAT_CULTURE");
+                                            int lngDataPrecision = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[dataRowIndex], "FORMAT_PRECISION", 0);
+                                            int lngDataTimeZone = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[dataRowIndex], "FORMAT_TIMEZONE", 0);
+                                            strDataType = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwDataArchive[dataRowIndex], "ID_DATATYPE", string.Empty);
 
                                             if (string.IsNullOrEmpty(strDataCulture)) {
                                                 strDataCulture = System.Globalization.CultureInfo.CurrentCulture.ToString();
                                             }
 
-                                            if (string.IsNullOrEmpty(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[k], key))) {
+                                            if (string.IsNullOrEmpty(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[rowIndex], key))) {
                                                 pageController.Write("<td class=\"CellText" + strAlt + "\"><span class=\"Label\">&nbsp;</span></td>");
                                             }
                                             else if (strDataType.Equals("NUMERIC")) {
                                                 double strDataValue;
-                                                if (Double.TryParse(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[k], key, string.Empty), out strDataValue)) {
+                                                if (Double.TryParse(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[rowIndex], key, string.Empty), out strDataValue)) {
                                                     pageController.Write("<td class=\"CellNumeric" + strAlt + "\"><span class=\"Label\">" + Helper.DisplayProcessDataNumeric(pageController, strDataValue, strDataFormat, lngDataPrecision, strDataCulture) + "</span></td>");
                                                 }
                                                 else {
@@ -1476,19 +1476,19 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                                 }
                                             }
                                             else if (strDataType.Equals("TEXT")) {
-                                                Int32 intDataSize = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[i2], "DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
+                                                Int32 intDataSize = Selnotec.My.Data.DataAccess.GetInt32FieldValue(dvwDataArchive[dataRowIndex], "DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
                                                 if (intDataSize < 24) {
                                                     intDataSize = 3;
                                                 }
                                                 else {
                                                     intDataSize = intDataSize / 5;
                                                 }
-                                                string strDataValue = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[k], key, string.Empty);
+                                                string strDataValue = Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[rowIndex], key, string.Empty);
                                                 pageController.Write("<td class=\"CellText" + strAlt + "\"><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strDataValue) + "\">" + Helper.DisplayProcessDataText(pageController, strDataValue, intDataSize) + "</span></td>");
                                             }
                                             else if (strDataType.Equals("DATETIME")) {
                                                 DateTime strDataValue;
-                                                if (DateTime.TryParse(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[k], key, string.Empty), out strDataValue)) {
+                                                if (DateTime.TryParse(Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[rowIndex], key, string.Empty), out strDataValue)) {
                                                     pageController.Write("<td class=\"CellDate" + strAlt + "\"", false);
                                                     pageController.Write(" title=\"" + Helper.DisplayProcessDataDateTime(pageController, strDataValue, strDataFormat, strDataCulture, lngDataTimeZone) + (lngDataTimeZone > 0 ? "\n" + Selnotec.My.Globalization.TimeZoneInformation.GetTimeZone(lngDataTimeZone).DisplayName : "\n" + pageController.CurrentUserTimeZone.DisplayName) + "\">", false);
                                                     pageController.Write("<span class=\"Label\">" + Helper.DisplayProcessDataDateTime(pageController, strDataValue, strDataFormat, strDataCulture, lngDataTimeZone) + "</span></td>");
@@ -1498,7 +1498,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                                 }
                                             }
                                             else {
-                                                pageController.Write("<td class=\"CellText" + strAlt + "\"><span class=\"Label\">" + Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[k], key, string.Empty) + "</span></td>");
+                                                pageController.Write("<td class=\"CellText" + strAlt + "\"><span class=\"Label\">" + Selnotec.My.Data.DataAccess.GetStringFieldValue(dvwData[rowIndex], key, string.Empty) + "</span></td>");
                                             }
                                         }
                                     }

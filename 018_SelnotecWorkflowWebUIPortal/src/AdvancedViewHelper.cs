@@ -172,26 +172,26 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
                         var requestDataView = requestData.Tables["DATA"].DefaultView;
 
-                        int row2 = requestDataView.Find(procInstId);
+                        int requestDataIndex = requestDataView.Find(procInstId);
 
-                        if (row2 != -1 && listData != null)
+                        if (requestDataIndex != -1 && listData != null)
                         {
                             foreach (var relDataName in new List<string>(listData.Keys))
                             {
-                                int row1 = requestView.Find(relDataName);
-                                if (row1 != -1)
+                                int relDataIndex = requestView.Find(relDataName);
+                                if (relDataIndex != -1)
                                 {
-                                    string displayFormat = requestView[row1].GetStringFieldValue("FORMAT_STRING");
-                                    string displayCulture = requestView[row1].GetStringFieldValue("FORMAT_CULTURE");
-                                    int displayPrecision = requestView[row1].GetInt32FieldValue("FORMAT_PRECISION");
-                                    int displayTimeZone = requestView[row1].GetInt32FieldValue("FORMAT_TIMEZONE");
-                                    string type = requestView[row1].GetStringFieldValue("ID_DATATYPE", string.Empty);
-                                    if (string.IsNullOrEmpty(requestDataView[row2].GetStringFieldValue(relDataName)))
+                                    string displayFormat = requestView[relDataIndex].GetStringFieldValue("FORMAT_STRING");
+                                    string displayCulture = requestView[relDataIndex].GetStringFieldValue("FORMAT_CULTURE");
+                                    int displayPrecision = requestView[relDataIndex].GetInt32FieldValue("FORMAT_PRECISION");
+                                    int displayTimeZone = requestView[relDataIndex].GetInt32FieldValue("FORMAT_TIMEZONE");
+                                    string type = requestView[relDataIndex].GetStringFieldValue("ID_DATATYPE", string.Empty);
+                                    if (string.IsNullOrEmpty(requestDataView[requestDataIndex].GetStringFieldValue(relDataName)))
                                         gridData.AddEmptyPropertyToLastItem();
                                     else if (type.Equals("NUMERIC"))
                                     {
                                         double number;
-                                        if (double.TryParse(requestDataView[row2].GetStringFieldValue(relDataName, string.Empty), out number))
+                                        if (double.TryParse(requestDataView[requestDataIndex].GetStringFieldValue(relDataName, string.Empty), out number))
                                         {
                                             gridData.AddPropertyToLastItem(number.ToString(CultureInfo.InvariantCulture));
                                             gridData.AddMetadataToLastItem(relDataName, HttpUtility.HtmlDecode(Helper.DisplayProcessDataNumeric(pageController, number, displayFormat, displayPrecision, displayCulture)));
@@ -201,20 +201,20 @@ namespace Selnotec.Workflow.Web.UI.Portal
                                     }
                                     else if (type.Equals("TEXT"))
                                     {
-                                        var text = requestDataView[row2].GetStringFieldValue(relDataName, string.Empty);
+                                        var text = requestDataView[requestDataIndex].GetStringFieldValue(relDataName, string.Empty);
                                         gridData.AddPropertyToLastItem(text);
                                     }
                                     else if (type.Equals("DATETIME"))
                                     {
                                         DateTime date;
-                                        if (DateTime.TryParse(requestDataView[row2].GetStringFieldValue(relDataName, string.Empty), out date))
+                                        if (DateTime.TryParse(requestDataView[requestDataIndex].GetStringFieldValue(relDataName, string.Empty), out date))
                                             gridData.AddPropertyToLastItem(displayTimeZone > 0 ? TimeZoneInformation.GetTimeZone(displayTimeZone).ToLocalTime(date).ToString("o")
                                                 : pageController.CurrentUserTimeZone.ToLocalTime(date).ToString("o"));
                                         else
                                             gridData.AddEmptyPropertyToLastItem();
                                     }
                                     else
-                                        gridData.AddPropertyToLastItem(requestDataView[row2].GetStringFieldValue(relDataName, string.Empty));
+                                        gridData.AddPropertyToLastItem(requestDataView[requestDataIndex].GetStringFieldValue(relDataName, string.Empty));
                                 }
                             }
                         }
@@ -286,13 +286,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
             foreach (var relDataName in new List<string>(listData.Keys))
             {
-                var x = processDataView.Find(relDataName);
-                if (x != -1)
+                var relDataIndex = processDataView.Find(relDataName);
+                if (relDataIndex != -1)
                 {
-                    listData[relDataName] = x;
-                    string actualName = processDataView[x].GetStringFieldValue("NAME");
-                    string description = processDataView[x].GetStringFieldValue("DESCRIPTION", string.Empty);
-                    string type = processDataView[x].GetStringFieldValue("ID_DATATYPE").ToLower();
+                    listData[relDataName] = relDataIndex;
+                    string actualName = processDataView[relDataIndex].GetStringFieldValue("NAME");
+                    string description = processDataView[relDataIndex].GetStringFieldValue("DESCRIPTION", string.Empty);
+                    string type = processDataView[relDataIndex].GetStringFieldValue("ID_DATATYPE").ToLower();
 
                     switch (type)
                     {
@@ -304,12 +304,12 @@ namespace Selnotec.Workflow.Web.UI.Portal
                             break;
                     }
 
-                    int displaySize = processDataView[x].GetInt32FieldValue("DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
+                    int displaySize = processDataView[relDataIndex].GetInt32FieldValue("DISP_SIZE", pageController.PortalDefaultProcessDataColumnSize);
 
                     var headerDictionary = CreateColumnDictionary(actualName, type, description);
                     headerDictionary.Width = displaySize.ToString();
-                    string format = processDataView[x].GetStringFieldValue("FORMAT_STRING", "");
-                    var culture = (string.IsNullOrEmpty(processDataView[x].GetStringFieldValue("FORMAT_CULTURE", "")) ? Thread.CurrentThread.CurrentCulture.Name : processDataView[x].GetStringFieldValue("FORMAT_CULTURE", "")).ToLower();
+                    string format = processDataView[relDataIndex].GetStringFieldValue("FORMAT_STRING", "");
+                    var culture = (string.IsNullOrEmpty(processDataView[relDataIndex].GetStringFieldValue("FORMAT_CULTURE", "")) ? Thread.CurrentThread.CurrentCulture.Name : processDataView[relDataIndex].GetStringFieldValue("FORMAT_CULTURE", "")).ToLower();
 
                     switch (type)
                     {

@@ -515,14 +515,14 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 {
                     period = period.Remove(0, 2);
                     var pieces = period.Split(';');
-                    var refTime2 = DateTime.UtcNow.Ticks + Convert.ToInt64(pieces[0]);
-                    var refTime1 = DateTime.UtcNow.Ticks + Convert.ToInt64(pieces[1]);
+                    var fromTicks = DateTime.UtcNow.Ticks + Convert.ToInt64(pieces[0]);
+                    var toTicks = DateTime.UtcNow.Ticks + Convert.ToInt64(pieces[1]);
 
                     dateFrom = pageController.GetUtcFromLocal(pageController.FormatUtcToLocal(
-                        new DateTime(refTime2),
+                        new DateTime(fromTicks),
                         pageController.DateTimeFormat.ShortDatePattern));
                     dateTo = pageController.GetUtcFromLocal(pageController.FormatUtcToLocal(
-                        new DateTime(refTime1),
+                        new DateTime(toTicks),
                         pageController.DateTimeFormat.ShortDatePattern));
                 }
                 else

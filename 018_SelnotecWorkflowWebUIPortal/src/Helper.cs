@@ -2452,8 +2452,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 var urls = ConfigurationManager.AppSettings["PortalRedirectAllowedHttpUrls"].Split(new [] { ',', ';' });
                 foreach (var u in urls)
                 {
-                    string url2 = u.Trim().ToLowerInvariant();
-                    if (!allowedHttpUrls.Contains(url2)) allowedHttpUrls.Add(url2);
+                    string normalizedUrl = u.Trim().ToLowerInvariant();
+                    if (!allowedHttpUrls.Contains(normalizedUrl)) allowedHttpUrls.Add(normalizedUrl);
                 }
             }
 

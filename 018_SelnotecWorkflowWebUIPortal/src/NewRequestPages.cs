@@ -667,7 +667,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     DataRowView rowData = (DataRowView) tempEnumerator.Current;
 
                     // Initialize strings
-                    int lngIdProcess1 = DataAccess.GetInt32FieldValue(rowData, "ID_PROCESS", -1);
+                    int lngRowIdProcess = DataAccess.GetInt32FieldValue(rowData, "ID_PROCESS", -1);
                     string strName = DataAccess.GetStringFieldValue(rowData, "NAME");
                     string strDescription = DataAccess.GetStringFieldValue(rowData, "DESCRIPTION");
                     string strProcessStatus = DataAccess.GetStringFieldValue(rowData, "ID_PROCESS_STATUS");
@@ -677,7 +677,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     bool blnProcessIsAddToFavorite = false;
 
                     // verify if process has a belonging favorite item
-                    if (aFavoritesManager.IsFavoriteProcess(lngIdProcess1, lngIdUser))
+                    if (aFavoritesManager.IsFavoriteProcess(lngRowIdProcess, lngIdUser))
                     {
                         blnProcessIsAddToFavorite = true;
                     }
@@ -697,13 +697,13 @@ namespace Selnotec.Workflow.Web.UI.Portal
                             // to a data-file download URL. ID_PROCESS_INST is left open at the end
                             // of that URL to be appended when the instance exists. The rev value
                             // is the process id, which colorBoxOnLoad uses to find this anchor.
-                            pageController.Write("<a class=\"Link\" href=\"" + pageController.ScriptPath + "?QUERY=PROCESS_START&ID_PROCESS=" + Convert.ToString(lngIdProcess1) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&BACKURL_SUBMIT=" + pageController.Server.UrlEncode(pageController.ScriptPath + "?QUERY=DOWNLOAD_DATA_FILE&DATA_NAME=" + (!string.IsNullOrEmpty(pageController.PortalQuickViewDataName) ? pageController.PortalQuickViewDataName : string.Empty) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&ID_PROCESS_INST=") + "&BACKTARGET_SUBMIT=QUICK_VIEW_NEWREQ\" rel=\"QV_NEWREQ\" rev=\"" + lngIdProcess1.ToString() + "\"><img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">")+"</a>", false);
-                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngIdProcess1.ToString() + ");}\">", false);
+                            pageController.Write("<a class=\"Link\" href=\"" + pageController.ScriptPath + "?QUERY=PROCESS_START&ID_PROCESS=" + Convert.ToString(lngRowIdProcess) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&BACKURL_SUBMIT=" + pageController.Server.UrlEncode(pageController.ScriptPath + "?QUERY=DOWNLOAD_DATA_FILE&DATA_NAME=" + (!string.IsNullOrEmpty(pageController.PortalQuickViewDataName) ? pageController.PortalQuickViewDataName : string.Empty) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&ID_PROCESS_INST=") + "&BACKTARGET_SUBMIT=QUICK_VIEW_NEWREQ\" rel=\"QV_NEWREQ\" rev=\"" + lngRowIdProcess.ToString() + "\"><img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">")+"</a>", false);
+                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngRowIdProcess.ToString() + ");}\">", false);
                             pageController.Write(StringsHelper.Ellipses(strName, 70) + "</a>", false);
                         }
                         else
                         {
-                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngIdProcess1.ToString() + ");}\">", false);
+                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngRowIdProcess.ToString() + ");}\">", false);
                             // TEST processes use a separate icon. Every other status uses the
                             // standard one.
                             pageController.Write("<img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">"), false);
@@ -714,7 +714,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         // The description is HTML-encoded both in the tooltip and in the truncated
                         // text.
                         pageController.Write("<td class=\"CellText" + cssRowClass + "\" style=\"padding:4px;\"><span class=\"Label\" title=\"" + pageController.Server.HtmlEncode(strDescription) + "\">", false);
-                        Helper.WinHelp(pageController, lngIdProcess1, -1, lngUserDelegator, lngIdProcess);
+                        Helper.WinHelp(pageController, lngRowIdProcess, -1, lngUserDelegator, lngIdProcess);
                         pageController.Write(pageController.Server.HtmlEncode(StringsHelper.Ellipses(strDescription, 100)) + "</span></td>");
                     }
                     else
@@ -722,20 +722,20 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         pageController.Write("<td class=\"CellText" + cssRowClass + "\" style=\"padding:4px;\"><span class=\"Label\">", false);
                         if (pageController.PortalQuickViewEnabled)
                         {
-                            pageController.Write("<a class=\"Link\" href=\"" + pageController.ScriptPath + "?QUERY=PROCESS_START&ID_PROCESS=" + Convert.ToString(lngIdProcess1) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&BACKURL_SUBMIT=" + pageController.Server.UrlEncode(pageController.ScriptPath + "?QUERY=DOWNLOAD_DATA_FILE&DATA_NAME=" + (!string.IsNullOrEmpty(pageController.PortalQuickViewDataName) ? pageController.PortalQuickViewDataName : string.Empty) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&ID_PROCESS_INST=") + "&BACKTARGET_SUBMIT=QUICK_VIEW_NEWREQ\" rel=\"QV_NEWREQ\" rev=\"" + lngIdProcess1.ToString() + "\"><img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">") + "</a>", false);
-                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngIdProcess1.ToString() + ");}\">", false);
+                            pageController.Write("<a class=\"Link\" href=\"" + pageController.ScriptPath + "?QUERY=PROCESS_START&ID_PROCESS=" + Convert.ToString(lngRowIdProcess) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&BACKURL_SUBMIT=" + pageController.Server.UrlEncode(pageController.ScriptPath + "?QUERY=DOWNLOAD_DATA_FILE&DATA_NAME=" + (!string.IsNullOrEmpty(pageController.PortalQuickViewDataName) ? pageController.PortalQuickViewDataName : string.Empty) + (pageController.IsDelegationMode ? "&ID_USER_DELEGATOR=" + Convert.ToString(pageController.DelegatedUserIdentity.UserId) : string.Empty) + "&ID_PROCESS_INST=") + "&BACKTARGET_SUBMIT=QUICK_VIEW_NEWREQ\" rel=\"QV_NEWREQ\" rev=\"" + lngRowIdProcess.ToString() + "\"><img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">") + "</a>", false);
+                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngRowIdProcess.ToString() + ");}\">", false);
                             // In description mode the text is cut at 150 characters and followed
                             // by the process version.
                             pageController.Write(pageController.Server.HtmlEncode(StringsHelper.Ellipses(strDescription, 150)) + "&nbsp;(v" + lngVersion.ToString() + ")</a>&nbsp;", false);
                         }
                         else
                         {
-                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngIdProcess1.ToString() + ");}\">", false);
+                            pageController.Write("<a class=\"Link\" title=\"" + pageController.GetLabel("HomePortalListLaunchNewRequest") + "\" href=\"javascript:{run(" + lngRowIdProcess.ToString() + ");}\">", false);
                             pageController.Write("<img class=\"Icon\" border=\"0\" src=\"" + pageController.ImagesFolderPath + (strProcessStatus.Equals("TEST") ? "processtestnew_s.svg\">" : "processnew_s.svg\">"), false);
                             pageController.Write(pageController.Server.HtmlEncode(StringsHelper.Ellipses(strDescription, 150)) + "&nbsp;(v" + lngVersion.ToString() + ")</a>&nbsp;", false);
                         }
 
-                        Helper.WinHelp(pageController, lngIdProcess1, -1, lngUserDelegator, lngIdProcess);
+                        Helper.WinHelp(pageController, lngRowIdProcess, -1, lngUserDelegator, lngIdProcess);
                         // The favorite toggle is written only for ACTIVE processes and only in
                         // description mode. Its element id, NewRequest_<id>, is what the toggle
                         // scripts receive.
@@ -743,11 +743,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
                         {
                             if (!blnProcessIsAddToFavorite)
                             {
-                                pageController.Write("<img class=\"Icon IconFavorite\" title=\"" + pageController.GetLabel("AddFavoriteToolTip") + "\" id=\"NewRequest_" + lngIdProcess1.ToString() + "\" src=\"" + pageController.ImagesFolderPath + "favorites_empty.svg\" onclick=\"javascript:insertFavoriteInDatabase(getElementById('NewRequest_" + lngIdProcess1.ToString() + "'),false, " + lngIdUser.ToString() + ", " + lngIdProcess1.ToString() + ",null,null, false)\">", false);
+                                pageController.Write("<img class=\"Icon IconFavorite\" title=\"" + pageController.GetLabel("AddFavoriteToolTip") + "\" id=\"NewRequest_" + lngRowIdProcess.ToString() + "\" src=\"" + pageController.ImagesFolderPath + "favorites_empty.svg\" onclick=\"javascript:insertFavoriteInDatabase(getElementById('NewRequest_" + lngRowIdProcess.ToString() + "'),false, " + lngIdUser.ToString() + ", " + lngRowIdProcess.ToString() + ",null,null, false)\">", false);
                             }
                             else
                             {
-                                pageController.Write("<img class=\"Icon IconFavoriteSelected\" title=\"" + pageController.GetLabel("RemoveFavoriteToolTip") + "\" id=\"NewRequest_" + lngIdProcess1.ToString() + "\" src=\"" + pageController.ImagesFolderPath + "favorites.svg\" onclick=\"javascript:removeFavoriteFromDatabase(getElementById('NewRequest_" + lngIdProcess1.ToString() + "'),false, " + lngIdUser.ToString() + ", " + lngIdProcess1.ToString() + ",null,null, false)\">", false);
+                                pageController.Write("<img class=\"Icon IconFavoriteSelected\" title=\"" + pageController.GetLabel("RemoveFavoriteToolTip") + "\" id=\"NewRequest_" + lngRowIdProcess.ToString() + "\" src=\"" + pageController.ImagesFolderPath + "favorites.svg\" onclick=\"javascript:removeFavoriteFromDatabase(getElementById('NewRequest_" + lngRowIdProcess.ToString() + "'),false, " + lngIdUser.ToString() + ", " + lngRowIdProcess.ToString() + ",null,null, false)\">", false);
                             }
                         }
 

@@ -333,10 +333,10 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     //daily period
                     strPERIOD = strPERIOD.Remove( 0, 2 );
                     string[] intervalArray = strPERIOD.Split( new char[] { ';' } );
-                    long lngOffset1 = DateTime.UtcNow.Ticks + Convert.ToInt64( intervalArray[0] );
-                    long lngOffset2 = DateTime.UtcNow.Ticks + Convert.ToInt64( intervalArray[1] );
-                    dateFromUTC = pageController.GetUtcFromLocal( pageController.FormatUtcToLocal( new DateTime( lngOffset1 ), pageController.DateTimeFormat.ShortDatePattern ) );
-                    dateTimeToUTC = pageController.GetUtcFromLocal( pageController.FormatUtcToLocal( new DateTime( lngOffset2 ), pageController.DateTimeFormat.ShortDatePattern ) );
+                    long lngFromTicks = DateTime.UtcNow.Ticks + Convert.ToInt64( intervalArray[0] );
+                    long lngToTicks = DateTime.UtcNow.Ticks + Convert.ToInt64( intervalArray[1] );
+                    dateFromUTC = pageController.GetUtcFromLocal( pageController.FormatUtcToLocal( new DateTime( lngFromTicks ), pageController.DateTimeFormat.ShortDatePattern ) );
+                    dateTimeToUTC = pageController.GetUtcFromLocal( pageController.FormatUtcToLocal( new DateTime( lngToTicks ), pageController.DateTimeFormat.ShortDatePattern ) );
                 }
                 else
                 {

@@ -913,11 +913,11 @@ namespace Selnotec.Workflow.Web.UI.Portal
                     }
 
                     List<int> participants = new List<int>();
-                    foreach (DataRow row2 in viewsMapTo.Tables["USERS_VIEWS_MAPTO"].Rows)
+                    foreach (DataRow mapToRow in viewsMapTo.Tables["USERS_VIEWS_MAPTO"].Rows)
                     {
-                        if (int.Parse(row2["NUM_VIEW"].ToString()) == viewNum)
+                        if (int.Parse(mapToRow["NUM_VIEW"].ToString()) == viewNum)
                         {
-                            participants.Add(int.Parse(row2["ID_PARTICIPANT"].ToString()));
+                            participants.Add(int.Parse(mapToRow["ID_PARTICIPANT"].ToString()));
                         }
                     }
                     participantsOfSharingList.Add(userId + "." + viewNum, participants);
