@@ -506,9 +506,9 @@ namespace Selnotec.Workflow.Web.UI.Portal
 			}
 
 			Int32 userID = pageController.CurrentUserIdentity.UserId;
-			PortalsManager ps = new PortalsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
+			PortalsManager portalsManager = new PortalsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
 
-			pageController.Write(ps.GetDefaultHomePopup(userID));
+			pageController.Write(portalsManager.GetDefaultHomePopup(userID));
 		}
 
         #endregion

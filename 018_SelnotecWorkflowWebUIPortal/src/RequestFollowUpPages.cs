@@ -1067,8 +1067,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						if ((pageController.IsDelegationMode ? pageController.DelegatedUserIdentity.IsMemberOfProcessParticipant(iIdProcess) : pageController.CurrentUserIdentity.IsMemberOfProcessParticipant(iIdProcess)) || bAdministrator)
 						{
 							WorkflowsManager wm = new WorkflowsManager(pageController.Settings);
-							DataRow ds = wm.GetRequest(DataAccess.GetInt32FieldValue(oDataRowView, "ID_SUBPROCESS_INST", -1));
-							iProcessInstance = DataAccess.GetInt32FieldValue(ds, "ID_PROCESS_INST", -1);
+							DataRow subRequestRow = wm.GetRequest(DataAccess.GetInt32FieldValue(oDataRowView, "ID_SUBPROCESS_INST", -1));
+							iProcessInstance = DataAccess.GetInt32FieldValue(subRequestRow, "ID_PROCESS_INST", -1);
 							DataSet SubProcessDS = oActionFollowUpManager.GetSubProcessInformation(iProcessInstance);
 							if (DataAccess.GetStringFieldValue(SubProcessDS.Tables["WFPROCESS_INST"].DefaultView[0], "ID_EXEC_TYPE", String.Empty).Equals("ASYNCHR"))
 							{
@@ -1682,8 +1682,8 @@ namespace Selnotec.Workflow.Web.UI.Portal
 						if ((pageController.IsDelegationMode ? pageController.DelegatedUserIdentity.IsMemberOfProcessParticipant(iIdProcess) : pageController.CurrentUserIdentity.IsMemberOfProcessParticipant(iIdProcess)) || bAdministrator)
 						{
 							WorkflowsManager wm = new WorkflowsManager(pageController.Settings);
-							DataRow ds = wm.GetRequest(DataAccess.GetInt32FieldValue(oDataRowView, "ID_SUBPROCESS_INST", -1));
-							iProcessInstance = DataAccess.GetInt32FieldValue(ds, "ID_PROCESS_INST", -1);
+							DataRow subRequestRow = wm.GetRequest(DataAccess.GetInt32FieldValue(oDataRowView, "ID_SUBPROCESS_INST", -1));
+							iProcessInstance = DataAccess.GetInt32FieldValue(subRequestRow, "ID_PROCESS_INST", -1);
 							DataSet SubProcessDS = oActionFollowUpManager.GetSubProcessInformation(iProcessInstance);
 							if (DataAccess.GetStringFieldValue(SubProcessDS.Tables["WFPROCESS_INST"].DefaultView[0], "ID_EXEC_TYPE", String.Empty).Equals("ASYNCHR"))
 							{
