@@ -105,22 +105,22 @@ namespace Selnotec.Workflow.Web.UI.Portal
                 int result = portalsManager.SaveUserSettings(userId, timeZoneId, oldPassword, newPassword, language, pageController.ApplicationSecurityPasswordManagementMode, minPasswordLength);
                 switch (result)
                 {
-                    case 1:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.ErrorUpdatingLanguage:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("UserSettingsErrorUpdatingLang"));
                         break;
-                    case 2:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.ErrorUpdatingTimezone:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("UserSettingsErrorUpdatingTimezone"));
                         break;
-                    case 3:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.ErrorVerifyingOldPassword:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("UserSettingsErrorVerifyingOldPassword"));
                         break;
-                    case 4:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.ErrorCreatingNewPassword:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("UserSettingsErrorCreatingNewPassword"));
                         break;
-                    case 5:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.OutdatedPassword:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("UserSettingsErrorOldPasswordDoesNotMatch"));
                         break;
-                    case 6:
+                    case (int)PortalsManager.SaveUserSettingsReturnCode.NewPasswordIsTooShort:
                         pageController.WriteErrorMessage(pageController.GetLabel("UserSettingsWindowTitle"), pageController.GetLabel("ForgotPasswordResetPasswordErrorMinChars", minPasswordLength));
                         break;
                 }
