@@ -575,7 +575,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
       }
       catch (WorkflowException ex)
       {
-        if ((int)ex.Number == 219)
+        if ((int)ex.Number == (int)WorkflowException.ExceptionCode.ErrorSendingNotification)
         {
           pageController.WriteAlert(pageController.GetLabel("FollowUpPagesEmailNotSent"));
         }

@@ -65,7 +65,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
             }
             catch (WorkflowException exc)
             {
-                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleWorkflowError"), ((int)exc.Number == 201 ? pageController.GetLabel("ProcessPagesErrorMessageProcessCreateInstanceInvalidProcessDefinition") : exc.Message));
+                pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleWorkflowError"), ((int)exc.Number == (int)WorkflowException.ExceptionCode.ErrorProcessDefinitionNotValid ? pageController.GetLabel("ProcessPagesErrorMessageProcessCreateInstanceInvalidProcessDefinition") : exc.Message));
                 return;
             }
             catch (Exception exc)
