@@ -55,7 +55,7 @@ namespace Selnotec.Tests.Data {
 			DataSet days = dataAccess.ExecuteQuery("SELECT " + " CONVERT(varchar(12),DATE_OPEN,111) " + " AS RESUL, COUNT(ID_PROCESS) AS RESULTAT FROM WFPROCESS_INST WHERE ID_PROCESS = 9001 GROUP BY " + " CONVERT(varchar(12),DATE_OPEN,111) " + " ORDER BY RESUL", "DAYS");
 			Assert.That(days.Tables["DAYS"].Rows[0]["RESUL"], Is.EqualTo("2020/01/02"));
 			Assert.That(days.Tables["DAYS"].Rows[0]["RESULTAT"], Is.EqualTo(3));
-			// WorkflowsManager.12: minutes counted as boundaries crossed, 10 seconds over midnight is 1
+			// WorkflowsManager.ActionDataAndRequests: minutes counted as boundaries crossed, 10 seconds over midnight is 1
 			Assert.That(dataAccess.ExecuteScalar("SELECT COUNT(*) FROM WFPROCESS_INST PI WHERE PI.ID_PROCESS_INST=9001 AND DATEDIFF(n,PI.DATE_OPEN,@ACTIVITY_TIME_LIMIT) >= @INACTIVE_REQUEST_LIFESPAN",
 				new Hashtable { { "@ACTIVITY_TIME_LIMIT", day.AddSeconds(10) }, { "@INACTIVE_REQUEST_LIFESPAN", 1 } }), Is.EqualTo(1));
 		}
@@ -71,7 +71,7 @@ namespace Selnotec.Tests.Data {
 		[Test]
 		public void HomonymsCountWithMissingFirstNamesAndNamesJoinWithPlus() {
 			Insert("INSERT INTO USERS (ID_USER, USERNAME, FIRSTNAME, LASTNAME, ID_DIRECTORY) VALUES (9001, 'u1', NULL, 'Smith', 1), (9002, 'u2', NULL, 'SMITH', 1), (9003, 'u3', 'Ann', 'Smith', 1)", new Hashtable());
-			// DelegationsManager.cs:702 (NB_UTILIZATION) and DirectoriesManager.6.cs:89 (display name)
+			// DelegationsManager.cs:702 (NB_UTILIZATION) and DirectoriesManager.UserQueries.cs:89 (display name)
 			DataSet users = dataAccess.ExecuteQuery("SELECT ID_USER, (SELECT COUNT(ID_USER) FROM USERS U1 WHERE UPPER(ISNULL(U1.FIRSTNAME, ' ')) = UPPER(ISNULL(USERS.FIRSTNAME,' ')) AND UPPER(ISNULL(U1.LASTNAME,' ')) = UPPER(ISNULL(USERS.LASTNAME,' '))) AS NB_UTILIZATION, "
 				+ "LASTNAME " + dataAccess.DbmsNativeSql.Concatenate + "' '" + dataAccess.DbmsNativeSql.Concatenate + " ISNULL(FIRSTNAME,'') AS NAME FROM USERS WHERE ID_USER >= 9000 ORDER BY ID_USER", "USERS");
 			DataRowCollection rows = users.Tables["USERS"].Rows;
