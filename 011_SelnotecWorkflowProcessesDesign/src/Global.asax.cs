@@ -2136,7 +2136,7 @@ namespace Selnotec.Workflow.Processes.Design
                                         drProcess["SUBPROCESS"] = subProcessExpression;
                                         if (xNode.Attributes["Version"] != null)
                                         {
-                                            //Jira (MH-17211)- Import of XPDL may be effected by version of subflow
+                                            //Import of XPDL may be effected by version of subflow
                                             if (int.TryParse(xNode.Attributes["Version"].Value, out subProcessVersionNumber))
                                             {
                                                 drProcess["SUBPROCESS_VERSION"] = subProcessVersionNumber;

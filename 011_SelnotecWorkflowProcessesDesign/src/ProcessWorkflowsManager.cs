@@ -2281,7 +2281,7 @@ namespace Selnotec.Workflow.Processes.Design
             DataSet dataset = this.myDataAccess.ExecuteQuery(commandText, commandParameters, "WFACTIVITY_TYPE");
 
 
-            //WFMD-2011: Only relevant in excep case, when filters are executed again number in filterCriterias!
+            //Only relevant in excep case, when filters are executed again number in filterCriterias!
             if (filterCriterias.Contains("ID_ACTIVITY"))
             {
                 filterCriterias["ID_ACTIVITY"].SqlField = "ID_ACTIVITY";
@@ -2296,7 +2296,7 @@ namespace Selnotec.Workflow.Processes.Design
                 return -1;
             }
 
-            //WFMD-2011: It garantees that one Activity has maximum an incoming Participant! 17042009
+            //It garantees that one Activity has maximum an incoming Participant! 17042009
             int previewParticipant = DataAccess.GetInt32FieldValue(dataset.Tables["WFACTIVITY_TYPE"].Rows[0], "ID_PARTICIPANT", -1);
             foreach (DataRow row in dataset.Tables["WFACTIVITY_TYPE"].Rows)
             {
@@ -2495,7 +2495,7 @@ namespace Selnotec.Workflow.Processes.Design
         public DataSet GetReldata(int relDataId, int defaultRelDataId)
         {
             string commandText = "SELECT ID_DATATYPE FROM WFRELDATA WHERE ID_RELDATA=@ID_RELDATA";
-            //WFMD-2012: includes data default id
+            //includes data default id
             Hashtable commandParameters = new Hashtable { { "@ID_RELDATA", relDataId } };
 
             if (defaultRelDataId == -1)
@@ -3786,7 +3786,7 @@ namespace Selnotec.Workflow.Processes.Design
         /// <returns>Yes | No</returns>
         public bool IsProcessTransitionDeletionAllowed(FilterCriteriaCollection filterCriterias)
         {
-            //WFMD-2040: transition is never related to other constraints (like activitie's assignments), then could be removed without verification.
+            //transition is never related to other constraints (like activitie's assignments), then could be removed without verification.
             return true;
         }
 
@@ -3797,7 +3797,7 @@ namespace Selnotec.Workflow.Processes.Design
         /// <returns>Yes | No</returns>
         public bool IsActivityNotificationDeletionAllowed(FilterCriteriaCollection filterCriterias)
         {
-            //WFMD-2053: to delete the activity notification, no verification needed!
+            //to delete the activity notification, no verification needed!
             return true;
         }
 
@@ -3808,7 +3808,7 @@ namespace Selnotec.Workflow.Processes.Design
         /// <returns>Yes | No</returns>
         public bool IsActivityParameterDeletionAllowed(FilterCriteriaCollection filterCriterias)
         {
-            //WFMD-2053: If activity parameter has a REQUIRED property, then it can't be deleted!
+            //If activity parameter has a REQUIRED property, then it can't be deleted!
             int applicationId = 0;
 
             //get process applicationId
