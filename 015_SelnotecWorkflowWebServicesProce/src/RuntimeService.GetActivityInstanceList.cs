@@ -53,7 +53,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             bool showProcessInstanceData = true;
             bool utc = false;
             string dataList = null;
-            List<string> fields = new List<string>(); //#52343
+            List<string> fields = new List<string>();
             string tagSeparator = " / ";
             int userId;
             int processId = -1;
@@ -74,10 +74,10 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             {
                 case "POST":
                 case "GET":
-                    if (httpMethod == "POST" && (!string.IsNullOrEmpty(HttpContext.Current.Request.Headers["SOAPAction"]) || HttpContext.Current.Request.ContentType.Contains("application/soap+xml"))) //#64557
+                    if (httpMethod == "POST" && (!string.IsNullOrEmpty(HttpContext.Current.Request.Headers["SOAPAction"]) || HttpContext.Current.Request.ContentType.Contains("application/soap+xml")))
                     {
                         //Understand that the use of the web service as Post it is after SOAPAction header
-                        //#57848 Soap Requests does't have the "SOAPAction" header but "application/soap+xml" content-type header instead
+                        //Soap Requests does't have the "SOAPAction" header but "application/soap+xml" content-type header instead
                         if (ActivityInstanceListHeader != null)
                         {
                             processName = ActivityInstanceListHeader.ProcessName;
@@ -261,7 +261,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
 
                     if (!string.IsNullOrEmpty(dataList))
                     {
-                        string[] values = dataList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries); //#52343
+                        string[] values = dataList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                         for (int i = 0; i < values.Length; i++)
                         {
@@ -277,7 +277,7 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
             #endregion Verify and get arguments
 
 
-            //#39271 Optimize the settings, retrieving it only if needed.
+            //Optimize the settings, retrieving it only if needed.
             settings = myWebServiceController.LoadSettings();
             ActionsListManager actionsManager = new ActionsListManager(myWebServiceController.DalviVioProviderNames, myWebServiceController.DalviVioConnectionStrings, myWebServiceController.ApplicationEnableDistributedDatabaseSourceWebServiceApi);
 
