@@ -853,7 +853,7 @@ namespace Selnotec.Workflow.Processes.Design
             }
             finally
             {
-                foreach (DbDataAdapter adapter in (List<object>)adapters.Values)
+                foreach (DbDataAdapter adapter in adapters.Values)
                     adapter.Dispose();
             }
         }

@@ -1934,7 +1934,7 @@ namespace Selnotec.Workflow.Processes.Design
 
             if (sortColumns != null)
             {
-                sqlQuery = sqlQuery + myDataAccess.BuildOrderByStatement((KeyedList)sortColumns);
+                sqlQuery = sqlQuery + myDataAccess.BuildOrderByStatement(sortColumns);
             }
 
             return myDataAccess.ExecuteQuery(sqlQuery, parameters, "WFLIST", pageNumber, pageSize);

@@ -3229,10 +3229,10 @@ namespace Selnotec.Workflow.Processes.Design
                     {
                         // Keys and values are read by the same index, so entry i of Keys pairs
                         // with entry i of Values.
-                        string value = ((List<object>)resources[cultureKey].Values)[i].ToString();
+                        string value = resources[cultureKey].Values[i].ToString();
                         // <, > and quotes in the value are escaped for the XML value element.
                         value = value.Replace("<", "&lt;").Replace("\"", "&quot;").Replace(">", "&gt;");
-                        sw.WriteLine("<data name=\"" + ((List<object>)resources[cultureKey].Keys)[i] + "\" xml:space=\"preserve\">");
+                        sw.WriteLine("<data name=\"" + resources[cultureKey].Keys[i] + "\" xml:space=\"preserve\">");
                         sw.WriteLine("<value>" + value + "</value>");
                         sw.WriteLine("</data>");
                     }
