@@ -23,11 +23,11 @@ namespace Selnotec.Workflow.Processes.Runtime
         {
             if (useDistributedDatabaseSource && connectionStrings.Count > 1)
             {
-                this.dataAccess = new DataAccess(Convert.ToString((object)providerNames[1]), Convert.ToString((object)connectionStrings[1]));
+                this.dataAccess = new DataAccess(Convert.ToString(providerNames[1]), Convert.ToString(connectionStrings[1]));
             }
             else
             {
-                this.dataAccess = new DataAccess(Convert.ToString((object)providerNames[0]), Convert.ToString((object)connectionStrings[0]));
+                this.dataAccess = new DataAccess(Convert.ToString(providerNames[0]), Convert.ToString(connectionStrings[0]));
             }
         }
 

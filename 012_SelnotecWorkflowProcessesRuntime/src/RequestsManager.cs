@@ -253,15 +253,15 @@ namespace Selnotec.Workflow.Processes.Runtime
             {
                 case "REQUESTER":
                     var requestListManagerRequester = new RequestsListManager(dataAccess);
-                    return requestListManagerRequester.GetListOfRequest(filters.FilterCriterias, filters.Status, (string)((List<object>)sortColumns.Keys)[0], (string)((List<object>)sortColumns.Values)[0], pageNumber, pageSize, false, filters.SqlQueryForUserAccess, viewer);
+                    return requestListManagerRequester.GetListOfRequest(filters.FilterCriterias, filters.Status, (string)sortColumns.Keys[0], (string)sortColumns.Values[0], pageNumber, pageSize, false, filters.SqlQueryForUserAccess, viewer);
     
                 case "SUPERVISOR":
                     var requestsListManagerSupervisor = new ManageInstancesManager(dataAccess);
-                    return requestsListManagerSupervisor.GetRequestList(filters.FilterCriterias, string.Empty, new Hashtable(), string.Empty, (string)((List<object>)sortColumns.Keys)[0], (string)((List<object>)sortColumns.Values)[0], pageNumber, pageSize, false, user.IsProcessSupervisorWithLimitedAccessRight, filters.SqlQueryProcessInstancesForSupervisor, false, filters.SqlQueryForUserAccess, viewer);
+                    return requestsListManagerSupervisor.GetRequestList(filters.FilterCriterias, string.Empty, new Hashtable(), string.Empty, (string)sortColumns.Keys[0], (string)sortColumns.Values[0], pageNumber, pageSize, false, user.IsProcessSupervisorWithLimitedAccessRight, filters.SqlQueryProcessInstancesForSupervisor, false, filters.SqlQueryForUserAccess, viewer);
             
                 default:
                     var requestListManagerDefault = new RequestsListManager(dataAccess);
-                    return requestListManagerDefault.GetRequests(user, filters.FilterCriterias, null, (string)((List<object>)sortColumns.Keys)[0], (string)((List<object>)sortColumns.Values)[0], pageNumber, pageSize, filters.UserAsMember, viewer, filters.ViewerAsMember, filters.ProcessList);
+                    return requestListManagerDefault.GetRequests(user, filters.FilterCriterias, null, (string)sortColumns.Keys[0], (string)sortColumns.Values[0], pageNumber, pageSize, filters.UserAsMember, viewer, filters.ViewerAsMember, filters.ProcessList);
             }
         }
     }
