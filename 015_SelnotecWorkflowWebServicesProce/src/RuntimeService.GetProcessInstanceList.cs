@@ -67,7 +67,7 @@ public partial class RuntimeService : System.Web.Services.WebService
         string sDataList = null;
         List<string> macros = new List<string>();
         int userId;
-        int processId = ((int)-1);
+        int processId = -1;
         bool bDelegationMode = false;
         bool bIsRss = false;
         bool bIsTemplate = false;
@@ -278,7 +278,7 @@ public partial class RuntimeService : System.Web.Services.WebService
         if (!String.IsNullOrEmpty(processName))
         {
             processId = rlmgr.GetLastVersionProcessIdentifier(processName);
-            if (processId != ((int)-1))
+            if (processId != -1)
             {
                 if (!bDelegationMode)
                 {
