@@ -289,7 +289,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
                 appSettings.Add("EngineSpecialDaysOff", pageController.GetHttpParameter("ENGINE_SPECIALS_DAYS_OFF"));
                 appSettings.Add("EngineCountryDaysOff", pageController.GetHttpParameter("ENGINE_COUNTRY_DAYS_OFF"));
 
-                if (GetSkins(pageController).Contains((string)pageController.GetHttpParameter("SKIN")))
+                if (GetSkins(pageController).Contains(pageController.GetHttpParameter("SKIN")))
                 {
                     appSettings.Add("ApplicationSkinName", pageController.GetHttpParameter("SKIN"));
                 }
@@ -353,7 +353,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
                 {
                     // Re make http modules into system.webServer
 
-                    ConfigurationSection webServerSection = (ConfigurationSection)configuration.GetSection("system.webServer");
+                    ConfigurationSection webServerSection = configuration.GetSection("system.webServer");
 
                     string webServerXml = webServerSection?.SectionInformation.GetRawXml();
 

@@ -322,12 +322,12 @@ namespace Selnotec.Workflow.Web.UI.Configuration
                 }
                 if (smtpDeliveryMethod == "SmtpServer")
                 {
-                    sendVia = (string)smtpServer ?? string.Empty;
+                    sendVia = smtpServer ?? string.Empty;
                     MailsHelper.SendMailEx(sender, string.Empty, testMessage, null, smtpServer, null, mailMessage, null, null, smtpServerTimeout, smtpEnableSsl, smtpPort, smtpUserName, smtpPassword);
                 }
                 else
                 {
-                    sendVia = (string)smtpPickupFolder ?? string.Empty;
+                    sendVia = smtpPickupFolder ?? string.Empty;
                     MailsHelper.SendMailEx(sender, string.Empty, testMessage, null, null, mailMessage, null, null, smtpPickupFolder);
                 }
 

@@ -275,7 +275,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             pageController.Write("</tr>");
 
             /* client side assemblies */
-            foreach (string assemblyName in (List<Object>)engineAssemblies.Keys)
+            foreach (string assemblyName in engineAssemblies.Keys)
             {
                 pageController.Write("<tr class=\"Row\">");
                 pageController.Write("<td class=\"CellProductInfo\">", false);
