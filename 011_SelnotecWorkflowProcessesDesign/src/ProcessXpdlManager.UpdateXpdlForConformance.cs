@@ -47,15 +47,15 @@ namespace Selnotec.Workflow.Processes.Design
             }
 
 
-            Hashtable h = Helper.GetAppVerInfo();
+            Hashtable appVerInfo = Helper.GetAppVerInfo();
 
             // This re-reads the vendor node because the earlier lookup may have found none.
             tmpNode = document.SelectSingleNode(@"//xp:Package/xp:PackageHeader/xp:Vendor",nsMgr);
             if (tmpNode != null)
             tmpNode.InnerText = "DALVIVIO " + 
-                h["majorVersion"]?.ToString() + "." +
-                h["minorVersion"]?.ToString() + "." +
-                h["wfgBuild"]?.ToString();
+                appVerInfo["majorVersion"]?.ToString() + "." +
+                appVerInfo["minorVersion"]?.ToString() + "." +
+                appVerInfo["wfgBuild"]?.ToString();
 
             string tmpstr = document.InnerXml;
             r = new Regex("xmlns(\\:\\w+)?\\=\\\"[^\\\"]*\\\"", RegexOptions.IgnoreCase);
