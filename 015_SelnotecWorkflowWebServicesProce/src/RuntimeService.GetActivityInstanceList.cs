@@ -440,8 +440,8 @@ namespace Selnotec.Workflow.Web.Services.Processes.Runtime
                     {
                         if (!delegatedUser.IsFullyDelegated)
                         {
-                            string p = actionsManager.GetUserParticipantsSqlQuery(true, currentUser, delegatedUser);
-                            conditionsCollection.Add(new FilterCriteria("ID_PARTICIPANT", p, "A.ID_PARTICIPANT", ComparisonOperators.In));
+                            string participantsSqlQuery = actionsManager.GetUserParticipantsSqlQuery(true, currentUser, delegatedUser);
+                            conditionsCollection.Add(new FilterCriteria("ID_PARTICIPANT", participantsSqlQuery, "A.ID_PARTICIPANT", ComparisonOperators.In));
                             conditionsCollection.Add(new FilterCriteria("ID_PROCESS_DELEGATION", delegatedUser.Processes.Count > 0 ? StringsHelper.Join(",", delegatedUser.Processes.Keys) : "-1", "A.ID_PROCESS", ComparisonOperators.In));
                         }
 
