@@ -97,7 +97,7 @@ namespace Selnotec.Tests.Engine {
 			Directory.CreateDirectory(PickupPath);
 			foreach (string template in Directory.GetFiles(Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "web", "App_Data", "Templates", "Emails", "EN")))
 				File.Copy(template, Path.Combine(dataPath, "Templates", "Emails", "EN", Path.GetFileName(template)));
-			string labels = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "010_SelnotecWorkflowEngine", "src", "Resource.resx");
+			string labels = Path.Combine(TestContext.CurrentContext.TestDirectory, "..", "..", "Selnotec.Workflow.Engine", "src", "Resource.resx");
 			File.Copy(labels, Path.Combine(SitePath, "App_GlobalResources", "Selnotec.Workflow.Engine.resx"));
 			var settings = new Dictionary<string, string> {
 				{ "ApplicationUrl", "http://localhost/wfgen" }, { "ApplicationDataPath", dataPath },

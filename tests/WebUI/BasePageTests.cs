@@ -4,7 +4,7 @@ using NUnit.Framework;
 using Selnotec.Web.UI;
 
 namespace Selnotec.Tests.WebUI {
-	/// <summary>The labels of the base page (006_SelnotecWebUI/src/Resource.resx), as a page part's resources hold them.</summary>
+	/// <summary>The labels of the base page (Selnotec.Web.UI/src/Resource.resx), as a page part's resources hold them.</summary>
 	public class BasePageLabels { }
 
 	public class SettingsPage : AbstractPageController {
