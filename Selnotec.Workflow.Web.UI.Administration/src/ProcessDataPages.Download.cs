@@ -38,8 +38,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			string sFileContentType;
 			byte[] byaFileData = null;
 
-			// Check the user access rights
-			if (!pageController.CurrentUserIdentity.IsAdministrator && !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(processDataManager.GetProcessFolderIdentifier(iProcessIdentifier)))
+			// Check the user access rights: the process lies in a folder the user manages, and the dataset is the default one of a data of that process
+			if (!pageController.CurrentUserIdentity.IsAdministrator && (!pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(processDataManager.GetProcessFolderIdentifier(iProcessIdentifier))
+				|| processDataManager.GetDataSetDefaultId(pageController.GetInt32HttpParameter("ID_RELDATA", -1), iProcessIdentifier) != iRecordIdentifier))
 			{
 				pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 				return;

@@ -93,6 +93,26 @@ namespace Selnotec.Tests.Admin {
 			return processId;
 		}
 
+		/// <summary>A process with a built-in form in a folder of its own, managed by the administrator alone.</summary>
+		private int ProcessOfAnotherFolder(string name) {
+			int managersId = new ParticipantsManager(context.Db).CreateGlobalParticipant(new Hashtable { { "name", name + "_" + suffix }, { "description", "Managers" }, { "type", "ROLE" } },
+				context.Admin, new[] { 1 }, null, null, null, context.Settings);
+			int folderId = new ProcessFoldersManager(context.Db).CreateProcessFolder(new Hashtable { { "name", name + "_" + suffix }, { "description", "Other" }, { "managerId", managersId } }, context.Admin, false);
+			int processId = ProcessWithForm(name);
+			context.Db.ExecuteNonQuery("UPDATE WFPROCESS SET ID_FOLDER=@P0 WHERE ID_PROCESS=@P1", new Hashtable { { "@P0", folderId }, { "@P1", processId } });
+			return processId;
+		}
+
+		/// <summary>What the recording page wrote for a job asked with the test folder, by a manager of that folder who is no administrator.</summary>
+		private string AsFolderManager(string query) {
+			string login = Convert.ToString(context.Db.ExecuteScalar("SELECT USERNAME FROM USERS WHERE ID_USER=@P0", new Hashtable { { "@P0", context.MemberId } }));
+			context.Db.ExecuteNonQuery("UPDATE USERS SET PASSWORD=@P0 WHERE ID_USER=@P1",
+				new Hashtable { { "@P0", Selnotec.My.Security.CryptographyHelper.MD5Encrypt("Manager-pass1") }, { "@P1", context.MemberId } });
+			WebSite.Response response = site.Get("RecordedAdminPage.aspx", query + "&ID_FOLDER=" + context.FolderId, login + ":Manager-pass1");
+			Assert.That(response.Status, Is.EqualTo(200), response.Text);
+			return File.ReadAllText(Path.Combine(site.PhysicalPath, "recorded.html"));
+		}
+
 		private int Count(string sql, params object[] values) {
 			var parameters = new Hashtable();
 			for (int i = 0; i < values.Length; i++) parameters["@P" + i] = values[i];
@@ -279,6 +299,15 @@ namespace Selnotec.Tests.Admin {
 				"ID_PARTICIPANT", participantId.ToString(), "DEL_REQUEST", "Y");
 			Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS_PARTICIPANT WHERE ID_PROCESS=@P0 AND ID_PARTICIPANT=@P1", processId, participantId), Is.EqualTo(0));
 			Assert.That(Count("SELECT COUNT(*) FROM WFPARTICIPANT WHERE ID_PARTICIPANT=@P0", participantId), Is.EqualTo(1));
+		}
+
+		[Test]
+		public void FolderManagerDownloadsOnlyTheDataFilesOfHisProcesses() {
+			int own = ProcessWithForm("ADM_OWN_FILE"), other = ProcessOfAnotherFolder("ADM_OTHER_FILE");
+			const string Data = "SELECT ID_DATASET_DEFAULT FROM WFPROCESS_RELDATA WHERE ID_PROCESS=@P0";
+			string query = "QUERY=PROCESS_DATA_DOWNLOAD&ID_PROCESS=" + own + "&ID_RELDATA=" + Count("SELECT ID_RELDATA FROM WFRELDATA WHERE ID_PROCESS=@P0", own) + "&ID_DATASET=";
+			StringAssert.DoesNotContain("Security error", AsFolderManager(query + Count(Data, own)));
+			StringAssert.Contains("Security error", AsFolderManager(query + Count(Data, other)));
 		}
 
 		[Test]
