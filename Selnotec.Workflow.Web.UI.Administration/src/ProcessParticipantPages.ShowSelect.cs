@@ -45,11 +45,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool blnWindowOpenerCanvasFlash = (pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH");
 
             // Administrators pass directly. Anyone else must be a process folder manager and a
-            // member of the managers of the ID_FOLDER given in the request. With the default
-            // folder of -1 this second test decides alone.
+            // member of the managers of the folder that holds the ID_PROCESS given in the request.
+            // A process that is not found gives the folder -1, which no one manages.
             if (!pageController.CurrentUserIdentity.IsAdministrator)
             {
-                if (!(pageController.CurrentUserIdentity.IsProcessFolderManager && pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(intIdFolder)))
+                if (!(pageController.CurrentUserIdentity.IsProcessFolderManager && pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(intIdProcess))))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
                     return;

@@ -123,22 +123,21 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
         /// <summary>
         /// Moves one process participant up or down in the display order. All inputs come from the
-        /// request: folder, process, current DISP_ORDER, number of positions (default 1) and
-        /// ACTION.
+        /// request: process, current DISP_ORDER, number of positions (default 1) and ACTION.
         /// </summary>
         public static void ReorderProcessParticipants(PageController pageController)
         {
-            int folderId = pageController.GetInt32HttpParameter("ID_FOLDER", -1);
             int processId = pageController.GetInt32HttpParameter("ID_PROCESS", -1);
             int dispOrder = pageController.GetInt32HttpParameter("DISP_ORDER", -1);
             int step = pageController.GetInt32HttpParameter("NB_POSITION", 1);
             string cmd = pageController.GetHttpParameter("ACTION");
 
             // Administrators may always reorder. Anyone else must be a process folder manager and
-            // also a manager of this folder; otherwise an error is written and nothing changes.
+            // also a manager of the folder that holds the process; otherwise an error is written
+            // and nothing changes.
             if (!pageController.CurrentUserIdentity.IsAdministrator)
             {
-                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folderId))
+                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(processId)))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
                     return;

@@ -86,9 +86,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			}
 			// check security
 			if (! pageController.CurrentUserIdentity.IsAdministrator) {
-				// A non-administrator needs both the folder-manager role and membership in this
-				// particular folder. Either one alone is refused.
-				if (! pageController.CurrentUserIdentity.IsProcessFolderManager || ! pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folderId)) {
+				// A non-administrator needs both the folder-manager role and membership in the
+				// folder that holds the process. Either one alone is refused.
+				if (! pageController.CurrentUserIdentity.IsProcessFolderManager || ! pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(dao.GetProcessFolderIdentifier(processId))) {
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 					return;
 				}

@@ -311,6 +311,39 @@ namespace Selnotec.Tests.Admin {
 		}
 
 		[Test]
+		public void FolderManagerAddsParticipantsOnlyToProcessesOfHisFolder() {
+			int own = ProcessWithForm("ADM_OWN_ROLE"), other = ProcessOfAnotherFolder("ADM_OTHER_ROLE");
+			const string Added = "SELECT COUNT(*) FROM WFPROCESS_PARTICIPANT WHERE ID_PROCESS=@P0 AND ID_PARTICIPANT=@P1";
+			foreach (int process in new[] { own, other }) {
+				AsFolderManager("QUERY=PROCESS_PARTICIPANT_SELECT&SAVE=Y&ID_PROCESS=" + process + "&ID_PARTICIPANT=" + context.ManagersId);
+				Assert.That(Count(Added, process, context.ManagersId), Is.EqualTo(process == own ? 1 : 0));
+			}
+		}
+
+		[Test]
+		public void FolderManagerReordersOnlyTheParticipantsOfProcessesOfHisFolder() {
+			int own = ProcessWithForm("ADM_OWN_ORDER"), other = ProcessOfAnotherFolder("ADM_OTHER_ORDER");
+			foreach (int process in new[] { own, other }) {
+				// one participant left at order 2, as after the deletion of the first one
+				new ProcessParticipantsManager(context.Db).CreateLocalProcessParticipant(new Hashtable { { "name", "APPROVER" }, { "description", "Approver" }, { "type", "HUMAN" } },
+					context.Admin, process, new[] { 1 }, null, null, null, context.Settings);
+				context.Db.ExecuteNonQuery("UPDATE WFPROCESS_PARTICIPANT SET DISP_ORDER=2 WHERE ID_PROCESS=@P0", new Hashtable { { "@P0", process } });
+				AsFolderManager("QUERY=PROCESS_PARTICIPANT_REORDER&ID_PROCESS=" + process + "&DISP_ORDER=2&ACTION=DECREASE");
+				Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS_PARTICIPANT WHERE ID_PROCESS=@P0 AND DISP_ORDER=2", process), Is.EqualTo(process == own ? 0 : 1));
+			}
+		}
+
+		[Test]
+		public void FolderManagerRefreshesOnlyTheDefinitionOfProcessesOfHisFolder() {
+			int own = ProcessWithForm("ADM_OWN_XPDL"), other = ProcessOfAnotherFolder("ADM_OTHER_XPDL");
+			foreach (int process in new[] { own, other }) {
+				context.Db.ExecuteNonQuery("UPDATE WFPROCESS SET XPDL_WF=NULL WHERE ID_PROCESS=@P0", new Hashtable { { "@P0", process } });
+				AsFolderManager("QUERY=PROCESS_WORKFLOW_LIST&REFRESH_XPDL_INTO_DB=Y&ID_PROCESS=" + process);
+				Assert.That(Count("SELECT COUNT(*) FROM WFPROCESS WHERE ID_PROCESS=@P0 AND XPDL_WF IS NULL", process), Is.EqualTo(process == own ? 0 : 1));
+			}
+		}
+
+		[Test]
 		public void DelegationIsCopiedToTheOtherVersionOfItsProcess() {
 			// two active versions of a process, each with its own participant APPROVER mapped to the test user
 			string name = "ADM_DELEGATE_" + suffix;
