@@ -59,10 +59,10 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			if (!(pageController.CurrentUserIdentity as Selnotec.Security.UserIdentity).IsAdministrator)
 			{
 				// && binds tighter than ||, so a non-administrator is refused if they manage no
-				// folder at all. They are also refused if they do not manage the requested folder,
-				// unless ID_PROCESS is -2; then the folder list further down limits them to their
-				// own folders.
-				if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folder_id) && process_id != -2)
+				// folder at all. They are also refused if they do not manage the folder that holds
+				// the requested process, or for a new process the requested folder, unless
+				// ID_PROCESS is -2; then the folder list further down limits them to their own folders.
+				if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(process_id > -1 ? new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(process_id) : folder_id) && process_id != -2)
 				{
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 					return;

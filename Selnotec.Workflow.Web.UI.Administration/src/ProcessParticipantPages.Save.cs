@@ -24,7 +24,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			//control of incoming administrative parameters
 			if ( !pageController.CurrentUserIdentity.IsAdministrator )
 			{
-				if ( !pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idFolder))
+				if ( !pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(idProcess)))
 				{
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 					return;
@@ -86,7 +86,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
       //control of incoming administrative parameters
       if ( !pageController.CurrentUserIdentity.IsAdministrator )
       {
-        if ( !pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idFolder))
+        if ( !pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(idProcess)))
         {
           pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
           return;

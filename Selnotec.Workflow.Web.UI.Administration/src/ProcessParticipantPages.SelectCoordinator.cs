@@ -54,10 +54,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool bCanvasFlash = (pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH");
             bool bGlobalScope = (pageController.GetHttpParameter("GLOBAL_SCOPE" ) == "Y" );
             // Administrators skip the folder check. Any other caller must be a process folder
-            // manager and also a manager of this folder. Failing either test ends the request.
+            // manager and also a manager of the folder that holds the process. Failing either test
+            // ends the request.
             if (!(pageController.CurrentUserIdentity.IsAdministrator))
             {
-                if (!(pageController.CurrentUserIdentity.IsProcessFolderManager) || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(iFolderId))
+                if (!(pageController.CurrentUserIdentity.IsProcessFolderManager) || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(iProcessId)))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
                     return;

@@ -79,11 +79,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
 			if (!pageController.CurrentUserIdentity.IsAdministrator)
 			{
 				// Verify process folder caller has manager coordinate
-				if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(intFolderId))
+				if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(intIdProcess)))
 				{
 					// A non-administrator must be a process folder manager, and specifically a
-					// manager of the posted folder. Otherwise the request stops before any
-					// database work.
+					// manager of the folder that holds the posted process. Otherwise the request
+					// stops before any other database work.
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 					return;
 				}

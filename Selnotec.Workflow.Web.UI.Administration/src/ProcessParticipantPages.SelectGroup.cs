@@ -85,9 +85,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
 
             if (!((UserIdentity)pageController.CurrentUserIdentity).IsAdministrator)
             {
-                // A non-administrator must be a process folder manager and also a manager of this
-                // folder. Being a manager of some other folder is not enough.
-                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(HTTP_ID_FOLDER))
+                // A non-administrator must be a process folder manager and also a manager of the
+                // folder that holds the process. Being a manager of some other folder is not enough.
+                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(HTTP_ID_PROCESS)))
                 {
                     pageController.WriteErrorMessage(
                         pageController.GetLabel("ErrorTitleSecurity"),

@@ -88,11 +88,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             bool globalscope = pageController.GetHttpParameter("GLOBAL_SCOPE") == "Y";
 
             // Administrators pass unconditionally. A non-administrator must be a process folder
-            // manager and also a member of the manager group of this folder. With no ID_FOLDER,
-            // folderId is -1 and the membership is checked against -1.
+            // manager and also a member of the manager group of the folder that holds the process.
+            // A process that is not found gives the folder -1, which no one manages.
             if (!pageController.CurrentUserIdentity.IsAdministrator)
             {
-                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folderId))
+                if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(processId)))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
                     return;

@@ -31,11 +31,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
       string action = pageController.GetHttpParameter(HttpParameters.ACTION);
 
       // Administrators always pass; anyone else must be a process folder manager and also a member
-      // of the managers of this folder, otherwise only an error is written and nothing else of the
-      // page is produced.
+      // of the managers of the folder that holds the process, otherwise only an error is written
+      // and nothing else of the page is produced.
       if (!pageController.CurrentUserIdentity.IsAdministrator)
       {
-        if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idProcessFolder))
+        if (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(idProcess)))
         {
           pageController.WriteErrorMessage(pageController.GetLabel(Labels.ERROR_TITLE_SECURITY), pageController.GetLabel(Labels.ERROR_DESCRIPTION_UNAUTHORIZED_ACCESS));
           return;

@@ -23,6 +23,8 @@ namespace Selnotec.Tests.Admin {
 
 		protected override void OnInit(EventArgs e) {
 			Response.Output = new RecordedConfigPage.CopyWriter(Response.Output, written);
+			// a request without cookies (as a folder manager) gives its token in the query, for the cookie too
+			if (Request.QueryString["WFGEN_CSRF_TOKEN"] != null) Request.Cookies.Set(new HttpCookie("WFGEN_CSRF_TOKEN", Request.QueryString["WFGEN_CSRF_TOKEN"]));
 			base.OnInit(e);
 		}
 
@@ -317,7 +319,13 @@ namespace Selnotec.Tests.Admin {
 			foreach (int process in new[] { own, other }) {
 				AsFolderManager("QUERY=PROCESS_PARTICIPANT_SELECT&SAVE=Y&ID_PROCESS=" + process + "&ID_PARTICIPANT=" + context.ManagersId);
 				Assert.That(Count(Added, process, context.ManagersId), Is.EqualTo(process == own ? 1 : 0));
+				foreach (string query in new[] { "LIST", "USER_LIST", "GROUP_LIST", "DIRECTORY_LIST", "COORDINATOR_LIST" })
+					Assert.That(AsFolderManager("QUERY=PROCESS_PARTICIPANT_" + query + "&WFGEN_CSRF_TOKEN=" + Token + "&ID_PROCESS=" + process).Contains("Security error"), Is.EqualTo(process == other), query);
 			}
+			StringAssert.Contains("Security error", AsFolderManager("QUERY=PROCESS_PARTICIPANT_SAVE&WFGEN_CSRF_TOKEN=" + Token + "&ID_PROCESS=" + other));
+			StringAssert.Contains("Security error", AsFolderManager("QUERY=PARTICIPANT_SAVE_INLINE&ID_PROCESS=" + other));
+			// the form of a process of another folder shows not even its name
+			StringAssert.DoesNotContain("ADM_OTHER_ROLE_" + suffix, AsFolderManager("QUERY=PROCESS_DEFINITION_FORM&VERSION=1&ID_PROCESS=" + other));
 		}
 
 		[Test]
