@@ -86,8 +86,8 @@ namespace Selnotec.Workflow.Web.UI.Administration
 				close = (pageController.GetHttpParameter("CLOSE", "N") == "Y");
 				isOpenedFromCanvasFlash = (pageController.GetHttpParameter("WINDOW_OPENER") == "CANVAS_FLASH");
 				// Access requires an administrator, or a process folder manager who is a member of
-				// this folder's managers.
-				if (!pageController.CurrentUserIdentity.IsAdministrator && (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(folderId)))
+				// the managers of the folder that holds the process.
+				if (!pageController.CurrentUserIdentity.IsAdministrator && (!pageController.CurrentUserIdentity.IsProcessFolderManager || !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(processIdentifier))))
 				{
 					pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
 				}
