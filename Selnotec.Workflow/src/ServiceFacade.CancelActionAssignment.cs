@@ -35,8 +35,9 @@ namespace Selnotec.Workflow
                 actionId = RelativeIdToGlobalId(WorkflowSchemaTypes.Action, processId, actionId),                
                 delegationId = actionId,
                 requestId = processId,
-                requestNumber = HasProperty(payload.args, "input.onBehalfOf") ? (string)payload.args.input.onBehalfOf : null,               
-                onBehalfOf = viewerOrDelegatedUser.IsDelegationMode ? ((Selnotec.Security.UserIdentity) viewerOrDelegatedUser).Username : null,
+                requestNumber = processId,
+                onBehalfOf = HasProperty(payload.args, "input.onBehalfOf") ? (string)payload.args.input.onBehalfOf : null,               
+                onBehalfOfUserName = viewerOrDelegatedUser.IsDelegationMode ? ((Selnotec.Security.UserIdentity) viewerOrDelegatedUser).Username : null,
             };
         }
   }

@@ -59,6 +59,15 @@ namespace Selnotec.Tests.Facade {
 			(string)Dispatch("createRequest", new { input = new { processId = GlobalId("Process", process.ProcessId) } }, requester)["id"];
 
 		[Test]
+		public void CancelledAssignmentGivesItsRequestNumber() {
+			string requestId = StartRequest();
+			int requestNumber = int.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(requestId)).Split(':')[1]);
+			JToken action = Dispatch("getActions", new { filter = new { @as = "ASSIGNEE", status = "OPEN" } }, requester)["responseList"].Single(a => (int)a["requestNumber"] == requestNumber);
+			JToken result = Dispatch("cancelActionAssignment", new { input = new { id = (string)action["id"], isSuperUserMode = true } }, "admin");
+			Assert.That((int)result["requestNumber"], Is.EqualTo(requestNumber));
+		}
+
+		[Test]
 		public void StartedRequestReadsBack() {
 			string id = StartRequest();
 			JToken request = Dispatch("getRequest", new { id }, requester);
