@@ -67,9 +67,9 @@ namespace Selnotec.Workflow
             DataSet approvedListsDataSet = new ListsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString)
                 .GetGlobalLists(currentPage, pageSize, GetGlobalListTableColumns(), sortColumns, filterCriteria, viewer);
 
-            // This is the row count of the returned table only, so it covers what the query
-            // returned rather than a separate total.
-            totalRecordCount = approvedListsDataSet.Tables[0].Rows.Count;
+            // The total counts every list the filters and the viewer reach, not only this page's rows.
+            totalRecordCount = new ListsManager(readOnlyDataBaseProviderName, readOnlyDataBaseConnectionString)
+                .GetGlobalLists(0, 0, new String[] { "WFLIST.ID_LIST" }, null, filterCriteria, viewer).Tables[0].Rows.Count;
 
             var data = new List<object>();
 

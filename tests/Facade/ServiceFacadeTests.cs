@@ -134,6 +134,15 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void GlobalListsPageCountsEveryList() {
+			string prefix = "FACADE_PAGE_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			foreach (string name in new[] { prefix + "_A", prefix + "_B" }) Dispatch("createGlobalList", new { input = new { name } }, "admin");
+			JToken page = Dispatch("getGlobalLists", new { filter = new { nameContains = prefix }, page = new { number = 1, size = 1 } }, "admin");
+			Assert.That((int)page["totalCount"], Is.EqualTo(2));
+			Assert.That((bool)page["hasNextPage"], Is.True);
+		}
+
+		[Test]
 		public void ApplicationParametersArePaged() {
 			JToken page = Dispatch("getApplicationParameters", new { name = "EFORMASPX", page = new { number = 2, size = 4 } }, "admin");
 			Assert.That(page["responseList"].Select(p => (string)p["name"]), Is.EqualTo(new[] { "FORM_DRAFT", "FORM_FIELDS_HIDDEN", "FORM_FIELDS_READONLY", "FORM_FIELDS_REQUIRED" }));
