@@ -45,7 +45,7 @@ namespace Selnotec.Workflow
             // Only administrators and managers of this process see the stored value; everyone else
             // gets the same wrapper shape with hasValue false, so clients can treat both cases
             // alike.
-            dynamic processDataValueWrapper = user.IsAdministrator || user.IsMemberOfProcessManager(processInternalId) ? GetProcessDataValue(processInternalId, processDataSetInternalId) : GetEmptyProcessDataValue();
+            dynamic processDataValueWrapper = user.IsAdministrator || user.IsMemberOfProcessManager(processInternalId) ? GetProcessDataValue(processInternalId, dataSetInternalId, processDataSetInternalId) : GetEmptyProcessDataValue();
 
             string id = RelativeIdToGlobalId(WorkflowSchemaTypes.ProcessData, processInternalId, dataSetInternalId), processId = ToGlobalId(WorkflowSchemaTypes.Process, processInternalId);
 
@@ -98,7 +98,7 @@ namespace Selnotec.Workflow
         // Produces a process data value wrapper as an anonymous object that can be serialized by the caller and attached to a process data value response object.
         //
         // Note that the wrapper features a "has_value" field to signal when the value is NULL.
-        private object GetProcessDataValue(int processInternalId, int processDataSetInternalId)
+        private object GetProcessDataValue(int processInternalId, int processDataInternalId, int processDataSetInternalId)
         {
             // A negative default data set id means the process has no default data set, so no
             // lookup is attempted.
@@ -143,7 +143,7 @@ namespace Selnotec.Workflow
                 description = DataAccess.GetStringFieldValue(data, "VALUE_FILE_DESCRIPTION"),
                 contentType = DataAccess.GetStringFieldValue(data, "VALUE_FILE_CONTENTTYPE", "application/octet-stream"),
                 size = DataAccess.GetDoubleFieldValue(data, "VALUE_FILE_SIZE"),
-                downloadUrl = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + processInternalId + "&ID_RELDATA=" + processDataSetInternalId + "&ID_DATASET=" + DataAccess.GetInt32FieldValue(data, "ID_DATASET") + "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(data, "NUM_VALUE") + "&NO_CHARSET=Y&NO_REDIRECTION=Y",
+                downloadUrl = settings.PortalUrl + "?QUERY=DATASET_FILE_DOWNLOAD&ID_PROCESS=" + processInternalId + "&ID_RELDATA=" + processDataInternalId + "&ID_DATASET=" + DataAccess.GetInt32FieldValue(data, "ID_DATASET") + "&NUM_VALUE=" + DataAccess.GetInt32FieldValue(data, "NUM_VALUE") + "&NO_CHARSET=Y&NO_REDIRECTION=Y",
                 date = data["VALUE_FILE_DATELASTMODIFIED"] != DBNull.Value ? ToIsoDate(data["VALUE_FILE_DATELASTMODIFIED"]) : null,
                 dataBlobUrl = GetFileDataBlobUrl(DataAccess.GetInt32FieldValue(data, "ID_DATASET"), DataAccess.GetInt32FieldValue(data, "NUM_VALUE"))
             };

@@ -112,6 +112,19 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void FileDefaultOfProcessDataLinksToItsEntry() {
+			int receipt = process.Data("DEFAULT_RECEIPT", "FILE");
+			int dataset = Convert.ToInt32(process.Db.ExecuteScalar("SELECT COALESCE(MAX(ID_DATASET), 0) + 1000 FROM WFDATASET", new Hashtable()));
+			process.Db.ExecuteNonQuery("INSERT INTO WFDATASET (ID_DATASET, ID_DATATYPE) VALUES (@S, 'FILE')", new Hashtable { { "@S", dataset } });
+			process.Db.ExecuteNonQuery("INSERT INTO WFDATASET_VALUE (ID_DATASET, NUM_VALUE, VALUE_FILE_NAME) VALUES (@S, 1, 'form.pdf')", new Hashtable { { "@S", dataset } });
+			process.Db.ExecuteNonQuery("UPDATE WFPROCESS_RELDATA SET ID_DATASET_DEFAULT=@S WHERE ID_RELDATA=@D", new Hashtable { { "@S", dataset }, { "@D", receipt } });
+			JToken data = Dispatch("getProcessData", new { id = GlobalId("ProcessData", process.ProcessId + "---" + receipt) }, "admin");
+			// Requests started later would copy this default file, which has no content on disk.
+			process.Db.ExecuteNonQuery("UPDATE WFPROCESS_RELDATA SET ID_DATASET_DEFAULT=NULL WHERE ID_RELDATA=@D", new Hashtable { { "@D", receipt } });
+			Assert.That((string)data["fileValue"]["downloadUrl"], Does.Contain("&ID_RELDATA=" + receipt + "&"));
+		}
+
+		[Test]
 		public void CommentIsAddedToRequest() {
 			string requestId = StartRequest();
 			Dispatch("addComment", new { input = new { subjectId = requestId, message = "Please review" } }, requester);
