@@ -16,7 +16,7 @@ namespace Selnotec.Workflow
       relDataNumber = -1;
       if (HasProperty(payload.args, "id"))
       {
-        string[] numbers = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.Request, (string)payload.args.id);
+        string[] numbers = FromGlobalIdToRelativeId(ServiceFacade.WorkflowSchemaTypes.RequestData, (string)payload.args.id);
         // Int32.Parse throws on non-numeric or overflowing parts.
         requestNumber = Int32.Parse(numbers[0], CultureInfo.InvariantCulture);
         relDataNumber = Int32.Parse(numbers[1], CultureInfo.InvariantCulture);

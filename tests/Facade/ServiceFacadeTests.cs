@@ -112,6 +112,13 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void RequestDataReadsBackByItsId() {
+			string requestId = StartRequest();
+			JToken item = Dispatch("getRequestDataset", new { requestId }, requester)["responseList"].First();
+			Assert.That((string)Dispatch("getRequestData", new { id = (string)item["id"] }, requester)["name"], Is.EqualTo((string)item["name"]));
+		}
+
+		[Test]
 		public void FileDefaultOfProcessDataLinksToItsEntry() {
 			int receipt = process.Data("DEFAULT_RECEIPT", "FILE");
 			int dataset = Convert.ToInt32(process.Db.ExecuteScalar("SELECT COALESCE(MAX(ID_DATASET), 0) + 1000 FROM WFDATASET", new Hashtable()));
