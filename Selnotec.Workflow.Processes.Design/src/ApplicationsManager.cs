@@ -162,7 +162,7 @@ namespace Selnotec.Workflow.Processes.Design
             }
             else
             {
-                dataSet = this.GetEmptyApplication();
+                dataSet = this.GetEmptyApplication(inputFields.Contains((object)"isDefault") && (bool)inputFields[(object)"isDefault"]);
                 dataRow = dataSet.Tables["APPLICATIONS"].NewRow();
                 applicationId = this.GetNewApplicationIdentifier();
                 dataRow["ID_APPLICATION"] = (object)applicationId;
@@ -373,7 +373,7 @@ namespace Selnotec.Workflow.Processes.Design
                 includeDefaultApplication = (bool)inputFields[(object)"isDefault"];
                 if (includeDefaultApplication)
                 {
-                    DataSet applications = this.GetApplication(applicationId, (string[])null, "EN", true);
+                    DataSet applications = dataSet;
                     for (int index = 0; index < applications.Tables["DEFAULT_APPLICATION"].Rows.Count; ++index)
                         applications.Tables["DEFAULT_APPLICATION"].Rows[index]["DEFAULTAPP"] = (object)DBNull.Value;
                 }
@@ -723,12 +723,12 @@ namespace Selnotec.Workflow.Processes.Design
                             "DEFAULT"
                         }, new KeyedList(), (FilterCriteriaCollection)null).Tables[0].Rows)
                             this.RemoveParameter(applicationId, DataAccess.GetInt32FieldValue(row, "NUM_PARAM", -1));
-                        applicationData = existingApplications;
+                        applicationData = isDefault ? this.GetApplication(applicationId, (string[])null, "EN", true) : existingApplications;
                         applicationRow = applicationData.Tables["APPLICATIONS"].Rows[0];
                     }
                     else
                     {
-                        applicationData = this.GetEmptyApplication();
+                        applicationData = this.GetEmptyApplication(isDefault);
                         applicationRow = applicationData.Tables["APPLICATIONS"].NewRow();
                         applicationId = this.GetNewApplicationIdentifier();
                         applicationRow["DISP_ORDER"] = (object)this.GetNewApplicationDisplayOrder();

@@ -151,6 +151,18 @@ namespace Selnotec.Tests.Design {
 		}
 
 		[Test]
+		public void NewDefaultApplicationTakesOverTheDefault() {
+			var applications = new ApplicationsManager(context.Db);
+			int Create(string name) => applications.CreateApplication(new Hashtable { { "name", name + context.FolderId }, { "description", "Design test" }, { "type", "WEBAPP" }, { "url", "http://localhost/app" },
+				{ "contentType", "application/json" }, { "contextFormat", "JSON" }, { "isDefault", true } }, false, null, null, context.Settings.ApplicationDataPath);
+			int firstId = Create("DESIGN_DEFAULT_A_"), secondId = Create("DESIGN_DEFAULT_B_");
+
+			string Flag(int id) => Convert.ToString(context.Db.ExecuteScalar("SELECT DEFAULTAPP FROM WFAPPLICATION WHERE ID_APPLICATION=@ID", new Hashtable { { "@ID", id } }));
+			Assert.AreEqual("Y", Flag(secondId));
+			Assert.AreNotEqual("Y", Flag(firstId));
+		}
+
+		[Test]
 		public void ParticipantMappedToUserAndGroupHasBothAsMembers() {
 			var associations = context.Db.ExecuteQuery("SELECT MAPTO, ID_USER, ID_GROUP FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT=@ID ORDER BY MAPTO", new Hashtable { { "@ID", context.ManagersId } }, "T")
 				.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray));
