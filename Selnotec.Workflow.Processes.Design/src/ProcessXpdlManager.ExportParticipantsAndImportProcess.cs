@@ -612,9 +612,9 @@ namespace Selnotec.Workflow.Processes.Design {
                         int newProcessId = (int) processResults["ID_PROCESS"];
 
                         if (processStatus == "ACTIVE") {
-                            // The validator receives the id from before the import, not
-                            // newProcessId. For a new process that id is -1.
-                            ProcessDefinitionValidator validator = new ProcessDefinitionValidator(settings, processId);
+                            // The imported process is validated on this data access, so the
+                            // rows written by the import, not yet committed, are read.
+                            ProcessDefinitionValidator validator = new ProcessDefinitionValidator(settings, myDataAccess, newProcessId);
 
                             if (validator.IsDefinitionValid() == false) {
                                 throw new Exception("Process could not be created with status " + processStatus + " because there were some errors in the process definition.");

@@ -56,6 +56,12 @@ namespace Selnotec.Tests.Design {
 				Rows("SELECT F.NAME, T.NAME, TR.ID_CONDITION_TYPE, TR.CONDITION FROM WFPROCESS_TRANSITION TR, WFACTIVITY F, WFACTIVITY T WHERE TR.ID_PROCESS=@ID AND F.ID_PROCESS=@ID AND T.ID_PROCESS=@ID AND F.ID_ACTIVITY=TR.ID_ACTIVITY_FROM AND T.ID_ACTIVITY=TR.ID_ACTIVITY_TO ORDER BY F.NAME");
 		}
 
+		private Hashtable ImportProperties(object definition, string status) => new Hashtable {
+			{ "processDefinition", definition }, { "processStatus", status }, { "folderId", context.FolderId }, { "addNewParticipantsAsGlobal", false },
+			{ "addGlobalParticipantAssociations", false }, { "AdministrationRestrictNamesToAnsi", false }, { "PortalDefaultProcessDataColumnSize", 100 },
+			{ "ApplicationDefaultProcessDataFileStorageMethod", "DATABASE" }, { "Settings", context.Settings }, { "currentUserIdentity", context.Admin },
+			{ "labelCollection", ProcessDefinitionsManager.GetImportXpdlLabels() } };
+
 		[Test]
 		public void ExportedXpdlImportsAsNewVersionWithTheSameDefinition() {
 			string name = "DESIGN_XPDL_" + context.FolderId;
@@ -63,17 +69,27 @@ namespace Selnotec.Tests.Design {
 			var xpdl = new ProcessXpdlManager(context.Db);
 
 			Hashtable exported = xpdl.ExportProcessCore(new Hashtable { { "processId", processId }, { "currentUserIdentity", context.Admin } }, context.Settings);
-			Hashtable imported = xpdl.ImportProcessCore(new Hashtable {
-				{ "processDefinition", exported["processDefinition"] }, { "folderId", context.FolderId }, { "addNewParticipantsAsGlobal", false },
-				{ "addGlobalParticipantAssociations", false }, { "AdministrationRestrictNamesToAnsi", false }, { "PortalDefaultProcessDataColumnSize", 100 },
-				{ "ApplicationDefaultProcessDataFileStorageMethod", "DATABASE" }, { "Settings", context.Settings }, { "currentUserIdentity", context.Admin },
-				{ "labelCollection", ProcessDefinitionsManager.GetImportXpdlLabels() } });
+			Hashtable imported = xpdl.ImportProcessCore(ImportProperties(exported["processDefinition"], null));
 
 			int newId = Convert.ToInt32(imported["ID_PROCESS"]);
 			Assert.AreNotEqual(processId, newId);
 			Assert.AreEqual(2, Convert.ToInt32(imported["VERSION"]));
 			Assert.AreEqual(Definition(processId), Definition(newId));
 			StringAssert.Contains("APPROVE", Definition(newId));
+		}
+
+		[Test]
+		public void ActiveImportOfInvalidNewVersionIsRefusedEvenWhenTheOlderVersionIsValid() {
+			int processId = CreateProcess("DESIGN_ACTIVE_" + context.FolderId);
+			var xpdl = new ProcessXpdlManager(context.Db);
+			object invalidDefinition = xpdl.ExportProcessCore(new Hashtable { { "processId", processId }, { "currentUserIdentity", context.Admin } }, context.Settings)["processDefinition"];
+			// The stored version gets its requester, an end and an unconditional transition, so it alone is valid.
+			new ProcessParticipantsManager(context.Db).AddParticipantToProcess(context.ManagersId, processId, context.Admin);
+			context.Insert("WFPROCESS_TRANSITION", ("ID_PROCESS", processId), ("ID_TRANSITION", 2), ("ID_PROCESS_FROM", processId), ("ID_ACTIVITY_FROM", 2));
+			context.Db.ExecuteNonQuery("UPDATE WFPROCESS_TRANSITION SET CONDITION=NULL, ID_CONDITION_TYPE=NULL WHERE ID_PROCESS=@ID", new Hashtable { { "@ID", processId } });
+
+			Assert.Throws<Exception>(() => xpdl.ImportProcessCore(ImportProperties(invalidDefinition, "ACTIVE")));
+			Assert.AreEqual(1, Convert.ToInt32(context.Db.ExecuteScalar("SELECT COUNT(*) FROM WFPROCESS WHERE NAME=@NAME", new Hashtable { { "@NAME", "DESIGN_ACTIVE_" + context.FolderId } })));
 		}
 
 		[Test]
