@@ -52,7 +52,7 @@ namespace Selnotec.Workflow.Processes.Design
         private DataSet GetProcessFolderParticipant(int processId)
         {
             var query = "SELECT WFPARTICIPANT.NAME,WFPARTICIPANT.DESCRIPTION " +
-                                      "FROM WFPARTICIPANT,WFPROCESS_PARTICIPANT,WFPROCESS,WFFOLDER_PERM " +
+                                      "FROM WFPARTICIPANT,WFPROCESS,WFFOLDER_PERM " +
                                       "WHERE WFPARTICIPANT.ID_PARTICIPANT=WFFOLDER_PERM.ID_PARTICIPANT " +
                                       "AND WFPROCESS.ID_FOLDER=WFFOLDER_PERM.ID_FOLDER " +
                                       "AND WFPROCESS.ID_PROCESS= @ID_PROCESS";
@@ -73,7 +73,7 @@ namespace Selnotec.Workflow.Processes.Design
         private DataSet GetProcessXpdlInformation(int processId, int dataSetDefaultId, int relDataId)
         {
             var query = "SELECT WFPARTICIPANT.NAME,WFPARTICIPANT.DESCRIPTION " +
-                        "FROM WFPARTICIPANT,WFPROCESS_PARTICIPANT,WFPROCESS,WFFOLDER_PERM " +
+                        "FROM WFPARTICIPANT,WFPROCESS,WFFOLDER_PERM " +
                         "WHERE WFPARTICIPANT.ID_PARTICIPANT=WFFOLDER_PERM.ID_PARTICIPANT " +
                         "AND WFPROCESS.ID_FOLDER=WFFOLDER_PERM.ID_FOLDER " +
                         "AND WFPROCESS.ID_PROCESS= @ID_PROCESS";
