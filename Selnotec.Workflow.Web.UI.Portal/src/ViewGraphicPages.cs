@@ -562,6 +562,21 @@ namespace Selnotec.Workflow.Web.UI.Portal
         {
             bool xpdlNeedFix = false;
             int idProcess = pageController.GetInt32HttpParameter("ID_PROCESS");
+            bool blnAuthorizedUser;
+
+            if (pageController.IsDelegationMode)
+                blnAuthorizedUser = ((WorkflowUserIdentity)pageController.DelegatedUserIdentity).HasProcessGraphicalViewAccess(idProcess);
+            else
+                blnAuthorizedUser = pageController.CurrentUserIdentity.HasProcessGraphicalViewAccess(idProcess);
+
+            if (!blnAuthorizedUser)
+            {
+                pageController.WriteErrorMessage(
+                    pageController.GetLabel("ViewGraphicPagesErrorTitleSecurity"),
+                    pageController.GetLabel("ViewGraphicPagesErrorMessageYouDoNotHaveAccessToTheGraphicalView"));
+
+                return;
+            }
 
             ProcessXpdlManager processXpdlManager = new ProcessXpdlManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);
             ProcessWorkflowsManager processWorkflowsManager = new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString);

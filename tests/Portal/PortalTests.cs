@@ -214,6 +214,17 @@ namespace Selnotec.Tests.Portal {
 		}
 
 		[Test]
+		public void ProcessDefinitionIsRefusedToAParticipantWithoutTheGraphicalView() {
+			Scalar("UPDATE WFPROCESS SET XPDL_WF='<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\" />' WHERE ID_PROCESS=@P0", process.ProcessId);
+			Scalar("UPDATE USERS SET PASSWORD=@P1 WHERE ID_USER=@P0", process.UserId, Selnotec.My.Security.CryptographyHelper.MD5Encrypt("Engine-pass1"));
+
+			WebSite.Response response = site.Get("PortalBehindTheLicence.aspx", "QUERY=XPDL_GET_FROM_DB&ID_PROCESS=" + process.ProcessId, "engine_" + process.UserId + ":Engine-pass1");
+
+			StringAssert.DoesNotContain("<Package", response.Text);
+			StringAssert.Contains("graphical view", response.Text);
+		}
+
+		[Test]
 		public void SearchIsSavedAsAViewWhoseNumberReachesTheClient() {
 			string search = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes("QUERY=ADVANCED_SEARCH_LIST&TYPE=2&FILTER_PROCESSID=" + process.ProcessId));
 
