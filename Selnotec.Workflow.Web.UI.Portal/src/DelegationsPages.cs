@@ -705,7 +705,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
 			try
 			{
-				string strSqlRestrict = pageController.GetHttpParameter("SQL_USER_RESTRICT");
+				string strSqlRestrict = null; // no SQL is taken from the request: the delegation list asks for no restriction
 				bool bolSelectable;
 
 				if (string.IsNullOrEmpty(strFilteredValue))
