@@ -289,9 +289,11 @@ namespace Selnotec.Workflow.Directories
     public void UpdateVirtualGroup(int directoryId, int groupId, string dataSourceQuery)
     {
       Hashtable sqlParameters = new Hashtable { { "@ID_GROUP", groupId } };
+      bool transactionCreated = !this.InnerDataAccess.IsActiveTransaction;
 
       try
       {
+        if (transactionCreated) this.InnerDataAccess.BeginTransaction();
         this.InnerDataAccess.ExecuteNonQuery("DELETE FROM USERS_GROUPS WHERE ID_GROUP=@ID_GROUP", sqlParameters);
 
         using (DataSet dataSet = this.GetVirtualGroupRelationships(directoryId, groupId, null, dataSourceQuery))
@@ -304,9 +306,11 @@ namespace Selnotec.Workflow.Directories
 
           this.InnerDataAccess.ExecuteUpdates(groupRelationshipsAdapter, dataSet, "USERS_GROUPS");
         }
+        if (transactionCreated) this.InnerDataAccess.CommitTransaction();
       }
       catch (Exception ex)
       {
+        if (transactionCreated) this.InnerDataAccess.RollbackTransaction();
         throw new VirtualGroupException("An error occurred during virtual group update: " + ex.Message);
       }
     }

@@ -60,6 +60,21 @@ namespace Selnotec.Tests.Directories {
 		}
 
 		[Test]
+		public void VirtualGroupKeepsItsMembersWhenItsQueryFails() {
+			string query = "USERNAME = 'dirtest.virtual3'";
+			CreateUser("dirtest.virtual3");
+			int groupId = CreateGroup("DirTestVirtualKept", query);
+			try {
+				manager.UpdateVirtualGroup(1, groupId, query);
+				Assert.That(() => manager.UpdateVirtualGroup(1, groupId, "NO_SUCH_COLUMN = 1"), Throws.Exception);
+				Assert.That(manager.CountGroupUsers(groupId), Is.EqualTo(1));
+			} finally {
+				manager.DeleteGroupWithBusinessLogic(new Hashtable { { "groupId", groupId } });
+				manager.DeleteUserWithBusinessLogic("dirtest.virtual3");
+			}
+		}
+
+		[Test]
 		public void LastUserOfAParticipantIsKeptAndOthersAreDeleted() {
 			int required = CreateUser("dirtest.required");
 			int free = CreateUser("dirtest.free");
