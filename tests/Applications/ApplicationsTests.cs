@@ -142,6 +142,18 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(rows.Tables[0].Rows[1]["NAME"], Is.EqualTo("O'Hara"));
 		}
 
+		[Test]
+		public void XmlToDatabaseTakesAnUnquotedXmlValueAsAValue() {
+			FileInfo xml = WriteFile("north.xml", "<categories><category><id>9104</id><name>North East</name></category></categories>");
+			Run("XMLTODATABASE", P("XML", xml), P("TRANSACTION", "UNQUOTED"), P("TRANSACTIONS_TEXT",
+				"<transactions><transaction name=\"UNQUOTED\"><databases><database connectionstringname=\"MainDbSource\" transaction=\"Y\">"
+				+ "<command loop=\"Y\" xpath=\"/categories/category/\">INSERT INTO WFCATEGORY (ID_CATEGORY, NAME) VALUES ({XPATH:id}, {XPATH:name})</command>"
+				+ "<command>INSERT INTO WFCATEGORY (ID_CATEGORY, NAME) VALUES (9105, {XPATH::/categories/category/name})</command>"
+				+ "</database></databases></transaction></transactions>"));
+			DataSet rows = process.Db.ExecuteQuery("SELECT NAME FROM WFCATEGORY WHERE ID_CATEGORY IN (9104, 9105)", new Hashtable(), "C");
+			Assert.That(rows.Tables[0].Rows.Cast<DataRow>().Select(r => r["NAME"]), Is.EqualTo(new[] { "North East", "North East" }));
+		}
+
 		[Test, SetCulture("fr-FR")]
 		public void XmlToDatabaseWritesAFractionalParameterWithADecimalPoint() {
 			Run("XMLTODATABASE", P("XML", WriteFile("empty.xml", "<categories />")), P("RATE", 2.5), P("TRANSACTION", "RATE"), P("TRANSACTIONS_TEXT",

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.Collections;
 using Selnotec.My.Data;
 
 #endregion
@@ -65,10 +66,10 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
         /// Executes the SQL query on another provider connection.
         /// </summary>
         /// <param name="sqlQuery">The SQL query.</param>
-        public void ExecuteSqlQuery(string sqlQuery)
+        /// <param name="parameters">The values of the query's @NAME parameters.</param>
+        public void ExecuteSqlQuery(string sqlQuery, Hashtable parameters)
         {
-            // The SQL text is run exactly as given.
-            this.dataAccess.ExecuteNonQueryDirect(sqlQuery);
+            this.dataAccess.ExecuteNonQuery(sqlQuery, parameters);
         }
     }
 }

@@ -61,6 +61,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
             XmlDocument transactionsDoc = new XmlDocument();
             XmlDocument xmlDoc = new XmlDocument();
             ArrayList hardcodedCommands = new ArrayList();
+            ArrayList hardcodedParameters = new ArrayList();
             Hashtable xmlFilteredXpathListCache = new Hashtable();
 
             #region Check params XML, TRANSACTIONS_TEXT, Date and Numeric format and locale
@@ -300,6 +301,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
 
                                     //Get query
                                     string query = commandNode.InnerText.Trim();
+                                    Hashtable queryParameters = new Hashtable();
 
                                     if (loop)
                                     {
@@ -423,10 +425,12 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                         string originalQuery = query;
 
                                         hardcodedCommands = new ArrayList();
+                                        hardcodedParameters = new ArrayList();
 
                                         for (int loopPos = 0; loopPos < xmlFilterListCount; loopPos++)
                                         {
                                             query = originalQuery;
+                                            queryParameters = new Hashtable();
                                             foreach (XPathInfo xPathInfo in xPathInfoList)
                                             {
                                                 xmlNodeList = (XmlNodeList)xmlFilteredXpathListCache[xPathInfo.CompleteXPath];
@@ -472,12 +476,8 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                                         {
                                                             xmlValue = FormatNumericField(xmlValue, xmlFieldFormatCultureFormatProvider, contextDalviVio);
                                                         }
-                                                        else
-                                                        {
-                                                            xmlValue = xmlValue.Replace("'", "''");
-                                                        }
 
-                                                        query = query.Replace("@@" + xPathInfo.CompleteXPath + "@@", xmlValue);
+                                                        query = ReplaceByValue(query, "@@" + xPathInfo.CompleteXPath + "@@", xmlValue, dateFormatXpathsList.Contains(xmlNode) || numericFormatXpathsList.Contains(xmlNode) ? null : queryParameters);
                                                     }
                                                     else
                                                     {
@@ -491,6 +491,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
 
                                             }
                                             hardcodedCommands.Add(query);
+                                            hardcodedParameters.Add(queryParameters);
                                         }
                                     }
                                     else
@@ -528,13 +529,9 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                                 {
                                                     xmlValueSqlFormatted = FormatNumericField(xmlValueSqlFormatted, xmlFieldFormatCultureFormatProvider, contextDalviVio);
                                                 }
-                                                else
-                                                {
-                                                    xmlValueSqlFormatted = xmlValueSqlFormatted.Replace("'", "''");
-                                                }
                                             }
 
-                                            query = xmlValueSqlFormatted != string.Empty ? query.Replace(xmlPath, xmlValueSqlFormatted) : ReplaceByNullValues(query, xmlPath);
+                                            query = xmlValueSqlFormatted != string.Empty ? ReplaceByValue(query, xmlPath, xmlValueSqlFormatted, dateFormatXpathsList.Contains(xmlNode) || numericFormatXpathsList.Contains(xmlNode) ? null : queryParameters) : ReplaceByNullValues(query, xmlPath);
                                         }
                                         #endregion
 
@@ -572,13 +569,9 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                                 {
                                                     xmlValueSqlFormatted = FormatNumericField(xmlValueSqlFormatted, xmlFieldFormatCultureFormatProvider, contextDalviVio);
                                                 }
-                                                else
-                                                {
-                                                    xmlValueSqlFormatted = xmlValueSqlFormatted.Replace("'", "''");
-                                                }
                                             }
 
-                                            query = xmlValueSqlFormatted != string.Empty ? query.Replace(xmlPath, xmlValueSqlFormatted) : ReplaceByNullValues(query, xmlPath);
+                                            query = xmlValueSqlFormatted != string.Empty ? ReplaceByValue(query, xmlPath, xmlValueSqlFormatted, dateFormatXpathsList.Contains(xmlNode) || numericFormatXpathsList.Contains(xmlNode) ? null : queryParameters) : ReplaceByNullValues(query, xmlPath);
                                         }
                                         #endregion
 
@@ -589,9 +582,9 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                     {
                                         try
                                         {
-                                            foreach (string sqlQuery in hardcodedCommands)
+                                            for (int commandPos = 0; commandPos < hardcodedCommands.Count; commandPos++)
                                             {
-                                                serviceManager.ExecuteSqlQuery(sqlQuery);
+                                                serviceManager.ExecuteSqlQuery((string)hardcodedCommands[commandPos], (Hashtable)hardcodedParameters[commandPos]);
                                             }
                                         }
                                         catch (Exception ex)
@@ -619,7 +612,7 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
                                     {
                                         try
                                         {
-                                            serviceManager.ExecuteSqlQuery(query);
+                                            serviceManager.ExecuteSqlQuery(query, queryParameters);
                                             WriteLog((name != "" ? name + ";" : string.Empty) + transaction + ";" + (commandName != "" ? commandName + ";" : string.Empty) + query + ";OK", LogLevel.Debug);
                                         }
                                         catch (Exception ex)
@@ -723,6 +716,30 @@ namespace Selnotec.Workflow.Applications.XmlToDatabase
             query = query.Replace("N'" + stringToMatch + "'", "NULL");
             query = query.Replace("'" + stringToMatch + "'", "NULL");
             query = query.Replace(stringToMatch, "NULL");
+            return query;
+        }
+
+        /// <summary>
+        /// Puts the XML value in place of each occurrence of stringToMatch: inside a quoted literal of the command
+        /// with its quotes doubled, elsewhere as a parameter of the command, so that it is always read as a value.
+        /// Without parameters (a date or number already formatted for SQL), the value goes in as it is.
+        /// </summary>
+        private static string ReplaceByValue(string query, string stringToMatch, string value, Hashtable parameters)
+        {
+            int position = query.IndexOf(stringToMatch, StringComparison.Ordinal);
+            while (position >= 0)
+            {
+                string replacement = value.Replace("'", "''");
+                if (parameters != null && query.Substring(0, position).Count(c => c == '\'') % 2 == 0)
+                {
+                    replacement = "@XML_VALUE_" + parameters.Count;
+                    parameters.Add(replacement, value);
+                }
+
+                query = query.Substring(0, position) + replacement + query.Substring(position + stringToMatch.Length);
+                position = query.IndexOf(stringToMatch, position + replacement.Length, StringComparison.Ordinal);
+            }
+
             return query;
         }
 
