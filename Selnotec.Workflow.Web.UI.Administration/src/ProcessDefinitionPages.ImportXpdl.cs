@@ -63,9 +63,11 @@ namespace Selnotec.Workflow.Web.UI.Administration
             // We do not grant access to users who are not managers nor members
             if (!pageController.CurrentUserIdentity.IsAdministrator)
             {
-                // The users who are not managers cannot import a process in the global folder also          
+                // The users who are not managers cannot import a process in the global folder also,
+                // nor replace a process of a folder they do not manage
                 if (!pageController.CurrentUserIdentity.IsProcessFolderManager ||
-                   !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idFolderParameter))
+                   !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(idFolderParameter) ||
+                   (idProcessParameter != -1 && !pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(idProcessParameter))))
                 {
                     pageController.WriteErrorMessage(
                             pageController.GetLabel("ErrorTitleSecurity"),

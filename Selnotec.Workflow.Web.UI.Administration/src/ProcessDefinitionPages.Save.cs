@@ -54,7 +54,9 @@ namespace Selnotec.Workflow.Web.UI.Administration
             string sProcessTemplateFileName = pageController.GetHttpParameter("PROCESS_TEMPLATE", string.Empty);
             if ((!(pageController.CurrentUserIdentity.IsAdministrator)))
             {
-                if ((!(pageController.CurrentUserIdentity.IsProcessFolderManager & pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(iIdFolder))))
+                // an existing process must also lie in a folder the user manages
+                if ((!(pageController.CurrentUserIdentity.IsProcessFolderManager & pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(iIdFolder)
+                    & (iId <= -1 || pageController.CurrentUserIdentity.IsMemberOfProcessFolderManager(new ProcessWorkflowsManager(pageController.DatabaseProviderName, pageController.DatabaseConnectionString).GetProcessFolderIdentifier(iId))))))
                 {
                     pageController.WriteErrorMessage(pageController.GetLabel("ErrorTitleSecurity"), pageController.GetLabel("ErrorDescriptionUnauthorizedAccess"));
                     return;
