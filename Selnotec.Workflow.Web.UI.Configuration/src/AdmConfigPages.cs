@@ -181,7 +181,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             pageController.Write("<span class=\"Label\">" + pageController.GetLabel("AdmConfigMainPanelNumberOfRecordsDisplayed") + "</span>");
             pageController.Write("</td>");
             pageController.Write("<td class=\"CellValue\">", false);
-            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_LIST_PAGE_SIZE\" value=\"" + listPageSize + "\"></input>", false);
+            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_LIST_PAGE_SIZE\" value=\"" + pageController.Server.HtmlEncode(listPageSize) + "\"></input>", false);
             pageController.Write("</td>");
             pageController.Write("</tr>");
 
@@ -194,7 +194,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             pageController.Write("<span class=\"Label\">" + pageController.GetLabel("AdmConfigMainPanelNumberOfPagesDisplayed") + "</span>");
             pageController.Write("</td>");
             pageController.Write("<td class=\"CellValue\">",false);
-            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_LIST_PAGE_COUNT\" value=\"" + listPageCount + "\"></input>",false);
+            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_LIST_PAGE_COUNT\" value=\"" + pageController.Server.HtmlEncode(listPageCount) + "\"></input>",false);
             pageController.Write("</td>");
             pageController.Write("</tr>");
 
@@ -207,7 +207,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             pageController.Write("<span class=\"Label\">" + pageController.GetLabel("AdmConfigMainPanelMaxNumberOfUsersBeforeFiltering") + "</span>");
             pageController.Write("</td>");
             pageController.Write("<td class=\"CellValue\">",false);
-            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_MAX_MAPTO_USERS\" value=\"" + maxMapToUsers + "\"></input>",false);
+            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_MAX_MAPTO_USERS\" value=\"" + pageController.Server.HtmlEncode(maxMapToUsers) + "\"></input>",false);
             pageController.Write("</td>");
             pageController.Write("</tr>");
 
@@ -233,7 +233,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             /*
              * Form Data Provider
              */
-            pageController.WriteTextareaRow( pageController.GetLabel("AdmConfigMainPanelFormDataProviders"), "ADMIN_FORM_DATA_PROVIDER_NAMES", formDataProviderName, 3, true);
+            pageController.WriteTextareaRow( pageController.GetLabel("AdmConfigMainPanelFormDataProviders"), "ADMIN_FORM_DATA_PROVIDER_NAMES", pageController.Server.HtmlEncode(formDataProviderName), 3, true);
 
 
             /*
@@ -245,7 +245,7 @@ namespace Selnotec.Workflow.Web.UI.Configuration
             pageController.Write("<span class=\"Label\">" + pageController.GetLabel("AdmConfigMainPanelFormMaxUndoCount") + "</span>", false);
             pageController.Write("</td>");
             pageController.Write("<td class=\"CellValue\">", false);
-            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_FORM_MAX_UNDO_COUNT\" value=\"" + formDesignUndoLimit + "\"></input>", false);
+            pageController.Write("<input class=\"InputText required digits positive maxlengthint\" maxlength=\"6\" datatype=\"INT\" onchange=\"blnDataChanged=true\" name=\"ADMIN_FORM_MAX_UNDO_COUNT\" value=\"" + pageController.Server.HtmlEncode(formDesignUndoLimit) + "\"></input>", false);
             pageController.Write("</td>");
             pageController.Write("<td class=\"CellLinkValue\">&nbsp;</td>", false);
             pageController.Write("</tr>");

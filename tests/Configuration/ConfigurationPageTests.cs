@@ -77,6 +77,20 @@ namespace Selnotec.Tests.Configuration {
 		}
 
 		[Test]
+		public void AdminFormShowsSavedValuesWithMarkupCharactersAsText() {
+			var site = new WebSite(config => config.Replace("<appSettings>", "<appSettings><add key=\"AdministrationFormDesignUndoLimit\" value=\"20 &quot;steps&quot;\" />"
+				+ "<add key=\"AdministrationFormDataProviderName\" value=\"Orders &amp; Invoices\" />"), typeof(RecordedConfigPage));
+			try {
+				site.Get(Page, "QUERY=ADMIN_FORM");
+				StringAssert.Contains("name=\"ADMIN_FORM_MAX_UNDO_COUNT\" value=\"20 &quot;steps&quot;\"", Recorded(site));
+				StringAssert.Contains(">Orders &amp; Invoices</textarea>", Recorded(site));
+			}
+			finally {
+				site.Delete();
+			}
+		}
+
+		[Test]
 		public void SaveOfAConfigurationUserWhoIsNoAdministratorLeavesWebConfig() {
 			int userId = Selnotec.Tests.Security.SecurityTestUsers.Add("config_user", Selnotec.My.Security.CryptographyHelper.MD5Encrypt("Config-pass1"));
 			var site = new WebSite(config => Regex.Replace(config, "<add key=\"ApplicationConfigAllowedUsersLogin\" [^>]*>",
