@@ -281,7 +281,14 @@ namespace Selnotec.Web.UI.Charting
 		{
 			TextReader sReader = new StringReader(xmlData);
 			DataSet dataSet = new DataSet();
-			dataSet.ReadXml(sReader, XmlReadMode.ReadSchema);
+			// The inline schema is read alone first: rows are read only into columns of plain types,
+			// so the request cannot make the data set create objects of any other type.
+			dataSet.ReadXmlSchema(new StringReader(xmlData));
+			foreach (DataTable table in dataSet.Tables)
+				foreach (DataColumn column in table.Columns)
+					if (Type.GetTypeCode(column.DataType) == TypeCode.Object && column.DataType != typeof(Guid) && column.DataType != typeof(TimeSpan) && column.DataType != typeof(byte[]))
+						throw new ArgumentException("Chart data column type not allowed: " + column.DataType);
+			dataSet.ReadXml(sReader, XmlReadMode.IgnoreSchema);
 			return dataSet.Tables[0];
 		}
 
