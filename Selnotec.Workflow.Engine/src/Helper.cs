@@ -192,12 +192,12 @@ namespace Selnotec.Workflow.Engine
                         // is inserted only where it contains {0}.
                         valueStr = string.Format(
                             CultureInfo.CreateSpecificCulture(formatCulture), 
-                                string.IsNullOrEmpty(formatString) ? "g" : formatString, value);
+                                string.IsNullOrEmpty(formatString) ? "{0:g}" : formatString, value);
                     }
                     else
                     {
                         valueStr = string.Format(
-                            string.IsNullOrEmpty(formatString) ? "g" : formatString, value);
+                            string.IsNullOrEmpty(formatString) ? "{0:g}" : formatString, value);
                     }
                 }
                 catch

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -64,6 +65,13 @@ namespace Selnotec.Tests.Engine {
 			DataRow submit = Action(requestId, "SUBMIT");
 			Assert.That(DataAccess.GetStringFieldValue(submit, "ID_STATE"), Is.EqualTo("open"));
 			Assert.That(DataAccess.GetInt32FieldValue(submit, "ID_USER_ASSIGNEE"), Is.EqualTo(process.UserId));
+		}
+
+		[Test]
+		public void DateDataWithoutFormatShowsTheDate() {
+			DateTime date = new DateTime(2024, 5, 6, 7, 8, 0);
+
+			Assert.That(Helper.DisplayProcessDataDateTime(date, null, "en-US", 0), Is.EqualTo(date.ToString("g", CultureInfo.CreateSpecificCulture("en-US"))));
 		}
 
 		[Test]
