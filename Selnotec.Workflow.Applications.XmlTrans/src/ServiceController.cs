@@ -83,8 +83,8 @@ namespace Selnotec.Workflow.Applications.XmlTrans
 				text = configuration.FilePath;
 			}
 			// The data folder comes from the explicit argument first, then the site setting mapped
-			// through GetDataPath, then the configured value or a folder derived from the config
-			// file path.
+			// through GetDataPath, then the configured value or the App_Data folder beside the
+			// config file.
 			if (!string.IsNullOrEmpty(applicationDataPath))
 			{
 				text2 = applicationDataPath;
@@ -95,7 +95,11 @@ namespace Selnotec.Workflow.Applications.XmlTrans
 			}
 			else
 			{
-				text2 = GetExpectedConfigurationFilePath(text, GetSetting(flag, configuration, "ApplicationDataPath"));
+				text2 = GetSetting(flag, configuration, "ApplicationDataPath");
+				if (string.IsNullOrEmpty(text2))
+				{
+					text2 = Path.Combine(Path.GetDirectoryName(text), "App_Data");
+				}
 			}
 			_ApplicationFilesPath = text2 + "\\Files\\XmlTrans";
 			_LogPath = text2 + "\\LogFiles\\XmlTrans";
