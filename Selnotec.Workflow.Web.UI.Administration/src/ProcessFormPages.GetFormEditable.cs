@@ -83,7 +83,7 @@ namespace Selnotec.Workflow.Web.UI.Administration
             var htmlDoc = new HtmlAgilityPack.HtmlDocument();
 
             // remove script that using csharp language in editable form, because this script will cause error.
-            string scriptRemovePattern = @"(<!--)([\s]*)<script runat=""server"">([\s\S]*)</script>([\s]*)(-->)";
+            string scriptRemovePattern = @"(<!--)([\s]*)<script runat=""server"">([\s\S]*?)</script>([\s]*)(-->)";
 
             formContent = Regex.Replace(formContent, scriptRemovePattern, string.Empty);
             htmlDoc.LoadHtml(formContent);

@@ -272,6 +272,20 @@ namespace Selnotec.Tests.Admin {
 		}
 
 		[Test]
+		public void FormDesignerKeepsTheMarkupBetweenTwoCommentedServerScripts() {
+			string script = "<!-- <script runat=\"server\">void Page_Load() {}</script> -->";
+			// the form is kept in the database, where the test site reads it
+			var definitions = new ProcessDefinitionsManager(context.Db);
+			int processId = definitions.CreateProcess(new Hashtable { { "name", "ADM_SCRIPTS_" + suffix }, { "description", "Admin pages" }, { "isBuiltInForm", false },
+				{ "isDatabaseStorageForFiles", true } }, context.Admin, null, context.FolderId, context.Settings);
+			definitions.CreateProcessData(processId, "FORM_HTML", "Form", "FILE", true, false, "<html><head></head><body>" + script + "<form id=\"KEPT_FORM\"></form>" + script + "</body></html>",
+				"text/html", "HTML Form", "html", context.Settings);
+			string form = Recorded("QUERY", "PROCESS_FORM_CONTENT", "ID_PROCESS", processId.ToString());
+			StringAssert.Contains("KEPT_FORM", form);
+			StringAssert.DoesNotContain("Page_Load", form);
+		}
+
+		[Test]
 		public void ProcessWithADefaultFileIsExportedToXpdl() {
 			string process = ProcessWithForm("ADM_XPDL").ToString();
 			StringAssert.Contains("xmlns:DalviVio=\"http", Recorded("QUERY", "PROCESS_EXPORT_XPDL", "ID_PROCESS", process));
