@@ -94,12 +94,12 @@ namespace Selnotec.Workflow.Engine
             var isTransactionModeActive = myDataAccess.BeginTransaction();
             trace.TraceBeginTransaction(isTransactionModeActive);
                       
-            // The lock is taken before the write so that concurrent work on the same request is
-            // serialized. When no transaction was started here, isAcquireLock is false and the
-            // lock is skipped, on the assumption that the outer transaction already holds it.
-            this.AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionModeActive);
             try
             {
+                // The lock is taken before the write so that concurrent work on the same request is
+                // serialized. When no transaction was started here, isAcquireLock is false and the
+                // lock is skipped, on the assumption that the outer transaction already holds it.
+                this.AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionModeActive);
                 // The second argument asks the data layer for an adapter whose commands are
                 // generated from the SELECT above, so the query must keep returning all key
                 // columns.
@@ -304,9 +304,9 @@ namespace Selnotec.Workflow.Engine
             var isTransactionModeActive = this.myDataAccess.BeginTransaction();
             trace.TraceBeginTransaction(isTransactionModeActive);
 
-            this.AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionModeActive);
             try
             {
+                this.AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionModeActive);
                 var queryToExecute = "UPDATE WFACTIVITY_INST" +
                                      " SET " + fieldName + "=@" + fieldName +
                                      " WHERE ID_PROCESS_INST=@ID_PROCESS_INST" +
