@@ -448,11 +448,11 @@ namespace Selnotec.Workflow.Engine
             trace.TraceEnter();
             bool isTransactional = myDataAccess.BeginTransaction();
             trace.TraceBeginTransaction(isTransactional);
-            // Synchronous sub-requests are deleted first, recursively, so children are removed
-            // before their parent.
-            DeleteSubRequests(processInstanceId);
             try
             {
+                // Synchronous sub-requests are deleted first, recursively, so children are removed
+                // before their parent.
+                DeleteSubRequests(processInstanceId);
                 // Dependent data goes before the instance row: the action dataset, then the
                 // request dataset, then WFPROCESS_INST.
                 DeleteActionDataset(processInstanceId);
