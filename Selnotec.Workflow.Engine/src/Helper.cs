@@ -38,8 +38,8 @@ namespace Selnotec.Workflow.Engine
             }
             else
             {
-                // Group 1 is the outermost named group, baseUrlWithPort, which keeps the port.
-                return oRegExp.Match(url).Groups[1].Value;
+                // The named group baseUrlWithPort keeps the port.
+                return oRegExp.Match(url).Groups["baseUrlWithPort"].Value;
             }
         }
         public static string GetXmlErrorDescription(string callerId, Exception e)
@@ -475,7 +475,7 @@ namespace Selnotec.Workflow.Engine
             }
             else
             {
-                return string.Format("#{0}\\/{1}\\/{2} {3}:{4}:{5}#",
+                return string.Format("#{0}/{1}/{2} {3}:{4}:{5}#",
                    new object[]
                     {
                         date.Year.ToString(), date.Month.ToString(), date.Day.ToString(),

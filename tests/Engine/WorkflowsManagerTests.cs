@@ -75,6 +75,16 @@ namespace Selnotec.Tests.Engine {
 		}
 
 		[Test]
+		public void BaseUrlKeepsItsPort() {
+			Assert.That(Helper.GetBaseURLFromString("http://host:8080/wfgen/show.aspx"), Is.EqualTo("http://host:8080"));
+		}
+
+		[Test]
+		public void DateLiteralOfAnotherProviderHasPlainSlashes() {
+			Assert.That(Helper.SQLDateFormat("Microsoft.Jet.OLEDB.4.0", new DateTime(2024, 3, 5, 9, 7, 2)), Is.EqualTo("#2024/3/5 9:7:2#"));
+		}
+
+		[Test]
 		public void CompletedActionWithFalseConditionTakesTheOtherwiseTransition() {
 			int requestId = Submit(50);
 
