@@ -421,7 +421,7 @@ namespace Selnotec.Workflow.Reports
 					objParams = Helper.MergeHashtables(objParams,parametersRelevantData);
 					dsResult = dataAccessDataReports.ExecuteQuery(strSql.ToString(),objParams,"AYNT_MAIN_TABLE",pageNumber,pageSize);
 				}
-				dsResult.Tables["AYNT_MAIN_TABLE"].Columns.RemoveAt(0);
+				dsResult.Tables["AYNT_MAIN_TABLE"].Columns.RemoveAt(1);
 			}
 			
 			dsResult.Tables["AYNT_MAIN_TABLE"].Columns["PI_UUID"].ColumnName = "SerialNumber";
