@@ -66,8 +66,8 @@ namespace Selnotec.Workflow.Processes.Design
             // This reloads the document from the serialized text, so every node reference obtained
             // before this line belongs to the old tree.
             document.LoadXml(tmpstr);
-            // Sets the default namespace on the root element to the newer package namespace.
-            document.DocumentElement?.SetAttribute("xmlns","http://www.wfmc.org/2006/XPDL1.0");
+            // Sets the default namespace on the root element to the XPDL 1.0 package namespace.
+            document.DocumentElement?.SetAttribute("xmlns","http://www.wfmc.org/2002/XPDL1.0");
 
             // Handles end-point extended attributes that have both XPosEnd and a Name. Each one is
             // replaced by a plain Name/Value extended attribute under the same parent.

@@ -93,6 +93,20 @@ namespace Selnotec.Tests.Design {
 		}
 
 		[Test]
+		public void OlderXpdlUpgradedForConformanceIsWrittenInThePackageNamespace() {
+			var document = new XmlDocument();
+			document.LoadXml("<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\"><PackageHeader><Vendor>DALVIVIO 4.0.0</Vendor></PackageHeader></Package>");
+			new ProcessXpdlManager(context.Db).UpdateXpdlForConformance(document);
+
+			using (var writer = XmlWriter.Create(new System.IO.StringWriter())) document.Save(writer);
+			var stored = new XmlDocument();
+			stored.LoadXml(document.OuterXml);
+			var ns = new XmlNamespaceManager(stored.NameTable);
+			ns.AddNamespace("xp", "http://www.wfmc.org/2002/XPDL1.0");
+			Assert.IsNotNull(stored.SelectSingleNode("/xp:Package/xp:PackageHeader/xp:Vendor", ns));
+		}
+
+		[Test]
 		public void GlobalListImportedFromCsvExportsToXml() {
 			var lists = new ListsManager(context.Db);
 			WfgList list = lists.ExtractListFromCsv("\"Code\",\"Label\",\"Label_fr\",\"Price\"\n\"TEXT\",\"TEXT\",\"TEXT\",\"NUMERIC\"\n\"A\",\"Apple\",\"Pomme\",\"1.5\"\n\"B\",\"Bread, white\",\"Pain\",\"2\"\n");
