@@ -87,9 +87,9 @@ public partial class ProcessXpdlManager
         string nodeText,
         KeyedList attributeList)
     {
-        // A null namespace puts the element in the XPDL 1.0 namespace, so elements created without
-        // one are still in the XPDL vocabulary.
-        nodeNameSpace ??= "http://www.wfmc.org/2002/XPDL1.0";
+        // A null or empty namespace puts the element in the XPDL 1.0 namespace, so elements created
+        // without one are still in the XPDL vocabulary.
+        nodeNameSpace = string.IsNullOrEmpty(nodeNameSpace) ? "http://www.wfmc.org/2002/XPDL1.0" : nodeNameSpace;
         var newElement = documentXml.CreateElement(nodeName, nodeNameSpace);
         newElement.InnerText = nodeText ?? "";
         if (attributeList == null)
