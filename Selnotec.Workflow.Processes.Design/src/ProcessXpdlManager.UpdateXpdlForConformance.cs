@@ -180,7 +180,7 @@ namespace Selnotec.Workflow.Processes.Design
             {
                 XmlNode tmpNodeParent = tmpNode.ParentNode;
 
-                parameters = new KeyedList { { "Name", "GRAPHIC_MODE" }, { "Value", tmpNode.Attributes["type"] } };
+                parameters = new KeyedList { { "Name", "GRAPHIC_MODE" }, { "Value", tmpNode.Attributes["type"].Value } };
                 AddXmlElement(document, tmpNodeParent, "ExtendedAttribute", "", "", parameters);
                 if (tmpNodeParent != null) tmpNodeParent.RemoveChild(tmpNode);
             }

@@ -96,7 +96,7 @@ namespace Selnotec.Tests.Design {
 		public void OlderXpdlUpgradedForConformanceIsWrittenInThePackageNamespace() {
 			var document = new XmlDocument();
 			document.LoadXml("<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\"><PackageHeader><Vendor>DALVIVIO 4.0.0</Vendor></PackageHeader>" +
-				"<WorkflowProcesses><WorkflowProcess><ExtendedAttributes><ExtendedAttribute Name=\"GRAPH_BEGIN_POINT\" xPos=\"10\" yPos=\"20\" /></ExtendedAttributes></WorkflowProcess></WorkflowProcesses></Package>");
+				"<WorkflowProcesses><WorkflowProcess><ExtendedAttributes><ExtendedAttribute Name=\"GRAPH_BEGIN_POINT\" xPos=\"10\" yPos=\"20\" /><ExtendedAttribute Name=\"GRAPHIC_MODE\" type=\"SWIMLANE\" /></ExtendedAttributes></WorkflowProcess></WorkflowProcesses></Package>");
 			new ProcessXpdlManager(context.Db).UpdateXpdlForConformance(document);
 
 			using (var writer = XmlWriter.Create(new System.IO.StringWriter())) document.Save(writer);
@@ -106,6 +106,7 @@ namespace Selnotec.Tests.Design {
 			ns.AddNamespace("xp", "http://www.wfmc.org/2002/XPDL1.0");
 			Assert.IsNotNull(stored.SelectSingleNode("/xp:Package/xp:PackageHeader/xp:Vendor", ns));
 			Assert.AreEqual("10", stored.SelectSingleNode("//xp:ExtendedAttribute[@Name='GRAPH_BEGIN_POINT_X']/@Value", ns)?.Value);
+			Assert.AreEqual("SWIMLANE", stored.SelectSingleNode("//xp:ExtendedAttribute[@Name='GRAPHIC_MODE']/@Value", ns)?.Value);
 		}
 
 		[Test]
