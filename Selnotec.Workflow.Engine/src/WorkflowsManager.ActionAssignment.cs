@@ -302,9 +302,9 @@ namespace Selnotec.Workflow.Engine
             // The request lock is taken before the row is read and changed, so concurrent assign
             // or cancel calls on the same action are serialized. The lock call is told whether
             // this call owns the transaction.
-            AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
                 // The inner overload opens its own transaction. Because this one is already open,
                 // the inner call does not own it, and the commit happens here.
                 AssignAction(processInstanceId, activityInstanceId, assignByUserIdentity, assigneeUserIdentity);
@@ -374,9 +374,9 @@ namespace Selnotec.Workflow.Engine
 
             bool isTransactionOwner = myDataAccess.BeginTransaction();
             mt.TraceBeginTransaction(isTransactionOwner);
-            AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
                 commandText = "SELECT ID_PROCESS_INST, ID_ACTIVITY_INST, DATE_UPDATE, DATE_ASSIGN, ID_USER_ASSIGNEE, ID_USER_ASSIGNEE_REAL, ID_USER_ASSIGNED_BY FROM WFACTIVITY_INST "
                     + "WHERE ID_PROCESS_INST=@ID_PROCESS_INST "
                     + "  AND ID_ACTIVITY_INST=@ID_ACTIVITY_INST";
@@ -454,9 +454,9 @@ namespace Selnotec.Workflow.Engine
 
             bool isTransactionOwner = myDataAccess.BeginTransaction();
             mt.TraceBeginTransaction(isTransactionOwner);
-            AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
                 CancelActionAssignmentCore(processInstanceId, activityInstanceId, cancelBy);
 
                 if (isTransactionOwner) { mt.TraceCommitTransaction(); myDataAccess.CommitTransaction(); }
@@ -493,11 +493,11 @@ namespace Selnotec.Workflow.Engine
 
             bool isTransactionOwner = myDataAccess.BeginTransaction();
             mt.TraceBeginTransaction(isTransactionOwner);
-            AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
             int assignedBy, assignedTo;
             DataSet dataSet = null;
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, isTransactionOwner);
                 var commandText = "SELECT ID_PROCESS_INST, ID_ACTIVITY_INST, DATE_UPDATE, DATE_STATE_UPDATE, DATE_ASSIGN, ID_USER_ASSIGNEE, ID_USER_ASSIGNED_BY, ID_SUBSTATE, DATE_START FROM WFACTIVITY_INST "
                     + "WHERE ID_PROCESS_INST=@ID_PROCESS_INST "
                     + "  AND ID_ACTIVITY_INST=@ID_ACTIVITY_INST";

@@ -36,9 +36,9 @@ namespace Selnotec.Workflow.Engine
             method.TraceBeginTransaction(beginTransaction);
             // The request lock is taken before the try, so a failure while acquiring it is not
             // rolled back or traced by this method.
-            AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
                 parameters.Add("@ID_PROCESS_INST", processInstanceId);
                 parameters.Add("@ID_ACTIVITY_INST", activityInstanceId);
 
@@ -301,10 +301,10 @@ namespace Selnotec.Workflow.Engine
             bool beginTransaction = myDataAccess.BeginTransaction();
 
             method.TraceBeginTransaction(beginTransaction);
-            AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
             DataSet dataset;
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
                 // Retrieve data set files
                 dataset = GetActionFileDataset(processInstanceId, activityInstanceId, false);
 
@@ -480,9 +480,9 @@ namespace Selnotec.Workflow.Engine
             bool beginTransaction = myDataAccess.BeginTransaction();
 
             method.TraceBeginTransaction(beginTransaction);
-            AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
                 Hashtable parameters = new Hashtable();
                 parameters.Add("@ID_PROCESS_INST", processInstanceId);
                 parameters.Add("@ID_ACTIVITY_INST", activityInstanceId);
@@ -575,9 +575,9 @@ namespace Selnotec.Workflow.Engine
             bool beginTransaction = myDataAccess.BeginTransaction();
 
             method.TraceBeginTransaction(beginTransaction);
-            AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, beginTransaction);
                 // When other users already hold locks, the list returned here is passed back
                 // through the out parameter and nothing is locked.
                 lockedDataList = GetActionDataLocks(processInstanceId, activityInstanceId, connectedUser.UserId);

@@ -190,9 +190,9 @@ namespace Selnotec.Workflow.Engine
             Boolean myTransaction = myDataAccess.BeginTransaction();
             m.TraceBeginTransaction(myTransaction);
             // Acquire a lock on the current request.
-            AcquireRequestLock(processInstanceId, myTransaction);
             try
             {
+                AcquireRequestLock(processInstanceId, myTransaction);
                 String myQuery = "SELECT ID_ASSIGN_TYPE,ID_PROCESS_ASSIGN,ID_RELDATA_ASSIGN,ID_PARTICIPANT FROM WFACTIVITY WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=@ID_ACTIVITY";
                 Hashtable myParams = new Hashtable { { "@ID_PROCESS", processId }, { "@ID_ACTIVITY", activityId } };
                 DataSet ds = myDataAccess.ExecuteQuery(myQuery, myParams, "WFACTIVITY");

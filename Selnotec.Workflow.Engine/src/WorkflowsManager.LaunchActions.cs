@@ -606,9 +606,9 @@ new KeyValuePair<string, object>("isIncrementDirectLoopCount", isIncrementDirect
 	        bool blnIsStartingTransaction = myDataAccess.BeginTransaction();
 			trace.TraceBeginTransaction(blnIsStartingTransaction);
 			// lock request
-			AcquireRequestLock(processInstanceId, activityInstanceId, blnIsStartingTransaction);
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, blnIsStartingTransaction);
                 Hashtable arguments = new Hashtable();
                 arguments["@ID_PROCESS_INST"] = processInstanceId;
                 arguments["@ID_ACTIVITY_INST"] = activityInstanceId;

@@ -332,10 +332,6 @@ if (connectedUser == null)
 			  var isInTransaction = myDataAccess.BeginTransaction();
 			  trace.TraceBeginTransaction(isInTransaction);
 			  
-			  // The request lock is taken before reading the row, so the read and the update act
-			  // on the same locked action.
-			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
-
 			  // The adapter below is built from this same SELECT to write the row back, so the key
 			  // columns must stay in the column list.
 			  const string query = @"SELECT ID_PROCESS_INST, ID_ACTIVITY_INST, ID_STATE, ID_SUBSTATE, DATE_UPDATE, DATE_STATE_UPDATE, DATE_START, ID_USER_ASSIGNEE_REAL FROM WFACTIVITY_INST WHERE ID_PROCESS_INST=@ID_PROCESS_INST AND ID_ACTIVITY_INST=@ID_ACTIVITY_INST";
@@ -344,6 +340,9 @@ if (connectedUser == null)
 
 			  try
 			  {
+				  // The request lock is taken before reading the row, so the read and the update act
+				  // on the same locked action.
+				  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
 				  var actionsToStartDataSet = myDataAccess.ExecuteQuery(query, queryParameters, "WFACTIVITY_INST"); // Get the actions to start
 
 				  // Throws when no row matches the ids; the catch then rolls back a transaction
@@ -511,9 +510,9 @@ trace.TraceEnter();
 			  var isInTransaction = myDataAccess.BeginTransaction();
 			  trace.TraceBeginTransaction(isInTransaction);
 
-			  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
 			  try
 			  {
+				  AcquireRequestLock(processInstanceId, activityInstanceId: activityInstanceId, isAcquireLock: isInTransaction); // Get a lock on the database
 				  // The field name is part of the SQL text, so it must be a plain column identifier
 				  if (fieldName == null || !Regex.IsMatch(fieldName, "^[A-Za-z_][A-Za-z0-9_]*$"))
 				  {

@@ -40,10 +40,10 @@ namespace Selnotec.Workflow.Engine
             String origName = null;
             bool isTransaction = myDataAccess.BeginTransaction();
             trace.TraceBeginTransaction(isTransaction);
-            AcquireRequestLock(processInstanceId, activityInstanceId, isTransaction);
 
             try
             {
+                AcquireRequestLock(processInstanceId, activityInstanceId, isTransaction);
                 BindActionReadOnlyDataset(processInstanceId, activityInstanceId);
 
                 if (context == null || context.Tables["parameter"].Rows.Count == 0)
