@@ -742,7 +742,7 @@ namespace Selnotec.Workflow.Processes.Design
                         else
                         {
                             string token = HttpUtility.HtmlDecode(Convert.ToString(definitionRow["Token"]));
-                            if (this.IncomingWebhookAppTokenExists(token))
+                            if (token != DataAccess.GetStringFieldValue(applicationRow, "TOKEN") && this.IncomingWebhookAppTokenExists(token))
                                 throw new Exception("The provided token is already associated to another INWEBHOOK application in the target environment.");
                             applicationRow["TOKEN"] = (object)token;
                         }

@@ -196,6 +196,17 @@ namespace Selnotec.Tests.Design {
 		}
 
 		[Test]
+		public void WebhookApplicationReimportedWithItsTokenReplacesItself() {
+			var applications = new ApplicationsManager(context.Db);
+			int applicationId = applications.CreateApplication(new Hashtable { { "name", "DESIGN_HOOK_" + context.FolderId }, { "description", "Design test" }, { "type", "INWEBHOOK" }, { "token", "DESIGN_TOKEN_" + context.FolderId } },
+				false, null, null, context.Settings.ApplicationDataPath);
+			object definition = applications.ExportApplication(new Hashtable { { "applicationId", applicationId } }, "http://localhost", null, null)["applicationDefinition"];
+
+			Hashtable imported = applications.ImportApplication(new Hashtable { { "applicationDefinition", definition }, { "replaceIfExists", true } }, null, null);
+			Assert.AreEqual(applicationId, imported["applicationId"]);
+		}
+
+		[Test]
 		public void ParticipantMappedToUserAndGroupHasBothAsMembers() {
 			var associations = context.Db.ExecuteQuery("SELECT MAPTO, ID_USER, ID_GROUP FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT=@ID ORDER BY MAPTO", new Hashtable { { "@ID", context.ManagersId } }, "T")
 				.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray));
