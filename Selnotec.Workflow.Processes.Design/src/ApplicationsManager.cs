@@ -1081,7 +1081,7 @@ namespace Selnotec.Workflow.Processes.Design
                 return suggestedName + number.ToString();
             foreach (DataRow row in (InternalDataCollectionBase)dataSet.Tables["WFAPPLICATION"].Rows)
             {
-                int nextNumber = Convert.ToInt32(DataAccess.GetStringFieldValue(row, "NAME").Replace(suggestedName, "")) + 1;
+                int nextNumber = (int.TryParse(DataAccess.GetStringFieldValue(row, "NAME").Replace(suggestedName, ""), out int suffix) ? suffix : 0) + 1;
                 if (nextNumber > number)
                     number = nextNumber;
             }

@@ -207,6 +207,17 @@ namespace Selnotec.Tests.Design {
 		}
 
 		[Test]
+		public void BuiltApplicationNameSkipsNamesWithoutANumber() {
+			var applications = new ApplicationsManager(context.Db);
+			string prefix = "DESIGN_NAME_" + context.FolderId + "_";
+			foreach (string name in new[] { prefix, prefix + "2", prefix + "COPY" })
+				applications.CreateApplication(new Hashtable { { "name", name }, { "description", "Design test" }, { "type", "WEBAPP" }, { "url", "http://localhost/app" }, { "contentType", "application/json" }, { "contextFormat", "JSON" } },
+					false, null, null, context.Settings.ApplicationDataPath);
+
+			Assert.AreEqual(prefix + "3", applications.BuildApplicationName(prefix));
+		}
+
+		[Test]
 		public void ParticipantMappedToUserAndGroupHasBothAsMembers() {
 			var associations = context.Db.ExecuteQuery("SELECT MAPTO, ID_USER, ID_GROUP FROM WFPARTICIPANT_MAPTO WHERE ID_PARTICIPANT=@ID ORDER BY MAPTO", new Hashtable { { "@ID", context.ManagersId } }, "T")
 				.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray));
