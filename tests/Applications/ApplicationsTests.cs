@@ -48,7 +48,7 @@ namespace Selnotec.Tests.Applications {
 			string configPath = Path.Combine(process.SitePath, "web.config");
 			File.WriteAllText(configPath, File.ReadAllText(configPath).Replace("<appSettings>", "<appSettings>"
 				+ "<add key=\"SendMessageApiUrl\" value=\"" + responderUrl + "sms\" /><add key=\"SendMessageProvider\" value=\"TWILIO\" />"
-				+ "<add key=\"DocuSignClientId\" value=\"client-1\" /><add key=\"DocuSignUserGuid\" value=\"user-1\" /><add key=\"DocuSignAuthServer\" value=\"\" /><add key=\"DocuSignHostServer\" value=\"\" />"));
+				+ "<add key=\"DocuSignClientId\" value=\"client-1\" /><add key=\"DocuSignUserGuid\" value=\"user-1\" />"));
 		}
 
 		[OneTimeTearDown]
@@ -275,7 +275,7 @@ namespace Selnotec.Tests.Applications {
 			Assert.That(RunError("EXECSQL", P("QUERY", "SELECT 1")), Does.Contain("ArgumentException: Missing parameter 'CONNECTION_NAME'"));
 			Assert.That(RunError("SENDMESSAGE", P("TO", "1")), Does.Contain("ArgumentException: Parameter BODY is missing."));
 			Assert.That(RunError("DOCUSIGNSEND", P("SIGNER_NAME1", "Ada")), Does.Contain("ArgumentException: Missing parameter 'FILE1'"));
-			// A key given in the context, with no key file on disk, takes DocuSign on to its token request, which no server answers.
+			// A key and servers given in the context, with no key file on disk and no server settings, take DocuSign on to its token request, which no server answers.
 			string authServer = "127.0.0.1:" + FreePort();
 			Assert.That(RunError("DOCUSIGNSEND", P("FILE1", WriteFile("contract.txt", "Sign here")), P("SIGNER_NAME1", "Ada"), P("SIGNER_EMAIL1", "ada@example.test"),
 				P("DOCUSIGN_RSA_KEY", RsaPrivateKeyPem()), P("DOCUSIGN_AUTH_SERVER", authServer), P("DOCUSIGN_HOST_SERVER", "http://" + authServer)), Does.Contain("Error while requesting server"));

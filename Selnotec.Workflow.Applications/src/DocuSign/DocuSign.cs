@@ -112,13 +112,13 @@ namespace Selnotec.Workflow.Applications.DocuSign
             }
         }
 
-        private string ClientId => ContextHelper.GetParameterValue(contextDalviVio, ClientIdParam, config.AppSettings.Settings[ClientIdAppSettingsName].Value);
+        private string ClientId => ContextHelper.GetParameterValue(contextDalviVio, ClientIdParam, config.AppSettings.Settings[ClientIdAppSettingsName]?.Value);
 
-        private string UserGuid => ContextHelper.GetParameterValue(contextDalviVio, UserGuidParam, config.AppSettings.Settings[UserGuidAppSettingsName].Value);
+        private string UserGuid => ContextHelper.GetParameterValue(contextDalviVio, UserGuidParam, config.AppSettings.Settings[UserGuidAppSettingsName]?.Value);
 
-        private string AuthServer => ContextHelper.GetParameterValue(contextDalviVio, AuthServerParam, config.AppSettings.Settings[AuthServerAppSettingsName].Value);
+        private string AuthServer => ContextHelper.GetParameterValue(contextDalviVio, AuthServerParam, config.AppSettings.Settings[AuthServerAppSettingsName]?.Value);
 
-        private string HostServer => ContextHelper.GetParameterValue(contextDalviVio, HostServerParam, config.AppSettings.Settings[HostServerAppSettingsName].Value);
+        private string HostServer => ContextHelper.GetParameterValue(contextDalviVio, HostServerParam, config.AppSettings.Settings[HostServerAppSettingsName]?.Value);
 
         private string RsaKey => ContextHelper.GetParameterValue<string>(contextDalviVio, RsaKeyParam, null) ?? File.ReadAllText(rsaDefaultPath);
 
