@@ -10,8 +10,8 @@ namespace Selnotec.Workflow
         {
             int actionNumber;
             int requestNumber;
-            // The first out value becomes the schema number and the second the request number, and
-            // both are echoed under those names in the result.
+            // The first out value is the request number and the second the action number; both are
+            // echoed in the result, the action number as schemaNumber.
             GetActionNumbersFromInput(payload, out requestNumber, out actionNumber);
             bool isSameAsViewer;
             WorkflowUserIdentity operationUserIdentity = this.GetCurrentOperationUserIdentity(viewer, payload, out isSameAsViewer);
@@ -41,8 +41,8 @@ namespace Selnotec.Workflow
             {
                 clientMutationId = clientMutationId,
                 id = ServiceFacade.RelativeIdToGlobalId(ServiceFacade.WorkflowSchemaTypes.Action, requestNumber, actionNumber),
-                requestNumber = actionNumber,
-                schemaNumber = requestNumber,
+                requestNumber = requestNumber,
+                schemaNumber = actionNumber,
                 onBehalfOf = (!HasProperty(payload.args, "input.onBehalfOf")) ? null : ((string)payload.args.input.onBehalfOf),
                 viewerWhenDelegating = (!operationUserIdentity.IsDelegationMode) ? null : ((UserIdentity)operationUserIdentity).Username
             };

@@ -68,6 +68,18 @@ namespace Selnotec.Tests.Facade {
 		}
 
 		[Test]
+		public void CancelledActionGivesItsRequestNumber() {
+			process.Db.ExecuteNonQuery("INSERT INTO WFPROCESS_TRANSITION (ID_PROCESS, ID_TRANSITION, ID_PROCESS_FROM, ID_ACTIVITY_FROM, ID_PROCESS_TO, ID_ACTIVITY_TO, ID_CONDITION_TYPE, ID_EXCEPTION_TYPE)" +
+				" VALUES (@ID, 4, @ID, 1, @ID, 3, 'EXCEPTION', 'CANCEL')", new Hashtable { { "@ID", process.ProcessId } });
+			StartRequest(); // a request before, so the request number differs from the action number 1
+			string requestId = StartRequest();
+			int requestNumber = int.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(requestId)).Split(':')[1]);
+			JToken action = Dispatch("getActions", new { filter = new { @as = "ASSIGNEE", status = "OPEN" } }, requester)["responseList"].Single(a => (int)a["requestNumber"] == requestNumber);
+			JToken result = Dispatch("cancelAction", new { input = new { id = (string)action["id"] } }, requester);
+			Assert.That((int)result["requestNumber"], Is.EqualTo(requestNumber));
+		}
+
+		[Test]
 		public void StartedRequestReadsBack() {
 			string id = StartRequest();
 			JToken request = Dispatch("getRequest", new { id }, requester);
