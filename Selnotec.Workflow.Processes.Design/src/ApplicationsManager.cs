@@ -778,11 +778,11 @@ namespace Selnotec.Workflow.Processes.Design
                             newParameterRow["ID_APPLICATION"] = (object)applicationId;
                             newParameterRow["NUM_PARAM"] = (object)parameterNumber;
                             newParameterRow["NAME"] = (object)(parameterTable.Columns.Contains("Name") ? Helper.EncodeName(Convert.ToString(parameterRow["Name"]), true, (KeyedList)null, restrictNamesToAnsi) : (string)null);
-                            newParameterRow["DESCRIPTION"] = (object)(parameterTable.Columns.Contains("Description") ? Convert.ToString(parameterRow["Description"]) : (string)null);
-                            newParameterRow["ID_DATATYPE"] = (object)(parameterTable.Columns.Contains("DataType") ? Convert.ToString(parameterRow["DataType"]) : (string)null);
-                            newParameterRow["DIRECTION"] = (object)(parameterTable.Columns.Contains("Direction") ? Convert.ToString(parameterRow["Direction"]) : (string)null);
-                            newParameterRow["DEFAULT"] = (object)(parameterTable.Columns.Contains("Default") ? Convert.ToString(parameterRow["Default"]) : (string)null);
-                            newParameterRow["REQUIRED"] = (object)(parameterTable.Columns.Contains("Required") ? Convert.ToString(parameterRow["Required"]) : (string)null);
+                            newParameterRow["DESCRIPTION"] = (object)(parameterTable.Columns.Contains("Description") ? HttpUtility.HtmlDecode(Convert.ToString(parameterRow["Description"])) : (string)null);
+                            newParameterRow["ID_DATATYPE"] = (object)(parameterTable.Columns.Contains("DataType") ? HttpUtility.HtmlDecode(Convert.ToString(parameterRow["DataType"])) : (string)null);
+                            newParameterRow["DIRECTION"] = (object)(parameterTable.Columns.Contains("Direction") ? HttpUtility.HtmlDecode(Convert.ToString(parameterRow["Direction"])) : (string)null);
+                            newParameterRow["DEFAULT"] = (object)(parameterTable.Columns.Contains("Default") ? HttpUtility.HtmlDecode(Convert.ToString(parameterRow["Default"])) : (string)null);
+                            newParameterRow["REQUIRED"] = (object)(parameterTable.Columns.Contains("Required") ? HttpUtility.HtmlDecode(Convert.ToString(parameterRow["Required"])) : (string)null);
                             parameterData.Tables["APPLICATION_PARAMETERS"].Rows.Add(newParameterRow);
                             this.UpdateParameterCore(parameterData);
                             ++parameterNumber;

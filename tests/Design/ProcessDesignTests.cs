@@ -200,10 +200,12 @@ namespace Selnotec.Tests.Design {
 			var applications = new ApplicationsManager(context.Db);
 			int applicationId = applications.CreateApplication(new Hashtable { { "name", "DESIGN_HOOK_" + context.FolderId }, { "description", "Design test" }, { "type", "INWEBHOOK" }, { "token", "DESIGN_TOKEN_" + context.FolderId } },
 				false, null, null, context.Settings.ApplicationDataPath);
+			applications.AddParameter(applicationId, new Hashtable { { "name", "amount" }, { "description", "Amount & \"tax\"" }, { "dataType", "NUMERIC" }, { "direction", "IN" } }, false);
 			object definition = applications.ExportApplication(new Hashtable { { "applicationId", applicationId } }, "http://localhost", null, null)["applicationDefinition"];
 
 			Hashtable imported = applications.ImportApplication(new Hashtable { { "applicationDefinition", definition }, { "replaceIfExists", true } }, null, null);
 			Assert.AreEqual(applicationId, imported["applicationId"]);
+			Assert.AreEqual("Amount & \"tax\"", applications.GetParameters(applicationId, new[] { "DESCRIPTION" }, new KeyedList(), null).Tables[0].Rows[0]["DESCRIPTION"]);
 		}
 
 		[Test]
