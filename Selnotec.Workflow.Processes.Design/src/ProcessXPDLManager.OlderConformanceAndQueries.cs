@@ -47,10 +47,9 @@ namespace Selnotec.Workflow.Processes.Design
                 strVersion = oMatch.Groups[1].Value;
                 strRelease = oMatch.Groups[2].Value;
 
-                // Version and release are joined as text before scaling, not added. AD-0.40 gives
-                // "040", then 40, then 4.0, which is below 4.1. AD-4.10 gives 410, then 41.0,
-                // which is not.
-                if (ConvertHelper.IsInt32(strVersion) && ConvertHelper.IsInt32(strRelease) && Convert.ToInt32(strVersion + strRelease) * 0.1 < 4.1)
+                // Version and release are joined as text, so the release keeps its two digits.
+                // AD-4.05 gives 405, which is below 410 (4.10) and is upgraded. AD-4.10 is not.
+                if (ConvertHelper.IsInt32(strVersion) && ConvertHelper.IsInt32(strRelease) && Convert.ToInt32(strVersion + strRelease) < 410)
                 {
                     appInfo = Helper.GetAppVerInfo();
 
