@@ -703,7 +703,7 @@ namespace Selnotec.Workflow.Reports
                 sqlSelect = _dataAccess.BuildSelectStatement(htSelectedColumns);
             }
 
-            query = "SELECT " + sqlSelect + " FROM WDFVIW_RS_USERINFO WHERE 1=1 ";
+            query = "SELECT " + sqlSelect + " FROM WDFVIW_RS_USERINFO WHERE ID = :" + Const.PARAM_USER_ID + " ";
             if (lastName == null)
             {
                 query += "AND LAST_NAME IS NULL ";
