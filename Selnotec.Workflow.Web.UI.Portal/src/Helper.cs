@@ -1444,6 +1444,7 @@ namespace Selnotec.Workflow.Web.UI.Portal
 
 					if (pageController.ApplicationEnableArchiveSiteRedirectConfirmation)
 					{
+						pageController.Write("      $.confirm(");
 						pageController.Write("          \"" + StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("HomePortalArchiveSiteRedirectFileConfirmMessage")) + "\", ");
 						pageController.Write("          \"" + StringsHelper.FormatUnicodeStringToHexa(pageController.GetLabel("ProcessDialogTitleMessage")) + "\", ");
 						pageController.Write("          function(){  ");
