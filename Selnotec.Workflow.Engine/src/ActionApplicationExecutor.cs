@@ -965,6 +965,9 @@ internal class ActionApplicationExecutor
 				contextParameter["dateTimeValue"] = value;
 				break;
 			case "FILE":
+				// A method that returns no file leaves the parameter as it was.
+				if (value is null)
+					break;
 				DateTime now = DateTime.UtcNow;
 				// Old dated temporary folders are cleared before the output file is written under
 				// year\month\day\process\activity.

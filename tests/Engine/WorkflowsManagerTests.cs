@@ -116,6 +116,17 @@ namespace Selnotec.Tests.Engine {
 		}
 
 		[Test]
+		public void AssemblyApplicationReturningNoFileForAFileOutputCompletes() {
+			const string Point = "UPDATE WFACTIVITY_PARAM SET ID_RELDATA=@ID_RELDATA WHERE ID_PROCESS=@ID_PROCESS AND PARAM='size'";
+			process.Db.ExecuteNonQuery(Point, new Hashtable { { "@ID_PROCESS", process.ProcessId }, { "@ID_RELDATA", process.Data("REPORT", "FILE") } });
+			try {
+				Assert.That(DataAccess.GetStringFieldValue(Action(Submit(150), "COMPUTE"), "ID_SUBSTATE"), Is.EqualTo("completed"));
+			} finally {
+				process.Db.ExecuteNonQuery(Point, new Hashtable { { "@ID_PROCESS", process.ProcessId }, { "@ID_RELDATA", process.SizeId } });
+			}
+		}
+
+		[Test]
 		public void ActionOfAParticipantWithoutMembersIsLeftUnassigned() {
 			const string Move = "UPDATE WFPARTICIPANT_MAPTO SET ID_PARTICIPANT=-ID_PARTICIPANT WHERE ID_PARTICIPANT={0}" +
 				"(SELECT ID_PARTICIPANT FROM WFACTIVITY WHERE ID_PROCESS=@ID_PROCESS AND ID_ACTIVITY=@ID_ACTIVITY)";
