@@ -141,7 +141,7 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
 
         /// <summary>
         /// Writes the reply into the process data and returns the updated context as XML. If
-        /// APP_RESPONSE_CONTENT is not declared, a non-200 status fails the step with the reply
+        /// APP_RESPONSE_CONTENT is not declared, a status outside 2xx fails the step with the reply
         /// body as the message.
         /// </summary>
         private String UpdateContextParameters()
@@ -179,7 +179,7 @@ namespace Selnotec.Workflow.Applications.SendHttpPost
                     throw new Exception(String.Format(Resource.ExceededLengthResponseContent, responseMaxLength));
                 }
             }
-            else if (!contextDalviVio.Contains(strContext) && responseStatus != 200)
+            else if (!contextDalviVio.Contains(strContext) && (responseStatus < 200 || responseStatus >= 300))
             {
                 if (logHelper != null) logHelper.WriteLog(responseContent, Convert.ToInt32(logLevel.LOG_SIMPLE));
                 throw new Exception(responseContent);

@@ -33,6 +33,7 @@ namespace Selnotec.Tests.Applications {
 		private int requestId;
 		private HttpListener listener;
 		private string responderUrl, reply, lastRequest;
+		private int replyStatus = 200;
 
 		[OneTimeSetUp]
 		public void Start() {
@@ -80,6 +81,7 @@ namespace Selnotec.Tests.Applications {
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(reply);
 				http.Response.ContentType = "application/json";
+				http.Response.StatusCode = replyStatus;
 				http.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				http.Response.Close();
 			}
@@ -235,7 +237,10 @@ namespace Selnotec.Tests.Applications {
 				Assert.That(result["APP_RESPONSE_STATUS"].Value, Is.EqualTo("200"));
 				Assert.That(result["order.id"].Value, Is.EqualTo("A-17"));
 				Assert.That(RunError("SENDHTTPPOST", P("CUSTOMER", "Ada")), Does.Contain("APP_URL missing from the process context."));
+				replyStatus = 201;
+				Assert.That(Run("SENDHTTPPOST", P("APP_URL", responderUrl + "orders"), P("order.id", null))["order.id"].Value, Is.EqualTo("A-17"));
 			} finally {
+				replyStatus = 200;
 				process.Db.ExecuteNonQuery(point, new Hashtable { { "@ASSEMBLY", "Selnotec.Workflow.Applications" }, { "@CLASS", "Selnotec.Workflow.Applications.RestApiClient.RestApiClient" }, { "@WEBMETHOD", "SendHttpPost" } });
 			}
 		}
