@@ -158,32 +158,29 @@ public class LdapConnector
                     //If the attribut value is not null
                     if (!string.IsNullOrEmpty(fieldValue))
                     {
-                        // The group name gets the prefix and is never truncated, even if the
-                        // prefix pushes it past the column limit.
+                        // The group name gets the prefix first, so the prefixed name is truncated
+                        // like any other value when it passes the column limit.
                         if (field == "GROUPNAME")
                         {
                             fieldValue = prefixSyncGroup + fieldValue;
                         }
-                        else
+                        var maxLength = groupDataSet.Tables[tableIdentifier].Columns[field].MaxLength;
+                        if (maxLength == -1)
+                            maxLength = StringFieldMaxSize;
+                        if (maxLength > 0 &&
+                            fieldValue.Length > maxLength)
                         {
-                            var maxLength = groupDataSet.Tables[tableIdentifier].Columns[field].MaxLength;
-                            if (maxLength == -1)
-                                maxLength = StringFieldMaxSize;
-                            if (maxLength > 0 &&
-                                fieldValue.Length > maxLength)
-                            {
-                                fieldValue = fieldValue.Substring(0, maxLength);
+                            fieldValue = fieldValue.Substring(0, maxLength);
 
-                                // Keyed by entry and field, so each truncated field is warned
-                                // about once per group.
-                                if (!groupWarnings.ContainsKey(entry.Name + ";" + field))
-                                {
-                                    groupWarnings.Add(
-                                        entry.Name + ";" + field,
-                                        entry.Name + " : Group has a " + field +
-                                        " value longer than " + maxLength +
-                                        " characters limit. The value will be truncated!");
-                                }
+                            // Keyed by entry and field, so each truncated field is warned
+                            // about once per group.
+                            if (!groupWarnings.ContainsKey(entry.Name + ";" + field))
+                            {
+                                groupWarnings.Add(
+                                    entry.Name + ";" + field,
+                                    entry.Name + " : Group has a " + field +
+                                    " value longer than " + maxLength +
+                                    " characters limit. The value will be truncated!");
                             }
                         }
                     }
